@@ -1,0 +1,5 @@
+public class DialogDataInGameLoading : DialogData
+{
+	public DialogDataInGameLoading() : base(DialogType.InGameLoading)
+	{}
+}

@@ -1,0 +1,5 @@
+public class DialogDataMyInfo : DialogData
+{
+	public DialogDataMyInfo() : base(DialogType.MyInfo)
+	{}
+}

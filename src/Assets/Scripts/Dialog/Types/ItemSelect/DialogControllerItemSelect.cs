@@ -1,0 +1,6 @@
+using Ignite.DataBind.Dialog;
+using UnityEngine;
+public class DialogControllerItemSelect : DialogControllerWithContext<DialogItemSelectContext>
+{
+
+}

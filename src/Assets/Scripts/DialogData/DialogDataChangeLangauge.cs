@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class DialogDataChangeLanguage : DialogData
+{
+    public DialogDataChangeLanguage() : base(DialogType.ChangeLanguage)
+    {
+    }
+}

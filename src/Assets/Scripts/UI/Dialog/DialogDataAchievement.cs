@@ -1,0 +1,7 @@
+public class DialogDataAchievement : DialogData
+{
+	public DialogDataAchievement()
+		: base(DialogType.Achievement)
+	{
+	}
+}

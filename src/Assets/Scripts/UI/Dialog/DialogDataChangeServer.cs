@@ -1,0 +1,7 @@
+public class DialogDataChangeServer : DialogData
+{
+	public DialogDataChangeServer()
+		: base(DialogType.ChangeServer)
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using Boomlagoon.JSON;
+
+public class DialogDataOption : DialogData
+{
+	public DialogDataOption() : base(DialogType.Option)
+	{
+	}
+}

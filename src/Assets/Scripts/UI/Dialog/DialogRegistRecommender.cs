@@ -1,0 +1,6 @@
+public class DialogDataRegistRecommender : DialogData
+{
+	public DialogDataRegistRecommender() : base(DialogType.RegistRecommender)
+	{
+	}
+}

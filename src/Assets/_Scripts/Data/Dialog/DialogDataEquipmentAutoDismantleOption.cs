@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DialogDataEquipmentAutoDismantleOption : DialogData
+{
+    public DialogDataEquipmentAutoDismantleOption() : base(DialogType.EquipmentAutoDismantleOption)
+    {
+
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class BuffAbilitySum : BuffBase, IAbilitySumControl
+{
+    private double _amplifier = 1;
+
+    public BuffAbilitySum(
+        HitDataBase data,
+        CharacterBase caster,
+        CharacterBase target,
+        string skillName,
+        double amplifyingValue = 1)
+        : base(data, caster, target, skillName)
+    {
+        _amplifier = amplifyingValue;
+    }
+
+    public AbilityStyleOneBased GetSumValue(HitDataBase.TYPE buffType)
+    {
+        AbilityStyleOneBased value = new AbilityStyleOneBased(0d);
+        if (Data.HitDataType == buffType)
+        {
+            value[Data.Stat_type] = Data.FactorPct * _amplifier;
+        }
+        return value;
+    }
+
+    protected override string ExtraDebugString()
+    {
+        return Data.FactorPct.ToString();
+    }
+
+    protected override double GetFactorForLifeExtendingComparsion()
+    {
+        return Data.FactorPct;
+    }
+}

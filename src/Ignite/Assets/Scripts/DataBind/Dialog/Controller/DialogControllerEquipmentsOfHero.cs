@@ -1,0 +1,6 @@
+using Ignite.DataBind.Dialog;
+using UnityEngine;
+
+public class DialogControllerEquipmentsOfHero : DialogControllerWithContext<DialogEquipmentOfHeroContext>
+{
+}

@@ -1,0 +1,6 @@
+public class DialogDataAccountLinkage : DialogData
+{
+    public DialogDataAccountLinkage() : base(DialogType.AccountLinkage)
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class EnumHasFlagCheck : MonoBehaviour {
+
+	void Start () 
+    {
+	    
+	}
+	
+	void Update () 
+    {
+	    
+	}
+}

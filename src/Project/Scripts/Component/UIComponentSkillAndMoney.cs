@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class UIComponentSkillAndMoney : UIComponent
+{
+  public override void OnEnter()
+  {
+    base.OnEnter();
+  }
+
+  public override void OnExit()
+  {
+    base.OnExit();
+  }
+}

@@ -1,0 +1,5 @@
+using Ignite.DataBind.Dialog;
+
+public class DialogControllerGuildJoininMemberManage : DialogControllerWithContext<DialogGuildJoininMemberManageContext>
+{
+}

@@ -1,0 +1,7 @@
+public class DialogDataGuildAttendInformation : DialogData
+{
+    public DialogDataGuildAttendInformation()
+        : base(DialogType.GuildAttendInformation)
+    {
+    }
+}

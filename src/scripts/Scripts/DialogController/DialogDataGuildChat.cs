@@ -1,0 +1,7 @@
+public class DialogDataGuildChat : DialogData
+{
+    public DialogDataGuildChat()
+        : base(DialogType.GuildChat)
+    {
+    }
+}

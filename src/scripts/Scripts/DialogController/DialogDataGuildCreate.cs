@@ -1,0 +1,10 @@
+public class DialogDataGuildCreate : DialogData
+{
+    public bool IsCreate { get; private set; }
+
+    public DialogDataGuildCreate(bool isCreate = true)        
+        : base(DialogType.GuildCreate)
+    {
+        IsCreate = isCreate;
+    }
+}

@@ -1,0 +1,7 @@
+public class DialogDataGuildJoininMemberManage : DialogData
+{
+    public DialogDataGuildJoininMemberManage()
+        : base(DialogType.GuildJoininMemberManage)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+public class DialogDataGuildMain : DialogData
+{
+    public DialogDataGuildMain()
+        : base(DialogType.GuildMain)
+    {
+    }
+}

@@ -1,0 +1,6 @@
+public class DialogDataShowRecommenderCode : DialogData
+{
+    public DialogDataShowRecommenderCode() : base(DialogType.ShowRecommenderCode)
+    {
+    }
+}

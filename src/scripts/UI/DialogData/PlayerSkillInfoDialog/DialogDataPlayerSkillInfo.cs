@@ -1,0 +1,6 @@
+public class DialogDataPlayerSkillInfo : DialogData
+{
+    public DialogDataPlayerSkillInfo() : base(DialogType.PlayerSkillInfo)
+    {
+    }
+}
