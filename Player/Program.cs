@@ -1,0 +1,147 @@
+// The Player: the engine's part of the game. It builds the scenes, runs the frames in real time (30 a second) and,
+// between frames, takes input lines: tap PATH, type PATH TEXT, show [PATH], wait SECONDS, quit.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Player
+{
+	public static class Program
+	{
+		const float FrameSeconds = 1f / 30f;
+
+		public static int Main(string[] args)
+		{
+			var root = Scenes.FindRoot();
+			var data = args.Length > 1 && args[0] == "--data" ? args[1] : Path.Combine(root, ".player");
+			Scenes.Register(root, data);
+			SceneManager.LoadScene("loading");
+
+			var lines = new BlockingCollection<string>();
+			new Thread(() =>
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null) lines.Add(line);
+				lines.CompleteAdding();
+			}) { IsBackground = true }.Start();
+
+			var clock = Stopwatch.StartNew();
+			double last = 0, waitUntil = 0;
+			while (!Engine.QuitRequested)
+			{
+				var now = clock.Elapsed.TotalSeconds;
+				Engine.Step((float)(now - last));
+				last = now;
+				string line;
+				while (!Engine.QuitRequested && clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out line))
+					waitUntil = Run(line.Trim(), clock.Elapsed.TotalSeconds);
+				if (lines.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil) Application.Quit();
+				var sleep = FrameSeconds - (clock.Elapsed.TotalSeconds - last);
+				if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));
+			}
+			Console.Out.Flush();
+			return 0;
+		}
+
+		/// <summary>Runs one input line; gives the time until which the next line waits.</summary>
+		static double Run(string line, double now)
+		{
+			var parts = line.Split(new[] { ' ' }, 2);
+			var arg = parts.Length > 1 ? parts[1].Trim() : "";
+			switch (parts[0])
+			{
+				case "":
+					break;
+				case "tap":
+					Tap(arg);
+					break;
+				case "type":
+					var split = arg.Split(new[] { ' ' }, 2);
+					Type(split[0], split.Length > 1 ? split[1] : "");
+					break;
+				case "show":
+					Console.Out.Write(Show(arg));
+					break;
+				case "wait":
+					float seconds;
+					if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) return now + seconds;
+					Console.Out.WriteLine("wait takes seconds");
+					break;
+				case "quit":
+					Application.Quit();
+					break;
+				default:
+					Console.Out.WriteLine("unknown command: " + parts[0] + " (tap PATH, type PATH TEXT, show [PATH], wait SECONDS, quit)");
+					break;
+			}
+			return now;
+		}
+
+		/// <summary>A tap on the active object at PATH: its Button, Toggle or pointer handlers.</summary>
+		public static bool Tap(string path)
+		{
+			var go = GameObject.Find(path);
+			if (go == null) { Console.Out.WriteLine("tap: no active object " + path); return false; }
+			if (!ExecuteEvents.Tap(go)) { Console.Out.WriteLine("tap: nothing at " + path + " takes a tap"); return false; }
+			return true;
+		}
+
+		/// <summary>Typed text into the InputField at PATH: its text is set and its edit ends.</summary>
+		public static bool Type(string path, string text)
+		{
+			var go = GameObject.Find(path);
+			var field = go == null ? null : go.GetComponent<InputField>();
+			if (field == null) { Console.Out.WriteLine("type: no active input field " + path); return false; }
+			field.Type(text);
+			return true;
+		}
+
+		/// <summary>The screen: the active hierarchy (or the part at PATH), one object a line, with what its components show.</summary>
+		public static string Show(string path)
+		{
+			var sb = new StringBuilder();
+			if (path.Length > 0)
+			{
+				var go = GameObject.Find(path);
+				if (go == null) return "show: no active object " + path + "\n";
+				Show(go.transform, 0, sb);
+			}
+			else
+			{
+				sb.AppendLine("scene " + SceneManager.GetActiveScene().name);
+				foreach (var go in Engine.Roots().Where(g => g.activeSelf)) Show(go.transform, 0, sb);
+			}
+			return sb.ToString();
+		}
+
+		static void Show(Transform t, int depth, StringBuilder sb)
+		{
+			sb.Append(new string(' ', depth * 2)).Append(t.gameObject.name);
+			foreach (var c in t.gameObject.GetComponents<Component>())
+			{
+				var text = c as Text;
+				if (text != null && text.enabled) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+				var button = c as Button;
+				if (button != null) sb.Append(button.IsInteractable() ? " [button]" : " [button, off]");
+				var toggle = c as Toggle;
+				if (toggle != null) sb.Append(toggle.isOn ? " [x]" : " [ ]").Append(toggle.IsInteractable() ? "" : " (off)");
+				var input = c as InputField;
+				if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
+				var slider = c as Slider;
+				if (slider != null) sb.Append(" [slider ").Append(slider.value).Append(" of ").Append(slider.maxValue).Append(']');
+				if (c is MonoBehaviour && !(c is UIBehaviour)) sb.Append(" <").Append(c.GetType().Name).Append('>');
+			}
+			sb.AppendLine();
+			foreach (Transform child in t)
+				if (child.gameObject.activeSelf) Show(child, depth + 1, sb);
+		}
+	}
+}
