@@ -5,8 +5,11 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using Slash.Unity.DataBind.Core.Data;
+using Slash.Unity.DataBind.Core.Presentation;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -85,23 +88,47 @@ namespace Player
 			return now;
 		}
 
-		/// <summary>A tap on the active object at PATH: its Button, Toggle or pointer handlers.</summary>
+		/// <summary>A tap on the active object at PATH: its Button, Toggle or pointer handlers; or, where PATH ends in a
+		/// method of the context bound above the object before it, that method, as the view's command binding calls it.</summary>
 		public static bool Tap(string path)
 		{
 			var go = GameObject.Find(path);
-			if (go == null) { Console.Out.WriteLine("tap: no active object " + path); return false; }
-			if (!ExecuteEvents.Tap(go)) { Console.Out.WriteLine("tap: nothing at " + path + " takes a tap"); return false; }
+			if (go != null)
+			{
+				if (ExecuteEvents.Tap(go)) return true;
+				Console.Out.WriteLine("tap: nothing at " + path + " takes a tap");
+				return false;
+			}
+			string member;
+			var context = ContextAt(path, out member);
+			var method = context == null ? null : context.GetType().GetMethod(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
+			if (method == null) { Console.Out.WriteLine("tap: no active object or context method " + path); return false; }
+			method.Invoke(context, null);
 			return true;
 		}
 
-		/// <summary>Typed text into the InputField at PATH: its text is set and its edit ends.</summary>
+		/// <summary>Typed text: into the InputField at PATH (its text is set and its edit ends), or, where PATH ends in a
+		/// value of the context bound above the object before it, into that value.</summary>
 		public static bool Type(string path, string text)
 		{
 			var go = GameObject.Find(path);
 			var field = go == null ? null : go.GetComponent<InputField>();
-			if (field == null) { Console.Out.WriteLine("type: no active input field " + path); return false; }
-			field.Type(text);
+			if (field != null) { field.Type(text); return true; }
+			string member;
+			var context = ContextAt(path, out member);
+			if (context == null) { Console.Out.WriteLine("type: no active input field or context value " + path); return false; }
+			context.SetValue(member, text);
 			return true;
+		}
+
+		/// <summary>The context bound at the object of PATH less its last part, which names a member of it.</summary>
+		static Context ContextAt(string path, out string member)
+		{
+			var slash = path.LastIndexOf('/');
+			member = path.Substring(slash + 1);
+			var go = slash < 0 ? null : GameObject.Find(path.Substring(0, slash));
+			var holder = go == null ? null : ContextHolder.Of(go);
+			return holder == null ? null : holder.Context as Context;
 		}
 
 		/// <summary>The screen: the active hierarchy (or the part at PATH), one object a line, with what its components show.</summary>
@@ -122,6 +149,23 @@ namespace Player
 			return sb.ToString();
 		}
 
+		/// <summary>A context's values, by the names its view binds to: each Property backing field "nameProperty" as Name.</summary>
+		static string ShowContext(object context)
+		{
+			var values = context.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.Where(f => f.Name.EndsWith("Property") && f.Name.Length > 8)
+				.Select(f =>
+				{
+					var name = char.ToUpperInvariant(f.Name[0]) + f.Name.Substring(1, f.Name.Length - 9);
+					var value = f.GetValue(context);
+					var property = value as Property;
+					if (property != null) value = property.Value;
+					var collection = value as Collection;
+					return name + "=" + (collection != null ? "[" + collection.Count + "]" : value is Context ? value.GetType().Name : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+				});
+			return context.GetType().Name + ": " + string.Join(", ", values);
+		}
+
 		static void Show(Transform t, int depth, StringBuilder sb)
 		{
 			sb.Append(new string(' ', depth * 2)).Append(t.gameObject.name);
@@ -138,6 +182,8 @@ namespace Player
 				var slider = c as Slider;
 				if (slider != null) sb.Append(" [slider ").Append(slider.value).Append(" of ").Append(slider.maxValue).Append(']');
 				if (c is MonoBehaviour && !(c is UIBehaviour)) sb.Append(" <").Append(c.GetType().Name).Append('>');
+				var holder = c as ContextHolder;
+				if (holder != null && holder.Context != null) sb.Append(" {").Append(ShowContext(holder.Context)).Append('}');
 			}
 			sb.AppendLine();
 			foreach (Transform child in t)
