@@ -1,5 +1,4 @@
 using UnityEngine;
-using Constant;
 
 public static class CostTypeExtension
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Constant;
 using CSVData;
 
 public class ShopItem : IComparable<ShopItem>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
 using Ignite.DataBind.Dialog;
-using Ignite.DataBind.Module;
 using UnityEngine;
 
 public class APIHelper

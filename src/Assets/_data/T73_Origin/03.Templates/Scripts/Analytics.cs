@@ -12,8 +12,7 @@ using Facebook.Unity;
 using UnityEngine.UI;
 using TapjoyUnity;
 
-using PlayerData;
-using NetworkCommonProtocol;
+using static PlayerData;
 using CSVData;
 
 public class Analytics : Singleton.MonoBehaviour<Analytics> {

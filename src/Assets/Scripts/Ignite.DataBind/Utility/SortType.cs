@@ -1,0 +1,7 @@
+// Inventory sort orders (InventoryUtility.SortAtInventory).
+public enum SortType
+{
+	InventoryGradeDec,
+	InventoryGradeAsc,
+	InventoryEnchantDec,
+}

@@ -1,0 +1,10 @@
+// Kind of the thing an ItemBriefContext stands for.
+public enum ItemBriefType
+{
+	Weapon,
+	Armor,
+	Accessory,
+	Consumable,
+	Material,
+	Currency,
+}

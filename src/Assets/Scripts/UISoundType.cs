@@ -1,0 +1,6 @@
+// UI sound effects (UISoundController.Play).
+public enum UISoundType
+{
+	Button,
+	Tab,
+}

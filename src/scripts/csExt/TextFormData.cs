@@ -1,0 +1,4 @@
+// A text form kept by TextFormManager; nothing reads its contents yet.
+public class TextFormData
+{
+}
