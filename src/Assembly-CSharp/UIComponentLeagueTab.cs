@@ -91,14 +91,14 @@ public class UIComponentLeagueTab : UIComponent {
 
 	private void InputNickname() {
 		DialogDataInputField _inputFieldDialog = new DialogDataInputField(DialogDataInputField.InputFieldType.NickNameInput,
-				confirmCallback: (JSONObject json) => {
+				success: (JSONObject json) => {
 				Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.PlayerNickName = json.GetString("nickname");
 				DialogDataAlert changedAlertDialog = new DialogDataAlert("nickname_title", "nickname_changed".ToLocalized(), null);
 				PlayerNickName.text = PlayerPrefs.GetString("player_nick_name");
 				SetLeagueList();
 				GetLeagueListFailedText.gameObject.SetActive(false);
 			},
-				cancelCallback: (JSONObject json) => {
+				fail: (JSONObject json) => {
 				GetLeagueListFailedText.gameObject.SetActive(true);
 			}
 			);

@@ -127,7 +127,7 @@ public abstract class BuffBase
     {
         Data = data;
         Data.SetSkillName(skillName);
-        OwnerType = (caster == null) ? CharacterBase.CHARACTER_TYPE.MAX : caster.CharacterType;
+        OwnerType = (caster == null) ? CharacterBase.CHARACTER_TYPE.SYSTEM : caster.CharacterType;
         BufferCharacterId = (caster == null) ? int.MaxValue : caster.Id;
     }
 

@@ -158,7 +158,7 @@ public class UIComponentQuestTab : UIComponent
     {
         UISoundController.Play(UISoundType.Button);
         KeyValuePair<int, QuestManager.AUTO_QUEST_STATE> autoQuestState = Singleton.MonoBehaviour<QuestManager>.Instance.GetCurrentAutoQuestState();
-        if (autoQuestState.Value != QuestManager.AUTO_QUEST_STATE.NONE)
+        if (autoQuestState.Value != QuestManager.AUTO_QUEST_STATE.ENABLE)
             return;
         _isAutoQuestJemPurchasingNow = true;
         CSVData.QuestData nextQuestData = Singleton.Normal<CSVData>.Instance.GetQuestData(autoQuestState.Key);
@@ -231,7 +231,7 @@ public class UIComponentQuestTab : UIComponent
         }
 
         KeyValuePair<int, QuestManager.AUTO_QUEST_STATE> autoQuestState = Singleton.MonoBehaviour<QuestManager>.Instance.GetCurrentAutoQuestState();
-        if (autoQuestState.Value == QuestManager.AUTO_QUEST_STATE.NONE)
+        if (autoQuestState.Value == QuestManager.AUTO_QUEST_STATE.ENABLE)
         {
             CSVData.QuestData autoQuestData = Singleton.Normal<CSVData>.Instance.GetQuestData(autoQuestState.Key);
             if (autoQuestData != null)

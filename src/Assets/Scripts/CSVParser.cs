@@ -14,7 +14,11 @@ public abstract class CSVParser
 
 	public void LoadFile (string filePath, bool isCommaParser = false, bool isEliminateBlank = false)
 	{
-		string tt = Singleton.MonoBehaviour<BundleManager>.Instance.GetResource<TextAsset> (BundleManager.BundleType.csvs, filePath, string.Empty, true).text;
+		LoadText (Singleton.MonoBehaviour<BundleManager>.Instance.GetResource<TextAsset> (BundleManager.BundleType.csvs, filePath, string.Empty, true).text, isCommaParser, isEliminateBlank);
+	}
+
+	public void LoadText (string tt, bool isCommaParser = false, bool isEliminateBlank = false)
+	{
 		if (tt != null)
 		{
             string text = tt.Replace ("\r\n", "\n");

@@ -50,7 +50,7 @@ public class CameraStateStepChange : CameraState
         base.OnUpdate(dt);
         if (_agent.FadeControl._faded)
         {
-            if (_agent.FadeControl.State == CameraFadeControl.EnumState.Fade)
+            if (_agent.FadeControl.State == FadeControll.FadeState.BLACK)
             {
                 _agent.FadeIn(dt);
             }

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
-using CSVData;
+using static CSVData;
 
 public class GuildData
 {
@@ -58,11 +58,11 @@ public class GuildData
 	public string IconColor { get; private set; }
 	public string ShadowColor { get; private set; }
 	public int MemberCount { get; private set; }
-	public int MemberLimitAmount { get { return Singleton.Normal<CSVData.CSVData>.Instance.GetConstantValue<int>("guild_member_max_amount"); } }
+	public int MemberLimitAmount { get { return Singleton.Normal<CSVData>.Instance.GetConstantValue<int>("guild_member_max_amount"); } }
 	public bool JoinApprove { get; private set; }
 	public int JoinConditionStage { get; private set; }
 	public double AccrueExp { get; private set; }
-	public double Exp { get { return AccrueExp - Singleton.Normal<CSVData.CSVData>.Instance.GetGuildAccrueExpByLevel( Level ); } }
+	public double Exp { get { return AccrueExp - Singleton.Normal<CSVData>.Instance.GetGuildAccrueExpByLevel( Level ); } }
 	public double GuildPoint { get; private set; }
 	public double AccrueGuildPoint { get; private set; }
 	public string IntroductionText	{ get; private set;	}

@@ -1,7 +1,7 @@
 using Ignite.DataBind;
 using Ignite.DataBind.Data;
 
-using CSVData;
+using static CSVData;
 
 using Boomlagoon.JSON;
 

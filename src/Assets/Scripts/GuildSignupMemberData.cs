@@ -2,7 +2,7 @@ using Ignite.DataBind;
 using Ignite.DataBind.Data;
 using System;
 
-using CSVData;
+using static CSVData;
 
 using Boomlagoon.JSON;
 
@@ -13,7 +13,7 @@ public class GuildSignupMemberData : GuildMemberDataBase
 		get
 		{
 			if (attendRenewalTextData == null)
-				attendRenewalTextData = Singleton.Normal<CSVData.CSVData>.Instance.GetConstantValue<string>("guild_attend_renewal_time");
+				attendRenewalTextData = Singleton.Normal<CSVData>.Instance.GetConstantValue<string>("guild_attend_renewal_time");
 
 			DateTime renewalTime = DateTime.Parse(attendRenewalTextData);
 			DateTime renewaledTime	= renewalTime.AddDays(-1);
@@ -32,7 +32,7 @@ public class GuildSignupMemberData : GuildMemberDataBase
 		get
 		{
 			if (attendRenewalTextData == null)
-				attendRenewalTextData = Singleton.Normal<CSVData.CSVData>.Instance.GetConstantValue<string>("guild_attend_renewal_time");
+				attendRenewalTextData = Singleton.Normal<CSVData>.Instance.GetConstantValue<string>("guild_attend_renewal_time");
 
 			DateTime renewalTime = DateTime.Parse(attendRenewalTextData);
 			DateTime renewaledTime = renewalTime.AddDays(-1);

@@ -18,6 +18,11 @@ public static class MathExt
 	}
 
 	/// <summary>The whole part of the value as an int, held within the int range (NaN gives 0).</summary>
+	public static int ToIntSafe(this float value)
+	{
+		return ((double)value).ToIntSafe();
+	}
+
 	public static int ToIntSafe(this double value)
 	{
 		if (double.IsNaN(value))

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CSVData;
+using static CSVData;
 
 public class QuestManager : Singleton.MonoBehaviour<QuestManager>
 {

@@ -4,7 +4,7 @@ using System.Text;
 using System.Collections.Generic;
 
 using UnityEngine;
-using CSVData;
+using static CSVData;
 
 
 
@@ -165,13 +165,13 @@ public static class StringFormatter
     public static string FormatGuildMemberCount(int memberCount)
     {
         string format = "{0}/{1}";
-        return string.Format(format, memberCount, Singleton.Normal<CSVData.CSVData>.Instance.GetConstantValue<int>( "guild_member_default_amount", string.Empty));
+        return string.Format(format, memberCount, Singleton.Normal<CSVData>.Instance.GetConstantValue<int>( "guild_member_default_amount", string.Empty));
     }
 
     public static string FormatGuildExp(int currentLevel, double exp)
     {
         double curLevelExp = exp;
-        int nextLevelExp = Singleton.Normal<CSVData.CSVData>.Instance.GetGuildOffestExpByLevel(currentLevel + 1);
+        int nextLevelExp = Singleton.Normal<CSVData>.Instance.GetGuildOffestExpByLevel(currentLevel + 1);
 
         return FormatSlash(curLevelExp.ToString(), nextLevelExp.ToString());
     }

@@ -167,7 +167,7 @@ public class Config : Singleton.MonoBehaviour<Config>
                     return selectedServerByLanguage;
                 }
             }
-            var server = LanguageManager.AppLangaugeFinder == SystemLanguage.Afrikaans ? TalvotorContentServerType.KOREA : TalvotorContentServerType.GLOBAL;
+            var server = LanguageManager.AppLangaugeFinder == LanguageManager.Language.KOREAN ? TalvotorContentServerType.KOREA : TalvotorContentServerType.GLOBAL;
             selectedServerByLanguage = server;
             PlayerPrefs.SetString(talvotorServerTypeKey, server.ToString());
             PlayerPrefs.Save();

@@ -32,7 +32,7 @@ public class CameraStateRebirth : CameraState
             }
             else
             {
-                CharacterEvent ev = new CharacterEvent(null, CharacterEvent.EventMessage.BATTLE_START);
+                CharacterEvent ev = new CharacterEvent(null, CharacterEvent.EventMessage.BATTLE_START, 0);
                 Singleton.MonoBehaviour<BattleManager>.Instance.ReceiveEvent(ev);                
             }
         }

@@ -345,7 +345,7 @@ public class CharacterBase : ListComponent<CharacterBase>, iConditionCheckable
     }
 
     /// <summary>씬에 존재하는 캐릭터들의 상태 설정</summary>    
-    public void SetState(CharacterState.STATE_TYPE nextStateType, float stateTime)
+    public void SetState(CharacterState.STATE_TYPE nextStateType, float stateTime = float.MaxValue)
     {
         //동일 STATE는 작업 X
         if (this.previousState == nextStateType) return;
@@ -709,8 +709,8 @@ public class CharacterBase : ListComponent<CharacterBase>, iConditionCheckable
 
     public void ApplyTrueDamageImpliedly(double damage)
     {
-        double exceed = buffController.ApplyBarrier(damage);
-        this.abilityController.CurrentHp -= damage;        
+        double exceed = damage > 0 ? buffController.ApplyBarrier(damage) : damage;
+        this.abilityController.CurrentHp -= exceed;        
 
         if (damage > 0d)
         {

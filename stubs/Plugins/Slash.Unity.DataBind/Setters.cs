@@ -13,6 +13,8 @@ namespace Slash.Unity.DataBind.Foundation.Setters
 
 		protected virtual void Awake() { Data.ValueChanged += Apply; }
 
+		protected virtual void Start() { }
+
 		protected virtual void OnEnable() { Data.Init(gameObject); }
 
 		protected virtual void OnDisable() { Data.Deinit(); }

@@ -1,4 +1,4 @@
-using CSVData;
+using static CSVData;
 using UnityEngine;
 
 public class CharacterTableData

@@ -84,7 +84,7 @@ public class Purchaser : Singleton.MonoBehaviour<Purchaser>
 	public void Initialize()
 	{
 		UltimateMobileSettings.Instance.InAppProducts.Clear();
-		if (Singleton.MonoBehaviour<Config>.Instance.Store == Config.StoreType.OneStore)
+		if (Singleton.MonoBehaviour<Config>.Instance.Store == Config.StoreType.One)
 		{
 			StartCoroutine(CheckInterruptOneStorePayload());
 		}
@@ -151,7 +151,7 @@ public class Purchaser : Singleton.MonoBehaviour<Purchaser>
 		if (_currentPurchase == null)
 		{
 			var shopItem = Singleton.Normal<CSVData>.Instance.GetShopItemWithKey(itemID);
-			string productID = (Singleton.MonoBehaviour<Config>.Instance.Store == Config.StoreType.OneStore) ?
+			string productID = (Singleton.MonoBehaviour<Config>.Instance.Store == Config.StoreType.One) ?
 							   shopItem.Value.OnestoreProductId : shopItem.Value.GooglePlaystoreProductId;
 			_finishedWork = finishedFunc;
 			var result = new PurchaseStruct(shopItem.Key, productID, null);
@@ -181,7 +181,7 @@ public class Purchaser : Singleton.MonoBehaviour<Purchaser>
 		SavePayloads(_currentPurchase.StoreID, _currentPurchase.DevelopmentPayLoad);
 		if (_currentPurchase.CurrentState == PurchaseStruct.State.GotPayLoad)
 		{
-			if (Singleton.MonoBehaviour<Config>.Instance.Store == Config.StoreType.OneStore)
+			if (Singleton.MonoBehaviour<Config>.Instance.Store == Config.StoreType.One)
 			{
 				Singleton.MonoBehaviour<OneStoreIapManager>.Instance.RequestPayment(itemSKU, _currentPurchase.DevelopmentPayLoad, (success) =>
 				{

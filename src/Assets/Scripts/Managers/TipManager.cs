@@ -324,7 +324,7 @@ public class TipManager : Singleton.MonoBehaviour<TipManager>
 		else
 			condition |= PlayerCondition.NON_PAID;
 
-		if (PlayerData.LinkedFlatform == FBFirebaseDataModel.Platform.NONE)
+		if (PlayerData.LinkedFlatform == PlayerData.LINKED_PLATFORM_TYPE.NONE_LINKED)
 			condition |= PlayerCondition.DO_NOT_LINK;
 
 		if (PlayerData.AchievementData[CSVData.AchievementData.TYPE.ACCRUE_REBIRTH] < 3)

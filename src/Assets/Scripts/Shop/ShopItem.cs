@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using CSVData;
+using static CSVData;
 
 public class ShopItem : IComparable<ShopItem>
 {

@@ -2,7 +2,7 @@ using Slash.Unity.DataBind.Core.Presentation;
 
 namespace Ignite.DataBind.Data
 {
-    using CSVData;
+    using static CSVData;
     using Slash.Unity.DataBind.Core.Data;
     using System;
     using UnityEngine;
@@ -215,7 +215,7 @@ namespace Ignite.DataBind.Data
             GuildPoint = data.GuildPoint.ToBigNum();
             IsMaster = (data.MasterId == (int)Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.PlayerID);
             Exp = StringFormatter.FormatGuildExp(this.Data.Level, this.Data.Exp);
-            ExpSlider = (float)(this.Data.Exp / Singleton.Normal<CSVData.CSVData>.Instance.GetGuildOffestExpByLevel(data.Level + 1));
+            ExpSlider = (float)(this.Data.Exp / Singleton.Normal<CSVData>.Instance.GetGuildOffestExpByLevel(data.Level + 1));
             if (this.Data.JoinConditionStage <= 0)
                 JoinCondition = "guild_join_condition_zero".ToLocalized();
             else
@@ -257,8 +257,8 @@ namespace Ignite.DataBind.Data
             IsRefreshContext = true;
             ActivePageButton = true;
 
-            var oneMaxCount = Singleton.Normal<CSVData.CSVData>.Instance.GetConstantValue<int>("guild_max_list_count", string.Empty);
-            var limitCount = Singleton.Normal<CSVData.CSVData>.Instance.GetConstantValue<int>("guild_ranking_list_limit", string.Empty) / oneMaxCount;
+            var oneMaxCount = Singleton.Normal<CSVData>.Instance.GetConstantValue<int>("guild_max_list_count", string.Empty);
+            var limitCount = Singleton.Normal<CSVData>.Instance.GetConstantValue<int>("guild_ranking_list_limit", string.Empty) / oneMaxCount;
 
             ActiveIncreasePage = pageNumber != 1;
             ActiveDecreasePage = pageNumber < limitCount && isMax;

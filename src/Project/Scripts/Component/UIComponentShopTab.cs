@@ -74,7 +74,7 @@ public class UIComponentShopTab : UIComponent
 
   private void ForceUpdateShop()
   {
-    APIHelper.ShopItemList(ShopType.Cash, new System.Action<JSONObject>(this.OnSucessGetShopListItem), (System.Action<int, string>) null);
+    APIHelper.ShopItemList(ShopType.Cash, new System.Action<JSONObject>(this.OnSucessGetShopListItem), null);
   }
 
   public override void OnExit()
@@ -112,7 +112,7 @@ public class UIComponentShopTab : UIComponent
       this.UpdateSpecialShop(this.shopCachedJson);
     }
     else
-      APIHelper.ShopItemList(ShopType.Cash, new System.Action<JSONObject>(this.OnSucessGetShopListItem), (System.Action<int, string>) null);
+      APIHelper.ShopItemList(ShopType.Cash, new System.Action<JSONObject>(this.OnSucessGetShopListItem), null);
   }
 
   private void OnSucessGetShopListItem(JSONObject json)

@@ -265,7 +265,7 @@ public class HeroTabListItem : MonoBehaviour
 		RaceImg.sprite = Singleton.Normal<ResourceManager>.Instance.LoadSprite(string.Format("ui/icon_race_{0}", charData.Profile.Race));
 		HomeTownImg.sprite = Singleton.Normal<ResourceManager>.Instance.LoadSprite(string.Format("ui/icon_area_{0}", charData.Profile.Area));
 		GenderImg.sprite = Singleton.Normal<ResourceManager>.Instance.LoadSprite(string.Format("ui/icon_gender_{0}", charData.Profile.Gender.ToString().ToLower()));
-		AtkImg.sprite = ATTACK_TYPE.NONE == charData.AttackType ? null : Singleton.Normal<ResourceManager>.Instance.LoadSprite(string.Format("ui/icon_status_attack_{0}", charData.AttackType.ToString().ToLower())); // NONE 일 때 null 설정해서 빈 이미지 사용하게 함
+		AtkImg.sprite = AttackType.NONE == charData.AttackType ? null : Singleton.Normal<ResourceManager>.Instance.LoadSprite(string.Format("ui/icon_status_attack_{0}", charData.AttackType.ToString().ToLower())); // NONE 일 때 null 설정해서 빈 이미지 사용하게 함
 
 		if (_isHired == true)
 		{

@@ -115,7 +115,7 @@ public abstract class HitResultBase
             return 1.0;
         }
 
-        CharacterBase.PartyTag partyTag = null == caster ? CharacterBase.PartyTag.All : caster.GetTeam();
+        CharacterBase.PartyTag partyTag = null == caster ? CharacterBase.PartyTag.EVERY : caster.GetTeam();
         var satisfactionCharacters = BattleManager.Instance.GetSatisfacations(
                                     caster,
                                     _data.MultiplierCondition,

@@ -2,7 +2,6 @@ namespace Ignite.DataBind.Dialog
 {
     using System.Linq;
     using Data;
-    using global::Data;
     using Singleton;
     using Slash.Unity.DataBind.Core.Data;
     using Data = Slash.Unity.DataBind.Core.Data;
@@ -53,7 +52,7 @@ namespace Ignite.DataBind.Dialog
             
             if (reward.Length > 0)
             {
-                var dialogData = new DialogDataReward("str_consumable_result", reward);
+                var dialogData = new DialogDataReward("str_consumable_result", reward,0);
                 Singleton.Normal<DialogManager>.Instance.PushFirst(dialogData);
             }
         }

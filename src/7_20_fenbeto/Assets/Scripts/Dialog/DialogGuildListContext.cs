@@ -3,7 +3,6 @@ namespace Ignite.DataBind.Dialog
     using System;
     using Boomlagoon.JSON;
     using Data;
-    using global::Data;
     using Singleton;
     using Slash.Unity.DataBind.Core.Data;
     using Data = Slash.Unity.DataBind.Core.Data;

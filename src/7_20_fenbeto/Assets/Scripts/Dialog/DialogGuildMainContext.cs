@@ -1,7 +1,6 @@
 namespace Ignite.DataBind.Dialog
 {
     using Data;
-    using global::Data;
     using Singleton;
     using Slash.Unity.DataBind.Core.Data;
     using Data = Slash.Unity.DataBind.Core.Data;

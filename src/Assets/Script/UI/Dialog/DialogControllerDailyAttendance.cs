@@ -69,7 +69,7 @@ public class DialogControllerDailyAttendance : DialogController
 				for (int i = 0; i < eventIDs.Count; i++)
 				{
 					var eventData = Singleton.Normal<EventManager>.Instance.AttendEvents[eventIDs[i]];
-					if (eventData.Type == EventManager.AttendEventData.TYPE.ATTENDANCE)
+					if (eventData.Type == EventManager.AttendEventData.TYPE.MONTHLY)
 					{
 						monthlyEventID = eventIDs[i];
 						SetTexts(string.IsNullOrEmpty(eventData.Title)

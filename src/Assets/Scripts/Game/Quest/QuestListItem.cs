@@ -61,7 +61,7 @@ public class QuestListItem : MonoBehaviour
         EarnedGoldEffect.gameObject.SetActive(false);
         SetQuestPosition(position);
 
-        if (_playerQuest.State == PlayerData.Quest.STATE.CLOSE)
+        if (_playerQuest.State == PlayerData.Quest.STATE.CLOSED)
         {
             SetQuestNotOpen();
         }
@@ -259,7 +259,7 @@ public class QuestListItem : MonoBehaviour
 
     private void OnOpenUpgradeButtons()
     {
-        if (_playerQuest.State == PlayerData.Quest.STATE.CLOSE)
+        if (_playerQuest.State == PlayerData.Quest.STATE.CLOSED)
             return;
 
         if (_advencedUpgradeButtonsOpen == false && _playerQuest != null)
@@ -305,7 +305,7 @@ public class QuestListItem : MonoBehaviour
     {
         string questImgValue = null;
 
-        if (_playerQuest == null || _playerQuest.State == PlayerData.Quest.STATE.CLOSE)
+        if (_playerQuest == null || _playerQuest.State == PlayerData.Quest.STATE.CLOSED)
         {
             questImgValue = LanguageManagerExtension.ToLocalized("quest_open");
         }
@@ -368,7 +368,7 @@ public class QuestListItem : MonoBehaviour
         {
             return; 
         }
-        if (_playerQuest.State == PlayerData.Quest.STATE.CLOSE)
+        if (_playerQuest.State == PlayerData.Quest.STATE.CLOSED)
         {
             return;
         }

@@ -116,7 +116,7 @@ public class DialogControllerOptionSetting : DialogController
 		this.Coupon.SetActive(Singleton.MonoBehaviour<Config>.Instance.Coupon);
 		this.InputRecommander.SetActive(Singleton.MonoBehaviour<Config>.Instance.Recommander);
 		this.RecommanderReward.SetActive(Singleton.MonoBehaviour<Config>.Instance.Recommander);
-		bool isSoutheastBuild = Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.Fennerix || Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.CashTree;
+		bool isSoutheastBuild = Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.Fennerix || Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.DrasaRio;
 		bool isLiveServer = Singleton.MonoBehaviour<Config>.Instance.Server == Config.ServerType.Live;
 		this.ChangeServer.SetActive(!isSoutheastBuild && isLiveServer);
 		if (Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.EventArguments == null)
@@ -257,11 +257,11 @@ public class DialogControllerOptionSetting : DialogController
 	{
 		UISoundController.Play(UISoundType.Button);
 		string subjectKey = string.Empty;
-		if (Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.Normal || Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.GlobalTalvotor)
+		if (Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.KoreaTalvotor || Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.GlobalTalvotor)
 		{
 			subjectKey = "str_game_questions";
 		}
-		else if (Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.Fennerix || Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.CashTree)
+		else if (Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.Fennerix || Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.DrasaRio)
 		{
 			subjectKey = "southeast_game_question_subject";
 		}
@@ -278,7 +278,7 @@ public class DialogControllerOptionSetting : DialogController
 		{
 			operatingSystem = operatingSystem.Substring(0, separatorIndex);
 		}
-		string serverName = (Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.Fennerix || Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.CashTree) ? Singleton.MonoBehaviour<Config>.Instance.Build.ToString() : Singleton.MonoBehaviour<Config>.Instance.SelectedServerByLanguage.ToString();
+		string serverName = (Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.Fennerix || Singleton.MonoBehaviour<Config>.Instance.Build == Config.BuildType.DrasaRio) ? Singleton.MonoBehaviour<Config>.Instance.Build.ToString() : Singleton.MonoBehaviour<Config>.Instance.SelectedServerByLanguage.ToString();
 		string result = string.Format("str_contact_qa_profile".ToLocalized(string.Empty), new object[]
 		{
 			Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.PlayerID,

@@ -48,7 +48,7 @@ public class CharacterStateDead : CharacterState
         public override void OnEnter(CharacterBase owner)
         {
                 base.OnEnter(owner);
-                UnityEngine.GameObject.Destroy(owner);
+                UnityEngine.GameObject.Destroy(owner.gameObject);
         }
 
         public override void OnUpdate(CharacterBase owner, float dt)

@@ -1143,7 +1143,7 @@ public class BattleManager : Singleton.MonoBehaviour<BattleManager> {
     }
 
 
-    public List<CharacterBase> GetSatisfacations(iConditionCheckable caster, CastConditionBase condition, List<CharacterBase> previousTargets)
+    public List<CharacterBase> GetSatisfacations(iConditionCheckable caster, CastConditionBase condition, List<CharacterBase> previousTargets = null)
     {
         List<CharacterBase> linerCandidates = PickNewOrTargetdCandidates(caster, previousTargets, condition.conTarget);
         return condition.GetSatifyingTargets(caster, linerCandidates);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CSVData;
+using static CSVData;
 
 public class DialogControllerOfflineSituationPopup : DialogController
 {

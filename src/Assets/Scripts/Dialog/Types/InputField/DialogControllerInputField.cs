@@ -191,7 +191,7 @@ public class DialogControllerInputField : DialogController
 
         var rewardStructs = Singleton.MonoBehaviour<MainGameManager>.Instance.GetReward(result);
 
-        DialogDataReward dialog = new DialogDataReward(title: "coupon_reward", rewards: rewardStructs.ToArray(), effect: DialogDataReward.Effect.NONE);
+        DialogDataReward dialog = new DialogDataReward(rewardReasonKey: "coupon_reward", rewards: rewardStructs.ToArray(), closeTime: 0, showingEffect: DialogDataReward.Effect.NONE);
         
         Singleton.Normal<DialogManager>.Instance.PushFirst(dialog);
     }

@@ -13,7 +13,7 @@ public class DialogDataInputField : DialogData
         NickNameInput,
         AcountVerifyingCodeInput,
     }
-    public DialogDataInputField(InputFieldType type, Action<JSONObject> success, Action<JSONObject> fail) : base(DialogType.InputField)
+    public DialogDataInputField(InputFieldType type, Action<JSONObject> success, Action<JSONObject> fail = null) : base(DialogType.InputField)
     {
         InputType = type;
         OnSuccessCallBack = success;

@@ -114,7 +114,7 @@ public class HeroDetailInfo : HeroDetailTabBase
 			List<GameObject> resetButtons = new List<GameObject>();
 			resetButtons.Add(_enchantBtnTen.gameObject);
 			resetButtons.Add(_enchantBtnHundred.gameObject);
-			_enchantBtn.Reset(resetButtons.ToArray());
+			_enchantBtn.Reset(resetButtons.ToArray(),2,5);
 			_enchantBtnTen.gameObject.SetActive(false);
 			_enchantBtnHundred.gameObject.SetActive(false);
 		}

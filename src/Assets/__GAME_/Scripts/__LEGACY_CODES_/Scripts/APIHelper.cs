@@ -315,12 +315,12 @@ public class APIHelper
 		Singleton.MonoBehaviour<GameHTTPHandler>.Instance.SendRequest(new HTTPRequestData(string.Format("{0}{1}", Singleton.MonoBehaviour<Config>.Instance.Host, "my-properties"), body, onSuccess, onFail), GameHTTPHandler.REQUEST_TYPE.NO_WAIT);
 	}
 
-	public static void MailboxList(Action<JSONObject> onSuccess, Action<JSONObject> onFail)
+	public static void MailboxList(Action<JSONObject> onSuccess, Action<JSONObject> onFail = null)
 	{
 		Singleton.MonoBehaviour<GameHTTPHandler>.Instance.SendRequest(new HTTPRequestData(string.Format("{0}{1}", Singleton.MonoBehaviour<Config>.Instance.Host, ConstantValue.URLMailboxList), null, onSuccess, onFail));
 	}
 
-	public static void MailboxTake(List<ulong> ids, Action<JSONObject> onSuccess, Action<JSONObject> onFail)
+	public static void MailboxTake(List<ulong> ids, Action<JSONObject> onSuccess, Action<JSONObject> onFail = null)
 	{
 		JSONObject jsonobject = new JSONObject();
 		JSONArray jsonarray = new JSONArray();
@@ -352,7 +352,7 @@ public class APIHelper
 		Singleton.MonoBehaviour<GameHTTPHandler>.Instance.SendRequest(new HTTPRequestData(string.Format("{0}my-properties", Singleton.MonoBehaviour<Config>.Instance.Host), null, onSuccess, onFail));
 	}
 
-	public static void AcheivementList(Action<JSONObject> onSuccess, Action<JSONObject> onFail)
+	public static void AcheivementList(Action<JSONObject> onSuccess, Action<JSONObject> onFail = null)
 	{
 		Singleton.MonoBehaviour<GameHTTPHandler>.Instance.SendRequest(new HTTPRequestData(string.Format("{0}achievements", Singleton.MonoBehaviour<Config>.Instance.Host), null, onSuccess, onFail));
 	}
@@ -502,7 +502,7 @@ public class APIHelper
 		Singleton.MonoBehaviour<GameHTTPHandler>.Instance.SendRequest(new HTTPRequestData(string.Format("{0}consumables/{1}", Singleton.MonoBehaviour<Config>.Instance.Host, id), new JSONObject(), onSuccess, onFail));
 	}
 
-	public static void UpdateTalent(int heroId, int talentId, Action<JSONObject> onSuccessAddTalent, Action<JSONObject> onFailedAddTalent)
+	public static void UpdateTalent(int heroId, int talentId, Action<JSONObject> onSuccessAddTalent, Action<JSONObject> onFailedAddTalent = null)
 	{
 		string url = string.Format("{0}talent/{1}/update?id={2}", Singleton.MonoBehaviour<Config>.Instance.Host, heroId, talentId);
 		Singleton.MonoBehaviour<GameHTTPHandler>.Instance.SendRequest(new HTTPRequestData(url, null, onSuccessAddTalent, onFailedAddTalent));
@@ -581,7 +581,7 @@ public class APIHelper
 		Singleton.MonoBehaviour<GameHTTPHandler>.Instance.SendRequest(new HTTPRequestData(url, guild, success, fail));
 	}
 
-	public static void GetGuildList(DialogGuildListContext.ListType type, Action<JSONObject> success, Action<JSONObject> fail, int page = 0)
+	public static void GetGuildList(DialogGuildListContext.ListType type, Action<JSONObject> success, Action<JSONObject> fail = null, int page = 0)
 	{
 		string url = string.Format("{0}guild/list", Singleton.MonoBehaviour<Config>.Instance.Host);
 		DialogGuildListContext.ListType listType = type;
@@ -602,7 +602,7 @@ public class APIHelper
 		Singleton.MonoBehaviour<GameHTTPHandler>.Instance.SendRequest(new HTTPRequestData(url, null, success, fail));
 	}
 
-	public static void GetGuildListByName(string name, Action<JSONObject> success, Action<JSONObject> fail)
+	public static void GetGuildListByName(string name, Action<JSONObject> success, Action<JSONObject> fail = null)
 	{
 		string url = string.Format("{0}guild/list?search={1}", Singleton.MonoBehaviour<Config>.Instance.Host, name);
 		Singleton.MonoBehaviour<GameHTTPHandler>.Instance.SendRequest(new HTTPRequestData(url, null, success, fail));

@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using TapjoyUnity;
 
 using static PlayerData;
-using CSVData;
+using static CSVData;
 
 public class Analytics : Singleton.MonoBehaviour<Analytics> {
     private const string PlayerPrefKey = "Analytics";
@@ -80,7 +80,7 @@ public class Analytics : Singleton.MonoBehaviour<Analytics> {
         get {
             if (Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData != null && Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.AchievementData != null &&
                  Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.AchievementData.ContainsKey(AchievementData.TYPE.ACCRUE_REBIRTH))
-                return Math.Max(Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.AchievementData[AchievementData.TYPE.ACCRUE_REBIRTH], PlayerPrefs.GetInt(AchievementData.TYPE.ACCRUE_REBIRTH.ToString(), 0));
+                return (int)Math.Max(Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.AchievementData[AchievementData.TYPE.ACCRUE_REBIRTH], PlayerPrefs.GetInt(AchievementData.TYPE.ACCRUE_REBIRTH.ToString(), 0));
             return PlayerPrefs.GetInt(AchievementData.TYPE.ACCRUE_REBIRTH.ToString(), 0);
         }
     }

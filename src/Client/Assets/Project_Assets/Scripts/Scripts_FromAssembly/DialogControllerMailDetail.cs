@@ -86,7 +86,7 @@ public class DialogControllerMailDetail : DialogController
 
                             switch (eventData.Type)
                             {
-                                case EVENT_ATTEND_TYPE.BASIC_ATTEND:
+                                case EventManager.AttendEventData.TYPE.MONTHLY:
                                     Title.text = string.Format(Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("str_attend_reward_mail_title", string.Empty), Data.Data.Params[1], Data.Data.Params[2]);
                                     break;
                                 default:

@@ -53,7 +53,7 @@ public static class EventService
     {
         switch (type)
         {
-            case EventManager.EVENT_TYPE.SALE:
+            case EventManager.EVENT_TYPE.DISCOUNT:
                 return Singleton.Normal<ResourceManager>.Instance.LoadSprite("ui/sale_ribbon");
             default:
                 return Singleton.Normal<ResourceManager>.Instance.LoadSprite("ui/event_ribbon");

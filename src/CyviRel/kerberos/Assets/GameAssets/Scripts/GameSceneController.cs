@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Boomlagoon.JSON;
-using CSVData;
+using static CSVData;
 using Ignite.DataBind.Data;
 using TapjoyUnity;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CSVData;
+using static CSVData;
 
 public class GuildArtifactOptionData
 {
@@ -13,7 +13,7 @@ public class GuildArtifactOptionData
     }
 
     public int MetaDataId { get; private set; }
-    public CSVData.GuildArtifactOptionData MetaData { get { return Singleton.Normal<CSVData.CSVData>.Instance.GetGuildArtifactOptionMetaDataById(MetaDataId); } }
+    public CSVData.GuildArtifactOptionData MetaData { get { return Singleton.Normal<CSVData>.Instance.GetGuildArtifactOptionMetaDataById(MetaDataId); } }
 
     public float Value
     {
@@ -37,7 +37,7 @@ public class GuildArtifactData
     }
 
     public int MetaDataId { get; private set; }
-    public CSVData.GuildArtifactData MetaData { get { return Singleton.Normal<CSVData.CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId); } }
+    public CSVData.GuildArtifactData MetaData { get { return Singleton.Normal<CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId); } }
     public int Level { get; private set; }
     public List<GuildArtifactOptionData> Options { get; private set; }
 
@@ -50,7 +50,7 @@ public class GuildArtifactData
 
     void RefreshOption()
     {
-        var dics = Singleton.Normal<CSVData.CSVData>.Instance.GetGuildArtifactOptionsById(MetaDataId);
+        var dics = Singleton.Normal<CSVData>.Instance.GetGuildArtifactOptionsById(MetaDataId);
         foreach (var dic in dics)
         {
             Options.Add(new GuildArtifactOptionData(dic.Key, Level));

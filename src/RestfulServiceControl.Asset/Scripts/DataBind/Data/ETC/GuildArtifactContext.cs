@@ -1,4 +1,4 @@
-using CSVData;
+using static CSVData;
 using Slash.Unity.DataBind.Core.Data;
 using UnityEngine;
 
@@ -102,7 +102,7 @@ namespace Ignite.DataBind.Data
 
         private void Refresh()
         {
-            var metaData = Singleton.Normal<CSVData.CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId);
+            var metaData = Singleton.Normal<CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId);
 
             Name = metaData.Name.ToLocalized();
             Icon = Singleton.Normal<ResourceManager>.Instance.LoadSprite("icon_guild/" + metaData.Icon);
@@ -141,7 +141,7 @@ namespace Ignite.DataBind.Data
 
         private void RefreshByMetaData()
         {
-            var metaData = Singleton.Normal<CSVData.CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId);
+            var metaData = Singleton.Normal<CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId);
             var artifactData = new GuildArtifactData(MetaDataId, 0);
 
             Options = StringFormatter.FormatGuildArtifactOption(artifactData.Options);
@@ -177,9 +177,9 @@ namespace Ignite.DataBind.Data
             double cost = 0;
 
             if (Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.GuildArtifactDatas.ContainsKey(MetaDataId))
-                cost = Singleton.Normal<CSVData.CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId).GetCost(level);
+                cost = Singleton.Normal<CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId).GetCost(level);
             else
-                cost = Singleton.Normal<CSVData.CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId).Cost;
+                cost = Singleton.Normal<CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId).Cost;
 
             GuildService.UpgradeGuildArtifact(MetaDataId, cost, () =>
             {

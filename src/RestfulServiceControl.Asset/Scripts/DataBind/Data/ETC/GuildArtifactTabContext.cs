@@ -1,4 +1,4 @@
-using CSVData;
+using static CSVData;
 using Slash.Unity.DataBind.Core.Data;
 
 namespace Ignite.DataBind.Data
@@ -14,7 +14,7 @@ namespace Ignite.DataBind.Data
         public GuildArtifactTabContext()
         {
             Artifacts.Clear();
-            foreach (var iter in Singleton.Normal<CSVData.CSVData>.Instance.GuildArtifactDatas)
+            foreach (var iter in Singleton.Normal<CSVData>.Instance.GuildArtifactDatas)
             {
                 Artifacts.Add(new GuildArtifactContext(iter.Key));
             }

@@ -220,7 +220,7 @@ namespace Ignite.DataBind.Data
             try
             {
                 type = (RewardStruct.RewardType)System.Enum.Parse(typeof(RewardStruct.RewardType), typeString, true);
-                Icon = new RewardStruct(type).GetRewardIconSprite();
+                Icon = new RewardStruct(type,0,0).GetRewardIconSprite();
             }
             catch (System.Exception e)
             {

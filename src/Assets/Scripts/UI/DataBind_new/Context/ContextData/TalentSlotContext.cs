@@ -179,7 +179,7 @@ namespace Ignite.DataBind.Data
                         // Just click the ok button
                         APIHelper.UpdateTalent(heroData.Id, tableData.Id, (json) =>
                         {
-                            TalentData newTalentData = new TalentData(json, isOpened: true);
+                            TalentData newTalentData = new TalentData(json, isSelected: true);
 
                             Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.UpdateCostWithServer(json);
                             Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.OverwriteTalent(newTalentData);
@@ -205,7 +205,7 @@ namespace Ignite.DataBind.Data
                         // Just click the ok button
                         APIHelper.UpdateTalent(heroData.Id, talentTableData.Id, (json) =>
                         {
-                            TalentData newTalentData = new TalentData(json, isOpened: true);
+                            TalentData newTalentData = new TalentData(json, isSelected: true);
 
                             Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.UpdateCostWithServer(json);
                             Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.OverwriteTalent(newTalentData);

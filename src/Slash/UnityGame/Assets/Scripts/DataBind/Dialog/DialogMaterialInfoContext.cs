@@ -39,7 +39,7 @@ namespace Ignite.DataBind.Dialog
             UISoundController.Play(UISoundType.Button);
             
             DialogManager.Instance.PopTargetedDialog(DialogType.MaterialInfoPopUp);
-            var dialogData = new DialogDataDismantle(new[] { Material.ItemBrief });
+            var dialogData = new DialogDataDismantle(new[] { Material.ItemBrief },null);
 
             DialogManager.Instance.PushFirst(dialogData);
         }

@@ -1,0 +1,8 @@
+namespace Zalvorio.ProjStrategy
+{
+	/// <summary>How a projectile is launched.</summary>
+	public interface iProjectileFire
+	{
+		void Do(Projectile proj);
+	}
+}

@@ -1,0 +1,5 @@
+/// <summary>A talent that changes a skill.</summary>
+public interface ITalentSkillMod : ITalentBase
+{
+	void Mod();
+}
