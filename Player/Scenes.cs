@@ -1,6 +1,7 @@
-// The scenes, as the engine would load them from the scene files: each builder makes the scene's objects.
-// Scripts are named by their class, as a scene file names them, and get the inspector values the scene gives them.
+// The scenes, as the engine would load them from the scene files: each builder makes the scene's objects and gives
+// the scripts the values the scene file would (the rest come from the engine's serialized-field rule).
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -11,59 +12,143 @@ namespace Player
 		/// <summary>Points the engine at the project's folders and registers every scene.</summary>
 		public static void Register(string root, string dataFolder)
 		{
-			Engine.ResourcesPath = System.IO.Path.Combine(root, "src", "Assets", "Resources");
-			Engine.PersistentDataPath = System.IO.Path.Combine(dataFolder, "persistent");
-			Engine.DataPath = System.IO.Path.Combine(dataFolder, "data");
-			Engine.PlayerPrefsPath = System.IO.Path.Combine(dataFolder, "prefs.json");
+			Engine.ResourcesPath = Path.Combine(root, "src", "Assets", "Resources");
+			Engine.PersistentDataPath = Path.Combine(dataFolder, "persistent");
+			Engine.DataPath = Path.Combine(dataFolder, "data");
+			Engine.PlayerPrefsPath = Path.Combine(dataFolder, "prefs.json");
 			Engine.RegisterScene("loading", BuildLoading);
+			Engine.RegisterScene(LoadingSceneController.GameSceneName, BuildGame);
+			Prefabs.Register();
 		}
 
 		/// <summary>The repository's root: the folder above this program that holds src/.</summary>
 		public static string FindRoot()
 		{
 			foreach (var start in new[] { Environment.CurrentDirectory, AppContext.BaseDirectory })
-				for (var dir = new System.IO.DirectoryInfo(start); dir != null; dir = dir.Parent)
-					if (System.IO.File.Exists(System.IO.Path.Combine(dir.FullName, "src", "Assembly-CSharp.csproj"))) return dir.FullName;
+				for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+					if (File.Exists(Path.Combine(dir.FullName, "src", "Assembly-CSharp.csproj"))) return dir.FullName;
 			return Environment.CurrentDirectory;
 		}
 
-		static void BuildLoading()
+		/// <summary>Adds a script with the scene's values: they are set before its Awake, as the loader sets them.</summary>
+		internal static T Add<T>(GameObject go, Action<T> values = null) where T : Component
 		{
-			var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-			camera.AddComponent<Camera>();
-			var canvas = new GameObject("Canvas");
-			canvas.AddComponent<RectTransform>();
-			canvas.AddComponent<Canvas>();
-			new GameObject("EventSystem").AddComponent<EventSystem>();
-			var config = new GameObject("Config");
-			AddScript(config, "Config",
-				"Server", "Local",
-				"Store", "Google",
-				"Version", new[] { "1.0.0", "1.0.0", "1.0.0" },
-				"BundleVersionCode", new[] { 1, 1, 1 },
-				"BundleIdentifiers", new[] { "com.ignite.talvotor", "com.ignite.talvotor", "com.ignite.talvotor" });
-		}
-
-		/// <summary>Adds the game's script of that class name with the scene's values (name, value, ...); a class
-		/// that isn't built yet is left out of the scene.</summary>
-		static Component AddScript(GameObject go, string className, params object[] values)
-		{
-			var type = Game.GetType(className);
-			if (type == null) return null;
 			bool active = go.activeSelf;
 			go.SetActive(false);
-			var c = go.AddComponent(type);
-			for (int i = 0; i + 1 < values.Length; i += 2)
-			{
-				var f = type.GetField((string)values[i]);
-				var v = values[i + 1];
-				f.SetValue(c, f.FieldType.IsEnum && v is string ? Enum.Parse(f.FieldType, (string)v) : v);
-			}
+			var c = go.AddComponent<T>();
+			if (values != null) values(c);
 			go.SetActive(active);
 			return c;
 		}
 
-		/// <summary>The game's assembly (Assembly-CSharp).</summary>
-		static readonly System.Reflection.Assembly Game = typeof(UIToggleColorController).Assembly;
+		internal static GameObject Child(GameObject parent, string name)
+		{
+			var go = new GameObject(name);
+			go.AddComponent<RectTransform>();
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		/// <summary>Count children of the parent, named after it and numbered, each carrying T: a scene's list of elements.</summary>
+		internal static T[] Children<T>(GameObject parent, string name, int count) where T : Component
+		{
+			var items = new T[count];
+			for (int i = 0; i < count; i++) items[i] = Add<T>(Child(parent, name + i));
+			return items;
+		}
+
+		/// <summary>The label a button's prefab holds as its child.</summary>
+		internal static void Label(Component button)
+		{
+			Child(button.gameObject, "Text").AddComponent<UnityEngine.UI.Text>();
+		}
+
+		static void BuildCommon()
+		{
+			var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+			camera.AddComponent<Camera>();
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+		}
+
+		static void BuildLoading()
+		{
+			BuildCommon();
+			var canvas = new GameObject("Canvas");
+			canvas.AddComponent<RectTransform>();
+			canvas.AddComponent<Canvas>();
+			Add<Config>(new GameObject("Config"), config =>
+			{
+				config.Server = Config.ServerType.Local;
+				config.Store = Config.StoreType.Google;
+				config.Version = new[] { "1.0.0", "1.0.0", "1.0.0" };
+				config.BundleVersionCode = new[] { 1, 1, 1 };
+				config.BundleIdentifiers = new[] { "com.ignite.talvotor", "com.ignite.talvotor", "com.ignite.talvotor" };
+			});
+			Add<LoadingSceneController>(Child(canvas, "SceneController"));
+		}
+
+		/// <summary>The game scene: the tabs under Main/Canvas, the scene controller wired to them, the battle's camera,
+		/// the angel and the damage numbers.</summary>
+		static void BuildGame()
+		{
+			var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+			camera.AddComponent<Camera>();
+			camera.AddComponent<UnityEngine.UI.Image>();
+			camera.AddComponent<FadeControll>();
+			camera.AddComponent<CameraController>();
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+			var main = new GameObject("Main");
+			var canvas = Child(main, "Canvas");
+			canvas.AddComponent<Canvas>();
+
+			var dungeon = Add<UIComponentDungeonTab>(Child(canvas, "DungeonTab"));
+			var quest = Add<UIComponentQuestTab>(Child(canvas, "QuestTab"), tab =>
+			{
+				// the quest list's rows, one a quest of the first world
+				for (int i = 0; i < 6; i++)
+					Add<QuestListItem>(Child(tab._scrollRect.content.gameObject, "QuestListItem" + i), row => Child(row._questImg.gameObject, "fx_quest_levelup"));
+			});
+			var party = Add<UIComponentPartyTab>(Child(canvas, "PartyTab"), tab =>
+			{
+				// the three player skills, each an image that glows, its text and its ring effect; five party slots
+				tab.PlayerSkills = Children<UnityEngine.UI.Image>(tab.gameObject, "PlayerSkill", 3);
+				foreach (var image in tab.PlayerSkills) image.gameObject.AddComponent<UIImageColorAnimator>();
+				tab.PlayerSkillsInfo = Children<UnityEngine.UI.Text>(tab.gameObject, "PlayerSkillInfo", 3);
+				tab.PlayerSkillActiveEffect = Children<ParticleRotater>(tab.gameObject, "PlayerSkillActiveEffect", 3);
+				Label(tab.AllLevelUpBtn);
+				Children<PartyMemberListItem>(tab.Layout.gameObject, "PartyMember", 5);
+			});
+			var hero = Add<UIComponentHeroTab>(Child(canvas, "HeroTab"));
+			var artifact = Add<UIComponentArtifactTab>(Child(canvas, "ArtifactTab"));
+			var shop = Add<UIComponentShopTab>(Child(canvas, "ShopTab"));
+			var adventure = Add<UIComponentAdventureTab>(Child(canvas, "AdventureTab"));
+			var league = Add<UIComponentLeagueTab>(Child(canvas, "LeagueTab"));
+			var bottom = Add<UIComponentBottomNavigation>(Child(canvas, "BottomNavigation"));
+			var properties = Add<UIComponentPlayerProperties>(Child(canvas, "PlayerProperty"));
+			var top = Add<UIComponentTopNavigation>(Child(canvas, "TopNavigation"));
+			var stage = Add<StageProcessivityController>(Child(canvas, "StageProcessivity"));
+			Add<UIAngelMove>(Child(canvas, "Angel")).gameObject.tag = "Angel";
+			Add<DamageFontGenerator>(Child(canvas, "DamageFontGenerator")).gameObject.tag = "DamageFontGenerator";
+
+			Add<GameSceneController>(new GameObject("SceneController"), scene =>
+			{
+				// the scene file points the fields at the tabs above: drop the loader's own children for them
+				foreach (var filled in new Component[] { scene.DungeonUI, scene.QuestUI, scene.PartyUI, scene.HeroUI, scene.ArtifactUI, scene.ShopUI,
+					scene.AdventureUI, scene.LeagueUI, scene.BottomNavigation, scene.PlayerProperty, scene.topNavigation, scene.StageProcessivity })
+					UnityEngine.Object.DestroyImmediate(filled.gameObject);
+				scene.DungeonUI = dungeon;
+				scene.QuestUI = quest;
+				scene.PartyUI = party;
+				scene.HeroUI = hero;
+				scene.ArtifactUI = artifact;
+				scene.ShopUI = shop;
+				scene.AdventureUI = adventure;
+				scene.LeagueUI = league;
+				scene.BottomNavigation = bottom;
+				scene.PlayerProperty = properties;
+				scene.topNavigation = top;
+				scene.StageProcessivity = stage;
+			});
+		}
 	}
 }

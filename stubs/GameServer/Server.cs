@@ -19,7 +19,7 @@ namespace GameServer
 			public string Path;
 			public Dictionary<string, string> Query = new Dictionary<string, string>();
 			public string Body = "";
-			public Dictionary<string, string> Headers = new Dictionary<string, string>();
+			public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		}
 
 		/// <summary>What the server answers: a status, a content type and the bytes.</summary>
@@ -36,15 +36,31 @@ namespace GameServer
 			public static readonly Response NotFound = new Response { Status = 404, ContentType = "text/plain", Body = Encoding.UTF8.GetBytes("not found") };
 		}
 
+		public const string ApiFolder = "v1/";
+
 		readonly HttpListener _listener = new HttpListener();
 		readonly Bundles _bundles;
+		readonly string _dataFolder;
+		Api _api;
 		Thread _thread;
 
 		/// <param name="dataFolder">The game's data folder (src/Assets/Resources): its bundle folders are served as bundles.</param>
-		public Server(string dataFolder)
+		public Server(string dataFolder) : this(dataFolder, null)
 		{
-			_bundles = new Bundles(dataFolder);
 		}
+
+		/// <param name="dataFolder">The game's data folder (src/Assets/Resources): its bundle folders are served as bundles,
+		/// and the server reads the data tables of its csvs folder.</param>
+		/// <param name="stateFile">The JSON file that keeps the players' state across runs; null keeps it in memory only.</param>
+		public Server(string dataFolder, string stateFile)
+		{
+			_dataFolder = dataFolder;
+			_bundles = new Bundles(dataFolder);
+			Players = new Players(stateFile);
+		}
+
+		/// <summary>The players' state (tests look into it).</summary>
+		public Players Players { get; private set; }
 
 		/// <summary>Starts answering at the prefix, e.g. "http://127.0.0.1:5000/".</summary>
 		public void Start(string prefix)
@@ -107,6 +123,12 @@ namespace GameServer
 		{
 			if (request.Path == "bundle") return _bundles.Check(request.Query);
 			if (request.Path.StartsWith(Bundles.Folder)) return _bundles.Serve(request.Path.Substring(Bundles.Folder.Length));
+			if (request.Path.StartsWith(ApiFolder))
+			{
+				// the data tables are read at the first call
+				if (_api == null) _api = new Api(new Tables(_dataFolder), Players);
+				return _api.Answer(request, request.Path.Substring(ApiFolder.Length));
+			}
 			return Response.NotFound;
 		}
 	}

@@ -32,6 +32,13 @@ namespace UnityEngine
 		/// <summary>A scene is a builder that makes its objects, as the scene file would.</summary>
 		public static void RegisterScene(string name, Action build) { Scenes[name] = build; }
 
+		internal static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
+
+		/// <summary>A prefab's content, as the prefab file would hold it: Resources.Load of that path gives a prefab the
+		/// builder has filled (still a blank prefab for whatever else it is asked for). A path ending in '/' is a folder:
+		/// the builder makes every prefab in it that has no builder of its own.</summary>
+		public static void RegisterPrefab(string path, Action<GameObject> build) { Prefabs[path] = build; }
+
 		/// <summary>Drops every object, scene and pending callback: a fresh player.</summary>
 		public static void Reset()
 		{

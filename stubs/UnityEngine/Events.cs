@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -14,14 +15,29 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] internal readonly List<Delegate> _listeners = new List<Delegate>();
 
+		/// <summary>The calls the inspector wired (a script's method on an object of the scene or prefab): they are copied
+		/// with the object, pointed at the copies, and run before the runtime listeners.</summary>
+		internal readonly List<KeyValuePair<Object, MethodInfo>> _persistent = new List<KeyValuePair<Object, MethodInfo>>();
+
 		public void RemoveAllListeners() { _listeners.Clear(); }
+
+		protected void InvokePersistent(object[] args)
+		{
+			foreach (var call in _persistent.ToArray())
+				if (!Object.IsNull(call.Key)) call.Value.Invoke(call.Key, args);
+		}
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { _listeners.Add(call); }
-		public void Invoke() { foreach (var d in _listeners.Cast<UnityAction>().ToArray()) d(); }
+
+		public void Invoke()
+		{
+			InvokePersistent(null);
+			foreach (var d in _listeners.Cast<UnityAction>().ToArray()) d();
+		}
 	}
 
 	[Serializable]
@@ -29,5 +45,17 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
 		public void Invoke(T0 arg0) { foreach (var d in _listeners.Cast<UnityAction<T0>>().ToArray()) d(arg0); }
+	}
+}
+
+namespace UnityEditor.Events
+{
+	/// <summary>The editor's wiring of an event to a script's method, as a scene or prefab file keeps it.</summary>
+	public static class UnityEventTools
+	{
+		public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
+		{
+			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
+		}
 	}
 }

@@ -88,19 +88,28 @@ namespace UnityEngine
 			return rt;
 		}
 
-		Component FindOwn(Type type)
+		internal Component FindOwn(Type type)
 		{
 			foreach (var c in _components)
 				if (!c._destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
 
-		/// <summary>A blank prefab, or a copy of one, gets the component it is asked for.</summary>
+		/// <summary>A blank prefab, a copy of one, or an object the loader made for a field (the part of a prefab that
+		/// isn't here), gets the component it is asked for.</summary>
 		internal Component FindOrAdd(Type type)
 		{
 			var c = FindOwn(type);
-			if (c == null && _blankPrefab && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = AddComponent(type);
+			if (c == null && _blankPrefab && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !AboveHas(type)) c = AddComponent(type);
 			return c;
+		}
+
+		/// <summary>A part asked for a component that an object above it has: that is its owner's, not a new one's.</summary>
+		bool AboveHas(Type type)
+		{
+			for (var t = _transform._parent; t != null; t = t._parent)
+				if (t.gameObject.FindOwn(type) != null) return true;
+			return false;
 		}
 
 		public T GetComponent<T>() { return (T)(object)FindOrAdd(typeof(T)); }

@@ -54,12 +54,20 @@ namespace UnityEngine
 				JsonFields.Fill(so, File.ReadAllText(file));
 				return so;
 			}
-			if (type == typeof(GameObject) || type == typeof(Object)) return BlankPrefab(name);
-			if (typeof(Component).IsAssignableFrom(type)) return BlankPrefab(name).FindOrAdd(type);
+			if (type == typeof(GameObject) || type == typeof(Object)) return Prefab(path);
+			if (typeof(Component).IsAssignableFrom(type)) return Prefab(path).FindOrAdd(type);
 			if (type.IsAbstract) return null;
 			var blank = (Object)Activator.CreateInstance(type, true);
 			blank.name = path;
 			return blank;
+		}
+
+		static GameObject Prefab(string path)
+		{
+			var prefab = BlankPrefab(path.Split('/').Last());
+			Action<GameObject> build;
+			if (Engine.Prefabs.TryGetValue(path, out build) || Engine.Prefabs.TryGetValue(path.Substring(0, path.LastIndexOf('/') + 1), out build)) build(prefab);
+			return prefab;
 		}
 
 		/// <summary>A prefab that no file holds: asking it, or a copy of it, for a component it lacks adds that component.</summary>

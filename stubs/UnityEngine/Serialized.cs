@@ -50,7 +50,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Fills a new component's fields as Unity's loader leaves them: "" strings, empty arrays and lists, new [Serializable]
-		/// values, a child object for each GameObject or Component field, a blank asset for each asset field.</summary>
+		/// values, for each Component field the component of that type the object already has (one it requires) or else a
+		/// child object carrying one, a child object for each GameObject field, a blank asset for each asset field.</summary>
 		internal static void Fill(Component c)
 		{
 			var outer = _making;
@@ -78,14 +79,16 @@ namespace UnityEngine
 			if (IsList(t)) return Activator.CreateInstance(t);
 			if (t == typeof(GameObject))
 			{
-				var go = new GameObject(fieldName);
+				var go = new GameObject(fieldName) { _blankPrefab = true };
 				go.transform.SetParent(owner.transform, false);
 				return go;
 			}
 			if (typeof(Component).IsAssignableFrom(t))
 			{
 				if (t.IsAbstract || chain.Contains(t) || t.ContainsGenericParameters) return null;
-				var go = new GameObject(fieldName);
+				var own = typeof(Transform).IsAssignableFrom(t) ? null : owner.gameObject.FindOwn(t);
+				if (own != null) return own;
+				var go = new GameObject(fieldName) { _blankPrefab = true };
 				go.transform.SetParent(owner.transform, false);
 				if (t == typeof(Transform)) return go.transform;
 				return go.AddComponent(t);
@@ -119,7 +122,14 @@ namespace UnityEngine
 				return map.TryGetValue(obj, out mapped) ? mapped : obj;
 			}
 			if (value is string || type.IsPrimitive || type.IsEnum) return value;
-			if (value is Events.UnityEventBase) return Activator.CreateInstance(value.GetType(), true);
+			var unityEvent = value as Events.UnityEventBase;
+			if (unityEvent != null)
+			{
+				var copy = (Events.UnityEventBase)Activator.CreateInstance(value.GetType(), true);
+				foreach (var call in unityEvent._persistent)
+					copy._persistent.Add(new KeyValuePair<Object, MethodInfo>((Object)Copy(call.Key, call.Key.GetType(), map), call.Value));
+				return copy;
+			}
 			var array = value as Array;
 			if (array != null)
 			{
@@ -157,7 +167,6 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>();
 			var root = CopyTree(srcGo, map);
 			root.name = srcGo.name + "(Clone)";
-			root._blankPrefab = srcGo._blankPrefab;
 			foreach (var pair in map)
 			{
 				var src = pair.Key as Component;
@@ -181,6 +190,7 @@ namespace UnityEngine
 		{
 			var go = new GameObject(src.name, true);
 			go._activeSelf = src._activeSelf;
+			go._blankPrefab = src._blankPrefab;
 			go.tag = src.tag;
 			map[src] = go;
 			foreach (var c in src._components.ToArray())

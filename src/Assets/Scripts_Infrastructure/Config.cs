@@ -265,6 +265,8 @@ public class Config : Singleton.MonoBehaviour<Config>
 					return "http://publisher-cdn.example/";
 				}
 			}
+			if(Server == Config.ServerType.Local)
+				return ServerUrl;
 
 			return null;
 		}

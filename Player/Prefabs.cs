@@ -1,0 +1,89 @@
+// The prefabs whose content the game's code relies on, as the prefab files would hold it: Resources.Load of their
+// path gives these (a prefab not listed here is blank: it gets whatever component it is asked for).
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using static Player.Scenes;
+
+namespace Player
+{
+	public static class Prefabs
+	{
+		public static void Register()
+		{
+			Engine.RegisterPrefab("prefabs/bg_control/bg_controller", BackGround);
+			Engine.RegisterPrefab("prefabs/model/", Character);
+			Engine.RegisterPrefab("prefabs/dialog/DialogCutsceneEvent", CutScene);
+			Engine.RegisterPrefab("prefabs/dialog/DialogOverlayTutorial", OverlayTutorial);
+		}
+
+		/// <summary>A script put on a prefab in the editor: its Reset message wires it to the prefab's parts, so the parts
+		/// the loader made for its fields and nothing points at are dropped.</summary>
+		static T Authored<T>(GameObject go) where T : Component
+		{
+			var before = go.transform.Cast<Transform>().ToList();
+			var c = go.AddComponent<T>();
+			typeof(T).GetMethod("Reset", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(c, null);
+			var used = typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+				.Select(f => f.GetValue(c)).Select(v => v is Component ? ((Component)v).gameObject : v as GameObject).ToList();
+			foreach (Transform child in go.transform.Cast<Transform>().ToList())
+				if (!before.Contains(child) && !used.Contains(child.gameObject)) Object.DestroyImmediate(child.gameObject);
+			return c;
+		}
+
+		/// <summary>The cut scene: two portraits, and the skip button wired to the controller.</summary>
+		static void CutScene(GameObject prefab)
+		{
+			var controller = prefab.AddComponent<DialogControllerCutScene>();
+			controller.PortraitImages = Children<UnityEngine.UI.Image>(prefab, "Portrait", 2);
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(Add<UnityEngine.UI.Button>(Child(prefab, "SkipButton")).onClick, controller.OnClickSkipButton);
+		}
+
+		/// <summary>The overlay tutorial: a panel a tutorial, in the order of its types, each one page whose Next button
+		/// is wired to the panel.</summary>
+		static void OverlayTutorial(GameObject prefab)
+		{
+			var controller = prefab.AddComponent<DialogControllerOverlayTutorial>();
+			var types = System.Enum.GetNames(typeof(DialogDataOverlayTutorial.OVERLAY_TUTORIAL_TYPE)).Where(n => n != "NUM").ToArray();
+			controller.OverlayPanelPrefabs = types.Select(type =>
+			{
+				var panel = Child(prefab, "Overlay_" + type);
+				var page = Child(panel, "Page0");
+				page.AddComponent<UnityEngine.UI.Image>();
+				page.AddComponent<OverLayPageController>().Texts = new[] { Add<UnityEngine.UI.Text>(Child(page, "Text")) };
+				var controllerOfPanel = panel.AddComponent<OverLayPanelController>();
+				controllerOfPanel.OverlayPages = new[] { page };
+				UnityEditor.Events.UnityEventTools.AddPersistentListener(Add<UnityEngine.UI.Button>(Child(page, "NextButton")).onClick, controllerOfPanel.OnClickeNextButton);
+				panel.SetActive(false);
+				return controllerOfPanel;
+			}).ToArray();
+		}
+
+		/// <summary>A character model: its Spine skeleton with the weapon's sprite attacher, the anchors effects and numbers
+		/// come out of (one child a CharacterBase.AnchorPos), its shadow and its hp bar.</summary>
+		static void Character(GameObject prefab)
+		{
+			prefab.AddComponent<Spine.Unity.SkeletonAnimation>();
+			prefab.AddComponent<Spine.Unity.Modules.SpriteAttacher>();
+			foreach (CharacterBase.AnchorPos anchor in System.Enum.GetValues(typeof(CharacterBase.AnchorPos)))
+				if (anchor != CharacterBase.AnchorPos.NONE && anchor != CharacterBase.AnchorPos.LAST) Child(prefab, anchor.ToString());
+			Child(prefab, "shadow");
+			var hpBar = Child(prefab, "hp_bar");
+			Child(hpBar, "fore_image").AddComponent<SpriteRenderer>();
+			Authored<CharacterHpBarContorl>(hpBar);
+			Authored<CharacterBase>(prefab);
+		}
+
+		/// <summary>The battle's background: two far layers and two focus layers that scroll in turns, and the middle layer's props.</summary>
+		static void BackGround(GameObject prefab)
+		{
+			var control = prefab.AddComponent<BackGroundControl>();
+			control._bgLayerRenderer = Children<SpriteRenderer>(prefab, "bg_layer", 2);
+			control._midLayerRenderer = Children<SpriteRenderer>(prefab, "mid_layer", 3);
+			control._focusLayerRenderer = Children<SpriteRenderer>(prefab, "focus_layer", 2);
+			control._bgLayerTransform = control._bgLayerRenderer.Select(r => r.transform).ToArray();
+			control._midLayerTransform = control._midLayerRenderer.Select(r => r.transform).ToArray();
+			control._focusLayerTrasnform = control._focusLayerRenderer.Select(r => r.transform).ToArray();
+		}
+	}
+}
