@@ -88,8 +88,9 @@ namespace Player
 			return now;
 		}
 
-		/// <summary>A tap on the active object at PATH: its Button, Toggle or pointer handlers; or, where PATH ends in a
-		/// method of the context bound above the object before it, that method, as the view's command binding calls it.</summary>
+		/// <summary>A tap on the active object at PATH: its Button, Toggle or pointer handlers. Where PATH ends in a method
+		/// (a public one without parameters) of the context bound at the object before it, or of a script on that object,
+		/// that method, as the view's command binding or the button's inspector wiring would call it.</summary>
 		public static bool Tap(string path)
 		{
 			var go = GameObject.Find(path);
@@ -101,10 +102,23 @@ namespace Player
 			}
 			string member;
 			var context = ContextAt(path, out member);
-			var method = context == null ? null : context.GetType().GetMethod(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
-			if (method == null) { Console.Out.WriteLine("tap: no active object or context method " + path); return false; }
-			method.Invoke(context, null);
+			var target = context != null && Method(context, member) != null ? context : ScriptAt(path, member);
+			if (target == null) { Console.Out.WriteLine("tap: no active object, context method or script method " + path); return false; }
+			Method(target, member).Invoke(target, null);
 			return true;
+		}
+
+		static MethodInfo Method(object target, string name)
+		{
+			return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public, null, System.Type.EmptyTypes, null);
+		}
+
+		/// <summary>The script on the object of PATH less its last part that has the public method it names.</summary>
+		static object ScriptAt(string path, string member)
+		{
+			var slash = path.LastIndexOf('/');
+			var go = slash < 0 ? null : GameObject.Find(path.Substring(0, slash));
+			return go == null ? null : go.GetComponents<MonoBehaviour>().FirstOrDefault(m => Method(m, member) != null);
 		}
 
 		/// <summary>Typed text: into the InputField at PATH (its text is set and its edit ends), or, where PATH ends in a

@@ -1,6 +1,8 @@
-// Boots the engine as the Player does, with a fresh data folder: the same scene builders, frames stepped by the test.
+// Boots the engine as the Player does, with a fresh data folder: the same scene builders, frames stepped by the test,
+// and the game server stand-in in-process on 127.0.0.1:5000 (the address Config gives the local server).
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -11,12 +13,22 @@ namespace Tests
 {
 	public static class Boot
 	{
-		/// <summary>A fresh player: no objects, no saved prefs; loads the scene if one is named.</summary>
-		public static void Start(string scene = null)
+		public static string Root { get { return Player.Scenes.FindRoot(); } }
+
+		/// <summary>A new data folder for a player's device: PlayerPrefs, caches.</summary>
+		public static string NewFolder()
+		{
+			var dir = Path.Combine(Path.GetTempPath(), "player-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		/// <summary>A fresh player on the device whose data is in the folder (a new one when null): no objects, and the
+		/// scene loaded if one is named.</summary>
+		public static void Start(string scene = null, string data = null)
 		{
 			Engine.Reset();
-			var data = Path.Combine(Path.GetTempPath(), "player-tests", Guid.NewGuid().ToString("N"));
-			Player.Scenes.Register(Player.Scenes.FindRoot(), data);
+			Player.Scenes.Register(Root, data ?? NewFolder());
 			if (scene != null)
 			{
 				SceneManager.LoadScene(scene);
@@ -28,6 +40,33 @@ namespace Tests
 		public static void Frames(int n)
 		{
 			for (int i = 0; i < n; i++) Engine.Step(1f / 30f);
+		}
+
+		/// <summary>Runs frames until the condition holds, for at most the given game seconds; the real time it leaves
+		/// to the server's replies is a millisecond every ten frames.</summary>
+		public static bool Until(Func<bool> condition, float seconds)
+		{
+			for (int i = 0; i < seconds * 30; i++)
+			{
+				if (condition()) return true;
+				Engine.Step(1f / 30f);
+				if (i % 10 == 0) Thread.Sleep(1);
+			}
+			return condition();
+		}
+
+		/// <summary>The game server stand-in, answering in this process.</summary>
+		public static GameServer.Server Server(string stateFile = null)
+		{
+			var server = new GameServer.Server(Path.Combine(Root, "src", "Assets", "Resources"), stateFile);
+			server.Start("http://127.0.0.1:5000/");
+			return server;
+		}
+
+		public static string Text(string path)
+		{
+			var go = GameObject.Find(path);
+			return go == null ? null : go.GetComponent<UnityEngine.UI.Text>().text;
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace GameServer
 		public const string Folder = "AssetBundles/Android/";
 
 		/// <summary>The client version the server knows, for every store.</summary>
-		public const string ClientVersion = "1.0.0";
+		public string ClientVersion { get; set; } = "1.0.0";
 
 		static readonly string[] Types = { "characters", "csvs", "images", "prefabs", "audio" };
 

@@ -59,6 +59,9 @@ namespace GameServer
 			Players = new Players(stateFile);
 		}
 
+		/// <summary>The bundles served, and the client version they are for.</summary>
+		public Bundles Bundles { get { return _bundles; } }
+
 		/// <summary>The players' state (tests look into it).</summary>
 		public Players Players { get; private set; }
 

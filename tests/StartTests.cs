@@ -1,0 +1,130 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The program's start: the loading scene signs the device's player up or in, and the game scene's idle
+	/// battle runs.</summary>
+	public class StartTests
+	{
+		const string Skip = "Main/Canvas/DialogCutsceneEvent/SkipButton";
+		const string Stage = "Main/Canvas/StageProcessivity/ProcessivityText";
+
+		static bool InGame() { return SceneManager.GetActiveScene().name == "game" && Boot.Text(Stage) != null; }
+
+		/// <summary>Stage and step as the screen shows them ("Stage 3\n2 / 5"); 0, 0 before the stages (the intro).</summary>
+		static int[] Shown()
+		{
+			var parts = Boot.Text(Stage).Replace("Stage ", "").Replace("/", "\n").Split('\n');
+			int stage, step;
+			return parts.Length == 3 && int.TryParse(parts[0], out stage) && int.TryParse(parts[1].Trim(), out step) ? new[] { stage, step } : new[] { 0, 0 };
+		}
+
+		/// <summary>Plays on: the intro is skipped and each overlay tutorial is tapped through, as a player would.</summary>
+		static bool PlayUntil(Func<bool> condition, float seconds)
+		{
+			return Boot.Until(() =>
+			{
+				if (GameObject.Find(Skip) != null) Player.Program.Tap(Skip);
+				if (GameObject.Find("NextButton") != null) Player.Program.Tap("NextButton");
+				return condition();
+			}, seconds);
+		}
+
+		[Fact]
+		public void NewPlayerSignsUpAndSignsInAgainAtTheStageReached()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.NewFolder();
+				Boot.Start("loading", device);
+				Assert.True(Boot.Until(InGame, 120));
+				var player = server.Players.All.Single();
+				Assert.Equal(player.Uuid, PlayerPrefs.GetString("uuid"));
+				Assert.True(PlayUntil(() => Shown()[0] >= 2, 600));
+				// the game uploads its progress every minute
+				Assert.True(PlayUntil(() => server.Players.All.Single().Stage >= 2, 120));
+				var reached = server.Players.All.Single().Stage;
+				var firstToken = player.AccessToken;
+
+				// the player stops and starts again: the same device signs in
+				Boot.Start("loading", device);
+				Assert.True(Boot.Until(InGame, 120));
+				Assert.Single(server.Players.All);
+				Assert.NotEqual(firstToken, server.Players.All.Single().AccessToken);
+				Assert.Equal(reached, Shown()[0]);
+			}
+		}
+
+		[Fact]
+		public void StagesAreWonAndLostAndEveryFifthStagePaysItsBossReward()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Start("loading");
+				Assert.True(Boot.Until(InGame, 120));
+				var playerData = Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData;
+
+				// the lone starting hero wins the first stages, then loses a step and replays its stage
+				Assert.True(PlayUntil(() => Shown()[0] >= 2, 600));
+				int[] last = Shown();
+				bool lost = false;
+				Assert.True(PlayUntil(() =>
+				{
+					var now = Shown();
+					lost |= now[0] == last[0] && now[1] < last[1];
+					last = now;
+					return lost;
+				}, 1200));
+				Assert.Equal(0, playerData.RuneStone);
+
+				// levelled up with the gold the battle brings, the party clears the fifth stage's boss
+				Assert.True(PlayUntil(() =>
+				{
+					Player.Program.Tap("PartyMember0/OnClickLevelUp");
+					return Shown()[0] >= 6;
+				}, 1800));
+				Assert.True(Boot.Until(() => playerData.RuneStone > 0, 30));
+				var state = server.Players.All.Single();
+				Assert.Equal(5, state.RewardedStage);
+				Assert.Equal(state.Currencies["rune_stone"], playerData.RuneStone);
+			}
+		}
+
+		[Fact]
+		public void AnUnknownVersionShowsTheServersMessageAndQuitsThroughTheMarket()
+		{
+			using (var server = Boot.Server())
+			{
+				server.Bundles.ClientVersion = "2.0.0";
+				var player = Path.Combine(AppContext.BaseDirectory, "Player.dll");
+				var start = new ProcessStartInfo("dotnet", "\"" + player + "\" --data \"" + Boot.NewFolder() + "\"")
+				{
+					RedirectStandardInput = true,
+					RedirectStandardOutput = true,
+					UseShellExecute = false,
+					WorkingDirectory = Boot.Root,
+				};
+				using (var process = Process.Start(start))
+				{
+					process.StandardInput.WriteLine("wait 5");
+					process.StandardInput.WriteLine("show Canvas/DialogAlert");
+					process.StandardInput.WriteLine("tap Canvas/DialogAlert/OkButton");
+					process.StandardInput.WriteLine("wait 5");
+					process.StandardInput.WriteLine("show");
+					var output = process.StandardOutput.ReadToEnd();
+					Assert.True(process.WaitForExit(30000));
+					Assert.Contains("A new version (2.0.0) is out. Please update the game.", output);
+					Assert.Contains("OpenURL: market://details?id=com.ignite.talvotor", output);
+					Assert.DoesNotContain("scene game", output);
+					Assert.Empty(server.Players.All);
+				}
+			}
+		}
+	}
+}
