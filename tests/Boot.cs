@@ -42,15 +42,15 @@ namespace Tests
 			for (int i = 0; i < n; i++) Engine.Step(1f / 30f);
 		}
 
-		/// <summary>Runs frames until the condition holds, for at most the given game seconds; the real time it leaves
-		/// to the server's replies is a millisecond every ten frames.</summary>
+		/// <summary>Runs frames until the condition holds, for at most the given game seconds: as fast as they go, but in
+		/// real time while a request waits for the server's reply.</summary>
 		public static bool Until(Func<bool> condition, float seconds)
 		{
 			for (int i = 0; i < seconds * 30; i++)
 			{
 				if (condition()) return true;
+				if (Engine.NetworkBusy) Thread.Sleep(33);
 				Engine.Step(1f / 30f);
-				if (i % 10 == 0) Thread.Sleep(1);
 			}
 			return condition();
 		}

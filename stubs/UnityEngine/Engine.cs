@@ -29,6 +29,9 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 
+		/// <summary>A request is waiting for its reply: a player that steps frames faster than real time slows to it.</summary>
+		public static bool NetworkBusy { get { return WWW.Busy; } }
+
 		/// <summary>A scene is a builder that makes its objects, as the scene file would.</summary>
 		public static void RegisterScene(string name, Action build) { Scenes[name] = build; }
 

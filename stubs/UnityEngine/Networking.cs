@@ -6,6 +6,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -58,8 +59,14 @@ namespace UnityEngine
 			}, false);
 		}
 
+		static int _inFlight;
+
+		/// <summary>Requests still waiting for their reply.</summary>
+		internal static bool Busy { get { return Volatile.Read(ref _inFlight) > 0; } }
+
 		async Task Send(string address, byte[] postData, Dictionary<string, string> headers)
 		{
+			Interlocked.Increment(ref _inFlight);
 			try
 			{
 				var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, address);
@@ -86,6 +93,10 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				_error = e.InnerException != null ? e.InnerException.Message : e.Message;
+			}
+			finally
+			{
+				Interlocked.Decrement(ref _inFlight);
 			}
 		}
 

@@ -111,7 +111,7 @@ public class BattleStateNormal : BattleState
     
     public override void OnBattleChanged()
     {
-        PlayerPrefs.SetInt(ConstantValue.NormalBattleCurrentSelectedWorld, _currentStage);
+        PlayerPrefs.SetInt(ConstantValue.NormalBattleCurrentStage, _currentStage);
     }
 
     public override void OnBattleEnd(ResultType result)
