@@ -45,7 +45,7 @@ public class AchievementListItem : MonoBehaviour
 		ProgressSlider.value = achievementData.Value > 0 ? Mathf.Clamp01((float)(current / achievementData.Value)) : 1f;
 		ProgressText.text = StringFormatter.FormatSlash(Math.Min(current, achievementData.Value).ToBigNum(), ((double)achievementData.Value).ToBigNum());
 
-		ShowReward(achievementData.RewardName);
+		ShowReward(RewardIcon, RewardValueText, achievementData.RewardName);
 
 		RewardButtonText.text = RewardButtonKey.ToLocalized();
 		RewardButton.interactable = !_isRequesting && current >= achievementData.Value;
@@ -98,14 +98,14 @@ public class AchievementListItem : MonoBehaviour
 		return achievements.TryGetValue(type, out value) ? value : 0d;
 	}
 
-	// The reward's first entry: its currency icon (none for other kinds) and amount (gold as the minutes of quest income it stands for).
-	private void ShowReward(string rewardName)
+	// A row's reward, its first entry (the mission rows show theirs the same way): its currency icon (none for other kinds) and amount (gold as the minutes of quest income it stands for).
+	internal static void ShowReward(Image rewardIcon, Text rewardValueText, string rewardName)
 	{
 		CSVData.RewardData rewardData = Singleton.Normal<CSVData>.Instance.GetRewardData(rewardName);
 		if (rewardData == null || rewardData.Amount == null || rewardData.Amount.Length == 0)
 		{
-			RewardIcon.gameObject.SetActive(false);
-			RewardValueText.text = string.Empty;
+			rewardIcon.gameObject.SetActive(false);
+			rewardValueText.text = string.Empty;
 			return;
 		}
 
@@ -114,12 +114,12 @@ public class AchievementListItem : MonoBehaviour
 		bool isCurrency = rewardData.Type != null && rewardData.Type.Length > 0 && Enum.TryParse(rewardData.Type[0], true, out costType);
 		if (isCurrency)
 		{
-			RewardIcon.sprite = costType.ToIcon();
+			rewardIcon.sprite = costType.ToIcon();
 			if (costType == COST_TYPE.GOLD)
 				amount *= Calculator.EarnGoldPerMinute();
 		}
 
-		RewardIcon.gameObject.SetActive(isCurrency);
-		RewardValueText.text = amount.ToBigNum();
+		rewardIcon.gameObject.SetActive(isCurrency);
+		rewardValueText.text = amount.ToBigNum();
 	}
 }

@@ -45,7 +45,7 @@ public class MissionListItem : MonoBehaviour
 		ProgressSlider.value = missionData.Goal > 0 ? Mathf.Clamp01((float)data.value / missionData.Goal) : 1f;
 		ProgressText.text = StringFormatter.FormatSlash(Math.Min(data.value, missionData.Goal).ToString(), missionData.Goal.ToString());
 
-		ShowReward(missionData.RewardName);
+		AchievementListItem.ShowReward(RewardIcon, RewardValueText, missionData.RewardName);
 
 		RewardButtonText.text = RewardButtonKey.ToLocalized();
 		RewardButton.interactable = !_isRequesting && data.value >= missionData.Goal;
@@ -96,30 +96,5 @@ public class MissionListItem : MonoBehaviour
 		}
 
 		Singleton.Normal<NotificationCenter>.Instance.Notify(isWeekly ? NotificationCenter.Subject.ChangeWeeklyMissionData : NotificationCenter.Subject.ChangeDailyMissionData);
-	}
-
-	// The reward's first entry: its currency icon (none for other kinds) and amount (gold as the minutes of quest income it stands for).
-	private void ShowReward(string rewardName)
-	{
-		CSVData.RewardData rewardData = Singleton.Normal<CSVData>.Instance.GetRewardData(rewardName);
-		if (rewardData == null || rewardData.Amount == null || rewardData.Amount.Length == 0)
-		{
-			RewardIcon.gameObject.SetActive(false);
-			RewardValueText.text = string.Empty;
-			return;
-		}
-
-		double amount = rewardData.Amount[0];
-		COST_TYPE costType = COST_TYPE.GEM;
-		bool isCurrency = rewardData.Type != null && rewardData.Type.Length > 0 && Enum.TryParse(rewardData.Type[0], true, out costType);
-		if (isCurrency)
-		{
-			RewardIcon.sprite = costType.ToIcon();
-			if (costType == COST_TYPE.GOLD)
-				amount *= Calculator.EarnGoldPerMinute();
-		}
-
-		RewardIcon.gameObject.SetActive(isCurrency);
-		RewardValueText.text = amount.ToBigNum();
 	}
 }
