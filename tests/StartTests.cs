@@ -62,6 +62,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ADeviceWhosePlayerTheServerDoesntKnowSignsUpAfresh()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.NewFolder();
+				Boot.Start(null, device);
+				PlayerPrefs.SetString("uuid", "gone");
+				PlayerPrefs.Save();
+				Boot.Start("loading", device);
+				Assert.True(Boot.Until(() => GameObject.Find("Canvas/DialogAlert/OkButton") != null, 60));
+				Assert.Empty(server.Players.All);
+				Player.Program.Tap("Canvas/DialogAlert/OkButton");
+				Assert.True(Boot.Until(InGame, 120));
+				Assert.Equal(server.Players.All.Single().Uuid, PlayerPrefs.GetString("uuid"));
+			}
+		}
+
+		[Fact]
 		public void StagesAreWonAndLostAndEveryFifthStagePaysItsBossReward()
 		{
 			using (var server = Boot.Server())
