@@ -101,8 +101,9 @@ namespace Player
 				return false;
 			}
 			string member;
-			var context = ContextAt(path, out member);
-			var target = context != null && Method(context, member) != null ? context : ScriptAt(path, member);
+			var owner = OwnerAt(path, out member);
+			var context = ContextOf(owner);
+			var target = context != null && Method(context, member) != null ? context : ScriptOf(owner, member);
 			if (target == null) { Console.Out.WriteLine("tap: no active object, context method or script method " + path); return false; }
 			Method(target, member).Invoke(target, null);
 			return true;
@@ -113,11 +114,9 @@ namespace Player
 			return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public, null, System.Type.EmptyTypes, null);
 		}
 
-		/// <summary>The script on the object of PATH less its last part that has the public method it names.</summary>
-		static object ScriptAt(string path, string member)
+		/// <summary>The script on the object that has the public method named.</summary>
+		static object ScriptOf(GameObject go, string member)
 		{
-			var slash = path.LastIndexOf('/');
-			var go = slash < 0 ? null : GameObject.Find(path.Substring(0, slash));
 			return go == null ? null : go.GetComponents<MonoBehaviour>().FirstOrDefault(m => Method(m, member) != null);
 		}
 
@@ -129,18 +128,23 @@ namespace Player
 			var field = go == null ? null : go.GetComponent<InputField>();
 			if (field != null) { field.Type(text); return true; }
 			string member;
-			var context = ContextAt(path, out member);
+			var context = ContextOf(OwnerAt(path, out member));
 			if (context == null) { Console.Out.WriteLine("type: no active input field or context value " + path); return false; }
 			context.SetValue(member, text);
 			return true;
 		}
 
-		/// <summary>The context bound at the object of PATH less its last part, which names a member of it.</summary>
-		static Context ContextAt(string path, out string member)
+		/// <summary>The active object of PATH less its last part, which names a member of what it carries.</summary>
+		static GameObject OwnerAt(string path, out string member)
 		{
 			var slash = path.LastIndexOf('/');
 			member = path.Substring(slash + 1);
-			var go = slash < 0 ? null : GameObject.Find(path.Substring(0, slash));
+			return slash < 0 ? null : GameObject.Find(path.Substring(0, slash));
+		}
+
+		/// <summary>The context bound at the object.</summary>
+		static Context ContextOf(GameObject go)
+		{
 			var holder = go == null ? null : ContextHolder.Of(go);
 			return holder == null ? null : holder.Context as Context;
 		}

@@ -63,11 +63,13 @@ namespace Player
 			Child(button.gameObject, "Text").AddComponent<UnityEngine.UI.Text>();
 		}
 
-		static void BuildCommon()
+		/// <summary>The camera tagged MainCamera and the event system, which every scene has; gives the camera.</summary>
+		static GameObject BuildCommon()
 		{
 			var camera = new GameObject("Main Camera") { tag = "MainCamera" };
 			camera.AddComponent<Camera>();
 			new GameObject("EventSystem").AddComponent<EventSystem>();
+			return camera;
 		}
 
 		static void BuildLoading()
@@ -91,12 +93,10 @@ namespace Player
 		/// the angel and the damage numbers.</summary>
 		static void BuildGame()
 		{
-			var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-			camera.AddComponent<Camera>();
+			var camera = BuildCommon();
 			camera.AddComponent<UnityEngine.UI.Image>();
 			camera.AddComponent<FadeControll>();
 			camera.AddComponent<CameraController>();
-			new GameObject("EventSystem").AddComponent<EventSystem>();
 			var main = new GameObject("Main");
 			var canvas = Child(main, "Canvas");
 			canvas.AddComponent<Canvas>();

@@ -108,13 +108,8 @@ namespace GameServer
 				return Server.Response.Json(new JsonObject { ["success"] = false, ["code"] = e.Code, ["message"] = e.Message }.ToJsonString(ReplyOptions));
 			}
 
-			var answer = new JsonObject { ["success"] = true };
-			foreach (var pair in reply.ToList())
-			{
-				reply.Remove(pair.Key);
-				answer[pair.Key] = pair.Value;
-			}
-			return Server.Response.Json(answer.ToJsonString(ReplyOptions));
+			reply.Insert(0, "success", true);
+			return Server.Response.Json(reply.ToJsonString(ReplyOptions));
 		}
 
 		/// <summary>The lower-case hex SHA-256 of the access token: the Sign header the client sends with it.</summary>
@@ -412,8 +407,9 @@ namespace GameServer
 		/// <summary>GET achievements: each achievement type's counter (ach) and the missions' progress (ach_mission).</summary>
 		JsonObject Achievements(PlayerState player, Server.Request request)
 		{
+			var hired = player.Heroes.Where(h => h.IsHired).Select(h => _tables.GetHero(h.MetadataId)).Where(h => h != null).ToList();
 			var ach = new JsonObject();
-			foreach (var type in _tables.AchievementTypes) ach[type] = AchievementCounter(player, type);
+			foreach (var type in _tables.AchievementTypes) ach[type] = AchievementCounter(player, hired, type);
 			return new JsonObject
 			{
 				["ach"] = ach,
@@ -421,9 +417,9 @@ namespace GameServer
 			};
 		}
 
-		double AchievementCounter(PlayerState player, string type)
+		/// <param name="hired">The table rows of the heroes the player hired.</param>
+		static double AchievementCounter(PlayerState player, List<Tables.Hero> hired, string type)
 		{
-			var hired = player.Heroes.Where(h => h.IsHired).Select(h => _tables.GetHero(h.MetadataId)).Where(h => h != null).ToList();
 			switch (type)
 			{
 				case "stage_world_1": return player.HighestStage;

@@ -25,8 +25,8 @@ namespace GameServer
 
 		public Bundles(string dataFolder) { _dataFolder = dataFolder; }
 
-		/// <summary>Bundle name -> the file it holds.</summary>
-		Dictionary<string, string> Files()
+		/// <summary>Bundle name -> the file it holds, in name order.</summary>
+		SortedDictionary<string, string> Files()
 		{
 			var files = new SortedDictionary<string, string>(StringComparer.Ordinal);
 			foreach (var type in Types)
@@ -39,7 +39,7 @@ namespace GameServer
 					files[type + "/" + relative.Substring(0, relative.Length - Path.GetExtension(relative).Length).ToLowerInvariant()] = file;
 				}
 			}
-			return new Dictionary<string, string>(files);
+			return files;
 		}
 
 		static string Hash(byte[] data)
@@ -47,7 +47,7 @@ namespace GameServer
 			using (var md5 = MD5.Create()) return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "").ToLowerInvariant();
 		}
 
-		string Code(Dictionary<string, string> files)
+		string Code(SortedDictionary<string, string> files)
 		{
 			var all = string.Join("\n", files.Select(f => f.Key + " " + Hash(File.ReadAllBytes(f.Value))));
 			return Hash(Encoding.UTF8.GetBytes(all)).Substring(0, 8);

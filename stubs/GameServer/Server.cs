@@ -44,11 +44,6 @@ namespace GameServer
 		Api _api;
 		Thread _thread;
 
-		/// <param name="dataFolder">The game's data folder (src/Assets/Resources): its bundle folders are served as bundles.</param>
-		public Server(string dataFolder) : this(dataFolder, null)
-		{
-		}
-
 		/// <param name="dataFolder">The game's data folder (src/Assets/Resources): its bundle folders are served as bundles,
 		/// and the server reads the data tables of its csvs folder.</param>
 		/// <param name="stateFile">The JSON file that keeps the players' state across runs; null keeps it in memory only.</param>

@@ -50,10 +50,8 @@ namespace GameServer
 		/// <summary>One thing a reward gives: a currency (Type is its lower-cased COST_TYPE) or an item.</summary>
 		public sealed class RewardEntry
 		{
-			public string Name;
 			public string Type;
 			public double Amount;
-			public int Target;
 		}
 
 		public Tables(string dataFolder)
@@ -93,7 +91,6 @@ namespace GameServer
 			{
 				var type = achievement.Get(row, "type").ToLowerInvariant();
 				if (!AchievementTypes.Contains(type)) AchievementTypes.Add(type);
-				AchievementIds.Add(achievement.GetInt(row, "id"));
 			}
 
 			var shop = Read(folder, "shop_item");
@@ -118,19 +115,15 @@ namespace GameServer
 			var reward = Read(folder, "reward");
 			foreach (var row in reward.Rows)
 			{
-				var names = reward.GetList(row, "Name");
 				var types = reward.GetList(row, "Type");
 				var amounts = reward.GetList(row, "Amount");
-				var targets = reward.GetList(row, "TargetMetadataId");
 				var entries = new List<RewardEntry>();
 				for (int i = 0; i < types.Count; ++i)
 				{
 					entries.Add(new RewardEntry
 					{
-						Name = i < names.Count ? names[i] : types[i],
 						Type = types[i].ToLowerInvariant(),
 						Amount = i < amounts.Count ? double.Parse(amounts[i], System.Globalization.CultureInfo.InvariantCulture) : 0,
-						Target = i < targets.Count ? int.Parse(targets[i], System.Globalization.CultureInfo.InvariantCulture) : 0,
 					});
 				}
 				Rewards[reward.Get(row, "Key")] = entries;
@@ -175,8 +168,6 @@ namespace GameServer
 
 		/// <summary>The achievement types (lower-cased), in the table's order: the keys of the achievements reply.</summary>
 		public List<string> AchievementTypes { get; } = new List<string>();
-
-		public List<int> AchievementIds { get; } = new List<int>();
 
 		public List<ShopItem> ShopItems { get; } = new List<ShopItem>();
 

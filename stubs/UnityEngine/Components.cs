@@ -36,8 +36,6 @@ namespace UnityEngine
 		public static int StringToHash(string name) { return name.GetHashCode(); }
 
 		public void SetTrigger(string name) { _parameters[name] = true; }
-		public void SetBool(string name, bool value) { _parameters[name] = value; }
-		public void SetFloat(string name, float value) { _parameters[name] = value; }
 		public void SetFloat(int id, float value) { _parameters[id.ToString()] = value; }
 	}
 

@@ -78,7 +78,8 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier { get { return Engine.DeviceId; } }
+		/// <summary>One per machine.</summary>
+		public static string deviceUniqueIdentifier { get; } = Engine.Hash(Environment.MachineName + Environment.UserName);
 		public static string deviceModel { get { return "Player"; } }
 		public static string operatingSystem { get { return "Android OS 9 / API-28"; } }
 	}

@@ -24,9 +24,6 @@ namespace UnityEngine
 
 		public static string DataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-data");
 
-		/// <summary>SystemInfo.deviceUniqueIdentifier: one per machine, unless a test sets its own.</summary>
-		public static string DeviceId { get; set; } = Hash(Environment.MachineName + Environment.UserName);
-
 		public static bool QuitRequested { get; internal set; }
 
 		/// <summary>A request is waiting for its reply: a player that steps frames faster than real time slows to it.</summary>

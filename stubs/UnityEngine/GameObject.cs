@@ -184,8 +184,6 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
 
-		public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
-
 		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }

@@ -45,11 +45,11 @@ namespace UnityEngine
 	/// <summary>Message methods (Awake, Start, Update, ...) found by name as Unity finds them: any access level, the most derived one.</summary>
 	internal static class Messages
 	{
-		static readonly System.Collections.Generic.Dictionary<Tuple<Type, string, int>, MethodInfo> _cache = new System.Collections.Generic.Dictionary<Tuple<Type, string, int>, MethodInfo>();
+		static readonly System.Collections.Generic.Dictionary<(Type, string, int), MethodInfo> _cache = new System.Collections.Generic.Dictionary<(Type, string, int), MethodInfo>();
 
 		internal static MethodInfo Find(Type type, string name, int args)
 		{
-			var key = Tuple.Create(type, name, args);
+			var key = (type, name, args);
 			MethodInfo m;
 			if (_cache.TryGetValue(key, out m)) return m;
 			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)

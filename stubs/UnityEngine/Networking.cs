@@ -27,7 +27,7 @@ namespace UnityEngine
 		byte[] _bytes = new byte[0];
 		string _error;
 		AssetBundle _assetBundle;
-		readonly Action<byte[]> _onDownloaded;
+		readonly string _cacheFile;
 
 		readonly string _url;
 
@@ -39,25 +39,22 @@ namespace UnityEngine
 			_task = Send(url, postData, headers);
 		}
 
-		WWW(string url, byte[] cached, Action<byte[]> onDownloaded, bool fromCache)
+		/// <summary>The cached file's bytes, or a download that is kept in that file.</summary>
+		WWW(string url, string cacheFile)
 		{
 			_url = url;
-			_onDownloaded = onDownloaded;
-			_task = cached != null ? Task.FromResult(0) : Send(url, null, null);
-			if (cached != null) _bytes = cached;
+			if (File.Exists(cacheFile))
+			{
+				_bytes = File.ReadAllBytes(cacheFile);
+				_task = Task.CompletedTask;
+				return;
+			}
+			_cacheFile = cacheFile;
+			_task = Send(url, null, null);
 		}
 
 		/// <summary>Gives the cached copy of this url and hash, or downloads it and keeps it in the cache.</summary>
-		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash)
-		{
-			var file = Caching.FileFor(url, hash);
-			if (File.Exists(file)) return new WWW(url, File.ReadAllBytes(file), null, true);
-			return new WWW(url, null, bytes =>
-			{
-				Directory.CreateDirectory(Path.GetDirectoryName(file));
-				File.WriteAllBytes(file, bytes);
-			}, false);
-		}
+		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url, Caching.FileFor(url, hash)); }
 
 		static int _inFlight;
 
@@ -87,7 +84,11 @@ namespace UnityEngine
 					var body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 					_bytes = body;
 					if (!response.IsSuccessStatusCode) _error = (int)response.StatusCode + " " + response.ReasonPhrase;
-					else if (_onDownloaded != null) _onDownloaded(body);
+					else if (_cacheFile != null)
+					{
+						Directory.CreateDirectory(Path.GetDirectoryName(_cacheFile));
+						File.WriteAllBytes(_cacheFile, body);
+					}
 				}
 			}
 			catch (Exception e)
@@ -108,15 +109,7 @@ namespace UnityEngine
 
 		public string error { get { return isDone ? _error : null; } }
 
-		public string text
-		{
-			get
-			{
-				if (!isDone) return "";
-				var s = System.Text.Encoding.UTF8.GetString(_bytes);
-				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
-			}
-		}
+		public string text { get { return isDone ? TextAsset.Decode(_bytes) : ""; } }
 
 		public Texture2D texture
 		{
@@ -140,7 +133,7 @@ namespace UnityEngine
 		public void Dispose() { }
 	}
 
-	public struct Hash128 : IEquatable<Hash128>
+	public struct Hash128
 	{
 		readonly string _hex;
 
@@ -149,12 +142,6 @@ namespace UnityEngine
 		internal static Hash128 Parse(string hashString) { return new Hash128((hashString ?? "").ToLowerInvariant()); }
 
 		public override string ToString() { return _hex ?? new string('0', 32); }
-
-		public bool Equals(Hash128 other) { return ToString() == other.ToString(); }
-		public override bool Equals(object obj) { return obj is Hash128 && Equals((Hash128)obj); }
-		public override int GetHashCode() { return ToString().GetHashCode(); }
-		public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }
-		public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
 	}
 
 	/// <summary>The bundle cache: one file a url and hash, under the persistent data folder.</summary>
@@ -168,10 +155,7 @@ namespace UnityEngine
 		public static bool IsVersionCached(string url, Hash128 hash) { return File.Exists(FileFor(url, hash)); }
 	}
 
-	public class AssetBundleRequest : AsyncOperation
-	{
-		public Object[] allAssets { get; internal set; }
-	}
+	public class AssetBundleRequest : AsyncOperation { }
 
 	/// <summary>The manifest: the entry "assetbundlemanifest" of the bundle named after the folder, one line a bundle:
 	/// its name, its hash and, after them, the bundles it depends on, comma-separated.</summary>
@@ -256,7 +240,7 @@ namespace UnityEngine
 
 		public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object
 		{
-			return new AssetBundleRequest { allAssets = LoadAllAssets<T>(), isDone = true };
+			return new AssetBundleRequest { isDone = true };
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)
@@ -283,22 +267,18 @@ namespace UnityEngine
 			if (type == typeof(AssetBundleManifest) || name == "assetbundlemanifest")
 				return type.IsAssignableFrom(typeof(AssetBundleManifest)) ? AssetBundleManifest.Parse(System.Text.Encoding.UTF8.GetString(bytes)) : null;
 			bool image = ext == ".png" || ext == ".jpg" || ext == ".jpeg";
-			if (image && (type == typeof(Sprite) || type == typeof(Object)))
+			bool texture = type == typeof(Texture2D) || type == typeof(Texture);
+			if (image && (texture || type == typeof(Sprite) || type == typeof(Object)))
 			{
 				var t = new Texture2D { name = name };
 				t.LoadImage(bytes);
-				var s = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
-				s.name = name;
-				return s;
+				return texture ? t : (Object)Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
 			}
-			if (image && (type == typeof(Texture2D) || type == typeof(Texture))) { var t = new Texture2D { name = name }; t.LoadImage(bytes); return t; }
 			if (ext == ".prefab" && (type == typeof(GameObject) || type == typeof(Object))) return Resources.BlankPrefab(name);
 			if (ext == ".prefab" && typeof(Component).IsAssignableFrom(type)) return Resources.BlankPrefab(name).FindOrAdd(type);
 			if (type == typeof(TextAsset) || type == typeof(Object) && !image && ext != ".prefab") return TextAsset.FromBytes(name, bytes);
-			if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return null;
-			var blank = (Object)Activator.CreateInstance(type, true);
-			blank.name = name;
-			return blank;
+			if (!typeof(Object).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return null;
+			return Resources.BlankAsset(type, name);
 		}
 	}
 }

@@ -58,13 +58,6 @@ namespace UnityEngine
 			return (T)Cloner.Instantiate(original, Tuple.Create(position, rotation));
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null); }
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Instantiate(original, Tuple.Create(position, rotation));
-		}
-
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		public static Object FindObjectOfType(Type type) { return Engine.FindObjects(type).FirstOrDefault(); }
@@ -112,8 +105,6 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 3000;
 	}
 
-	public sealed class Shader : Object { }
-
 	public sealed class Font : Object
 	{
 		public void RequestCharactersInTexture(string characters) { }
@@ -127,13 +118,13 @@ namespace UnityEngine
 
 		internal static TextAsset FromBytes(string name, byte[] bytes) { return new TextAsset { name = name, _bytes = bytes }; }
 
-		public string text
+		/// <summary>UTF-8 text, less its byte order mark.</summary>
+		internal static string Decode(byte[] bytes)
 		{
-			get
-			{
-				var s = System.Text.Encoding.UTF8.GetString(_bytes);
-				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
-			}
+			var s = System.Text.Encoding.UTF8.GetString(bytes);
+			return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
 		}
+
+		public string text { get { return Decode(_bytes); } }
 	}
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-
 		public static Object Load(string path, Type type)
 		{
 			var key = type.FullName + ":" + path;
@@ -56,10 +54,7 @@ namespace UnityEngine
 			}
 			if (type == typeof(GameObject) || type == typeof(Object)) return Prefab(path);
 			if (typeof(Component).IsAssignableFrom(type)) return Prefab(path).FindOrAdd(type);
-			if (type.IsAbstract) return null;
-			var blank = (Object)Activator.CreateInstance(type, true);
-			blank.name = path;
-			return blank;
+			return BlankAsset(type, path);
 		}
 
 		static GameObject Prefab(string path)
@@ -74,6 +69,15 @@ namespace UnityEngine
 		internal static GameObject BlankPrefab(string name)
 		{
 			return new GameObject(name, true) { _blankPrefab = true };
+		}
+
+		/// <summary>An asset that no file holds: blank, named; none of an abstract type.</summary>
+		internal static Object BlankAsset(Type type, string name)
+		{
+			if (type.IsAbstract) return null;
+			var blank = (Object)Activator.CreateInstance(type, true);
+			blank.name = name;
+			return blank;
 		}
 	}
 

@@ -93,13 +93,7 @@ namespace UnityEngine
 				if (t == typeof(Transform)) return go.transform;
 				return go.AddComponent(t);
 			}
-			if (typeof(Object).IsAssignableFrom(t))
-			{
-				if (t.IsAbstract) return null;
-				var asset = (Object)Activator.CreateInstance(t, true);
-				asset.name = fieldName;
-				return asset;
-			}
+			if (typeof(Object).IsAssignableFrom(t)) return Resources.BlankAsset(t, fieldName);
 			if (t.IsValueType) return null;
 			if (!t.IsAbstract && IsSerializableValue(t) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 			{

@@ -58,13 +58,6 @@ namespace UnityEngine
 			Engine.RefreshTree(gameObject);
 		}
 
-		internal void SetParentSilently(Transform p)
-		{
-			if (_parent != null) _parent._children.Remove(this);
-			_parent = p;
-			if (p != null) p._children.Add(this);
-		}
-
 		static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
 		public Transform Find(string n)

@@ -392,10 +392,7 @@ public partial class CSVData
 
 	private static CastConditionBase MakeCondition(SKILL.CONDITION_TARGET target, string type, string detail)
 	{
-		SKILL.CONDITION_TYPE conditionType;
-		if (string.IsNullOrEmpty(type) || !Enum.TryParse(type, true, out conditionType))
-			conditionType = SKILL.CONDITION_TYPE.NONE;
-		return CastConditionBase.ConditionMaker(target, conditionType, detail ?? string.Empty);
+		return CastConditionBase.ConditionMaker(target, type.Parse(SKILL.CONDITION_TYPE.NONE), detail ?? string.Empty);
 	}
 
 	private static int LengthOf(Array items)

@@ -45,8 +45,31 @@ public partial class CSVData
 		}
 	}
 
-	/// <summary>A row of the equipment enchant table: an equipment of a grade at an enchant level.</summary>
-	public class EquipmentEnchantData
+	/// <summary>A row that names the materials (metadata ids, and their amounts at the same index) that a step takes.</summary>
+	public abstract class NeedMaterialsData
+	{
+		private string[] _needMaterialId;
+		private int[] _needMaterialAmount;
+		private Dictionary<string, int> _needMaterials;
+
+		/// <summary>The materials (metadata id, amount) that the step takes.</summary>
+		public Dictionary<string, int> NeedMaterials
+		{
+			get
+			{
+				if (_needMaterials == null)
+				{
+					_needMaterials = new Dictionary<string, int>();
+					for (int i = 0; _needMaterialId != null && i < _needMaterialId.Length; i++)
+						_needMaterials[_needMaterialId[i]] = _needMaterialAmount[i];
+				}
+				return _needMaterials;
+			}
+		}
+	}
+
+	/// <summary>A row of the equipment enchant table: an equipment of a grade at an enchant level; its materials are what enchanting from this level takes.</summary>
+	public class EquipmentEnchantData : NeedMaterialsData
 	{
 		public int Grade;
 		public int EnchantLevel;
@@ -56,43 +79,13 @@ public partial class CSVData
 
 		/// <summary>The reward names that dismantling the equipment at this level gives.</summary>
 		public string[] DismantleId;
-
-		private string[] _needMaterialId;
-		private int[] _needMaterialAmount;
-		private Dictionary<string, int> _needMaterials;
-
-		/// <summary>The materials (metadata id, amount) that enchanting from this level takes.</summary>
-		public Dictionary<string, int> NeedMaterials
-		{
-			get
-			{
-				if (_needMaterials == null)
-					_needMaterials = Materials(_needMaterialId, _needMaterialAmount);
-				return _needMaterials;
-			}
-		}
 	}
 
-	/// <summary>A row of the equipment compose table, keyed by the grade of the two equipments composed.</summary>
-	public class EquipmentComposeData
+	/// <summary>A row of the equipment compose table, keyed by the grade of the two equipments composed; its materials are what composing takes.</summary>
+	public class EquipmentComposeData : NeedMaterialsData
 	{
 		/// <summary>The compose scrolls that an advanced compose takes.</summary>
 		public int NeedComposeScroll;
-
-		private string[] _needMaterialId;
-		private int[] _needMaterialAmount;
-		private Dictionary<string, int> _needMaterials;
-
-		/// <summary>The materials (metadata id, amount) that composing takes.</summary>
-		public Dictionary<string, int> NeedMaterials
-		{
-			get
-			{
-				if (_needMaterials == null)
-					_needMaterials = Materials(_needMaterialId, _needMaterialAmount);
-				return _needMaterials;
-			}
-		}
 	}
 
 	/// <summary>A row of the equipment option table: an additional option that an equipment may roll.</summary>
@@ -200,14 +193,6 @@ public partial class CSVData
 
 	[Table("material")]
 	private Dictionary<string, MaterialData> _materialDatas;
-
-	private static Dictionary<string, int> Materials(string[] ids, int[] amounts)
-	{
-		var materials = new Dictionary<string, int>();
-		for (int i = 0; ids != null && i < ids.Length; i++)
-			materials[ids[i]] = amounts[i];
-		return materials;
-	}
 
 	/// <summary>The equipment of the metadata id, or null.</summary>
 	public EquipmentData GetEquipmentDataById(int id)

@@ -324,7 +324,7 @@ public partial class CSVData
 			data.ServerId = (int)json.GetNumber("id");
 			data._text = json.GetString("text");
 			data.Condition = json.ContainsKey("condition") ? (TipManager.PlayerCondition)(int)json.GetNumber("condition") : TipManager.PlayerCondition.NONE;
-			data.OpenPopup = json.ContainsKey("open_popup") ? (LinkType)Enum.Parse(typeof(LinkType), json.GetString("open_popup"), true) : LinkType.NONE;
+			data.OpenPopup = json.ContainsKey("open_popup") ? json.GetString("open_popup").Parse<LinkType>() : LinkType.NONE;
 			data.EndTime = json.ContainsKey("end_date") ? ServerTime.ConvertLocalTime(json.GetString("end_date")) : DateTime.MaxValue;
 			return data;
 		}

@@ -59,14 +59,18 @@ public partial class CSVData : Singleton.Normal<CSVData>
 				Debug.LogError("CSVData: no table " + table.Value.Name);
 				continue;
 			}
-			Parsing(table.Value.Name, asset.text);
+			Parse(table.Key, asset.text);
 		}
 	}
 
 	/// <summary>Reads the text of the named table into it.</summary>
 	public void Parsing(string name, string text)
 	{
-		var table = Tables().First(t => t.Value.Name == name).Key;
+		Parse(Tables().First(t => t.Value.Name == name).Key, text);
+	}
+
+	private void Parse(FieldInfo table, string text)
+	{
 		var rowType = table.FieldType.GetGenericArguments().Last();
 		var csv = new CSVTable(rowType, text);
 		var data = Activator.CreateInstance(table.FieldType);

@@ -76,6 +76,12 @@ public class LoadingSceneController : SceneController
 			return;
 		Singleton.Normal<GameDataManager>.Instance.Initialize();
 		ShowProgress("loading_sign_in", 1f);
+		SignUpOrSignIn();
+	}
+
+	/// <summary>Sign-up when no uuid is kept (the first run, or one the server didn't know), else sign-in.</summary>
+	private void SignUpOrSignIn()
+	{
 		if (string.IsNullOrEmpty(PlayerPrefs.GetString(UuidKey)))
 			APIHelper.SignUp(new JSONObject(), OnSignUp, OnSignFailed);
 		else
@@ -115,12 +121,6 @@ public class LoadingSceneController : SceneController
 	{
 		if (json != null && json.ContainsKey("code") && (errorCode.Code)(int)json.GetNumber("code") == errorCode.Code.user_uuid_none)
 			PlayerPrefs.DeleteKey(UuidKey);
-		Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataAlert(string.Empty, "cannot_reach_to_network".ToLocalized("The server can't be reached."), () =>
-		{
-			if (string.IsNullOrEmpty(PlayerPrefs.GetString(UuidKey)))
-				APIHelper.SignUp(new JSONObject(), OnSignUp, OnSignFailed);
-			else
-				SignIn();
-		}));
+		Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataAlert(string.Empty, "cannot_reach_to_network".ToLocalized("The server can't be reached."), SignUpOrSignIn));
 	}
 }

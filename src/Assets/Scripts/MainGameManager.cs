@@ -28,6 +28,9 @@ public class MainGameManager : Singleton.MonoBehaviour<MainGameManager>
 	private const string RewardItemKey = "item";
 	private const string RewardListKey = "rewards";
 	private const string AutoDismantleKey = "auto_dismantle";
+	// the keys of a claim's reply (see ApplyRewardReply)
+	private const string ReplyCurrencyKey = "currency";
+	private const string ReplyResultKey = "result";
 
 	private float _playTimeMark;
 	private Coroutine _synchronizationRoutine;
@@ -299,6 +302,23 @@ public class MainGameManager : Singleton.MonoBehaviour<MainGameManager>
 		}
 
 		return rewards;
+	}
+
+	/// <summary>
+	/// Applies the reply of a reward claim (an achievement, a mission, the guild's attendance): its "currency" (the balances
+	/// after it) when it has one, then its "result" reward (GetReward), shown in the reward dialog under the reason's title
+	/// when it gave anything.
+	/// </summary>
+	public void ApplyRewardReply(JSONObject json, string rewardReasonKey)
+	{
+		if (json.ContainsKey(ReplyCurrencyKey))
+			PlayerData.SetCurrencyLegacyWay(json.GetObject(ReplyCurrencyKey));
+
+		List<RewardStruct> rewards = GetReward(json.GetObject(ReplyResultKey));
+		if (rewards.Count > 0)
+		{
+			Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataReward(rewardReasonKey, rewards.ToArray(), ConstantValue.MailRewardShowingTime));
+		}
 	}
 
 	/// <summary>What the server's auto-dismantling gave since the last call (same items summed); the list is emptied.</summary>

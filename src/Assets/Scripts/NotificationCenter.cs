@@ -95,17 +95,22 @@ public class NotificationCenter : Singleton.Normal<NotificationCenter>
 
 	public void Observe(Subject subject, UpdateDelegator observer)
 	{
+		Add(_observers, subject, observer);
+	}
+
+	// An observer is registered once per subject.
+	private static void Add<T>(Dictionary<Subject, List<T>> observers, Subject subject, T observer) where T : class
+	{
 		if (observer == null)
 			return;
 
-		List<UpdateDelegator> list;
-		if (!_observers.TryGetValue(subject, out list))
+		List<T> list;
+		if (!observers.TryGetValue(subject, out list))
 		{
-			list = new List<UpdateDelegator>();
-			_observers[subject] = list;
+			list = new List<T>();
+			observers[subject] = list;
 		}
 
-		// An observer is registered once per subject.
 		if (!list.Contains(observer))
 			list.Add(observer);
 	}
@@ -137,18 +142,7 @@ public class NotificationCenter : Singleton.Normal<NotificationCenter>
 
 	public void ObserveTouch(Subject subject, Action<Vector2> observer)
 	{
-		if (observer == null)
-			return;
-
-		List<Action<Vector2>> list;
-		if (!_touchObservers.TryGetValue(subject, out list))
-		{
-			list = new List<Action<Vector2>>();
-			_touchObservers[subject] = list;
-		}
-
-		if (!list.Contains(observer))
-			list.Add(observer);
+		Add(_touchObservers, subject, observer);
 	}
 
 	public void NotifyingTouch(Subject subject, Vector2 touchedPosition)

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -27,29 +26,25 @@ public class DamageFontGenerator : MonoBehaviour
 
 	public Text DamageFontPrefab;
 
-	private readonly List<Text> _fonts = new List<Text>();
-
 	public void Initialize()
 	{
 		StopAllCoroutines();
 		DamageFontPrefab.gameObject.SetActive(false);
-		for (int i = 0; i < _fonts.Count; ++i)
+		foreach (Text font in GetComponentsInChildren<Text>(true))
 		{
-			if (_fonts[i] != null)
-			{
-				_fonts[i].gameObject.SetActive(false);
-			}
+			font.gameObject.SetActive(false);
 		}
 	}
 
 	public void SpawnDamageFont(string text, Color color, Vector3 position, DamageType type)
 	{
-		Text font = GetFreeFont();
+		// the numbers shown are switched off when they end, and FreePoolManager hands them out again
+		Text font = FreePoolManager.instance.ReuseByPrefab<Text>(DamageFontPrefab.gameObject);
+		font.transform.SetParent(transform, false);
 		font.text = text;
 		font.color = color;
 		font.fontSize = type == DamageType.CRITICAL ? Mathf.RoundToInt(DamageFontPrefab.fontSize * CriticalFontScale) : DamageFontPrefab.fontSize;
 		font.transform.position = position;
-		font.gameObject.SetActive(true);
 
 		if (gameObject.activeInHierarchy)
 		{
@@ -59,20 +54,6 @@ public class DamageFontGenerator : MonoBehaviour
 		{
 			font.gameObject.SetActive(false);
 		}
-	}
-
-	private Text GetFreeFont()
-	{
-		_fonts.RemoveAll(font => font == null);
-		Text free = _fonts.Find(font => !font.gameObject.activeSelf);
-		if (free == null)
-		{
-			free = Instantiate(DamageFontPrefab);
-			free.name = DamageFontPrefab.name;
-			free.transform.SetParent(transform, false);
-			_fonts.Add(free);
-		}
-		return free;
 	}
 
 	private IEnumerator Rise(Text font, Vector3 start)

@@ -179,13 +179,9 @@ public class DialogManager : Singleton.Normal<DialogManager>
 	}
 
 	// Closes the dialog of that type once: a second request for the same dialog (a double tap on its close button, a
-	// timer firing after the tap) finds it closed and does nothing.
+	// timer firing after the tap) finds it closed, and PopTargetedDialog passes over a type that isn't open.
 	public void PopTargetedDialogOnce(DialogType type)
 	{
-		if (!CheckDialogTypeActive(type))
-		{
-			return;
-		}
 		PopTargetedDialog(type);
 	}
 

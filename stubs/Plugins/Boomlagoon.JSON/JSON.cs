@@ -105,8 +105,6 @@ namespace Boomlagoon.JSON
 
 		public bool ContainsKey(string key) { return IndexOf(key) >= 0; }
 
-		public void Remove(string key) { var i = IndexOf(key); if (i >= 0) _values.RemoveAt(i); }
-
 		public void Clear() { _values.Clear(); }
 
 		public JSONValue GetValue(string key)
@@ -175,8 +173,6 @@ namespace Boomlagoon.JSON
 		public void Add(JSONValue value) { _values.Add(value ?? JSONValue.Null); }
 
 		public void Remove(int index) { if (index >= 0 && index < _values.Count) _values.RemoveAt(index); }
-
-		public void Clear() { _values.Clear(); }
 
 		public IEnumerator<JSONValue> GetEnumerator() { return _values.GetEnumerator(); }
 

@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace Slash.Unity.DataBind.Core.Data
@@ -43,8 +42,6 @@ namespace Slash.Unity.DataBind.Core.Data
 	{
 		public Property() : base(default(T)) { }
 
-		public Property(T value) : base(value) { }
-
 		public new T Value
 		{
 			get { var v = base.Value; return v == null ? default(T) : (T)v; }
@@ -78,10 +75,6 @@ namespace Slash.Unity.DataBind.Core.Data
 	{
 		readonly List<T> _items = new List<T>();
 
-		public Collection() { }
-
-		public Collection(IEnumerable<T> items) { _items.AddRange(items); }
-
 		public override int Count { get { return _items.Count; } }
 
 		public bool IsReadOnly { get { return false; } }
@@ -105,8 +98,6 @@ namespace Slash.Unity.DataBind.Core.Data
 			_items.Add(item);
 			OnItemAdded(item, _items.Count - 1);
 		}
-
-		public void AddRange(IEnumerable<T> items) { foreach (var item in items.ToList()) Add(item); }
 
 		public void Insert(int index, T item)
 		{

@@ -51,8 +51,6 @@ namespace Slash.Unity.DataBind.Core.Presentation
 
 		public event Action<object> ValueChanged;
 
-		public object Value { get { return _value; } }
-
 		public T GetValue<T>()
 		{
 			if (_value is T) return (T)_value;

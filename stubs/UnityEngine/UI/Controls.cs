@@ -57,12 +57,8 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		[Serializable]
-		public class SliderEvent : UnityEvent<float> { }
-
 		float _value, _minValue, _maxValue = 1f;
 
-		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 		public float minValue { get { return _minValue; } set { _minValue = value; Set(_value); } }
 		public float maxValue { get { return _maxValue; } set { _maxValue = value; Set(_value); } }
 		public float value { get { return _value; } set { Set(value); } }
@@ -73,13 +69,7 @@ namespace UnityEngine.UI
 			set { Set(Mathf.Lerp(_minValue, _maxValue, value)); }
 		}
 
-		void Set(float input)
-		{
-			var v = Mathf.Clamp(input, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue));
-			if (_value == v) return;
-			_value = v;
-			onValueChanged.Invoke(v);
-		}
+		void Set(float input) { _value = Mathf.Clamp(input, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue)); }
 	}
 
 	public class InputField : Selectable

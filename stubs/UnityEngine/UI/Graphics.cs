@@ -24,9 +24,6 @@ namespace UnityEngine.UI
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
 		public TextAnchor alignment { get; set; }
-
-		/// <summary>What the text would measure: a character is half the font size wide.</summary>
-		public virtual float preferredWidth { get { return _text.Length * fontSize * 0.5f; } }
 	}
 
 	public class Image : MaskableGraphic

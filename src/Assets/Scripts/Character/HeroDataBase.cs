@@ -29,7 +29,7 @@ public abstract class HeroDataBase : CharacterDataBase
 	public ObjectObs<double> TotalDamageInjures { get; private set; }
 
 	/// <summary>The equipment it wears in the slot, or null.</summary>
-	protected abstract EquipmentData GetEquipment(EquipmentData.TYPE type);
+	public abstract EquipmentData GetEquipment(EquipmentData.TYPE type);
 
 	/// <summary>What the basic abilities of the equipment in the slot add to the hero's stats.</summary>
 	public AbilityStyleOneBased GetEquipmentMainAbility(EquipmentData.TYPE type)

@@ -262,7 +262,7 @@ public class HirableHeroData : HeroDataBase, INewTagItem
 			instance.SetTalent();
 	}
 
-	protected override EquipmentData GetEquipment(EquipmentData.TYPE type)
+	public override EquipmentData GetEquipment(EquipmentData.TYPE type)
 	{
 		int? equipmentId = type == EquipmentData.TYPE.WEAPONRY ? EquippedWeaponID : EquippedAccessoryID;
 		EquipmentData equipment;

@@ -15,7 +15,7 @@ namespace Ignite.DataBind
 	///                              (PlayerData.UpdateGuild; a "result" without "guild" means the player has no guild).
 	///                              guild/create also "currency" (the gem left after the creation cost).
 	///   guild/list                 "result": {"guilds": [guild, ...]} (DeSerializeGuildCollection).
-	///   guild/attend/get_reward    "result": a reward (MainGameManager.GetReward), "currency" optional.
+	///   guild/attend/get_reward    "result": a reward, "currency" optional (MainGameManager.ApplyRewardReply).
 	///   guild/artifact/upgrade     "guild_point": the guild's points after the upgrade (without it the cost is taken here).
 	///   the others                 nothing beyond "success".
 	/// A failure goes to the caller's fail callback where it has one (GameHTTPHandler already showed its error).
@@ -124,11 +124,7 @@ namespace Ignite.DataBind
 
 				if (onSuccess != null)
 					onSuccess();
-			}, (json) =>
-			{
-				if (onFail != null)
-					onFail();
-			});
+			}, IgnoringReply(onFail));
 		}
 
 		/// <summary>Applies to join the guild, with the player's best hero as lead hero; the guild's master approves or rejects it.</summary>
@@ -181,11 +177,7 @@ namespace Ignite.DataBind
 
 				if (onSuccess != null)
 					onSuccess();
-			}, (json) =>
-			{
-				if (onFail != null)
-					onFail();
-			});
+			}, IgnoringReply(onFail));
 		}
 
 		/// <summary>Turns the application down.</summary>
@@ -197,11 +189,7 @@ namespace Ignite.DataBind
 
 				if (onSuccess != null)
 					onSuccess();
-			}, (json) =>
-			{
-				if (onFail != null)
-					onFail();
-			});
+			}, IgnoringReply(onFail));
 		}
 
 		/// <summary>
@@ -248,11 +236,7 @@ namespace Ignite.DataBind
 
 				if (onSuccess != null)
 					onSuccess();
-			}, (json) =>
-			{
-				if (onFail != null)
-					onFail();
-			});
+			}, IgnoringReply(onFail));
 		}
 
 		/// <summary>Takes the player's attendance reward of the day: applied to the player and shown in the reward dialog.</summary>
@@ -261,16 +245,7 @@ namespace Ignite.DataBind
 			APIHelper.GetGuildAttendReward((json) =>
 			{
 				PlayerData.MyGuildMemberData.GetAttendReward();
-
-				if (json.ContainsKey(CurrencyKey))
-					PlayerData.SetCurrencyLegacyWay(json.GetObject(CurrencyKey));
-
-				List<RewardStruct> rewards = Singleton.MonoBehaviour<MainGameManager>.Instance.GetReward(json.GetObject(ResultKey));
-				if (rewards.Count > 0)
-				{
-					DialogDataReward rewardData = new DialogDataReward(AttendRewardReasonKey, rewards.ToArray(), ConstantValue.MailRewardShowingTime);
-					Singleton.Normal<DialogManager>.Instance.PushFirst(rewardData);
-				}
+				Singleton.MonoBehaviour<MainGameManager>.Instance.ApplyRewardReply(json, AttendRewardReasonKey);
 
 				if (onSuccess != null)
 					onSuccess();
@@ -295,24 +270,22 @@ namespace Ignite.DataBind
 
 				if (onSuccess != null)
 					onSuccess();
-			}, (json) =>
-			{
-				if (onFail != null)
-					onFail();
-			});
+			}, IgnoringReply(onFail));
 		}
 
 		private static void JoinGuild(int guildId, bool join, Action onSuccess, Action onFail)
 		{
-			APIHelper.JoinGuild(guildId, join, (json) =>
+			APIHelper.JoinGuild(guildId, join, IgnoringReply(onSuccess), IgnoringReply(onFail));
+		}
+
+		// a reply callback that only calls the action (when there is one)
+		private static Action<JSONObject> IgnoringReply(Action action)
+		{
+			return (json) =>
 			{
-				if (onSuccess != null)
-					onSuccess();
-			}, (json) =>
-			{
-				if (onFail != null)
-					onFail();
-			});
+				if (action != null)
+					action();
+			};
 		}
 
 		private static GuildSignupMemberData FindMember(int userId)

@@ -72,37 +72,15 @@ public abstract class CastConditionBase
 	/// <summary>The candidates that meet the condition (none when there are no candidates).</summary>
 	public List<CharacterBase> GetSatifyingTargets(iConditionCheckable caster, List<CharacterBase> candidates)
 	{
-		List<CharacterBase> satisfying = new List<CharacterBase>();
-		if (candidates == null)
-		{
-			return satisfying;
-		}
-
-		for (int i = 0; i < candidates.Count; ++i)
-		{
-			if (candidates[i] != null)
-			{
-				satisfying.Add(candidates[i]);
-			}
-		}
-		return PickSatisfying(caster, satisfying);
+		return PickSatisfying(caster, GetPresent(candidates));
 	}
 
 	/// <summary>Whether as many candidates meet the condition as conTarget asks: ALL every one (and there is one), NEITHER not every one, NOBODY none, the others (ANY, SELF, TARGETED) at least one. NONE asks nothing.</summary>
 	public bool CheckSatisfacation(iConditionCheckable caster, List<CharacterBase> candidates)
 	{
-		int candidateCount = 0;
-		if (candidates != null)
-		{
-			for (int i = 0; i < candidates.Count; ++i)
-			{
-				if (candidates[i] != null)
-				{
-					++candidateCount;
-				}
-			}
-		}
-		int satisfiedCount = GetSatifyingTargets(caster, candidates).Count;
+		List<CharacterBase> present = GetPresent(candidates);
+		int candidateCount = present.Count;
+		int satisfiedCount = PickSatisfying(caster, present).Count;
 
 		switch (conTarget)
 		{
@@ -133,6 +111,12 @@ public abstract class CastConditionBase
 			default:
 				return satisfiedCount > 0;
 		}
+	}
+
+	/// <summary>The candidates that are not null (none when there are no candidates), in their order.</summary>
+	private static List<CharacterBase> GetPresent(List<CharacterBase> candidates)
+	{
+		return candidates == null ? new List<CharacterBase>() : candidates.FindAll(candidate => candidate != null);
 	}
 
 	/// <summary>The ones of the (non-null) candidates that meet the condition, in their order.</summary>

@@ -1,11 +1,7 @@
 using System;
 
-/// <summary>The hit result table's UNCONTROLLED: immunity to every crowd control for a while.</summary>
+/// <summary>The hit result table's UNCONTROLLED: immunity to every crowd control for a while (its status, STATUS_EFFECTS.UNCONTROLLED, made as IMMUNE's).</summary>
 [Serializable]
-public class HitDataUncontrolledByCC : HitDataBase
+public class HitDataUncontrolledByCC : HitDataImmune
 {
-	public override HitResultBase ToHitResult(CharacterBase caster)
-	{
-		return new HitResultUncontrolledByCC(caster, this);
-	}
 }

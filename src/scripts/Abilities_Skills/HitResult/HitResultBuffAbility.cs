@@ -1,6 +1,6 @@
 /// <summary>
-/// A stat raised for DurationTime: Stat_type by FactorPct (a sum) or FactorPct percent (a product), times the multiplier.
-/// BUFF_* are the plain buffs (BuffAbilitySum/Product), T_BUFF_* the talents' (BuffAbilityTalentSum/Product).
+/// A stat raised (or, for the debuffs, lowered) for DurationTime: Stat_type by FactorPct (a sum) or FactorPct percent (a product), times the multiplier.
+/// BUFF_* and DEBUFF_* are the plain ones (BuffBase.GenerateBuff), T_BUFF_* and T_DEBUFF_* the talents' (BuffAbilityTalentSum/Product, DebuffAbilityTalentSum/Product).
 /// </summary>
 public class HitResultBuffAbility : HitResultBase
 {
@@ -25,6 +25,12 @@ public class HitResultBuffAbility : HitResultBase
 				break;
 			case HitDataBase.TYPE.T_BUFF_PRODUCT:
 				buff = new BuffAbilityTalentProduct(_data, caster, target, skillName, multiplier);
+				break;
+			case HitDataBase.TYPE.T_DEBUFF_SUM:
+				buff = new DebuffAbilityTalentSum(_data, caster, target, skillName, multiplier);
+				break;
+			case HitDataBase.TYPE.T_DEBUFF_PRODUCT:
+				buff = new DebuffAbilityTalentProduct(_data, caster, target, skillName, multiplier);
 				break;
 			default:
 				buff = BuffBase.GenerateBuff(_data, caster, target, skillName, multiplier);

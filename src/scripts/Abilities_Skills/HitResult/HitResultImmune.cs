@@ -1,4 +1,4 @@
-/// <summary>Immunity to the Status_data flags (BuffImmune) for DurationTime.</summary>
+/// <summary>Immunity to the Status_data flags (BuffImmune) for DurationTime: IMMUNE, and UNCONTROLLED (STATUS_EFFECTS.UNCONTROLLED: every crowd control).</summary>
 public class HitResultImmune : HitResultBase
 {
 	public HitResultImmune(CharacterBase caster, HitDataBase data)
@@ -13,12 +13,7 @@ public class HitResultImmune : HitResultBase
 			return false;
 		}
 
-		BuffBase buff = BuffBase.GenerateBuff(_data, caster, target, srcHitresult != null ? srcHitresult.skillName : string.Empty);
-		if (buff == null)
-		{
-			return false;
-		}
-		target.AddBuff(buff);
+		target.AddBuff(new BuffImmune(_data, caster, target, srcHitresult != null ? srcHitresult.skillName : string.Empty));
 
 		ExecuteAdditionalHitresult(caster, target, srcHitresult, multiplier);
 		return true;

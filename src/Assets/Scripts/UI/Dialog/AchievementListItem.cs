@@ -77,17 +77,7 @@ public class AchievementListItem : MonoBehaviour
 	private void OnSuccessGetReward(int metadataId, JSONObject json)
 	{
 		Singleton.Normal<GameDataManager>.Instance.DeleteAchievementData(metadataId);
-
-		if (json.ContainsKey("currency"))
-			Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.SetCurrencyLegacyWay(json.GetObject("currency"));
-
-		List<RewardStruct> rewards = Singleton.MonoBehaviour<MainGameManager>.Instance.GetReward(json.GetObject("result"));
-		if (rewards.Count > 0)
-		{
-			DialogDataReward rewardData = new DialogDataReward(RewardReasonKey, rewards.ToArray(), ConstantValue.MailRewardShowingTime);
-			Singleton.Normal<DialogManager>.Instance.PushFirst(rewardData);
-		}
-
+		Singleton.MonoBehaviour<MainGameManager>.Instance.ApplyRewardReply(json, RewardReasonKey);
 		Singleton.Normal<NotificationCenter>.Instance.Notify(NotificationCenter.Subject.AchievementDataChanged);
 	}
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Boomlagoon.JSON;
 using UnityEngine;
 using UnityEngine.UI;
@@ -83,17 +82,8 @@ public class MissionListItem : MonoBehaviour
 		if (json.ContainsKey("ach_mission"))
 			playerData.SetMissionData(json.GetObject("ach_mission"), false);
 
-		if (json.ContainsKey("currency"))
-			playerData.SetCurrencyLegacyWay(json.GetObject("currency"));
-
 		bool isWeekly = missionData.Cycle == CSVData.MissionData.CycleType.WEEKLY;
-
-		List<RewardStruct> rewards = Singleton.MonoBehaviour<MainGameManager>.Instance.GetReward(json.GetObject("result"));
-		if (rewards.Count > 0)
-		{
-			DialogDataReward rewardData = new DialogDataReward(isWeekly ? WeeklyRewardReasonKey : DailyRewardReasonKey, rewards.ToArray(), ConstantValue.MailRewardShowingTime);
-			Singleton.Normal<DialogManager>.Instance.PushFirst(rewardData);
-		}
+		Singleton.MonoBehaviour<MainGameManager>.Instance.ApplyRewardReply(json, isWeekly ? WeeklyRewardReasonKey : DailyRewardReasonKey);
 
 		Singleton.Normal<NotificationCenter>.Instance.Notify(isWeekly ? NotificationCenter.Subject.ChangeWeeklyMissionData : NotificationCenter.Subject.ChangeDailyMissionData);
 	}

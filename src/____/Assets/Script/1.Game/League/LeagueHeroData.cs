@@ -23,11 +23,7 @@ public class LeagueHeroData : HeroDataBase, IComparable<LeagueHeroData>
 	/// <summary>One of the player's heroes, with the equipment it wears.</summary>
 	public static LeagueHeroData Create(League league, HirableHeroData hero)
 	{
-		EquipmentData accessory = null;
-		if (hero.EquippedAccessoryID.HasValue)
-			Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.Inventory.TryGetValue(hero.EquippedAccessoryID.Value, out accessory);
-
-		return new LeagueHeroData(league, hero.Id, hero.TableId, hero.EnchantLevel, hero.WeaponData, accessory);
+		return new LeagueHeroData(league, hero.Id, hero.TableId, hero.EnchantLevel, hero.WeaponData, hero.GetEquipment(EquipmentData.TYPE.ACCESSORY));
 	}
 
 	/// <summary>An opponent's hero, as the opponent's party JSON gives it.</summary>
@@ -47,7 +43,7 @@ public class LeagueHeroData : HeroDataBase, IComparable<LeagueHeroData>
 		return result;
 	}
 
-	protected override EquipmentData GetEquipment(EquipmentData.TYPE type)
+	public override EquipmentData GetEquipment(EquipmentData.TYPE type)
 	{
 		return type == EquipmentData.TYPE.WEAPONRY ? EquippedWeapon : _equippedAccessory;
 	}

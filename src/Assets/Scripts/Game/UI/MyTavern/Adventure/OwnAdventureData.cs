@@ -6,9 +6,7 @@ using System;
 /// </summary>
 public class OwnAdventureData
 {
-	private float _successRate;
-	private int _executionCount;
-
+	// executionCount and successRate (here and in SetStart) are what the callers pass; nothing reads them, so they are not kept
 	public OwnAdventureData(int id, int metadataId, CSVData.AdventureData tableData, bool visible, bool isStart, string startDate, int[] heroes, int executionCount, float successRate)
 	{
 		AdventureID = id;
@@ -17,8 +15,6 @@ public class OwnAdventureData
 		IsExcuted = isStart;
 		AdventureStartTime = ServerTime.ConvertLocalTime(startDate);
 		DispatchedHeroIDList = heroes;
-		_executionCount = executionCount;
-		_successRate = successRate;
 	}
 
 	public int AdventureID { get; private set; }
@@ -38,14 +34,12 @@ public class OwnAdventureData
 	/// <summary>The ids of the heroes out on it; null when none is.</summary>
 	public int[] DispatchedHeroIDList { get; private set; }
 
-	/// <summary>The heroes set out on it now, with the success rate they were sent with.</summary>
+	/// <summary>The heroes set out on it now.</summary>
 	public void SetStart(int[] heroes, float successRate)
 	{
 		IsExcuted = true;
 		AdventureStartTime = ServerTime.Now;
 		DispatchedHeroIDList = heroes;
-		_successRate = successRate;
-		_executionCount++;
 	}
 
 	/// <summary>Its reward was taken: the heroes are back and it leaves its slot.</summary>
