@@ -1,0 +1,40 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Rules the battle and the data rest on.</summary>
+	public class RuleTests
+	{
+		[Fact]
+		public void ABarrierTakesTheDamageUntilItBreaks()
+		{
+			using (Boot.Server())
+			{
+				Boot.Start("loading");
+				Assert.True(Boot.Until(() => Object.FindObjectsOfType<CharacterBase>().Any(c => c.CharacterType == CharacterBase.CHARACTER_TYPE.HERO), 120));
+				var hero = Object.FindObjectsOfType<CharacterBase>().First(c => c.CharacterType == CharacterBase.CHARACTER_TYPE.HERO);
+				var hp = hero.abilityController.CurrentHp;
+				hero.AddBarrier(new BuffBarrier(new HitDataBarrier { HitResultId = "shield", DurationTime = 10 }, hero, hero, "test", 50));
+
+				hero.ApplyTrueDamageImpliedly(30);
+				Assert.Equal(hp, hero.abilityController.CurrentHp);
+				hero.ApplyTrueDamageImpliedly(30);
+				Assert.Equal(hp - 10, hero.abilityController.CurrentHp, 6);
+				hero.ApplyTrueDamageImpliedly(-5);
+				Assert.Equal(hp - 5, hero.abilityController.CurrentHp, 6);
+			}
+		}
+
+		[Fact]
+		public void TablesReadQuotedListsAndConstantsByTheirSecondKey()
+		{
+			var data = new CSVData();
+			data.Parsing("constant", "Key,AdditionalKey,Value\nfor the authors\nslots,,\"1,2,3\"\nspeed,walk,1.5\nspeed,run,3\n");
+			Assert.Equal(new[] { 1, 2, 3 }, data.GetConstantValue<int[]>("slots"));
+			Assert.Equal(3f, data.GetConstantValue<float>("speed", "run"));
+			Assert.Equal(0, data.GetConstantValue<int>("missing"));
+		}
+	}
+}
