@@ -13,8 +13,8 @@ namespace Tests
 			using (Boot.Server())
 			{
 				Boot.Start("loading");
-				Assert.True(Boot.Until(() => Object.FindObjectsOfType<CharacterBase>().Any(c => c.CharacterType == CharacterBase.CHARACTER_TYPE.HERO), 120));
-				var hero = Object.FindObjectsOfType<CharacterBase>().First(c => c.CharacterType == CharacterBase.CHARACTER_TYPE.HERO);
+				CharacterBase hero = null;
+				Assert.True(Boot.Until(() => (hero = Object.FindObjectsOfType<CharacterBase>().FirstOrDefault(c => c.CharacterType == CharacterBase.CHARACTER_TYPE.HERO)) != null, 120));
 				var hp = hero.abilityController.CurrentHp;
 				hero.AddBarrier(new BuffBarrier(new HitDataBarrier { HitResultId = "shield", DurationTime = 10 }, hero, hero, "test", 50));
 
