@@ -7,7 +7,7 @@ using static Player.Scenes;
 
 namespace Player
 {
-	public static class Prefabs
+	public static partial class Prefabs
 	{
 		public static void Register()
 		{
@@ -15,7 +15,32 @@ namespace Player
 			Engine.RegisterPrefab("prefabs/model/", Character);
 			Engine.RegisterPrefab("prefabs/dialog/DialogCutsceneEvent", CutScene);
 			Engine.RegisterPrefab("prefabs/dialog/DialogOverlayTutorial", OverlayTutorial);
+			RegisterHeroes();
+			RegisterItems();
+			RegisterArtifacts();
+			RegisterQuestsMail();
+			RegisterBattle();
+			RegisterDungeon();
+			RegisterLeague();
+			RegisterAdventure();
+			RegisterGuild();
+			RegisterShop();
+			RegisterOptions();
 		}
+
+		// each area's prefabs, in its own file (Prefabs.Heroes.cs, ...)
+		static partial void RegisterHeroes();
+		static partial void RegisterItems();
+		static partial void RegisterArtifacts();
+		static partial void RegisterQuestsMail();
+		static partial void RegisterBattle();
+		static partial void RegisterDungeon();
+		static partial void RegisterLeague();
+		static partial void RegisterAdventure();
+		static partial void RegisterGuild();
+		static partial void RegisterShop();
+		static partial void RegisterOptions();
+
 
 		/// <summary>A script put on a prefab in the editor: its Reset message wires it to the prefab's parts, so the parts
 		/// the loader made for its fields and nothing points at are dropped.</summary>

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace Player
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
 		/// <summary>Points the engine at the project's folders and registers every scene.</summary>
 		public static void Register(string root, string dataFolder)
@@ -149,6 +149,30 @@ namespace Player
 				scene.topNavigation = top;
 				scene.StageProcessivity = stage;
 			});
+			BuildHeroes(canvas);
+			BuildItems(canvas);
+			BuildArtifacts(canvas);
+			BuildQuestsMail(canvas);
+			BuildBattle(canvas);
+			BuildDungeon(canvas);
+			BuildLeague(canvas);
+			BuildAdventure(canvas);
+			BuildGuild(canvas);
+			BuildShop(canvas);
+			BuildOptions(canvas);
 		}
+
+		// each area's part of the game scene, in its own file (Scenes.Heroes.cs, ...), built after the scene controller
+		static partial void BuildHeroes(GameObject canvas);
+		static partial void BuildItems(GameObject canvas);
+		static partial void BuildArtifacts(GameObject canvas);
+		static partial void BuildQuestsMail(GameObject canvas);
+		static partial void BuildBattle(GameObject canvas);
+		static partial void BuildDungeon(GameObject canvas);
+		static partial void BuildLeague(GameObject canvas);
+		static partial void BuildAdventure(GameObject canvas);
+		static partial void BuildGuild(GameObject canvas);
+		static partial void BuildShop(GameObject canvas);
+		static partial void BuildOptions(GameObject canvas);
 	}
 }

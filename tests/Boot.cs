@@ -63,6 +63,38 @@ namespace Tests
 			return server;
 		}
 
+		const string Skip = "Main/Canvas/DialogCutsceneEvent/SkipButton";
+		const string Stage = "Main/Canvas/StageProcessivity/ProcessivityText";
+
+		/// <summary>The game scene is up, with its stage shown.</summary>
+		public static bool InGame()
+		{
+			return SceneManager.GetActiveScene().name == "game" && Text(Stage) != null;
+		}
+
+		/// <summary>Plays on until the condition holds: the intro is skipped and each overlay tutorial is tapped through,
+		/// as a player would.</summary>
+		public static bool Play(Func<bool> condition, float seconds)
+		{
+			return Until(() =>
+			{
+				if (GameObject.Find(Skip) != null) Player.Program.Tap(Skip);
+				if (GameObject.Find("NextButton") != null) Player.Program.Tap("NextButton");
+				return condition();
+			}, seconds);
+		}
+
+		/// <summary>Starts the device's player (a new device when null) from the loading scene into the game scene, past
+		/// the intro and its first tutorial; gives the device's data folder.</summary>
+		public static string Game(string device = null)
+		{
+			device = device ?? NewFolder();
+			Start("loading", device);
+			Assert.True(Until(InGame, 120));
+			Assert.True(Play(() => GameObject.Find(Skip) == null && GameObject.Find("NextButton") == null && Text(Stage).StartsWith("Stage "), 120));
+			return device;
+		}
+
 		public static string Text(string path)
 		{
 			var go = GameObject.Find(path);

@@ -12,10 +12,7 @@ namespace Tests
 	/// battle runs.</summary>
 	public class StartTests
 	{
-		const string Skip = "Main/Canvas/DialogCutsceneEvent/SkipButton";
 		const string Stage = "Main/Canvas/StageProcessivity/ProcessivityText";
-
-		static bool InGame() { return SceneManager.GetActiveScene().name == "game" && Boot.Text(Stage) != null; }
 
 		/// <summary>Stage and step as the screen shows them ("Stage 3\n2 / 5"); 0, 0 before the stages (the intro).</summary>
 		static int[] Shown()
@@ -25,17 +22,6 @@ namespace Tests
 			return parts.Length == 3 && int.TryParse(parts[0], out stage) && int.TryParse(parts[1].Trim(), out step) ? new[] { stage, step } : new[] { 0, 0 };
 		}
 
-		/// <summary>Plays on: the intro is skipped and each overlay tutorial is tapped through, as a player would.</summary>
-		static bool PlayUntil(Func<bool> condition, float seconds)
-		{
-			return Boot.Until(() =>
-			{
-				if (GameObject.Find(Skip) != null) Player.Program.Tap(Skip);
-				if (GameObject.Find("NextButton") != null) Player.Program.Tap("NextButton");
-				return condition();
-			}, seconds);
-		}
-
 		[Fact]
 		public void NewPlayerSignsUpAndSignsInAgainAtTheStageReached()
 		{
@@ -43,18 +29,18 @@ namespace Tests
 			{
 				var device = Boot.NewFolder();
 				Boot.Start("loading", device);
-				Assert.True(Boot.Until(InGame, 120));
+				Assert.True(Boot.Until(Boot.InGame, 120));
 				var player = server.Players.All.Single();
 				Assert.Equal(player.Uuid, PlayerPrefs.GetString("uuid"));
-				Assert.True(PlayUntil(() => Shown()[0] >= 2, 600));
+				Assert.True(Boot.Play(() => Shown()[0] >= 2, 600));
 				// the game uploads its progress every minute
-				Assert.True(PlayUntil(() => server.Players.All.Single().Stage >= 2, 120));
+				Assert.True(Boot.Play(() => server.Players.All.Single().Stage >= 2, 120));
 				var reached = server.Players.All.Single().Stage;
 				var firstToken = player.AccessToken;
 
 				// the player stops and starts again: the same device signs in
 				Boot.Start("loading", device);
-				Assert.True(Boot.Until(InGame, 120));
+				Assert.True(Boot.Until(Boot.InGame, 120));
 				Assert.Single(server.Players.All);
 				Assert.NotEqual(firstToken, server.Players.All.Single().AccessToken);
 				Assert.Equal(reached, Shown()[0]);
@@ -74,7 +60,7 @@ namespace Tests
 				Assert.True(Boot.Until(() => GameObject.Find("Canvas/DialogAlert/OkButton") != null, 60));
 				Assert.Empty(server.Players.All);
 				Player.Program.Tap("Canvas/DialogAlert/OkButton");
-				Assert.True(Boot.Until(InGame, 120));
+				Assert.True(Boot.Until(Boot.InGame, 120));
 				Assert.Equal(server.Players.All.Single().Uuid, PlayerPrefs.GetString("uuid"));
 			}
 		}
@@ -85,14 +71,14 @@ namespace Tests
 			using (var server = Boot.Server())
 			{
 				Boot.Start("loading");
-				Assert.True(Boot.Until(InGame, 120));
+				Assert.True(Boot.Until(Boot.InGame, 120));
 				var playerData = Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData;
 
 				// the lone starting hero wins the first stages, then loses a step and replays its stage
-				Assert.True(PlayUntil(() => Shown()[0] >= 2, 600));
+				Assert.True(Boot.Play(() => Shown()[0] >= 2, 600));
 				int[] last = Shown();
 				bool lost = false;
-				Assert.True(PlayUntil(() =>
+				Assert.True(Boot.Play(() =>
 				{
 					var now = Shown();
 					lost |= now[0] == last[0] && now[1] < last[1];
@@ -102,7 +88,7 @@ namespace Tests
 				Assert.Equal(0, playerData.RuneStone);
 
 				// levelled up with the gold the battle brings, the party clears the fifth stage's boss
-				Assert.True(PlayUntil(() =>
+				Assert.True(Boot.Play(() =>
 				{
 					Player.Program.Tap("PartyMember0/OnClickLevelUp");
 					return Shown()[0] >= 6;

@@ -24,9 +24,15 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-	public sealed class Api
+	public sealed partial class Api
 	{
 		// errorCode.Code values the stand-in answers with
+		public const int NotMeetingTheRequirements = 5;
+		public const int NotEnoughGem = 8;
+		public const int NotEnoughAncientCoin = 14;
+		public const int NotEnoughRune = 21;
+		public const int NotEnoughHonorCoin = 28;
+		public const int NotEnoughTicket = 29;
 		public const int InvalidRequest = 47;
 		public const int UserUuidNone = 62;
 		public const int InvalidUserState = 63;
@@ -82,7 +88,31 @@ namespace GameServer
 				{ "GET artifacts/show-window", ArtifactShowWindow },
 				{ "GET clear-enemy", ClearEnemy },
 			};
+			AddHeroHandlers();
+			AddItemHandlers();
+			AddArtifactHandlers();
+			AddQuestMailHandlers();
+			AddBattleHandlers();
+			AddDungeonHandlers();
+			AddLeagueHandlers();
+			AddAdventureHandlers();
+			AddGuildHandlers();
+			AddShopHandlers();
+			AddOptionHandlers();
 		}
+
+		// each area's calls, in its own file (Api.Heroes.cs, ...): they add their handlers to _handlers
+		partial void AddHeroHandlers();
+		partial void AddItemHandlers();
+		partial void AddArtifactHandlers();
+		partial void AddQuestMailHandlers();
+		partial void AddBattleHandlers();
+		partial void AddDungeonHandlers();
+		partial void AddLeagueHandlers();
+		partial void AddAdventureHandlers();
+		partial void AddGuildHandlers();
+		partial void AddShopHandlers();
+		partial void AddOptionHandlers();
 
 		/// <summary>Answers a v1 call; path is the request's path after "v1/".</summary>
 		public Server.Response Answer(Server.Request request, string path)
@@ -95,9 +125,8 @@ namespace GameServer
 				else if (key == "POST signin") reply = SignIn(request);
 				else
 				{
-					Handler handler;
-					if (!_handlers.TryGetValue(key, out handler))
-						throw new ApiError(InvalidRequest, "the server stand-in doesn't answer " + key);
+					var handler = Route(request, key);
+					if (handler == null) throw new ApiError(InvalidRequest, "the server stand-in doesn't answer " + key);
 					reply = handler(Authenticate(request), request);
 				}
 				_players.Save();
@@ -110,6 +139,31 @@ namespace GameServer
 
 			reply.Insert(0, "success", true);
 			return Server.Response.Json(reply.ToJsonString(ReplyOptions));
+		}
+
+		/// <summary>The handler of "METHOD path": the route that names it, or one whose {} segments stand for the path's
+		/// (e.g. "GET heroes/{}/hire"), which go to request.Args.</summary>
+		Handler Route(Server.Request request, string key)
+		{
+			Handler handler;
+			if (_handlers.TryGetValue(key, out handler)) return handler;
+			var parts = key.Split('/');
+			foreach (var route in _handlers)
+			{
+				var routeParts = route.Key.Split('/');
+				if (routeParts.Length != parts.Length || !route.Key.Contains("{}")) continue;
+				var args = new List<string>();
+				int i = 0;
+				for (; i < parts.Length; ++i)
+				{
+					if (routeParts[i] == "{}") args.Add(parts[i]);
+					else if (routeParts[i] != parts[i]) break;
+				}
+				if (i < parts.Length) continue;
+				request.Args = args;
+				return route.Value;
+			}
+			return null;
 		}
 
 		/// <summary>The lower-case hex SHA-256 of the access token: the Sign header the client sends with it.</summary>
@@ -476,9 +530,7 @@ namespace GameServer
 				}
 			}
 
-			var currency = new JsonObject();
-			foreach (var type in ReplyCurrencies) currency[type] = player.GetCurrency(type);
-			return new JsonObject { ["result"] = result, ["currency"] = currency };
+			return new JsonObject { ["result"] = result, ["currency"] = CurrencyJson(player) };
 		}
 
 		/// <summary>Gives the reward (reward.csv) of currencies: adds them to the balances and to the accrued counters.</summary>
@@ -507,6 +559,45 @@ namespace GameServer
 		}
 
 		#region Helpers
+
+		/// <summary>Takes the amount from the player's balance of the currency; refuses with the error code the client
+		/// handles for that currency when the balance is short.</summary>
+		static void Charge(PlayerState player, string currency, double amount)
+		{
+			if (amount < 0) throw new ApiError(InvalidRequest, "a negative cost");
+			if (player.GetCurrency(currency) < amount) throw new ApiError(NotEnoughCode(currency), "not enough " + currency);
+			player.Currencies[currency] = player.GetCurrency(currency) - amount;
+		}
+
+		static int NotEnoughCode(string currency)
+		{
+			switch (currency)
+			{
+				case "gem": return NotEnoughGem;
+				case "ancient_coin": return NotEnoughAncientCoin;
+				case "rune_stone": return NotEnoughRune;
+				case "honor_coin": return NotEnoughHonorCoin;
+				case "dungeon_ticket":
+				case "league_ticket": return NotEnoughTicket;
+			}
+			return NotMeetingTheRequirements;
+		}
+
+		/// <summary>The balances of the currencies a reply's "currency" object carries.</summary>
+		JsonObject CurrencyJson(PlayerState player)
+		{
+			var currency = new JsonObject();
+			foreach (var type in ReplyCurrencies) currency[type] = player.GetCurrency(type);
+			return currency;
+		}
+
+		/// <summary>The path segment that the route's n-th {} stands for, as a number.</summary>
+		static int ArgInt(Server.Request request, int n)
+		{
+			int value;
+			if (n >= request.Args.Count || !int.TryParse(request.Args[n], out value)) throw new ApiError(InvalidRequest, "no number in the path");
+			return value;
+		}
 
 		static int Purchases(PlayerState player, int shopItemId)
 		{

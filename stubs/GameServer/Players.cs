@@ -80,7 +80,7 @@ namespace GameServer
 		public bool IsBuy { get; set; }
 	}
 
-	public sealed class PlayerState
+	public sealed partial class PlayerState
 	{
 		public long Id { get; set; }
 		public string Uuid { get; set; }

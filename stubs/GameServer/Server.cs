@@ -20,6 +20,8 @@ namespace GameServer
 			public Dictionary<string, string> Query = new Dictionary<string, string>();
 			public string Body = "";
 			public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			/// <summary>The path's segments that its handler's route leaves open ({} in the route), in order.</summary>
+			public List<string> Args = new List<string>();
 		}
 
 		/// <summary>What the server answers: a status, a content type and the bytes.</summary>
