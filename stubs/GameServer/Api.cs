@@ -222,8 +222,9 @@ namespace GameServer
 			player.HeroPartyStage.Add(hero.Id);
 			player.HeroLevelStage.Add(1);
 
-			foreach (var adventure in Draw(_tables.Adventures, StartingAdventureSlots))
-				player.Adventures.Add(new AdventureState { Id = _players.NextId(), MetadataId = adventure, Visible = true });
+			// the adventures of every slot the tab may open; the first ones are in its slots
+			foreach (var adventure in Draw(_tables.Adventures, MaxAdventureSlots))
+				player.Adventures.Add(new AdventureState { Id = _players.NextId(), MetadataId = adventure, Visible = player.Adventures.Count < StartingAdventureSlots });
 			player.ArtifactWindow = Draw(_tables.Artifacts, ArtifactWindowSize);
 
 			return new JsonObject { ["uuid"] = player.Uuid };
@@ -533,7 +534,8 @@ namespace GameServer
 			return new JsonObject { ["result"] = result, ["currency"] = CurrencyJson(player) };
 		}
 
-		/// <summary>Gives the reward (reward.csv) of currencies: adds them to the balances and to the accrued counters.</summary>
+		/// <summary>Gives the reward (reward.csv) of currencies: adds them to the balances and to the accrued counters;
+		/// gold is minutes of the player's quest income, which the client adds and uploads; materials go to their stack.</summary>
 		List<JsonNode> Give(PlayerState player, string rewardName)
 		{
 			List<Tables.RewardEntry> entries;
@@ -542,7 +544,17 @@ namespace GameServer
 			var rewards = new List<JsonNode>();
 			foreach (var entry in entries)
 			{
-				if (entry.Type == "gold" || !_tables.Currencies.Contains(entry.Type))
+				if (entry.Type == "gold")
+				{
+					rewards.Add(new JsonObject { ["type"] = entry.Type, ["amount"] = entry.Amount });
+					continue;
+				}
+				if (entry.Type == "material")
+				{
+					rewards.Add(GiveMaterial(player, entry.Name, (int)entry.Amount));
+					continue;
+				}
+				if (!_tables.Currencies.Contains(entry.Type))
 					throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " (" + rewardName + ")");
 
 				player.Currencies[entry.Type] = player.GetCurrency(entry.Type) + entry.Amount;
@@ -556,6 +568,19 @@ namespace GameServer
 				rewards.Add(new JsonObject { ["type"] = entry.Type, ["amount"] = entry.Amount, ["total"] = player.GetCurrency(entry.Type) });
 			}
 			return rewards;
+		}
+
+		/// <summary>Adds materials to the player's stack of them (a new stack for the first); the reward as GetReward reads it.</summary>
+		JsonObject GiveMaterial(PlayerState player, string metadataId, int count)
+		{
+			var stack = player.Materials.FirstOrDefault(m => m.MetadataId == metadataId);
+			if (stack == null) player.Materials.Add(stack = new ItemStackState { Id = _players.NextId(), MetadataId = metadataId });
+			stack.Count += count;
+			return new JsonObject
+			{
+				["type"] = "materials", ["id"] = metadataId, ["amount"] = count,
+				["item"] = new JsonObject { ["id"] = stack.Id, ["metadata_id"] = metadataId, ["count"] = count },
+			};
 		}
 
 		#region Helpers

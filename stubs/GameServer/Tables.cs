@@ -51,7 +51,19 @@ namespace GameServer
 		public sealed class RewardEntry
 		{
 			public string Type;
+			/// <summary>The currency, or the item's id (a material's string id).</summary>
+			public string Name;
 			public double Amount;
+		}
+
+		public sealed class Adventure
+		{
+			/// <summary>Minutes.</summary>
+			public int RunDuration;
+			/// <summary>The most heroes sent.</summary>
+			public int DispatchNumber;
+			/// <summary>The reward (reward.csv) of a success.</summary>
+			public string MainRewardName;
 		}
 
 		public Tables(string dataFolder)
@@ -116,6 +128,7 @@ namespace GameServer
 			foreach (var row in reward.Rows)
 			{
 				var types = reward.GetList(row, "Type");
+				var names = reward.GetList(row, "Name");
 				var amounts = reward.GetList(row, "Amount");
 				var entries = new List<RewardEntry>();
 				for (int i = 0; i < types.Count; ++i)
@@ -123,6 +136,7 @@ namespace GameServer
 					entries.Add(new RewardEntry
 					{
 						Type = types[i].ToLowerInvariant(),
+						Name = i < names.Count ? names[i] : null,
 						Amount = i < amounts.Count ? double.Parse(amounts[i], System.Globalization.CultureInfo.InvariantCulture) : 0,
 					});
 				}
@@ -134,6 +148,15 @@ namespace GameServer
 
 			var adventure = Read(folder, "adventure");
 			foreach (var row in adventure.Rows) Adventures.Add(adventure.GetInt(row, "id"));
+			foreach (var row in adventure.Rows)
+			{
+				AdventureRows[adventure.GetInt(row, "id")] = new Adventure
+				{
+					RunDuration = adventure.GetInt(row, "run_duration"),
+					DispatchNumber = adventure.GetInt(row, "dispatch_number"),
+					MainRewardName = adventure.Get(row, "main_reward_name"),
+				};
+			}
 
 			var stage = Read(folder, "stage");
 			foreach (var row in stage.Rows)
@@ -180,6 +203,9 @@ namespace GameServer
 		public List<int> Artifacts { get; } = new List<int>();
 
 		public List<int> Adventures { get; } = new List<int>();
+
+		/// <summary>The adventures by id.</summary>
+		public Dictionary<int, Adventure> AdventureRows { get; } = new Dictionary<int, Adventure>();
 
 		readonly Dictionary<int, int> _stageRows = new Dictionary<int, int>();
 		readonly Dictionary<int, double> _questOpenCosts = new Dictionary<int, double>();

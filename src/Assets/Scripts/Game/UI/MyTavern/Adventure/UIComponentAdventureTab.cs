@@ -67,7 +67,7 @@ public class UIComponentAdventureTab : UIComponent
                 return;
             if (this.transform.localScale == Vector3.zero)
                 return;
-            string string1 = PlayerPrefs.GetString(ConstantValue.LastAdventureListRefreshTime);
+            string string1 = PlayerPrefs.GetString(ConstantValue.LastAdventureListRefreshTime, "0001-01-01 00:00:00");
             if (this.last != string1)
             {
                 this.last = string1;
