@@ -185,6 +185,37 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFailedAdventureGivesGoldAndAMaterialRewardGoesToTheStack()
+		{
+			using (var server = Boot.Server())
+			{
+				var player = SignIn(server, p =>
+				{
+					UnderWay(p, 11);
+					Slots(p)[0].SuccessRate = 0;
+					Slots(p)[1].MetadataId = 4;
+					Slots(p)[1].IsStart = true;
+					Slots(p)[1].StartDate = GameServer.Players.Now().AddMinutes(-121);
+					Slots(p)[1].SuccessRate = 100;
+				});
+				var tab = OpenTab();
+				Tap(tab.AdventureList[0].AdventureBtn);
+				var dialog = Dialog<DialogControllerAdventureReward>(Reward);
+				Assert.Equal("The adventure failed. You still get a small reward.", dialog.SuccessText.text);
+				Assert.Equal("Gold", dialog.RewardName.text);
+				Assert.False(Slots(player)[0].IsStart);
+				Assert.True(Player.Program.Tap(Reward + "/ConfirmButton"));
+
+				Tap(tab.AdventureList[1].AdventureBtn);
+				Assert.True(Boot.Until(() => dialog.RewardName.text == "Enchant Stone", 10));
+				Assert.Equal("5", dialog.CountText.text);
+				var stack = player.Materials.Single(m => m.MetadataId == "enchant_stone");
+				Assert.Equal(5, stack.Count);
+				Assert.Equal(5, Data.Materials[stack.Id].Count);
+			}
+		}
+
+		[Fact]
 		public void TheSuccessRateFollowsTheEnchantLevelsTheHeroCountAndTheBonuses()
 		{
 			using (var server = Boot.Server())
