@@ -242,12 +242,22 @@ namespace Tests
 		}
 
 		[Fact]
-		public void FinishingNowNeedsItsGemsAndTheRewardWaitsForTheEnd()
+		public void TheFreeRefreshWaitsForItsTimeFinishingNowNeedsItsGemsAndTheRewardTheEnd()
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignIn(server, p => { UnderWay(p, 1); p.Currencies["gem"] = 20; });
+				// the player refreshed for free a moment ago, on another device
+				var player = SignIn(server, p => { UnderWay(p, 1); p.Currencies["gem"] = 20; p.AdventureRefreshTime = GameServer.Players.Now(); });
 				var tab = OpenTab();
+				var drawn = Slots(player).Select(a => a.MetadataId).ToList();
+				Boot.Frames(1);
+				Tap(tab.ListRefreshBtn);
+				Assert.True(Boot.Until(() => GameObject.Find("Main/Canvas/DialogAlert") != null, 10));
+				Assert.Equal(drawn, Slots(player).Select(a => a.MetadataId));
+				Assert.Equal(drawn, tab.AdventureList.Select(r => r.Data.AdventureMetadataID));
+				Assert.True(Player.Program.Tap("Main/Canvas/DialogAlert/OkButton"));
+				Assert.True(Boot.Until(() => GameObject.Find("Main/Canvas/DialogAlert") == null, 5));
+
 				Tap(tab.AdventureList[0].AdventureBtn);
 				Dialog<DialogControllerAdventureInfo>(Info);
 				Assert.True(Player.Program.Tap(Info + "/CompleteNowButton"));
