@@ -533,7 +533,8 @@ namespace GameServer
 			return new JsonObject { ["result"] = result, ["currency"] = CurrencyJson(player) };
 		}
 
-		/// <summary>Gives the reward (reward.csv) of currencies: adds them to the balances and to the accrued counters.</summary>
+		/// <summary>Gives the reward (reward.csv) of currencies: adds them to the balances and to the accrued counters (gold: the
+		/// entry only).</summary>
 		List<JsonNode> Give(PlayerState player, string rewardName)
 		{
 			List<Tables.RewardEntry> entries;
@@ -542,7 +543,13 @@ namespace GameServer
 			var rewards = new List<JsonNode>();
 			foreach (var entry in entries)
 			{
-				if (entry.Type == "gold" || !_tables.Currencies.Contains(entry.Type))
+				// gold is the client's to keep (it credits amount x its gold a minute and uploads the balance)
+				if (entry.Type == "gold")
+				{
+					rewards.Add(new JsonObject { ["type"] = entry.Type, ["amount"] = entry.Amount });
+					continue;
+				}
+				if (!_tables.Currencies.Contains(entry.Type))
 					throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " (" + rewardName + ")");
 
 				player.Currencies[entry.Type] = player.GetCurrency(entry.Type) + entry.Amount;

@@ -54,6 +54,15 @@ namespace GameServer
 			public double Amount;
 		}
 
+		/// <summary>A daily dungeon quest (dungeon_achievement.csv): "step" (floors cleared today) or "enter" (entries today) reaching Value.</summary>
+		public sealed class DungeonQuest
+		{
+			public int Id;
+			public string Type;
+			public int Value;
+			public string RewardName;
+		}
+
 		public Tables(string dataFolder)
 		{
 			var folder = Path.Combine(dataFolder, "csvs");
@@ -152,6 +161,18 @@ namespace GameServer
 				_worldQuests[world1.GetInt(row, "Id")] = world1.GetList(row, "AppearQuest").Select(int.Parse).ToList();
 			}
 
+			var dungeonQuest = Read(folder, "dungeon_achievement");
+			foreach (var row in dungeonQuest.Rows)
+			{
+				DungeonQuests.Add(new DungeonQuest
+				{
+					Id = dungeonQuest.GetInt(row, "id"),
+					Type = dungeonQuest.Get(row, "type"),
+					Value = dungeonQuest.GetInt(row, "value"),
+					RewardName = dungeonQuest.Get(row, "reward_name"),
+				});
+			}
+
 			var constant = Read(folder, "constant");
 			foreach (var row in constant.Rows)
 			{
@@ -180,6 +201,8 @@ namespace GameServer
 		public List<int> Artifacts { get; } = new List<int>();
 
 		public List<int> Adventures { get; } = new List<int>();
+
+		public List<DungeonQuest> DungeonQuests { get; } = new List<DungeonQuest>();
 
 		readonly Dictionary<int, int> _stageRows = new Dictionary<int, int>();
 		readonly Dictionary<int, double> _questOpenCosts = new Dictionary<int, double>();

@@ -18,13 +18,16 @@ namespace UnityEngine.Events
 		/// <summary>The calls the inspector wired (a script's method on an object of the scene or prefab): they are copied
 		/// with the object, pointed at the copies, and run before the runtime listeners.</summary>
 		internal readonly List<KeyValuePair<Object, MethodInfo>> _persistent = new List<KeyValuePair<Object, MethodInfo>>();
+		/// <summary>The object argument the inspector gave each persistent call (null for a call without one).</summary>
+		internal readonly List<Object> _arguments = new List<Object>();
 
 		public void RemoveAllListeners() { _listeners.Clear(); }
 
 		protected void InvokePersistent(object[] args)
 		{
-			foreach (var call in _persistent.ToArray())
-				if (!Object.IsNull(call.Key)) call.Value.Invoke(call.Key, args);
+			var calls = _persistent.ToArray();
+			for (int i = 0; i < calls.Length; i++)
+				if (!Object.IsNull(calls[i].Key)) calls[i].Value.Invoke(calls[i].Key, i < _arguments.Count && _arguments[i] != null ? new object[] { _arguments[i] } : args);
 		}
 	}
 
@@ -44,7 +47,7 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-		public void Invoke(T0 arg0) { foreach (var d in _listeners.Cast<UnityAction<T0>>().ToArray()) d(arg0); }
+		public void Invoke(T0 arg0) { InvokePersistent(null); foreach (var d in _listeners.Cast<UnityAction<T0>>().ToArray()) d(arg0); }
 	}
 }
 
@@ -56,6 +59,14 @@ namespace UnityEditor.Events
 		public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
 		{
 			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
+			unityEvent._arguments.Add(null);
+		}
+
+		/// <summary>A call with the object argument the inspector gives it (e.g. a toggle's event wired to a method taking that toggle).</summary>
+		public static void AddObjectPersistentListener<T>(UnityEngine.Events.UnityEventBase unityEvent, UnityEngine.Events.UnityAction<T> call, T argument) where T : UnityEngine.Object
+		{
+			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
+			unityEvent._arguments.Add(argument);
 		}
 	}
 }
