@@ -1,0 +1,154 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The daily dungeon: its tab (quests, tickets, party, auto entry), the caution popup, the entry (a ticket or
+	/// gems), the run's HUD and the exit with its rewards.</summary>
+	public class DungeonTests
+	{
+		const string Tab = "Main/Canvas/DungeonTab/";
+		const string Caution = "Main/Canvas/DialogDungeonCaution";
+		const string HeroRow = "Main/Canvas/DialogOrganizeParty/_uiHeroSelector/_scroll/content/_scroll/_mainButton";
+		const string PartyDone = "Main/Canvas/DialogOrganizeParty/_uiHeroSelector/ConfirmButton";
+		const string Stage = "Main/Canvas/StageProcessivity/ProcessivityText";
+
+		static PlayerData Data { get { return Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData; } }
+
+		static BattleState Battle { get { return Singleton.MonoBehaviour<BattleManager>.Instance.GetCurrentBattle(); } }
+
+		static DialogType? Dialog
+		{
+			get
+			{
+				var dialog = Singleton.Normal<DialogManager>.Instance.CurrentDialog;
+				return dialog == null ? (DialogType?)null : dialog.DialogType;
+			}
+		}
+
+		/// <summary>Opens the dungeon tab and closes the caution popup when it opens.</summary>
+		static void OpenTab()
+		{
+			Player.Program.Tap("Main/Canvas/BottomNavigation/DungeonTabButton");
+			Boot.Frames(2);
+			if (GameObject.Find(Caution) != null) Player.Program.Tap(Caution + "/ConfirmButton");
+			Boot.Frames(2);
+		}
+
+		/// <summary>Puts the hired hero in the dungeon party through the organize-party dialog.</summary>
+		static void MakeParty()
+		{
+			Player.Program.Tap(Tab + "MakePartyButton");
+			Boot.Frames(2);
+			Player.Program.Tap(HeroRow);
+			Player.Program.Tap(PartyDone);
+			Boot.Frames(2);
+		}
+
+		/// <summary>Taps Enter and waits for the dungeon battle.</summary>
+		static void Enter()
+		{
+			Player.Program.Tap(Tab + "DungeonEnterButton");
+			Assert.True(Boot.Until(() => Battle is BattleStateDungeon && Dialog == DialogType.Dungeon, 30));
+		}
+
+		/// <summary>Signs the device's player in again after the server's state was changed.</summary>
+		static void Change(GameServer.Server server, string device, Action<GameServer.PlayerState> change)
+		{
+			change(server.Players.All.Single());
+			Boot.Game(device);
+		}
+
+		static void Today(GameServer.PlayerState player, int step)
+		{
+			player.DungeonDay = DateTime.Now.ToString("yyyy-MM-dd");
+			player.DungeonStep = step;
+		}
+
+		[Fact]
+		public void TheTabShowsQuestsTicketsAndPartyAndAutoEntryCountsDown()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				OpenTab();
+				Assert.Equal("Reach floor 5 of today's dungeon", Boot.Text(Tab + "QuestListRect/content/QuestListRect/DescriptionText"));
+				Assert.Equal("5 / 5", Boot.Text(Tab + "DungeonTicketCount"));
+				Assert.Equal("MAX", Boot.Text(Tab + "DungeonTicketChargeTime"));
+
+				// auto entry without a party waits for one; the party made, a ticket is there: the countdown runs
+				Player.Program.Tap(Tab + "AutoEnterToggle");
+				Boot.Frames(1);
+				Assert.Equal("Auto entry on", Boot.Text(Tab + "AutoEnterText"));
+				MakeParty();
+				var hero = server.Players.All.Single().Heroes.Single();
+				Assert.Equal(new[] { hero.Id }, Data.DungeonPartyMemberIDList);
+				Assert.Equal("1", Boot.Text(Tab + "SelectedHeroPanel/HeroSlotPrefab(Clone)/_slotHeroGradeText"));
+				Assert.Equal("10s until auto entry", Boot.Text(Tab + "AutoEnterText"));
+				Boot.Frames(45);
+				Assert.Equal("9s until auto entry", Boot.Text(Tab + "AutoEnterText"));
+				Assert.Equal(1, PlayerPrefs.GetInt("is_autoenter_checked"));
+			}
+		}
+
+		[Fact]
+		public void TheCautionShowsTodaysPassivesOnceADay()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				Player.Program.Tap("Main/Canvas/BottomNavigation/DungeonTabButton");
+				Boot.Frames(2);
+				var today = CSVData.Instance.GetDungeonData(DateTime.Now.DayOfWeek);
+				Assert.Equal(DialogType.DungeonCaution, Dialog);
+				Assert.Equal(today.PassiveName[0].ToLocalized(), Boot.Text(Caution + "/Skill0/Name"));
+				Assert.Equal(today.PassiveDesc[0].ToLocalized(), Boot.Text(Caution + "/Skill0/Description"));
+				Assert.Equal(today.PassiveName.Length > 1, GameObject.Find(Caution + "/Skill1") != null);
+				Player.Program.Tap(Caution + "/ConfirmButton");
+				Boot.Frames(2);
+				Assert.Null(Dialog);
+				Assert.Equal(DateTime.Now.Date, DateTime.Parse(PlayerPrefs.GetString("last_caution_close_time")).Date);
+
+				// back on the tab the same day: no caution, until its button is tapped
+				Player.Program.Tap("Main/Canvas/BottomNavigation/QuestTabButton");
+				Player.Program.Tap("Main/Canvas/BottomNavigation/DungeonTabButton");
+				Boot.Frames(2);
+				Assert.Null(Dialog);
+				Player.Program.Tap(Tab + "CautionButton");
+				Boot.Frames(1);
+				Assert.Equal(DialogType.DungeonCaution, Dialog);
+			}
+		}
+
+		[Fact]
+		public void EnteringUsesATicketAndTheRunShowsItsCountdownQuestsAndDamage()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				OpenTab();
+				MakeParty();
+				Enter();
+				var state = server.Players.All.Single();
+				Assert.Equal(4, state.Currencies["dungeon_ticket"]);
+				Assert.Equal(1, state.DungeonEnter);
+				Assert.Equal(1, Data.TodaysDungeonEnterCount);
+				Assert.Equal(1, Data.TodaysDungeonStep);
+				Assert.True(Boot.Until(() => Boot.Text(Stage) == "1 F", 5));
+
+				const string Hud = "Main/Canvas/DialogDungeon/";
+				Boot.Frames(60);
+				var time = Boot.Text(Hud + "TimeText").Split(':');
+				Assert.InRange(int.Parse(time[0]), 26, 29);
+				// the quest of one entry is done; the hero's damage is on the meter
+				var quests = UnityEngine.Object.FindObjectOfType<DialogControllerDungeonQuest>().DungeonQuestScrollRect.content;
+				Assert.Equal(new[] { false, false, true, false }, Enumerable.Range(0, 4).Select(i => quests.GetChild(i).GetComponent<DungeonQuestListItem>().ClearPanel.activeSelf));
+				var meter = Hud + "DungeonDamamgeMeterPanel/DungeonDamageMeterListPrefab(Clone)/";
+				Assert.Equal(Data.GetHirableCharacterDataByID(Data.DungeonPartyMemberIDList[0]).TableData.Description.CharacterNameKey.ToLocalized(), Boot.Text(meter + "CharacterNameText"));
+				Assert.True(Boot.Until(() => Boot.Text(meter + "DamageAmountText") != "0", 10));
+			}
+		}
+	}
+}
