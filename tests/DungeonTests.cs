@@ -19,6 +19,8 @@ namespace Tests
 
 		static BattleState Battle { get { return Singleton.MonoBehaviour<BattleManager>.Instance.GetCurrentBattle(); } }
 
+		static System.Collections.Generic.List<CharacterBase> Enemies { get { return Singleton.MonoBehaviour<BattleManager>.Instance.EnemyInstances; } }
+
 		static DialogType? Dialog
 		{
 			get
@@ -150,5 +152,143 @@ namespace Tests
 				Assert.True(Boot.Until(() => Boot.Text(meter + "DamageAmountText") != "0", 10));
 			}
 		}
-	}
+	
+		[Fact]
+		public void OnTimeOverTheExitPaysTheQuestsDoneAndTheStageBattleResumes()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var stage = Battle.GetStage();
+				OpenTab();
+				MakeParty();
+				Enter();
+
+				// the 30 s run ends (time over or the party falls): the exit's reward dialog, the stage battle again
+				Assert.True(Boot.Until(() => Dialog == DialogType.Reward, 40));
+				Assert.IsType<BattleStateNormal>(Battle);
+				Assert.Equal(stage, Battle.GetStage());
+				Assert.True(Boot.Until(() => Boot.Text(Stage).StartsWith("Stage " + stage), 5));
+				var state = server.Players.All.Single();
+				Assert.Equal(new[] { 3 }, state.DungeonQuestsPaid);
+				Assert.Equal(10, state.Currencies["gem"]);
+				Assert.Equal(10, Data.Gem);
+				Assert.Equal("10", Boot.Text("Main/Canvas/DialogReward/CountText"));
+				Assert.Equal(Data.TodaysDungeonStep, state.DungeonStep);
+				Assert.Equal(4, Data.DungeonTicketInfo.Key);
+				Assert.Equal("4 / 5", Boot.Text(Tab + "DungeonTicketCount"));
+			}
+		}
+
+		[Fact]
+		public void TicketsComeBackByTimeAndAutoEntryWaitsForOne()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Change(server, device, p => p.Currencies["dungeon_ticket"] = 0);
+				OpenTab();
+				MakeParty();
+				Assert.Equal("0 / 5", Boot.Text(Tab + "DungeonTicketCount"));
+				Player.Program.Tap(Tab + "AutoEnterToggle");
+				Boot.Frames(30);
+				Assert.Equal("Waiting for a ticket", Boot.Text(Tab + "AutoEnterText"));
+
+				// one ticket left two and a half intervals ago: two came back, the next one is half an interval away
+				var since = GameServer.Players.Now().AddSeconds(-2.5 * 1800);
+				Change(server, device, p =>
+				{
+					p.Currencies["dungeon_ticket"] = 1;
+					p.DungeonTicketUpdatedTime = since;
+				});
+				Player.Program.Tap("Main/Canvas/BottomNavigation/DungeonTabButton");
+				Boot.Frames(2);
+				Assert.Equal("3 / 5", Boot.Text(Tab + "DungeonTicketCount"));
+				Assert.InRange(int.Parse(Boot.Text(Tab + "DungeonTicketChargeTime").Split(':')[0]), 14, 15);
+				Enter();
+				var state = server.Players.All.Single();
+				Assert.Equal(2, state.Currencies["dungeon_ticket"]);
+				Assert.Equal(since.AddSeconds(2 * 1800), state.DungeonTicketUpdatedTime);
+			}
+		}
+
+		[Fact]
+		public void EachQuestPaysOnceAndEveryFifthFloorHoldsTheBoss()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Change(server, device, p => Today(p, 10));
+				OpenTab();
+				MakeParty();
+				Enter();
+				Assert.Equal(10, Data.TodaysDungeonStep);
+				var boss = CSVData.Instance.GetDungeonData(DateTime.Now.DayOfWeek).Boss[0];
+				Assert.True(Boot.Until(() => Enemies.Count > 0, 5));
+				Assert.Equal(Singleton.Normal<GameDataManager>.Instance.GetMonstersData(boss)[0].TableId, Enemies[0].TableId);
+
+				// floors 5 (gold) and the first entry (gems) are done
+				Assert.True(Boot.Until(() => Dialog == DialogType.Reward, 40));
+				var state = server.Players.All.Single();
+				Assert.Contains(1, state.DungeonQuestsPaid);
+				Assert.Contains(3, state.DungeonQuestsPaid);
+				Assert.DoesNotContain(4, state.DungeonQuestsPaid);
+				Assert.Equal("1 / 2", Boot.Text("Main/Canvas/DialogReward/RewardNumText"));
+				Assert.Equal(10, state.Currencies["gem"]);
+
+				// the next run starts with the monster left standing and pays those quests no more
+				var left = state.DungeonMonsterType;
+				Enter();
+				Assert.Equal(left != 0, Data.IsMonsterRemained);
+				if (left != 0) Assert.True(Boot.Until(() => Enemies.Count > 0 && Enemies[0].TableId == left, 5));
+				Assert.True(Boot.Until(() => Battle is BattleStateNormal, 40));
+				Assert.Equal(10, server.Players.All.Single().Currencies["gem"]);
+				Assert.Equal(state.DungeonQuestsPaid.Distinct().Count(), state.DungeonQuestsPaid.Count);
+			}
+		}
+
+		[Fact]
+		public void WithNoTicketTheEntryCostsGemsAndIsRefusedWhenShort()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Change(server, device, p =>
+				{
+					p.Currencies["dungeon_ticket"] = 0;
+					p.DungeonTicketUpdatedTime = GameServer.Players.Now();
+					p.Currencies["gem"] = 10;
+				});
+				OpenTab();
+				MakeParty();
+				Player.Program.Tap(Tab + "DungeonEnterButton");
+				Boot.Frames(2);
+				Assert.Equal(DialogType.Alert, Dialog);
+				Assert.NotNull(GameObject.Find("Main/Canvas/DialogAlert"));
+
+				// the client counts a ticket the server no longer has: the server refuses the entry
+				Change(server, device, p => p.Currencies["dungeon_ticket"] = 1);
+				OpenTab();
+				server.Players.All.Single().Currencies["dungeon_ticket"] = 0;
+				Player.Program.Tap(Tab + "DungeonEnterButton");
+				Boot.Until(() => false, 3);
+				Assert.IsType<BattleStateNormal>(Battle);
+				Assert.Equal(0, server.Players.All.Single().DungeonEnter);
+
+				// with the gems, a confirm and the entry is bought
+				Change(server, device, p => p.Currencies["gem"] = 100);
+				OpenTab();
+				Player.Program.Tap(Tab + "DungeonEnterButton");
+				Boot.Frames(2);
+				Assert.Equal(DialogType.ConfirmCost, Dialog);
+				Player.Program.Tap("Main/Canvas/DialogConfirmCost/OkButton");
+				Assert.True(Boot.Until(() => Battle is BattleStateDungeon, 30));
+				var state = server.Players.All.Single();
+				Assert.Equal(50, state.Currencies["gem"]);
+				Assert.Equal(0, state.Currencies["dungeon_ticket"]);
+				Assert.Equal(1, state.DungeonEnter);
+				Assert.Equal(50, Data.Gem);
+			}
+		}
+}
 }
