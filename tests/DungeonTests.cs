@@ -63,12 +63,6 @@ namespace Tests
 			Boot.Game(device);
 		}
 
-		static void Today(GameServer.PlayerState player, int step)
-		{
-			player.DungeonDay = DateTime.Now.ToString("yyyy-MM-dd");
-			player.DungeonStep = step;
-		}
-
 		[Fact]
 		public void TheTabShowsQuestsTicketsAndPartyAndAutoEntryCountsDown()
 		{
@@ -218,7 +212,12 @@ namespace Tests
 			using (var server = Boot.Server())
 			{
 				var device = Boot.Game();
-				Change(server, device, p => Today(p, 10));
+				// today's climb is at floor 10
+				Change(server, device, p =>
+				{
+					p.DungeonDay = DateTime.Now.ToString("yyyy-MM-dd");
+					p.DungeonStep = 10;
+				});
 				OpenTab();
 				MakeParty();
 				Enter();
