@@ -221,6 +221,7 @@ public class UIComponentArtifactTab : UIComponent
 	{
 		for (int i = 0; i < ArtifactList.Count; ++i)
 		{
+			if (ArtifactList[i].Have)
 			ArtifactList[i].UpdateByData(Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.GetArtifact(ArtifactList[i].ID));
 		}
 	}

@@ -47,6 +47,16 @@ namespace GameServer
 			public bool IsMax;
 		}
 
+		public sealed class Artifact
+		{
+			/// <summary>The ancient coins it costs to buy; upgrading from level n costs Cost x UpgradeCostIncreaseRate^n.</summary>
+			public double Cost;
+			public double UpgradeCostIncreaseRate;
+			public int MaxLevel;
+			/// <summary>Its option ids (artifact_option.csv).</summary>
+			public List<int> Options = new List<int>();
+		}
+
 		/// <summary>One thing a reward gives: a currency (Type is its lower-cased COST_TYPE) or an item.</summary>
 		public sealed class RewardEntry
 		{
@@ -131,6 +141,17 @@ namespace GameServer
 
 			var artifact = Read(folder, "artifact");
 			foreach (var row in artifact.Rows) Artifacts.Add(artifact.GetInt(row, "Id"));
+			foreach (var row in artifact.Rows)
+			{
+				ArtifactRows[artifact.GetInt(row, "Id")] = new Artifact
+				{
+					Cost = artifact.GetDouble(row, "Cost"),
+					UpgradeCostIncreaseRate = artifact.GetDouble(row, "UpgradeCostIncreaseRate"),
+					MaxLevel = artifact.GetInt(row, "MaxLevel"),
+				};
+			}
+			var artifactOption = Read(folder, "artifact_option");
+			foreach (var row in artifactOption.Rows) ArtifactRows[artifactOption.GetInt(row, "ArtifactId")].Options.Add(artifactOption.GetInt(row, "Id"));
 
 			var adventure = Read(folder, "adventure");
 			foreach (var row in adventure.Rows) Adventures.Add(adventure.GetInt(row, "id"));
@@ -179,6 +200,9 @@ namespace GameServer
 
 		public List<int> Artifacts { get; } = new List<int>();
 
+		/// <summary>The artifact table's rows by metadata id.</summary>
+		public Dictionary<int, Artifact> ArtifactRows { get; } = new Dictionary<int, Artifact>();
+
 		public List<int> Adventures { get; } = new List<int>();
 
 		readonly Dictionary<int, int> _stageRows = new Dictionary<int, int>();
@@ -212,6 +236,13 @@ namespace GameServer
 			string value;
 			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
 			return int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		public double ConstantDouble(string key)
+		{
+			string value;
+			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
+			return double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		static Csv Read(string folder, string name)

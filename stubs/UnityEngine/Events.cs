@@ -18,13 +18,19 @@ namespace UnityEngine.Events
 		/// <summary>The calls the inspector wired (a script's method on an object of the scene or prefab): they are copied
 		/// with the object, pointed at the copies, and run before the runtime listeners.</summary>
 		internal readonly List<KeyValuePair<Object, MethodInfo>> _persistent = new List<KeyValuePair<Object, MethodInfo>>();
+		/// <summary>The argument the inspector gave a persistent call of a method with one parameter, by the call's index.</summary>
+		internal readonly Dictionary<int, object> _persistentArguments = new Dictionary<int, object>();
 
 		public void RemoveAllListeners() { _listeners.Clear(); }
 
 		protected void InvokePersistent(object[] args)
 		{
-			foreach (var call in _persistent.ToArray())
-				if (!Object.IsNull(call.Key)) call.Value.Invoke(call.Key, args);
+			var calls = _persistent.ToArray();
+			for (int i = 0; i < calls.Length; i++)
+			{
+				object argument;
+				if (!Object.IsNull(calls[i].Key)) calls[i].Value.Invoke(calls[i].Key, _persistentArguments.TryGetValue(i, out argument) ? new[] { argument } : args);
+			}
 		}
 	}
 
@@ -55,6 +61,13 @@ namespace UnityEditor.Events
 	{
 		public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
 		{
+			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
+		}
+
+		/// <summary>The wiring to a method that takes a bool, with the value the inspector gives it.</summary>
+		public static void AddBoolPersistentListener(UnityEngine.Events.UnityEventBase unityEvent, UnityEngine.Events.UnityAction<bool> call, bool argument)
+		{
+			unityEvent._persistentArguments[unityEvent._persistent.Count] = argument;
 			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
 		}
 	}

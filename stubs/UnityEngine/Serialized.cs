@@ -122,6 +122,7 @@ namespace UnityEngine
 				var copy = (Events.UnityEventBase)Activator.CreateInstance(value.GetType(), true);
 				foreach (var call in unityEvent._persistent)
 					copy._persistent.Add(new KeyValuePair<Object, MethodInfo>((Object)Copy(call.Key, call.Key.GetType(), map), call.Value));
+				foreach (var argument in unityEvent._persistentArguments) copy._persistentArguments.Add(argument.Key, argument.Value);
 				return copy;
 			}
 			var array = value as Array;
