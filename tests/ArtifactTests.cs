@@ -19,20 +19,20 @@ namespace Tests
 			get { return Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData; }
 		}
 
-		/// <summary>A player signed in again after the server's state was given these: currencies, the window on show,
-		/// owned artifacts (metadata id, level).</summary>
-		static GameServer.PlayerState SignedIn(GameServer.Server server, double ancientCoin, double gem, int[] window, params int[][] owned)
+		/// <summary>A new player signed in again after the server's state was changed so.</summary>
+		static GameServer.PlayerState SignedIn(GameServer.Server server, Action<GameServer.PlayerState> change)
 		{
 			var device = Boot.Game();
 			var player = server.Players.All.Single();
-			player.Currencies["ancient_coin"] = ancientCoin;
-			player.Currencies["gem"] = gem;
-			player.ArtifactWindow = window.ToList();
-			var options = new Dictionary<int, List<int>> { { 1, new List<int> { 101 } }, { 2, new List<int> { 201, 202 } }, { 3, new List<int> { 301, 302 } }, { 4, new List<int> { 401 } } };
-			foreach (var artifact in owned)
-				player.Artifacts.Add(new GameServer.ArtifactState { Id = server.Players.NextId(), MetadataId = artifact[0], Level = artifact[1], Options = options[artifact[0]] });
+			change(player);
 			Boot.Game(device);
 			return player;
+		}
+
+		/// <summary>Gives the player the artifact at the level, with its options.</summary>
+		static void Own(GameServer.Server server, GameServer.PlayerState player, int metadataId, int level, params int[] options)
+		{
+			player.Artifacts.Add(new GameServer.ArtifactState { Id = server.Players.NextId(), MetadataId = metadataId, Level = level, Options = options.ToList() });
 		}
 
 		static void Tap(string path)
@@ -46,6 +46,11 @@ namespace Tests
 			return Boot.Until(() => Boot.Text(path) == text, 10);
 		}
 
+		static UnityEngine.UI.Button Button(string path)
+		{
+			return GameObject.Find(path).GetComponent<UnityEngine.UI.Button>();
+		}
+
 		static string[] WindowNames()
 		{
 			return Enumerable.Range(0, 3).Select(i => Boot.Text(Buy + "/ArtifactGrid/DialogArtifactListItem" + i + "/ArtifactNameText")).Where(n => n != null).OrderBy(n => n).ToArray();
@@ -56,7 +61,12 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignedIn(server, 100, 300, new[] { 3, 4 }, new[] { 1, 1 });
+				var player = SignedIn(server, p =>
+				{
+					p.Currencies["ancient_coin"] = 100;
+					p.Currencies["gem"] = 300;
+					Own(server, p, 1, 1, 101);
+				});
 				Tap("Main/Canvas/BottomNavigation/ArtifactTabButton");
 				Assert.Equal("Golden Goose Lv.1", Boot.Text(Row + "/ArtifactNameText"));
 				Assert.Equal("Quest gold + 10% \n", Boot.Text(Row + "/OptionText"));
@@ -88,7 +98,12 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignedIn(server, 30, 60, new[] { 1, 2, 3 });
+				var player = SignedIn(server, p =>
+				{
+					p.Currencies["ancient_coin"] = 30;
+					p.Currencies["gem"] = 60;
+					p.ArtifactWindow = new List<int> { 1, 2, 3 };
+				});
 				Tap("Main/Canvas/BottomNavigation/ArtifactTabButton");
 				Tap(Tab + "/ArtifacBuyButton");
 				Assert.Equal(new[] { "Golden Goose", "Sand Hourglass", "War Banner" }, WindowNames());
@@ -127,7 +142,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignedIn(server, 0, 0, new[] { 1, 3 }, new[] { 2, 3 });
+				var player = SignedIn(server, p => Own(server, p, 2, 3, 201, 202));
 				Tap("Main/Canvas/BottomNavigation/ArtifactTabButton");
 				Tap(Row);
 				Assert.Equal("War Banner Lv.3", Boot.Text("Main/Canvas/DialogArtifactDetailPopUp/ArtifactNameText"));
@@ -144,6 +159,104 @@ namespace Tests
 				Assert.Equal(28, PlayerData.AncientCoin);
 				Assert.Null(GameObject.Find(Row));
 				Assert.Equal("You have no artifacts yet.", Boot.Text(Tab + "/EmptyText"));
+			}
+		}
+	
+		/// <summary>The battle's first hero, and the gold of the first coin the battle pays out.</summary>
+		static CharacterBase Hero()
+		{
+			CharacterBase hero = null;
+			Assert.True(Boot.Until(() => (hero = UnityEngine.Object.FindObjectsOfType<CharacterBase>().FirstOrDefault(c => c.CharacterType == CharacterBase.CHARACTER_TYPE.HERO)) != null, 30));
+			return hero;
+		}
+
+		static double FirstCoin()
+		{
+			double coin = 0;
+			Singleton.Normal<NotificationCenter>.Instance.OnPropertyAdded += (type, amount) => { if (type == COST_TYPE.GOLD && coin == 0) coin = amount; };
+			Assert.True(Boot.Play(() => coin > 0, 120));
+			return coin;
+		}
+
+		[Fact]
+		public void OwnedArtifactsRaiseQuestGoldMonsterGoldAndTheHeroesStats()
+		{
+			using (var server = Boot.Server())
+			{
+				// a player with the first quest open: its gold a minute is what a monster's coins are worth
+				var device = Boot.Game();
+				var player = server.Players.All.Single();
+				player.Quest = new List<int> { 1 };
+				player.QuestLevel = new List<int> { 1 };
+				player.QuestAuto = new List<bool> { false };
+				player.QuestStartTime = new List<string> { DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") };
+				Boot.Game(device);
+				var quest = PlayerData.Quests.Single(q => q.ID == 1);
+				var questGold = quest.Output;
+				var hero = Hero().abilityController;
+				double atk = hero[AbilityEnums.ABILITY.ATK], hp = hero[AbilityEnums.ABILITY.HP];
+				var coin = FirstCoin();
+
+				// Golden Goose (quest gold +10%), War Banner (ATK and HP +5%), Lucky Coin (monster gold +10%)
+				Own(server, player, 1, 1, 101);
+				Own(server, player, 2, 1, 201, 202);
+				Own(server, player, 4, 1, 401);
+				Boot.Game(device);
+				Assert.Equal(10f, ArtifactManager.Instance.GetArtifactBuffByType(eArtifactOptionType.quest_gold));
+				Assert.Equal(questGold * 1.1, PlayerData.Quests.Single(q => q.ID == 1).Output, 6);
+				hero = Hero().abilityController;
+				Assert.Equal(atk * 1.05, hero[AbilityEnums.ABILITY.ATK], 6);
+				Assert.Equal(hp * 1.05, hero[AbilityEnums.ABILITY.HP], 6);
+				Assert.Equal(coin * 1.1, FirstCoin(), 6);
+			}
+		}
+
+		[Fact]
+		public void PurchasesWantCoinsAndAFreeSlotTheFreeRefreshWaitsAndASlotWantsGems()
+		{
+			using (var server = Boot.Server())
+			{
+				var player = SignedIn(server, p =>
+				{
+					p.Currencies["ancient_coin"] = 12;
+					p.Currencies["gem"] = 40;
+					p.ArtifactWindow = new List<int> { 1, 2, 3 };
+					p.ArtifactSlot = 2;
+					Own(server, p, 4, 1, 401);
+					Own(server, p, 5, 1, 501);
+				});
+				Tap("Main/Canvas/BottomNavigation/ArtifactTabButton");
+				Tap(Tab + "/ArtifacBuyButton");
+
+				// 12 ancient coins buy Golden Goose (10), not War Banner (15); but both slots are taken
+				var row = Buy + "/ArtifactGrid/DialogArtifactListItem";
+				Assert.Equal("Golden Goose", Boot.Text(row + "0/ArtifactNameText"));
+				Assert.True(Button(row + "0/ArtifactBuyButton").interactable);
+				Assert.False(Button(row + "1/ArtifactBuyButton").interactable);
+				Tap(row + "0/ArtifactBuyButton");
+				Assert.Equal("Your artifact slots are full.", Boot.Text("Main/Canvas/DialogFadeAlert/TextMessage"));
+				Assert.Equal(2, player.Artifacts.Count);
+				Assert.Equal(12, player.GetCurrency("ancient_coin"));
+
+				// after a free refresh its button waits 30 minutes; with that wait wiped from the prefs, the server refuses
+				Tap(Buy + "/RefrashTime");
+				Assert.True(Boot.Until(() => player.ArtifactWindowRefreshedTime != null && !Button(Buy + "/RefrashTime").interactable, 10));
+				var window = player.ArtifactWindow.ToList();
+				PlayerPrefs.DeleteKey("NextArtifactRefrashTime");
+				Assert.True(Boot.Until(() => Button(Buy + "/RefrashTime").interactable, 5));
+				Tap(Buy + "/RefrashTime");
+				Assert.True(Shows("Main/Canvas/DialogAlert/MessageText", "The artifact list cannot be refreshed yet."));
+				Assert.Equal(window, player.ArtifactWindow);
+				Tap("Main/Canvas/DialogAlert/OkButton");
+
+				// the third slot costs 50 gems: 40 are too few
+				Tap(Buy + "/CloseButton");
+				Assert.Equal("50", Boot.Text(Tab + "/ArtifactMaxSlotIncreaseCostText"));
+				Tap(Tab + "/ArtifactSlotIncreaseButton");
+				Tap(Confirm);
+				Assert.True(Shows("Main/Canvas/DialogAlert/MessageText", "Not enough gems."));
+				Assert.Equal(2, player.ArtifactSlot);
+				Assert.Equal(40, player.GetCurrency("gem"));
 			}
 		}
 	}
