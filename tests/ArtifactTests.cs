@@ -170,12 +170,13 @@ namespace Tests
 			return hero;
 		}
 
-		static double FirstCoin()
+		/// <summary>The gold of the coins the battle pays out from now on, until the condition on them holds.</summary>
+		static List<double> Coins(Func<List<double>, bool> until)
 		{
-			double coin = 0;
-			Singleton.Normal<NotificationCenter>.Instance.OnPropertyAdded += (type, amount) => { if (type == COST_TYPE.GOLD && coin == 0) coin = amount; };
-			Assert.True(Boot.Play(() => coin > 0, 120));
-			return coin;
+			var coins = new List<double>();
+			Singleton.Normal<NotificationCenter>.Instance.OnPropertyAdded += (type, amount) => { if (type == COST_TYPE.GOLD) coins.Add(amount); };
+			Assert.True(Boot.Play(() => until(coins), 300));
+			return coins;
 		}
 
 		[Fact]
@@ -195,19 +196,21 @@ namespace Tests
 				var questGold = quest.Output;
 				var hero = Hero().abilityController;
 				double atk = hero[AbilityEnums.ABILITY.ATK], hp = hero[AbilityEnums.ABILITY.HP];
-				var coin = FirstCoin();
+				var coin = Coins(c => c.Count > 0)[0];
 
-				// Golden Goose (quest gold +10%), War Banner (ATK and HP +5%), Lucky Coin (monster gold +10%)
+				// Golden Goose (quest gold +10%), War Banner (ATK and HP +5%), Lucky Coin (monster gold +10%, boss gold +20%)
 				Own(server, player, 1, 1, 101);
 				Own(server, player, 2, 1, 201, 202);
-				Own(server, player, 4, 1, 401);
+				Own(server, player, 4, 1, 401, 402);
 				Boot.Game(device);
 				Assert.Equal(10f, ArtifactManager.Instance.GetArtifactBuffByType(eArtifactOptionType.quest_gold));
 				Assert.Equal(questGold * 1.1, PlayerData.Quests.Single(q => q.ID == 1).Output, 6);
 				hero = Hero().abilityController;
 				Assert.Equal(atk * 1.05, hero[AbilityEnums.ABILITY.ATK], 6);
 				Assert.Equal(hp * 1.05, hero[AbilityEnums.ABILITY.HP], 6);
-				Assert.Equal(coin * 1.1, FirstCoin(), 6);
+				var coins = Coins(c => c.Any(g => g > coin * 1.15));
+				Assert.Equal(coin * 1.1, coins[0], 6);
+				Assert.Equal(coin * 1.2, coins.Max(), 6);
 			}
 		}
 
@@ -222,7 +225,7 @@ namespace Tests
 					p.Currencies["gem"] = 40;
 					p.ArtifactWindow = new List<int> { 1, 2, 3 };
 					p.ArtifactSlot = 2;
-					Own(server, p, 4, 1, 401);
+					Own(server, p, 4, 1, 401, 402);
 					Own(server, p, 5, 1, 501);
 				});
 				Tap("Main/Canvas/BottomNavigation/ArtifactTabButton");
