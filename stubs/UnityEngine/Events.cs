@@ -18,8 +18,8 @@ namespace UnityEngine.Events
 		/// <summary>The calls the inspector wired (a script's method on an object of the scene or prefab): they are copied
 		/// with the object, pointed at the copies, and run before the runtime listeners.</summary>
 		internal readonly List<KeyValuePair<Object, MethodInfo>> _persistent = new List<KeyValuePair<Object, MethodInfo>>();
-		/// <summary>The object argument the inspector gave each persistent call (null for a call without one).</summary>
-		internal readonly List<Object> _arguments = new List<Object>();
+		/// <summary>The argument the inspector gave each persistent call (null for a call without one).</summary>
+		internal readonly List<object> _arguments = new List<object>();
 
 		public void RemoveAllListeners() { _listeners.Clear(); }
 
@@ -27,7 +27,7 @@ namespace UnityEngine.Events
 		{
 			var calls = _persistent.ToArray();
 			for (int i = 0; i < calls.Length; i++)
-				if (!Object.IsNull(calls[i].Key)) calls[i].Value.Invoke(calls[i].Key, i < _arguments.Count && _arguments[i] != null ? new object[] { _arguments[i] } : args);
+				if (!Object.IsNull(calls[i].Key)) calls[i].Value.Invoke(calls[i].Key, i < _arguments.Count && _arguments[i] != null ? new[] { _arguments[i] } : args);
 		}
 	}
 
@@ -64,6 +64,13 @@ namespace UnityEditor.Events
 
 		/// <summary>A call with the object argument the inspector gives it (e.g. a toggle's event wired to a method taking that toggle).</summary>
 		public static void AddObjectPersistentListener<T>(UnityEngine.Events.UnityEventBase unityEvent, UnityEngine.Events.UnityAction<T> call, T argument) where T : UnityEngine.Object
+		{
+			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
+			unityEvent._arguments.Add(argument);
+		}
+
+		/// <summary>The wiring to a method that takes a bool, with the value the inspector gives it.</summary>
+		public static void AddBoolPersistentListener(UnityEngine.Events.UnityEventBase unityEvent, UnityEngine.Events.UnityAction<bool> call, bool argument)
 		{
 			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
 			unityEvent._arguments.Add(argument);

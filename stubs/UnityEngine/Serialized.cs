@@ -123,7 +123,7 @@ namespace UnityEngine
 				foreach (var call in unityEvent._persistent)
 					copy._persistent.Add(new KeyValuePair<Object, MethodInfo>((Object)Copy(call.Key, call.Key.GetType(), map), call.Value));
 				foreach (var argument in unityEvent._arguments)
-					copy._arguments.Add(argument == null ? null : (Object)Copy(argument, argument.GetType(), map));
+					copy._arguments.Add(argument is Object ? Copy(argument, argument.GetType(), map) : argument);
 				return copy;
 			}
 			var array = value as Array;
