@@ -19,6 +19,13 @@ namespace GameServer
 			public bool Basic;
 			/// <summary>An evolved form (evolve).</summary>
 			public bool Evolved;
+			public string Category;
+			public string Race;
+			/// <summary>The evolved form's id (evolve_id); 0 for none.</summary>
+			public int EvolveId;
+			/// <summary>The rune stones of the first enchant and their factor a level (enchant_cost, enchant_rate), as the client reads them.</summary>
+			public float EnchantCost;
+			public float EnchantRate;
 		}
 
 		public sealed class Equipment
@@ -68,6 +75,11 @@ namespace GameServer
 					Class = character.Get(row, "class"),
 					Basic = character.GetBool(row, "basic_hero"),
 					Evolved = character.GetBool(row, "evolve"),
+					Category = character.Get(row, "category"),
+					Race = character.Get(row, "race"),
+					EvolveId = character.Get(row, "evolve_id").Length > 0 ? character.GetInt(row, "evolve_id") : 0,
+					EnchantCost = float.Parse(character.Get(row, "enchant_cost"), System.Globalization.CultureInfo.InvariantCulture),
+					EnchantRate = float.Parse(character.Get(row, "enchant_rate"), System.Globalization.CultureInfo.InvariantCulture),
 				});
 			}
 

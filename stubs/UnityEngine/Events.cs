@@ -19,12 +19,17 @@ namespace UnityEngine.Events
 		/// with the object, pointed at the copies, and run before the runtime listeners.</summary>
 		internal readonly List<KeyValuePair<Object, MethodInfo>> _persistent = new List<KeyValuePair<Object, MethodInfo>>();
 
+		/// <summary>The calls the inspector wired with an object as their argument, whatever the event passes.</summary>
+		internal readonly List<Tuple<Object, MethodInfo, Object>> _persistentWithArgument = new List<Tuple<Object, MethodInfo, Object>>();
+
 		public void RemoveAllListeners() { _listeners.Clear(); }
 
 		protected void InvokePersistent(object[] args)
 		{
 			foreach (var call in _persistent.ToArray())
 				if (!Object.IsNull(call.Key)) call.Value.Invoke(call.Key, args);
+			foreach (var call in _persistentWithArgument.ToArray())
+				if (!Object.IsNull(call.Item1)) call.Item2.Invoke(call.Item1, new object[] { call.Item3 });
 		}
 	}
 
@@ -44,7 +49,7 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-		public void Invoke(T0 arg0) { foreach (var d in _listeners.Cast<UnityAction<T0>>().ToArray()) d(arg0); }
+		public void Invoke(T0 arg0) { InvokePersistent(new object[] { arg0 }); foreach (var d in _listeners.Cast<UnityAction<T0>>().ToArray()) d(arg0); }
 	}
 }
 
@@ -56,6 +61,12 @@ namespace UnityEditor.Events
 		public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
 		{
 			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
+		}
+
+		/// <summary>A call wired with an object of the scene or prefab as its argument.</summary>
+		public static void AddObjectPersistentListener<T>(UnityEngine.Events.UnityEventBase unityEvent, UnityEngine.Events.UnityAction<T> call, T argument) where T : UnityEngine.Object
+		{
+			unityEvent._persistentWithArgument.Add(System.Tuple.Create((UnityEngine.Object)call.Target, call.Method, (UnityEngine.Object)argument));
 		}
 	}
 }

@@ -122,6 +122,8 @@ namespace UnityEngine
 				var copy = (Events.UnityEventBase)Activator.CreateInstance(value.GetType(), true);
 				foreach (var call in unityEvent._persistent)
 					copy._persistent.Add(new KeyValuePair<Object, MethodInfo>((Object)Copy(call.Key, call.Key.GetType(), map), call.Value));
+				foreach (var call in unityEvent._persistentWithArgument)
+					copy._persistentWithArgument.Add(Tuple.Create((Object)Copy(call.Item1, call.Item1.GetType(), map), call.Item2, (Object)Copy(call.Item3, call.Item3.GetType(), map)));
 				return copy;
 			}
 			var array = value as Array;

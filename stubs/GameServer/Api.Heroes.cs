@@ -1,0 +1,113 @@
+// Stand-in for the game's server: the hero calls (the paths APIHelper builds), each on the player's stored heroes.
+//
+//   GET  heroes/{id}/hire             -> hero_id, soul_stone, equipment{weapon, accessory}   soul stones charged
+//   GET  heroes/{id}/enchant?count=N  -> rune_stone, current_hero_enchant_level              rune stones charged
+//   GET  heroes/{id}/promote          -> hero_id, hero_metadata_id, soul_stone, group_soul_stone_<race>
+//   GET  heroes/{id}/evolve           -> hero_id, hero_metadata_id, gem                      evolve_gem_price charged
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class Api
+	{
+		// the soul stones a hire and a promotion take: the client's ConstantValue.HeroHireBaseCost and
+		// requiredSoulstoneForHeroPromotion (by grade - 1)
+		const int HeroHireBaseCost = 10;
+		static readonly int[] PromotionSoulStones = { 10, 20, 50, 100, 200, 400 };
+
+		partial void AddHeroHandlers()
+		{
+			_handlers.Add("GET heroes/{}/hire", HeroHire);
+			_handlers.Add("GET heroes/{}/enchant", HeroEnchant);
+			_handlers.Add("GET heroes/{}/promote", HeroPromote);
+			_handlers.Add("GET heroes/{}/evolve", HeroEvolve);
+		}
+
+		/// <summary>The player's hero of the path's id, with its table row.</summary>
+		HeroState PlayerHero(PlayerState player, Server.Request request, out Tables.Hero table)
+		{
+			var id = ArgInt(request, 0);
+			var hero = player.Heroes.FirstOrDefault(h => h.Id == id);
+			table = hero == null ? null : _tables.GetHero(hero.MetadataId);
+			if (table == null) throw new ApiError(InvalidRequest, "the player has no hero " + id);
+			return hero;
+		}
+
+		static void ChargeSoulStones(HeroState hero, double amount)
+		{
+			if (hero.SoulStone < amount) throw new ApiError(NotMeetingTheRequirements, "not enough soul stones");
+			hero.SoulStone -= amount;
+		}
+
+		/// <summary>GET heroes/{id}/hire: the hero's soul stones pay HeroHireBaseCost and the promotions up to its grade;
+		/// it is hired and wears the first weapon and accessory of the lowest grade that it may wear.</summary>
+		JsonObject HeroHire(PlayerState player, Server.Request request)
+		{
+			Tables.Hero table;
+			var hero = PlayerHero(player, request, out table);
+			if (hero.IsHired) throw new ApiError(InvalidRequest, "the hero is hired already");
+			ChargeSoulStones(hero, HeroHireBaseCost + PromotionSoulStones.Take(table.Grade - 1).Sum());
+			hero.IsHired = true;
+
+			var equipment = new JsonObject();
+			foreach (var type in new[] { "WEAPON", "ACCESSORY" })
+			{
+				var row = _tables.Equipments.Where(e => e.Type == type && e.Fits(table.Class)).OrderBy(e => e.Grade).ThenBy(e => e.Id).FirstOrDefault();
+				if (row == null) continue;
+				var worn = new EquipmentState { Id = _players.NextId(), MetadataId = row.Id, HeroId = hero.Id };
+				player.Equipments.Add(worn);
+				equipment[type == "WEAPON" ? "weapon" : "accessory"] = EquipmentJson(worn);
+			}
+			return new JsonObject { ["hero_id"] = hero.Id, ["soul_stone"] = hero.SoulStone, ["equipment"] = equipment };
+		}
+
+		/// <summary>GET heroes/{id}/enchant?count=N: N enchant levels, the step from level n paying
+		/// floor(enchant_cost × enchant_rate^n) rune stones.</summary>
+		JsonObject HeroEnchant(PlayerState player, Server.Request request)
+		{
+			Tables.Hero table;
+			var hero = PlayerHero(player, request, out table);
+			var count = QueryInt(request, "count");
+			if (!hero.IsHired || count < 1) throw new ApiError(InvalidRequest, "no enchant of this hero");
+			double cost = 0;
+			for (int i = 0; i < count; ++i) cost += Math.Floor(table.EnchantCost * Math.Pow(table.EnchantRate, hero.EnchantLevel + i));
+			Charge(player, "rune_stone", cost);
+			hero.EnchantLevel += count;
+			return new JsonObject { ["rune_stone"] = player.GetCurrency("rune_stone"), ["current_hero_enchant_level"] = hero.EnchantLevel };
+		}
+
+		/// <summary>GET heroes/{id}/promote: the hero becomes its category's hero of the next grade, paying the grade's
+		/// soul stones from its own and, where they fall short, from its race's group soul stones.</summary>
+		JsonObject HeroPromote(PlayerState player, Server.Request request)
+		{
+			Tables.Hero table;
+			var hero = PlayerHero(player, request, out table);
+			var next = _tables.Heroes.FirstOrDefault(h => h.Category == table.Category && h.Grade == table.Grade + 1 && !h.Evolved);
+			if (!hero.IsHired || table.Evolved || next == null) throw new ApiError(InvalidRequest, "the hero has no next grade");
+			var group = "group_soul_stone_" + table.Race.ToLowerInvariant();
+			var required = PromotionSoulStones[table.Grade - 1];
+			var fromGroup = Math.Max(0, required - hero.SoulStone);
+			if (fromGroup > player.GetCurrency(group)) throw new ApiError(NotMeetingTheRequirements, "not enough soul stones");
+			Charge(player, group, fromGroup);
+			hero.SoulStone -= required - fromGroup;
+			hero.MetadataId = next.Id;
+			return new JsonObject
+			{
+				["hero_id"] = hero.Id, ["hero_metadata_id"] = hero.MetadataId, ["soul_stone"] = hero.SoulStone, [group] = player.GetCurrency(group),
+			};
+		}
+
+		/// <summary>GET heroes/{id}/evolve: the hero becomes its evolved form (evolve_id) for evolve_gem_price gems.</summary>
+		JsonObject HeroEvolve(PlayerState player, Server.Request request)
+		{
+			Tables.Hero table;
+			var hero = PlayerHero(player, request, out table);
+			if (!hero.IsHired || table.EvolveId == 0) throw new ApiError(InvalidRequest, "the hero has no evolved form");
+			Charge(player, "gem", _tables.ConstantInt("evolve_gem_price"));
+			hero.MetadataId = table.EvolveId;
+			return new JsonObject { ["hero_id"] = hero.Id, ["hero_metadata_id"] = hero.MetadataId, ["gem"] = player.GetCurrency("gem") };
+		}
+	}
+}

@@ -1,0 +1,118 @@
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The hero jobs: the party tab, the hero tab, the hero detail, talents and rebirth.</summary>
+	public class HeroTests
+	{
+		const string Party = "Main/Canvas/PartyTab/Layout/";
+
+		static PlayerData Data
+		{
+			get { return Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData; }
+		}
+
+		static bool IsOpen(DialogType type)
+		{
+			var current = Singleton.Normal<DialogManager>.Instance.CurrentDialog;
+			return current != null && current.DialogType == type;
+		}
+
+		static void Tap(string path)
+		{
+			Assert.True(Player.Program.Tap(path), path);
+			Boot.Frames(1);
+		}
+
+		/// <summary>Changes the stored player (the only one) and signs the device's player in again.</summary>
+		static void SignInWith(Server server, string device, System.Action<PlayerState> change)
+		{
+			change(server.Players.All.Single());
+			server.Players.Save();
+			Boot.Game(device);
+		}
+
+		static HeroState Hero(Server server, int metadataId, bool hired)
+		{
+			var hero = new HeroState { Id = server.Players.NextId(), MetadataId = metadataId, IsHired = hired };
+			server.Players.All.Single().Heroes.Add(hero);
+			return hero;
+		}
+
+		/// <summary>Short of gold, the level-ups stay off and a tap changes nothing; "Level Up All" held repeats until released.</summary>
+		[Fact]
+		public void LevelUpsNeedTheGoldAndHoldingLevelUpAllRepeats()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var knight = Data.NormalBattlePartyMemberIDList[0];
+				Tap(Party + "PartyMember0/OnActivateUpgradeButtons");
+				var ten = GameObject.Find(Party + "PartyMember0/ButtonLevelUpTen").GetComponent<UnityEngine.UI.Button>();
+				Assert.False(ten.interactable);
+				Tap(Party + "PartyMember0/ButtonLevelUpTen");
+				Assert.Equal(1, Data.GetHirableCharacterDataByID(knight).CurrentLevel);
+
+				SignInWith(server, device, p => p.Currencies["gold"] = 1e12);
+				Tap("Main/Canvas/PartyTab/OnClickDownAllLevelUpButton");
+				Boot.Frames(30);
+				Tap("Main/Canvas/PartyTab/OnClickUpAllLevelUpButton");
+				var level = Data.GetHirableCharacterDataByID(knight).CurrentLevel;
+				Assert.True(level >= 3, "level " + level);
+				Boot.Frames(30);
+				Assert.Equal(level, Data.GetHirableCharacterDataByID(knight).CurrentLevel);
+			}
+		}
+
+		[Fact]
+		public void ThePartyTabLevelsUpByTensAndHundredsAndAddsAFreeHero()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Tap(Party + "PartyMember1/_lockPanel");
+				Assert.True(IsOpen(DialogType.FadeAlert));
+				Assert.Equal("There is no hero to add.", Boot.Text("Main/Canvas/DialogFadeAlert/TextMessage"));
+
+				int swordman = 0;
+				SignInWith(server, device, p =>
+				{
+					p.Currencies["gold"] = 1e12;
+					swordman = Hero(server, 21, true).Id;
+				});
+				var knight = Data.NormalBattlePartyMemberIDList[0];
+				Tap(Party + "PartyMember0/ButtonLevelUp");
+				Assert.Equal(2, Data.GetHirableCharacterDataByID(knight).CurrentLevel);
+				for (int i = 0; i < 3; i++) Tap(Party + "PartyMember0/ButtonLevelUp");
+				var gold = Data.Gold;
+				var price = Enumerable.Range(5, 10).Sum(level => Calculator.HeroLevelUpPrice(level));
+				Tap(Party + "PartyMember0/ButtonLevelUpTen");
+				Assert.Equal(15, Data.GetHirableCharacterDataByID(knight).CurrentLevel);
+				Assert.Equal(gold - price, Data.Gold, 3);
+				gold = Data.Gold;
+				Tap(Party + "PartyMember0/ButtonLevelUpHundred");
+				Assert.Equal(115, Data.GetHirableCharacterDataByID(knight).CurrentLevel);
+				Assert.Equal(gold - Enumerable.Range(15, 100).Sum(level => Calculator.HeroLevelUpPrice(level)), Data.Gold, 3);
+				gold = Data.Gold;
+				Tap("Main/Canvas/PartyTab/AllLevelUpBtn");
+				Assert.Equal(116, Data.GetHirableCharacterDataByID(knight).CurrentLevel);
+				Assert.Equal(gold - Calculator.HeroLevelUpPrice(115), Data.Gold, 3);
+
+				Tap(Party + "PartyMember1/_lockPanel");
+				Assert.True(IsOpen(DialogType.AddPartyMember));
+				Tap("Main/Canvas/DialogAddPartyMember/_partyScroll/NewPartyMemberListItem(Clone)/SpawnButton");
+				Assert.True(IsOpen(DialogType.Confirm));
+				Tap("Main/Canvas/DialogConfirm/OkButton");
+				Assert.Equal(new[] { knight, swordman }, Data.NormalBattlePartyMemberIDList);
+				Assert.False(Singleton.Normal<DialogManager>.Instance.IsActive(DialogType.AddPartyMember));
+				Assert.Equal("Swordman", Boot.Text(Party + "PartyMember1/_nameText"));
+
+				Tap(Party + "PartyMember1/ButtonHeroIcon");
+				Assert.True(IsOpen(DialogType.HeroDetail));
+			}
+		}
+	}
+}
