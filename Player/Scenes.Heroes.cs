@@ -1,4 +1,5 @@
 // The game scene's hero parts, as the scene file holds them: the party tab's rows and buttons wired to their scripts.
+using Slash.Unity.DataBind.Core.Presentation;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -29,6 +30,14 @@ namespace Player
 			hold.triggers.Add(Trigger(EventTriggerType.PointerDown, party.OnClickDownAllLevelUpButton));
 			hold.triggers.Add(Trigger(EventTriggerType.PointerUp, party.OnClickUpAllLevelUpButton));
 			AddPersistentListener(party.RebirthButton.onClick, party.OnClickRebirthButton);
+
+			// the hero tab's view binds to the HUD's context; its roster is a list of rows, one a HeroDataContext
+			var heroTab = canvas.transform.Find("HeroTab").gameObject;
+			Add<ContextHolder>(heroTab).Context = new Ignite.DataBind.HUD.HUDContext();
+			var heroes = Child(heroTab, "Heroes");
+			Child(heroes, "Item0");
+			Add<ReusableContents>(heroes);
+			Add<ReusableContentsItemsSetter>(heroes, list => list.Data.Path = "HeroTab.Party.Heroes");
 		}
 
 		static EventTrigger.Entry Trigger(EventTriggerType type, UnityEngine.Events.UnityAction call)

@@ -42,6 +42,58 @@ namespace Tests
 			return hero;
 		}
 
+		static Ignite.DataBind.Data.HeroDataContext Row(int index)
+		{
+			return (Ignite.DataBind.Data.HeroDataContext)Slash.Unity.DataBind.Core.Presentation.ContextHolder.Of(GameObject.Find(HeroRows + index)).Context;
+		}
+
+		const string HeroRows = "Main/Canvas/HeroTab/Heroes/Item";
+
+		[Fact]
+		public void TheHeroTabHiresAHeroForItsSoulStonesAndOpensItsDetail()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				HeroState archer = null, mage = null;
+				SignInWith(server, device, p =>
+				{
+					archer = Hero(server, 32, false);
+					archer.SoulStone = 25;
+					mage = Hero(server, 53, false);
+					mage.SoulStone = 30;
+				});
+				Tap("Main/Canvas/BottomNavigation/HeroTabButton");
+				Assert.Equal("Knight", Row(0).Name);
+				Assert.True(Row(0).IsHired);
+				Assert.Equal(32, Row(1).TableId);
+				Assert.True(Row(1).CanHire);
+				Assert.Equal("25/20", Row(1).SoulStoneText);
+				Assert.Equal(53, Row(2).TableId);
+				Assert.False(Row(2).CanHire);
+
+				Tap(HeroRows + "1/OnHireButtonClicked");
+				Assert.True(Boot.Until(() => Data.GetHirableCharacterDataByTableID(32).IsHired, 10));
+				var stored = server.Players.All.Single().Heroes.Single(h => h.MetadataId == 32);
+				Assert.True(stored.IsHired);
+				Assert.Equal(5, stored.SoulStone);
+				Assert.Equal(2, server.Players.All.Single().Equipments.Count(e => e.HeroId == stored.Id));
+				Assert.NotNull(Data.GetHirableCharacterDataByTableID(32).EquippedWeaponID);
+				Assert.True(Row(1).IsHired);
+
+				// short of soul stones (10 + 10 + 20 for a grade 3 hero), the hire is refused
+				Tap(HeroRows + "2/OnHireButtonClicked");
+				Boot.Until(() => false, 2);
+				Assert.False(server.Players.All.Single().Heroes.Single(h => h.MetadataId == 53).IsHired);
+				Assert.Equal(30, server.Players.All.Single().Heroes.Single(h => h.MetadataId == 53).SoulStone);
+				Assert.False(Data.GetHirableCharacterDataByTableID(53).IsHired);
+
+				Singleton.Normal<DialogManager>.Instance.PopAllDialogs();
+				Tap(HeroRows + "1/OnHeroIconClicked");
+				Assert.True(IsOpen(DialogType.HeroDetail));
+			}
+		}
+
 		/// <summary>Short of gold, the level-ups stay off and a tap changes nothing; "Level Up All" held repeats until released.</summary>
 		[Fact]
 		public void LevelUpsNeedTheGoldAndHoldingLevelUpAllRepeats()

@@ -78,8 +78,8 @@ namespace GameServer
 					Category = character.Get(row, "category"),
 					Race = character.Get(row, "race"),
 					EvolveId = character.Get(row, "evolve_id").Length > 0 ? character.GetInt(row, "evolve_id") : 0,
-					EnchantCost = float.Parse(character.Get(row, "enchant_cost"), System.Globalization.CultureInfo.InvariantCulture),
-					EnchantRate = float.Parse(character.Get(row, "enchant_rate"), System.Globalization.CultureInfo.InvariantCulture),
+					EnchantCost = Float(character.Get(row, "enchant_cost")),
+					EnchantRate = Float(character.Get(row, "enchant_rate")),
 				});
 			}
 
@@ -224,6 +224,12 @@ namespace GameServer
 			string value;
 			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
 			return int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>A number as the client's parsers read it: a float, 0 where the cell is empty.</summary>
+		static float Float(string cell)
+		{
+			return cell.Length == 0 ? 0 : float.Parse(cell, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		static Csv Read(string folder, string name)
