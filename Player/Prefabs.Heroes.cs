@@ -1,4 +1,5 @@
 // The hero dialogs' prefabs, as the prefab files hold them: the rows the dialogs instantiate and their buttons' wiring.
+using Slash.Unity.DataBind.Core.Presentation;
 using UnityEngine;
 using UnityEngine.UI;
 using static Player.Scenes;
@@ -12,6 +13,64 @@ namespace Player
 		{
 			Engine.RegisterPrefab("prefabs/dialog/DialogAddPartyMember", AddPartyMember);
 			Engine.RegisterPrefab("prefabs/ui/shared/NewPartyMemberListItem", NewPartyMember);
+			Engine.RegisterPrefab("prefabs/dialog/DialogHeroDetail", HeroDetail);
+			Engine.RegisterPrefab("prefabs/dialog/DialogEvolve", prefab =>
+			{
+				var evolve = prefab.AddComponent<DialogControllerEvolve>();
+				AddPersistentListener(evolve.EvolveBtn.onClick, evolve.EvolveHero);
+				AddPersistentListener(Add<Button>(Child(prefab, "CloseButton")).onClick, evolve.OnClickCloseButton);
+			});
+			Engine.RegisterPrefab("prefabs/dialog/DialogMaxGradeHero", prefab =>
+			{
+				var maxGrade = prefab.AddComponent<DialogControllerMaxGradeHero>();
+				AddPersistentListener(Add<Button>(Child(prefab, "OkButton")).onClick, maxGrade.OnClickButton);
+			});
+			Engine.RegisterPrefab("prefabs/dialog/DialogChangeEquipment", prefab =>
+			{
+				// the view binds to the dialog's context: the grid of the equipment that fits, one row a slot
+				prefab.AddComponent<ContextHolder>();
+				prefab.AddComponent<DialogControllerChangeEquipment>();
+				Rows(prefab, "Equipments");
+			});
+		}
+
+		/// <summary>A list bound to the collection at the path of the context above: one row (Item0, Item1, ...) an item.</summary>
+		internal static void Rows(GameObject parent, string path)
+		{
+			var rows = Child(parent, path.Substring(path.LastIndexOf('.') + 1));
+			Child(rows, "Item0");
+			rows.AddComponent<ReusableContents>();
+			Add<ReusableContentsItemsSetter>(rows, list => list.Data.Path = path);
+		}
+
+		/// <summary>The hero detail: the header, the four tabs in the order of DISPLAY_STATE (statistics, skills,
+		/// equipment, talents), each with its toggle wired to the controller, and the close button.</summary>
+		static void HeroDetail(GameObject prefab)
+		{
+			var controller = prefab.AddComponent<DialogControllerHeroDetail>();
+			var info = Add<HeroDetailInfo>(Child(prefab, "HeroDetailTab_Statistics"), tab =>
+			{
+				Object.DestroyImmediate(tab._heroDetailChild.gameObject);
+				tab._heroDetailChild = controller._heroDetailChild;
+				tab._enchantBtn.UpgradeButtons = new[] { tab._enchantBtnTen.gameObject, tab._enchantBtnHundred.gameObject };
+			});
+			var skill = Add<HeroDetailSkill>(Child(prefab, "HeroDetailTab_Skill"), tab => tab._skills = Children<UISkillListItems>(tab.gameObject, "Skill", 4));
+			var equip = Add<HeroDetailEquip>(Child(prefab, "HeroDetailTab_Equipment"));
+			var talent = Add<HeroDetailTalent>(Child(prefab, "HeroDetailTab_Talent"));
+			controller._detailTabList = new HeroDetailTabBase[] { info, skill, equip, talent };
+
+			WireTab(controller, "HeroStatisticsToggle", controller.OnClickStatisticsTab);
+			WireTab(controller, "HeroSkillToggle", controller.OnClickSkillTab);
+			WireTab(controller, "HeroEquipToggle", controller.OnClickEquipmentTab);
+			WireTab(controller, "HeroTalentToggle", controller.OnClickTalentTab);
+			AddPersistentListener(Add<Button>(Child(prefab, "CloseButton")).onClick, controller.OnClickCloseDialog);
+		}
+
+		/// <summary>A tab's toggle calls the controller with itself.</summary>
+		static void WireTab(DialogControllerHeroDetail controller, string field, UnityEngine.Events.UnityAction<Toggle> call)
+		{
+			var toggle = (Toggle)typeof(DialogControllerHeroDetail).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(controller);
+			AddObjectPersistentListener(toggle.onValueChanged, call, toggle);
 		}
 
 		/// <summary>The field points at another prefab: the part the loader made for it goes.</summary>

@@ -34,10 +34,7 @@ namespace Player
 			// the hero tab's view binds to the HUD's context; its roster is a list of rows, one a HeroDataContext
 			var heroTab = canvas.transform.Find("HeroTab").gameObject;
 			Add<ContextHolder>(heroTab).Context = new Ignite.DataBind.HUD.HUDContext();
-			var heroes = Child(heroTab, "Heroes");
-			Child(heroes, "Item0");
-			Add<ReusableContents>(heroes);
-			Add<ReusableContentsItemsSetter>(heroes, list => list.Data.Path = "HeroTab.Party.Heroes");
+			Prefabs.Rows(heroTab, "HeroTab.Party.Heroes");
 		}
 
 		static EventTrigger.Entry Trigger(EventTriggerType type, UnityEngine.Events.UnityAction call)

@@ -94,6 +94,91 @@ namespace Tests
 			}
 		}
 
+		const string Detail = "Main/Canvas/DialogHeroDetail/";
+
+		static int Level(HirableHeroData hero, int level)
+		{
+			Assert.True(Boot.Until(() => hero.EnchantLevel == level, 10), "enchant level " + hero.EnchantLevel);
+			return level;
+		}
+
+		[Fact]
+		public void TheHeroDetailEnchantsPromotesEvolvesAndChangesEquipment()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				EquipmentState sword = null;
+				SignInWith(server, device, p =>
+				{
+					p.Currencies["rune_stone"] = 1e7;
+					p.Currencies["gem"] = 1000;
+					p.Currencies["group_soul_stone_human"] = 10;
+					p.Heroes[0].SoulStone = 5;
+					sword = new EquipmentState { Id = server.Players.NextId(), MetadataId = 1002 };
+					p.Equipments.Add(sword);
+				});
+				var stored = server.Players.All.Single().Heroes[0];
+				var knight = Data.GetHirableCharacterDataByID(stored.Id);
+				Tap(Party + "PartyMember0/ButtonHeroIcon");
+				Assert.True(IsOpen(DialogType.HeroDetail));
+				Assert.Equal("10", Boot.Text(Detail + "HeroDetailTab_Statistics/RunstoneText"));
+
+				// enchant x1, x10 (the drag shows x10 and x100), x100: rune stones by the table's cost
+				Tap(Detail + "HeroDetailTab_Statistics/_enchantBtn");
+				Level(knight, 1);
+				Assert.Equal(1e7 - 10, server.Players.All.Single().GetCurrency("rune_stone"));
+				Tap(Detail + "HeroDetailTab_Statistics/AdvancedButtonOn");
+				var ten = knight.GetEnchantCost(10);
+				Tap(Detail + "HeroDetailTab_Statistics/_enchantBtnTen");
+				Level(knight, 11);
+				Assert.Equal(1e7 - 10 - ten, server.Players.All.Single().GetCurrency("rune_stone"));
+				Assert.Equal(1e7 - 10 - ten, Data.CurrencyMap[COST_TYPE.RUNE_STONE].value);
+				Tap(Detail + "HeroDetailTab_Statistics/_enchantBtnHundred");
+				Level(knight, 111);
+				Assert.Equal(111, stored.EnchantLevel);
+
+				// promote: 5 soul stones and 5 of the 10 human group stones, after the confirm
+				Tap(Detail + "_heroDetailChild/_promoteBtn");
+				Assert.True(IsOpen(DialogType.Confirm));
+				Tap("Main/Canvas/DialogConfirm/OkButton");
+				Assert.True(Boot.Until(() => knight.TableId == 12, 10));
+				Assert.Equal(5, server.Players.All.Single().GetCurrency("group_soul_stone_human"));
+				Assert.Equal(0, stored.SoulStone);
+				Assert.Equal("2", Boot.Text(Detail + "_heroDetailChild/GradeText"));
+
+				// evolve for 500 gems
+				Tap(Detail + "HeroDetailTab_Statistics/EvolveBtn");
+				Assert.True(IsOpen(DialogType.Evolve));
+				Boot.Frames(1);
+				Tap("Main/Canvas/DialogEvolve/EvolveBtn");
+				Assert.True(Boot.Until(() => knight.TableId == 19, 10));
+				Assert.Equal(500, Data.Gem);
+				Assert.Equal(19, stored.MetadataId);
+				Assert.False(Singleton.Normal<DialogManager>.Instance.IsActive(DialogType.Evolve));
+
+				// the skill tab: the hero's skills but the basic ones, with their cooldowns
+				Tap(Detail + "HeroSkillToggle");
+				Assert.NotEqual("", Boot.Text(Detail + "HeroDetailTab_Skill/Skill0/_titleText"));
+				Assert.Null(GameObject.Find(Detail + "HeroDetailTab_Statistics"));
+
+				// the equipment tab: change the weapon for the iron sword; the item opens its info
+				Tap(Detail + "HeroEquipToggle");
+				Assert.Equal("Wooden Sword", Boot.Text(Detail + "HeroDetailTab_Equipment/weaponItem/nameText"));
+				Tap(Detail + "HeroDetailTab_Equipment/weaponItem/changeButton");
+				Assert.True(IsOpen(DialogType.ChangeEquipment));
+				Tap("Main/Canvas/DialogChangeEquipment/Equipments/Item0/OnClicked");
+				Tap("Main/Canvas/DialogChangeEquipment/OnChangeButtonClicked");
+				Assert.True(Boot.Until(() => knight.EquippedWeaponID == sword.Id, 10));
+				Assert.Equal(stored.Id, sword.HeroId);
+				Singleton.Normal<DialogManager>.Instance.PopTargetedDialog(DialogType.ChangeEquipment);
+				Boot.Frames(1);
+				Assert.Equal("Iron Sword", Boot.Text(Detail + "HeroDetailTab_Equipment/weaponItem/nameText"));
+				Tap(Detail + "HeroDetailTab_Equipment/weaponItem/equipmentButton");
+				Assert.True(IsOpen(DialogType.EquipmentInfoPopUp));
+			}
+		}
+
 		/// <summary>Short of gold, the level-ups stay off and a tap changes nothing; "Level Up All" held repeats until released.</summary>
 		[Fact]
 		public void LevelUpsNeedTheGoldAndHoldingLevelUpAllRepeats()

@@ -4,6 +4,7 @@
 //   GET  heroes/{id}/enchant?count=N  -> rune_stone, current_hero_enchant_level              rune stones charged
 //   GET  heroes/{id}/promote          -> hero_id, hero_metadata_id, soul_stone, group_soul_stone_<race>
 //   GET  heroes/{id}/evolve           -> hero_id, hero_metadata_id, gem                      evolve_gem_price charged
+//   POST heroes/{id}/equipments/{eq}  {}                                                      the hero wears it
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -23,6 +24,7 @@ namespace GameServer
 			_handlers.Add("GET heroes/{}/enchant", HeroEnchant);
 			_handlers.Add("GET heroes/{}/promote", HeroPromote);
 			_handlers.Add("GET heroes/{}/evolve", HeroEvolve);
+			_handlers.Add("POST heroes/{}/equipments/{}", HeroEquipmentPutOn);
 		}
 
 		/// <summary>The player's hero of the path's id, with its table row.</summary>
@@ -108,6 +110,22 @@ namespace GameServer
 			Charge(player, "gem", _tables.ConstantInt("evolve_gem_price"));
 			hero.MetadataId = table.EvolveId;
 			return new JsonObject { ["hero_id"] = hero.Id, ["hero_metadata_id"] = hero.MetadataId, ["gem"] = player.GetCurrency("gem") };
+		}
+	
+		/// <summary>POST heroes/{id}/equipments/{equipment id}: the hero wears the equipment, if it may; the piece of that
+		/// type it wore goes back to the inventory.</summary>
+		JsonObject HeroEquipmentPutOn(PlayerState player, Server.Request request)
+		{
+			Tables.Hero table;
+			var hero = PlayerHero(player, request, out table);
+			var id = ArgInt(request, 1);
+			var equipment = player.Equipments.FirstOrDefault(e => e.Id == id);
+			var row = equipment == null ? null : _tables.Equipments.FirstOrDefault(e => e.Id == equipment.MetadataId);
+			if (row == null || !hero.IsHired || !row.Fits(table.Class)) throw new ApiError(InvalidRequest, "the hero can't wear " + id);
+			foreach (var worn in player.Equipments.Where(e => e.HeroId == hero.Id && _tables.Equipments.Any(t => t.Id == e.MetadataId && t.Type == row.Type)))
+				worn.HeroId = 0;
+			equipment.HeroId = hero.Id;
+			return new JsonObject();
 		}
 	}
 }
