@@ -25,6 +25,8 @@ namespace Player
 				var maxGrade = prefab.AddComponent<DialogControllerMaxGradeHero>();
 				AddPersistentListener(Add<Button>(Child(prefab, "OkButton")).onClick, maxGrade.OnClickButton);
 			});
+			Engine.RegisterPrefab("prefabs/dialog/DialogTalentAdd", prefab => TalentSlots<DialogControllerTalentAdd>(prefab));
+			Engine.RegisterPrefab("prefabs/dialog/DialogTalentChange", prefab => TalentSlots<DialogControllerTalentChange>(prefab));
 			Engine.RegisterPrefab("prefabs/dialog/DialogChangeEquipment", prefab =>
 			{
 				// the view binds to the dialog's context: the grid of the equipment that fits, one row a slot
@@ -32,6 +34,14 @@ namespace Player
 				prefab.AddComponent<DialogControllerChangeEquipment>();
 				Rows(prefab, "Equipments");
 			});
+		}
+
+		/// <summary>A talent dialog: its view binds to the dialog's context, one row a talent slot.</summary>
+		static void TalentSlots<T>(GameObject prefab) where T : DialogController
+		{
+			prefab.AddComponent<ContextHolder>();
+			prefab.AddComponent<T>();
+			Rows(prefab, "Items");
 		}
 
 		/// <summary>A list bound to the collection at the path of the context above: one row (Item0, Item1, ...) an item.</summary>
@@ -56,7 +66,10 @@ namespace Player
 			});
 			var skill = Add<HeroDetailSkill>(Child(prefab, "HeroDetailTab_Skill"), tab => tab._skills = Children<UISkillListItems>(tab.gameObject, "Skill", 4));
 			var equip = Add<HeroDetailEquip>(Child(prefab, "HeroDetailTab_Equipment"));
-			var talent = Add<HeroDetailTalent>(Child(prefab, "HeroDetailTab_Talent"));
+			// the talent tab is a list that makes its rows from its first one
+			var talentTab = Child(prefab, "HeroDetailTab_Talent");
+			Child(talentTab.AddComponent<UIScrollRect>().content.gameObject, "UiTalentListItem").AddComponent<UiTalentListItem>();
+			var talent = Authored<HeroDetailTalent>(talentTab);
 			controller._detailTabList = new HeroDetailTabBase[] { info, skill, equip, talent };
 
 			WireTab(controller, "HeroStatisticsToggle", controller.OnClickStatisticsTab);

@@ -179,6 +179,71 @@ namespace Tests
 			}
 		}
 
+		static CharacterBase Instance(HirableHeroData hero)
+		{
+			CharacterBase instance = null;
+			Assert.True(Boot.Until(() => hero.TryGetInstnace(out instance), 20));
+			return instance;
+		}
+
+		[Fact]
+		public void TalentsAreAddedLevelledUpAndChangedAndApplyInBattle()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Tap(Party + "PartyMember0/ButtonHeroIcon");
+				Assert.False(GameObject.Find(Detail + "HeroTalentToggle").GetComponent<UnityEngine.UI.Toggle>().interactable);
+
+				SignInWith(server, device, p =>
+				{
+					p.AccrueRebirth = 1;
+					p.Heroes[0].EnchantLevel = 10;
+					p.Currencies["rune_stone"] = 1000;
+					p.Currencies["gem"] = 1000;
+				});
+				var stored = server.Players.All.Single();
+				var knight = Data.GetHirableCharacterDataByID(stored.Heroes[0].Id);
+				Tap(Party + "PartyMember0/ButtonHeroIcon");
+				Tap(Detail + "HeroTalentToggle");
+				const string Row = Detail + "HeroDetailTab_Talent/content/UiTalentListItem/";
+				Assert.Equal("A talent can be added", Boot.Text(Row + "_specialDesc"));
+
+				// add: the first talent of enchant level 10, for its open cost
+				Tap(Row + "_frameButton");
+				Assert.True(IsOpen(DialogType.TalentAdd));
+				Tap("Main/Canvas/DialogTalentAdd/Items/Item0/SubmitMessage");
+				Tap("Main/Canvas/DialogConfirmCost/OkButton");
+				Assert.True(Boot.Until(() => stored.Talents.Count == 1, 10));
+				Assert.Equal(900, stored.GetCurrency("rune_stone"));
+				Assert.True(Boot.Until(() => !Singleton.Normal<DialogManager>.Instance.IsActive(DialogType.TalentAdd), 5));
+				var talents = Instance(knight).talentController.Talents;
+				Assert.Single(talents);
+				Assert.Single(talents[0]._hitresModifiers);
+
+				// level up: ceil(20 x 1.15) rune stones
+				Tap(Row + "_upgradeButton");
+				Tap("Main/Canvas/DialogConfirmCost/OkButton");
+				Assert.True(Boot.Until(() => stored.Talents[0].Level == 2, 10));
+				Assert.Equal(877, stored.GetCurrency("rune_stone"));
+				Assert.True(Boot.Until(() => Data.CurrencyMap[COST_TYPE.RUNE_STONE].value == 877, 5));
+
+				// change: the second talent is opened for its open cost, then the first chosen again for the change cost
+				Tap(Row + "_frameButton");
+				Assert.True(IsOpen(DialogType.TalentChange));
+				Tap("Main/Canvas/DialogTalentChange/Items/Item1/SubmitMessage");
+				Tap("Main/Canvas/DialogConfirmCost/OkButton");
+				Assert.True(Boot.Until(() => stored.Talents.Count == 2 && stored.Talents[1].IsSelected && !stored.Talents[0].IsSelected, 10));
+				Assert.Single(Instance(knight).talentController.Talents.Single()._skillAdders);
+				Tap(Row + "_frameButton");
+				Tap("Main/Canvas/DialogTalentChange/Items/Item0/SubmitMessage");
+				Tap("Main/Canvas/DialogConfirmCost/OkButton");
+				Assert.True(Boot.Until(() => stored.Talents[0].IsSelected, 10));
+				Assert.Equal(900, stored.GetCurrency("gem"));
+				Assert.Single(Instance(knight).talentController.Talents);
+			}
+		}
+
 		/// <summary>Short of gold, the level-ups stay off and a tap changes nothing; "Level Up All" held repeats until released.</summary>
 		[Fact]
 		public void LevelUpsNeedTheGoldAndHoldingLevelUpAllRepeats()

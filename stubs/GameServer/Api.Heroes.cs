@@ -5,6 +5,8 @@
 //   GET  heroes/{id}/promote          -> hero_id, hero_metadata_id, soul_stone, group_soul_stone_<race>
 //   GET  heroes/{id}/evolve           -> hero_id, hero_metadata_id, gem                      evolve_gem_price charged
 //   POST heroes/{id}/equipments/{eq}  {}                                                      the hero wears it
+//   GET  talent/{id}/update?id=T      -> id, level, is_selected, cost_type, cost_amount       a talent opened or chosen
+//   GET  talent/{id}/enchant?id=T     -> id, level, is_selected, cost_type, cost_amount       a talent's level up
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -16,6 +18,9 @@ namespace GameServer
 		// the soul stones a hire and a promotion take: the client's ConstantValue.HeroHireBaseCost and
 		// requiredSoulstoneForHeroPromotion (by grade - 1)
 		const int HeroHireBaseCost = 10;
+		// choosing a talent opened before: the client's ConstantValue.ChangeTalentCostType and ChangeTalentCostValue
+		const string ChangeTalentCostType = "GEM";
+		const int ChangeTalentCostValue = 100;
 		static readonly int[] PromotionSoulStones = { 10, 20, 50, 100, 200, 400 };
 
 		partial void AddHeroHandlers()
@@ -25,6 +30,8 @@ namespace GameServer
 			_handlers.Add("GET heroes/{}/promote", HeroPromote);
 			_handlers.Add("GET heroes/{}/evolve", HeroEvolve);
 			_handlers.Add("POST heroes/{}/equipments/{}", HeroEquipmentPutOn);
+			_handlers.Add("GET talent/{}/update", UpdateTalent);
+			_handlers.Add("GET talent/{}/enchant", EnchantTalent);
 		}
 
 		/// <summary>The player's hero of the path's id, with its table row.</summary>
@@ -126,6 +133,59 @@ namespace GameServer
 				worn.HeroId = 0;
 			equipment.HeroId = hero.Id;
 			return new JsonObject();
+		}
+	
+		/// <summary>The talent of the query's id that the hero of the path may have: its category's, opened by its enchant level.</summary>
+		Tables.Talent HeroTalent(PlayerState player, Server.Request request, out HeroState hero)
+		{
+			Tables.Hero table;
+			hero = PlayerHero(player, request, out table);
+			var id = QueryInt(request, "id");
+			var talent = _tables.Talents.FirstOrDefault(t => t.Id == id);
+			if (talent == null || !hero.IsHired || talent.CharacterGroup != table.Category) throw new ApiError(InvalidRequest, "the hero has no talent " + id);
+			if (hero.EnchantLevel < talent.AvilableHeroLevel) throw new ApiError(NotMeetingTheRequirements, "the hero's enchant level doesn't open the talent");
+			return talent;
+		}
+
+		/// <summary>A talent's reply: the talent and the balance of the currency paid.</summary>
+		static JsonObject TalentJson(PlayerState player, TalentState talent, string costType)
+		{
+			return new JsonObject
+			{
+				["id"] = talent.Id, ["level"] = talent.Level, ["is_selected"] = talent.IsSelected,
+				["cost_type"] = costType, ["cost_amount"] = player.GetCurrency(costType.ToLowerInvariant()),
+			};
+		}
+
+		/// <summary>GET talent/{hero id}/update?id=T: the talent is the chosen one of its enchant level's talents (of the
+		/// hero's category); opened at level 1 for its open cost, or, opened before, chosen again for the change cost.</summary>
+		JsonObject UpdateTalent(PlayerState player, Server.Request request)
+		{
+			HeroState hero;
+			var table = HeroTalent(player, request, out hero);
+			var talent = player.Talents.FirstOrDefault(t => t.Id == table.Id);
+			var costType = talent == null ? table.OpenCostType : ChangeTalentCostType;
+			Charge(player, costType.ToLowerInvariant(), talent == null ? table.OpenCostAmount : ChangeTalentCostValue);
+			if (talent == null) player.Talents.Add(talent = new TalentState { Id = table.Id, Level = 1 });
+			foreach (var other in player.Talents)
+				other.IsSelected = other == talent || other.IsSelected && !_tables.Talents.Any(t => t.Id == other.Id
+					&& t.CharacterGroup == table.CharacterGroup && t.AvilableHeroLevel == table.AvilableHeroLevel);
+			return TalentJson(player, talent, costType);
+		}
+
+		/// <summary>GET talent/{hero id}/enchant?id=T: the opened talent's next level, at its level's cost.</summary>
+		JsonObject EnchantTalent(PlayerState player, Server.Request request)
+		{
+			HeroState hero;
+			var table = HeroTalent(player, request, out hero);
+			var talent = player.Talents.FirstOrDefault(t => t.Id == table.Id);
+			if (talent == null || talent.Level >= table.MaxLevel) throw new ApiError(InvalidRequest, "no level up of the talent");
+			var hurdle = talent.Level % 5 == 0;
+			var costType = hurdle ? table.CostTypePerLv5 : table.CostType;
+			Charge(player, costType.ToLowerInvariant(), Math.Ceiling(hurdle
+				? table.HurdleCost * Math.Pow(table.HurdleCostRate, talent.Level / 5) : table.PlainCost * Math.Pow(table.PlainCostRate, talent.Level)));
+			talent.Level++;
+			return TalentJson(player, talent, costType);
 		}
 	}
 }

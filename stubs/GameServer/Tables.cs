@@ -54,6 +54,26 @@ namespace GameServer
 			public bool IsMax;
 		}
 
+		public sealed class Talent
+		{
+			public int Id;
+			/// <summary>The hero category it belongs to.</summary>
+			public string CharacterGroup;
+			/// <summary>The hero's enchant level that opens it.</summary>
+			public int AvilableHeroLevel;
+			public int MaxLevel;
+			public string OpenCostType;
+			public double OpenCostAmount;
+			/// <summary>A level-up's cost: PlainCost × PlainCostRate^level in CostType, and at each fifth level (a hurdle)
+			/// HurdleCost × HurdleCostRate^(level / 5) in CostTypePerLv5.</summary>
+			public string CostType;
+			public double PlainCost;
+			public double PlainCostRate;
+			public string CostTypePerLv5;
+			public double HurdleCost;
+			public double HurdleCostRate;
+		}
+
 		/// <summary>One thing a reward gives: a currency (Type is its lower-cased COST_TYPE) or an item.</summary>
 		public sealed class RewardEntry
 		{
@@ -92,6 +112,26 @@ namespace GameServer
 					Type = equipment.Get(row, "Type"),
 					Grade = equipment.GetInt(row, "Grade"),
 					ClassRestrict = equipment.GetList(row, "ClassRestrict"),
+				});
+			}
+
+			var talent = Read(folder, "talent");
+			foreach (var row in talent.Rows)
+			{
+				Talents.Add(new Talent
+				{
+					Id = talent.GetInt(row, "Id"),
+					CharacterGroup = talent.Get(row, "CharacterGroup"),
+					AvilableHeroLevel = talent.GetInt(row, "AvilableHeroLevel"),
+					MaxLevel = talent.GetInt(row, "MaxLevel"),
+					OpenCostType = talent.Get(row, "OpenCostType"),
+					OpenCostAmount = talent.GetDouble(row, "OpenCostAmount"),
+					CostType = talent.Get(row, "CostType"),
+					PlainCost = talent.GetDouble(row, "PlainCost"),
+					PlainCostRate = talent.GetDouble(row, "PlainCostRate"),
+					CostTypePerLv5 = talent.Get(row, "CostTypePerLv5"),
+					HurdleCost = talent.GetDouble(row, "HurdleCost"),
+					HurdleCostRate = talent.GetDouble(row, "HurdleCostRate"),
 				});
 			}
 
@@ -174,6 +214,8 @@ namespace GameServer
 		public List<Hero> Heroes { get; } = new List<Hero>();
 
 		public List<Equipment> Equipments { get; } = new List<Equipment>();
+
+		public List<Talent> Talents { get; } = new List<Talent>();
 
 		/// <summary>The currencies a player holds (money.csv): the lower-cased COST_TYPE names, the sign-in's keys.</summary>
 		public List<string> Currencies { get; } = new List<string>();

@@ -254,12 +254,13 @@ public class HirableHeroData : HeroDataBase, INewTagItem
 		OnDataChanged();
 	}
 
-	/// <summary>Its talents changed: its battle instance takes them up.</summary>
+	/// <summary>Its talents changed: its battle instance takes them up, and the screens are told.</summary>
 	public void SetTalent()
 	{
 		CharacterBase instance;
 		if (TryGetInstnace(out instance))
 			instance.SetTalent();
+		OnDataChanged();
 	}
 
 	public override EquipmentData GetEquipment(EquipmentData.TYPE type)
