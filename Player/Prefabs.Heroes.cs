@@ -27,6 +27,10 @@ namespace Player
 			});
 			Engine.RegisterPrefab("prefabs/dialog/DialogTalentAdd", prefab => TalentSlots<DialogControllerTalentAdd>(prefab));
 			Engine.RegisterPrefab("prefabs/dialog/DialogTalentChange", prefab => TalentSlots<DialogControllerTalentChange>(prefab));
+			Engine.RegisterPrefab("prefabs/dialog/DialogRebirth", Rebirth);
+			Engine.RegisterPrefab("prefabs/dialog/DialogRebirthAnimation", RebirthAnimation);
+			Engine.RegisterPrefab("prefabs/dialog/DialogOrganizeParty", OrganizeParty);
+			Engine.RegisterPrefab("prefabs/ui/shared/HeroSlotBetter", prefab => prefab.AddComponent<HeroSlotBetter>());
 			Engine.RegisterPrefab("prefabs/dialog/DialogChangeEquipment", prefab =>
 			{
 				// the view binds to the dialog's context: the grid of the equipment that fits, one row a slot
@@ -34,6 +38,48 @@ namespace Player
 				prefab.AddComponent<DialogControllerChangeEquipment>();
 				Rows(prefab, "Equipments");
 			});
+		}
+
+		/// <summary>The rebirth: the five slots of the party it starts with and its buttons wired to the controller.</summary>
+		static void Rebirth(GameObject prefab)
+		{
+			var rebirth = Add<DialogControllerRebirth>(prefab, d => d.CurrentPartyMembers = Children<HeroSlot>(prefab, "PartyMember", 5));
+			AddPersistentListener(rebirth.RebirthButton.onClick, rebirth.OnClickRebirthNormal);
+			AddPersistentListener(rebirth.BuffedRebirthBtn.onClick, rebirth.OnClickRebirthPlus100);
+			AddPersistentListener(rebirth.BuffedPlus200RebirthBtn.onClick, rebirth.OnClickRebirthPlus200);
+			AddPersistentListener(rebirth.MakePartyButton.onClick, rebirth.OnClickMakeParty);
+			AddPersistentListener(Add<Button>(Child(prefab, "ExitButton")).onClick, rebirth.OnClickExit);
+		}
+
+		/// <summary>The rebirth's animation: its trigger "execute" plays a clip whose events start the fade, rebirth the
+		/// battle at its height, end the animation and close the dialog.</summary>
+		static void RebirthAnimation(GameObject prefab)
+		{
+			prefab.AddComponent<DialogControllerRebirthAniatmion>();
+			var execute = new AnimationClip { name = "execute" };
+			execute.events = new[]
+			{
+				new AnimationEvent { time = 0.1f, functionName = "OnAni_CallBackFadeinStart" },
+				new AnimationEvent { time = 1f, functionName = "OnAni_CallbackFadeInMost" },
+				new AnimationEvent { time = 1.9f, functionName = "OnAni_CallbackAfterAnimation" },
+				new AnimationEvent { time = 2f, functionName = "OnAni_Disabler" },
+			};
+			prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { execute } };
+		}
+
+		/// <summary>The organize-party dialog: the hero selector's list (rows made from its first), the panel of the chosen
+		/// slots (copies of the slot prefab) and the exit button.</summary>
+		static void OrganizeParty(GameObject prefab)
+		{
+			var organize = prefab.AddComponent<DialogControllerOrganizeParty>();
+			var selector = organize._uiHeroSelector;
+			var fields = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			var slot = typeof(UiHeroSelector).GetField("_heroSlotPrefab", fields);
+			Object.DestroyImmediate(((GameObject)slot.GetValue(selector)));
+			slot.SetValue(selector, Resources.Load<GameObject>("prefabs/ui/shared/HeroSlotBetter"));
+			var scroll = (UIScrollRect)typeof(UiHeroSelector).GetField("_scroll", fields).GetValue(selector);
+			Child(scroll.content.gameObject, "HeroSlot").AddComponent<HeroSlotBetter>();
+			AddPersistentListener(Add<Button>(Child(prefab, "ExitButton")).onClick, organize.OnClickExit);
 		}
 
 		/// <summary>A talent dialog: its view binds to the dialog's context, one row a talent slot.</summary>

@@ -37,8 +37,13 @@ namespace Tests
 
 		static HeroState Hero(Server server, int metadataId, bool hired)
 		{
+			var player = server.Players.All.Single();
 			var hero = new HeroState { Id = server.Players.NextId(), MetadataId = metadataId, IsHired = hired };
-			server.Players.All.Single().Heroes.Add(hero);
+			player.Heroes.Add(hero);
+			// a hired hero wears what it came with: a wooden sword and a leather bracelet
+			if (hired)
+				foreach (var equipment in new[] { 1001, 2001 })
+					player.Equipments.Add(new EquipmentState { Id = server.Players.NextId(), MetadataId = equipment, HeroId = hero.Id });
 			return hero;
 		}
 
@@ -241,6 +246,93 @@ namespace Tests
 				Assert.True(Boot.Until(() => stored.Talents[0].IsSelected, 10));
 				Assert.Equal(900, stored.GetCurrency("gem"));
 				Assert.Single(Instance(knight).talentController.Talents);
+			}
+		}
+
+		[Fact]
+		public void RebirthPaysItsRuneStonesAndStartsTheBattleAgainAtStageOne()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				// below the stage rebirth needs, the dialog refuses
+				Tap("Main/Canvas/PartyTab/RebirthButton");
+				Assert.True(IsOpen(DialogType.Rebirth));
+				Tap("Main/Canvas/DialogRebirth/RebirthButton");
+				Assert.True(IsOpen(DialogType.FadeAlert));
+				Assert.Equal(0, server.Players.All.Single().AccrueRebirth);
+
+				int swordman = 0;
+				SignInWith(server, device, p =>
+				{
+					p.Stage = 35;
+					p.HighestStage = 34;
+					p.Currencies["gem"] = 1000;
+					swordman = Hero(server, 21, true).Id;
+				});
+				var stored = server.Players.All.Single();
+				var knight = stored.Heroes[0].Id;
+				Tap("Main/Canvas/PartyTab/RebirthButton");
+				var reward = System.Math.Floor(10 * System.Math.Pow(1.02, 35));
+				Assert.StartsWith(StringUtil.BigNumberToString(10 * System.Math.Pow(1.02, 35)) + " ", Boot.Text("Main/Canvas/DialogRebirth/RunestoneRewardText"));
+
+				// the party it starts with: the swordman joins in the organize-party dialog
+				Tap("Main/Canvas/DialogRebirth/MakePartyButton");
+				Assert.True(IsOpen(DialogType.OrganizeParty));
+				Tap("Main/Canvas/DialogOrganizeParty/_uiHeroSelector/_scroll/content/HeroSlot/_mainButton");
+				Tap("Main/Canvas/DialogOrganizeParty/_uiHeroSelector/ConfirmButton");
+				Assert.False(Singleton.Normal<DialogManager>.Instance.IsActive(DialogType.OrganizeParty));
+
+				// the rebirth that pays twice, for 100 gems
+				Tap("Main/Canvas/DialogRebirth/BuffedRebirthBtn");
+				Tap("Main/Canvas/DialogConfirmCost/OkButton");
+				Assert.True(Boot.Until(() => stored.AccrueRebirth == 1, 10));
+				Assert.Equal(2 * reward, stored.GetCurrency("rune_stone"));
+				Assert.Equal(900, stored.GetCurrency("gem"));
+				Assert.Equal(1, stored.Stage);
+				Assert.True(Boot.Until(() => IsOpen(DialogType.RebirthAnimation), 5));
+				Assert.True(Boot.Until(() => Singleton.Normal<DialogManager>.Instance.IsEmpty, 10));
+				Assert.Equal(2 * reward, Data.RuneStone);
+				Assert.Equal(1, Data.AchievementData[CSVData.AchievementData.TYPE.ACCRUE_REBIRTH]);
+				Assert.Equal(new[] { knight, swordman }, Data.NormalBattlePartyMemberIDList);
+				Assert.Equal(1, PlayerPrefs.GetInt(ConstantValue.NormalBattleCurrentStage));
+				Assert.True(Boot.Until(() => Boot.Text("Main/Canvas/StageProcessivity/ProcessivityText").StartsWith("Stage 1\n"), 20), Boot.Text("Main/Canvas/StageProcessivity/ProcessivityText"));
+			}
+		}
+
+		/// <summary>Short of rune stones the enchant stays off and a tap pays nothing; a promotion to the top grade
+		/// opens the max-grade dialog, and there the promote button says MAX.</summary>
+		[Fact]
+		public void EnchantNeedsTheRuneStonesAndTheTopGradeIsCelebrated()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				HeroState lancer = null;
+				SignInWith(server, device, p =>
+				{
+					p.Currencies["rune_stone"] = 9;
+					lancer = Hero(server, 75, true);
+					lancer.SoulStone = 200;
+				});
+				var stored = server.Players.All.Single();
+				var hero = Data.GetHirableCharacterDataByID(lancer.Id);
+				Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataHeroDetail(75, DialogDataHeroDetail.DISPLAY_FROM.HEROTAB, DialogDataHeroDetail.DISPLAY_STATE.STATISTICS));
+				Boot.Frames(1);
+				Assert.Equal(StringUtil.BigNumberToString(hero.GetEnchantCost(1)), Boot.Text(Detail + "HeroDetailTab_Statistics/RunstoneText"));
+				Assert.False(GameObject.Find(Detail + "HeroDetailTab_Statistics/_enchantBtn").GetComponent<UnityEngine.UI.Button>().interactable);
+				Tap(Detail + "HeroDetailTab_Statistics/_enchantBtn");
+				Boot.Until(() => false, 1);
+				Assert.Equal(0, lancer.EnchantLevel);
+				Assert.Equal(9, stored.GetCurrency("rune_stone"));
+
+				Tap(Detail + "_heroDetailChild/_promoteBtn");
+				Assert.True(Boot.Until(() => IsOpen(DialogType.MaxGradeHero), 10));
+				Assert.Equal(76, lancer.MetadataId);
+				Assert.Equal(0, lancer.SoulStone);
+				Assert.Equal("MAX", Boot.Text(Detail + "_heroDetailChild/PromoteButtonText"));
+				Tap("Main/Canvas/DialogMaxGradeHero/OkButton");
+				Assert.True(IsOpen(DialogType.HeroDetail));
 			}
 		}
 

@@ -7,6 +7,8 @@
 //   POST heroes/{id}/equipments/{eq}  {}                                                      the hero wears it
 //   GET  talent/{id}/update?id=T      -> id, level, is_selected, cost_type, cost_amount       a talent opened or chosen
 //   GET  talent/{id}/enchant?id=T     -> id, level, is_selected, cost_type, cost_amount       a talent's level up
+//   GET  revival?stage=&power_revival=&reward_rune=&necklace_of_memories=
+//                                     -> rune_stone, gem, stage, accrue_stage                 the rebirth: back to stage 1
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -21,6 +23,14 @@ namespace GameServer
 		// choosing a talent opened before: the client's ConstantValue.ChangeTalentCostType and ChangeTalentCostValue
 		const string ChangeTalentCostType = "GEM";
 		const int ChangeTalentCostValue = 100;
+		// the rebirth's rule, as the client's ConstantValue holds it: the stage it needs, and its rune-stone reward
+		// RunestoneAdditive^(stage / 50) × baseRunestoneRewardForRebirth × runeStoneIncreasementFactor^stage
+		const int RebirthRequiredMinimumStage = 30;
+		const double BaseRunestoneRewardForRebirth = 10.0;
+		const double RunestoneAdditive = 2.0;
+		const double RuneStoneIncreasementFactor = 1.02;
+		// the gem prices of the rebirths that pay twice and three times (power_revival 1 and 2)
+		static readonly string[] PowerRevivalCosts = { null, "power_revival_gem_cost", "enchanted_plus_200rebirth_cost" };
 		static readonly int[] PromotionSoulStones = { 10, 20, 50, 100, 200, 400 };
 
 		partial void AddHeroHandlers()
@@ -32,6 +42,7 @@ namespace GameServer
 			_handlers.Add("POST heroes/{}/equipments/{}", HeroEquipmentPutOn);
 			_handlers.Add("GET talent/{}/update", UpdateTalent);
 			_handlers.Add("GET talent/{}/enchant", EnchantTalent);
+			_handlers.Add("GET revival", Revival);
 		}
 
 		/// <summary>The player's hero of the path's id, with its table row.</summary>
@@ -186,6 +197,36 @@ namespace GameServer
 				? table.HurdleCost * Math.Pow(table.HurdleCostRate, talent.Level / 5) : table.PlainCost * Math.Pow(table.PlainCostRate, talent.Level)));
 			talent.Level++;
 			return TalentJson(player, talent, costType);
+		}
+	
+		/// <summary>
+		/// GET revival?stage=S&amp;power_revival=P&amp;reward_rune=R&amp;necklace_of_memories=: the rebirth at stage S (at least
+		/// RebirthRequiredMinimumStage, and no further than the player reached): R rune stones, at most the stage's reward
+		/// × (P + 1), paid for P's gems; the player starts again at stage 1, its party at level 1, with one rebirth more.
+		/// </summary>
+		JsonObject Revival(PlayerState player, Server.Request request)
+		{
+			var stage = QueryInt(request, "stage");
+			var power = QueryInt(request, "power_revival");
+			double reward;
+			string text;
+			if (!request.Query.TryGetValue("reward_rune", out text) || !double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out reward) || reward < 0)
+				throw new ApiError(InvalidRequest, "no reward_rune");
+			if (power < 0 || power >= PowerRevivalCosts.Length) throw new ApiError(InvalidRequest, "no power_revival " + power);
+			if (stage < RebirthRequiredMinimumStage || stage > Math.Max(player.Stage, player.HighestStage + 1))
+				throw new ApiError(NotMeetingTheRequirements, "no rebirth at stage " + stage);
+			var stageReward = Math.Floor(Math.Pow(RunestoneAdditive, stage / 50) * BaseRunestoneRewardForRebirth * Math.Pow(RuneStoneIncreasementFactor, stage));
+			if (reward > stageReward * (power + 1)) throw new ApiError(InvalidRequest, "reward_rune is more than the stage gives");
+
+			if (power > 0) Charge(player, "gem", _tables.ConstantInt(PowerRevivalCosts[power]));
+			player.Currencies["rune_stone"] = player.GetCurrency("rune_stone") + reward;
+			player.Stage = 1;
+			player.HeroLevelStage = player.HeroLevelStage.Select(_ => 1).ToList();
+			player.AccrueRebirth++;
+			return new JsonObject
+			{
+				["rune_stone"] = player.GetCurrency("rune_stone"), ["gem"] = player.GetCurrency("gem"), ["stage"] = player.Stage, ["accrue_stage"] = player.AccrueStage,
+			};
 		}
 	}
 }

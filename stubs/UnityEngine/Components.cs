@@ -35,8 +35,48 @@ namespace UnityEngine
 
 		public static int StringToHash(string name) { return name.GetHashCode(); }
 
-		public void SetTrigger(string name) { _parameters[name] = true; }
+		/// <summary>The controller asset: the clips its states play.</summary>
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+		/// <summary>Sets the trigger; where the controller has a clip of the trigger's name, its state plays that clip, whose
+		/// events call their functions on the object's scripts at their times (on the frame clock, while the object is active).</summary>
+		public void SetTrigger(string name)
+		{
+			_parameters[name] = true;
+			var clip = runtimeAnimatorController == null ? null : System.Array.Find(runtimeAnimatorController.animationClips, c => c.name == name);
+			var host = System.Array.Find(GetComponents<MonoBehaviour>(), m => m.isActiveAndEnabled);
+			if (clip != null && host != null) host.StartCoroutine(Play(clip));
+		}
+
+		System.Collections.IEnumerator Play(AnimationClip clip)
+		{
+			float at = 0;
+			foreach (var e in clip.events)
+			{
+				if (e.time > at) yield return new WaitForSeconds(e.time - at);
+				at = e.time;
+				foreach (var script in GetComponents<MonoBehaviour>()) Messages.Call(script, e.functionName);
+			}
+		}
 		public void SetFloat(int id, float value) { _parameters[id.ToString()] = value; }
+	}
+
+	/// <summary>An animation clip as its asset holds it: the events its timeline calls, in the order of their times.</summary>
+	public sealed class AnimationClip : Object
+	{
+		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+	}
+
+	public sealed class AnimationEvent
+	{
+		public float time { get; set; }
+		public string functionName { get; set; }
+	}
+
+	/// <summary>An animator's controller asset: the clips of its states.</summary>
+	public class RuntimeAnimatorController : Object
+	{
+		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
 	}
 
 	public sealed class AudioSource : Behaviour
