@@ -19,6 +19,13 @@ namespace GameServer
 			public bool Basic;
 			/// <summary>An evolved form (evolve).</summary>
 			public bool Evolved;
+			public string Category;
+			public string Race;
+			/// <summary>The evolved form's id (evolve_id); 0 for none.</summary>
+			public int EvolveId;
+			/// <summary>The rune stones of the first enchant and their factor a level (enchant_cost, enchant_rate), as the client reads them.</summary>
+			public float EnchantCost;
+			public float EnchantRate;
 		}
 
 		public sealed class Equipment
@@ -55,6 +62,26 @@ namespace GameServer
 			public int MaxLevel;
 			/// <summary>Its option ids (artifact_option.csv).</summary>
 			public List<int> Options = new List<int>();
+		}
+
+		public sealed class Talent
+		{
+			public int Id;
+			/// <summary>The hero category it belongs to.</summary>
+			public string CharacterGroup;
+			/// <summary>The hero's enchant level that opens it.</summary>
+			public int AvilableHeroLevel;
+			public int MaxLevel;
+			public string OpenCostType;
+			public double OpenCostAmount;
+			/// <summary>A level-up's cost: PlainCost × PlainCostRate^level in CostType, and at each fifth level (a hurdle)
+			/// HurdleCost × HurdleCostRate^(level / 5) in CostTypePerLv5.</summary>
+			public string CostType;
+			public double PlainCost;
+			public double PlainCostRate;
+			public string CostTypePerLv5;
+			public double HurdleCost;
+			public double HurdleCostRate;
 		}
 
 		/// <summary>One thing a reward gives: a currency (Type is its lower-cased COST_TYPE) or an item.</summary>
@@ -99,6 +126,11 @@ namespace GameServer
 					Class = character.Get(row, "class"),
 					Basic = character.GetBool(row, "basic_hero"),
 					Evolved = character.GetBool(row, "evolve"),
+					Category = character.Get(row, "category"),
+					Race = character.Get(row, "race"),
+					EvolveId = character.Get(row, "evolve_id").Length > 0 ? character.GetInt(row, "evolve_id") : 0,
+					EnchantCost = Float(character.Get(row, "enchant_cost")),
+					EnchantRate = Float(character.Get(row, "enchant_rate")),
 				});
 			}
 
@@ -111,6 +143,26 @@ namespace GameServer
 					Type = equipment.Get(row, "Type"),
 					Grade = equipment.GetInt(row, "Grade"),
 					ClassRestrict = equipment.GetList(row, "ClassRestrict"),
+				});
+			}
+
+			var talent = Read(folder, "talent");
+			foreach (var row in talent.Rows)
+			{
+				Talents.Add(new Talent
+				{
+					Id = talent.GetInt(row, "Id"),
+					CharacterGroup = talent.Get(row, "CharacterGroup"),
+					AvilableHeroLevel = talent.GetInt(row, "AvilableHeroLevel"),
+					MaxLevel = talent.GetInt(row, "MaxLevel"),
+					OpenCostType = talent.Get(row, "OpenCostType"),
+					OpenCostAmount = talent.GetDouble(row, "OpenCostAmount"),
+					CostType = talent.Get(row, "CostType"),
+					PlainCost = talent.GetDouble(row, "PlainCost"),
+					PlainCostRate = talent.GetDouble(row, "PlainCostRate"),
+					CostTypePerLv5 = talent.Get(row, "CostTypePerLv5"),
+					HurdleCost = talent.GetDouble(row, "HurdleCost"),
+					HurdleCostRate = talent.GetDouble(row, "HurdleCostRate"),
 				});
 			}
 
@@ -228,6 +280,8 @@ namespace GameServer
 
 		public List<Equipment> Equipments { get; } = new List<Equipment>();
 
+		public List<Talent> Talents { get; } = new List<Talent>();
+
 		/// <summary>The currencies a player holds (money.csv): the lower-cased COST_TYPE names, the sign-in's keys.</summary>
 		public List<string> Currencies { get; } = new List<string>();
 
@@ -292,6 +346,12 @@ namespace GameServer
 			string value;
 			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
 			return double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>A number as the client's parsers read it: a float, 0 where the cell is empty.</summary>
+		static float Float(string cell)
+		{
+			return cell.Length == 0 ? 0 : float.Parse(cell, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		static Csv Read(string folder, string name)

@@ -27,7 +27,8 @@ namespace UnityEngine.Events
 		{
 			var calls = _persistent.ToArray();
 			for (int i = 0; i < calls.Length; i++)
-				if (!Object.IsNull(calls[i].Key)) calls[i].Value.Invoke(calls[i].Key, i < _arguments.Count && _arguments[i] != null ? new[] { _arguments[i] } : args);
+				if (!Object.IsNull(calls[i].Key))
+					calls[i].Value.Invoke(calls[i].Key, i < _arguments.Count && _arguments[i] != null ? new[] { _arguments[i] } : calls[i].Value.GetParameters().Length == 0 ? null : args);
 		}
 	}
 
@@ -47,7 +48,7 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-		public void Invoke(T0 arg0) { InvokePersistent(null); foreach (var d in _listeners.Cast<UnityAction<T0>>().ToArray()) d(arg0); }
+		public void Invoke(T0 arg0) { InvokePersistent(new object[] { arg0 }); foreach (var d in _listeners.Cast<UnityAction<T0>>().ToArray()) d(arg0); }
 	}
 }
 
