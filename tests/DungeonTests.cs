@@ -11,7 +11,7 @@ namespace Tests
 	{
 		const string Tab = "Main/Canvas/DungeonTab/";
 		const string Caution = "Main/Canvas/DialogDungeonCaution";
-		const string HeroRow = "Main/Canvas/DialogOrganizeParty/_uiHeroSelector/_scroll/content/_scroll/_mainButton";
+		const string HeroRow = "Main/Canvas/DialogOrganizeParty/_uiHeroSelector/_scroll/content/HeroSlot/_mainButton";
 		const string PartyDone = "Main/Canvas/DialogOrganizeParty/_uiHeroSelector/ConfirmButton";
 		const string Stage = "Main/Canvas/StageProcessivity/ProcessivityText";
 
