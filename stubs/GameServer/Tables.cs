@@ -145,6 +145,7 @@ namespace GameServer
 
 			var quest = Read(folder, "quest");
 			foreach (var row in quest.Rows) _questOpenCosts[quest.GetInt(row, "id")] = quest.GetDouble(row, "facility_open_cost");
+			foreach (var row in quest.Rows) QuestAutoGemCosts[quest.GetInt(row, "id")] = quest.GetDouble(row, "automation_cost_gem");
 
 			var world1 = Read(folder, "world");
 			foreach (var row in world1.Rows)
@@ -181,6 +182,9 @@ namespace GameServer
 
 		public List<int> Adventures { get; } = new List<int>();
 
+		/// <summary>Quest id -> the gems that automate it.</summary>
+		public Dictionary<int, double> QuestAutoGemCosts { get; } = new Dictionary<int, double>();
+
 		readonly Dictionary<int, int> _stageRows = new Dictionary<int, int>();
 		readonly Dictionary<int, double> _questOpenCosts = new Dictionary<int, double>();
 		readonly Dictionary<int, List<int>> _worldQuests = new Dictionary<int, List<int>>();
@@ -205,6 +209,13 @@ namespace GameServer
 			double cost;
 			if (!_worldQuests.TryGetValue(world, out quests) || quests.Count == 0) return 0;
 			return _questOpenCosts.TryGetValue(quests.Min(), out cost) ? cost : 0;
+		}
+
+		/// <summary>The quests of the world (world.csv AppearQuest), sorted.</summary>
+		public List<int> WorldQuests(int world)
+		{
+			List<int> quests;
+			return _worldQuests.TryGetValue(world, out quests) ? quests.OrderBy(q => q).ToList() : new List<int>();
 		}
 
 		public int ConstantInt(string key)
