@@ -85,6 +85,39 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void AfterTenMinutesAwayAtStageFiveTheQuestsOfflineGoldIsShownAndPaid()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				// the player left ten minutes ago at stage 5, with the first quest at level 10 running
+				var away = System.DateTime.Now.AddMinutes(-10);
+				var state = server.Players.All.Single();
+				state.AccrueStage = state.Stage = 5;
+				state.Quest = new System.Collections.Generic.List<int> { 1 };
+				state.QuestLevel = new System.Collections.Generic.List<int> { 10 };
+				state.QuestAuto = new System.Collections.Generic.List<bool> { false };
+				state.QuestStartTime = new System.Collections.Generic.List<string> { away.ToString("yyyy-MM-dd HH:mm:ss") };
+				state.LastTime = away.ToUniversalTime();
+				var gold = state.Currencies["gold"];
+				Boot.Start(null, device);
+				PlayerPrefs.SetString("last_quittime", away.ToString("yyyy-MM-dd HH:mm:SS"));
+				PlayerPrefs.Save();
+
+				Boot.Game(device);
+				const string Popup = "Main/Canvas/DialogOfflineSituationPopup/";
+				Assert.True(Boot.Until(() => Shown(Popup + "Description"), 5));
+				// ten minutes of the quest's income (level 10: 5 + 9 x 2 gold every 2 seconds), and its one run that ended
+				Assert.Equal("Your heroes kept fighting for 10m while you were away.", Boot.Text(Popup + "Description"));
+				Assert.Equal("6.9K", Boot.Text(Popup + "BattleGoldText"));
+				Assert.Equal("23", Boot.Text(Popup + "QuestGoldText"));
+				Assert.Equal(gold + 6900 + 23, Data.Gold);
+				Tap(Popup + "ConfirmButtonCallBack");
+				Assert.False(Shown(Popup + "Description"));
+			}
+		}
+
 		static Ignite.DataBind.Dialog.DialogQuestDetailContext Context(string path)
 		{
 			return (Ignite.DataBind.Dialog.DialogQuestDetailContext)GameObject.Find(path).GetComponent<Slash.Unity.DataBind.Core.Presentation.ContextHolder>().Context;
