@@ -118,6 +118,116 @@ namespace Tests
 			}
 		}
 
+		const string Achievements = "Main/Canvas/DialogAchievement/";
+		const string Reward = "Main/Canvas/DialogReward/";
+
+		[Fact]
+		public void AMissionAndAnAchievementReachedPayTheirRewardAndMoveOn()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				// the player cleared stage 5 and went on an adventure today
+				var state = server.Players.All.Single();
+				state.HighestStage = 5;
+				state.Missions["1"] = 1;
+				Boot.Game(device);
+
+				Tap("AchievementButton");
+				var mission = Achievements + "DailyMissionScroll/content/MissionListItem/";
+				Assert.True(Boot.Until(() => Boot.Text(mission + "ProgressText") == "1/1", 10));
+				Tap(mission + "RewardButton");
+				Assert.True(Boot.Until(() => Boot.Text(mission + "ProgressText") == "1/3", 10));
+				Assert.Equal(10, state.Currencies["gem"]);
+				Assert.Equal(10, Data.Gem);
+				Assert.Equal("10", Boot.Text(Reward + "CountText"));
+				Assert.Contains(1, state.TakenMissions);
+
+				Tap(Achievements + "AchievementToggle");
+				var achievement = Achievements + "AchievementScroll/content/AchievementListItem/";
+				Assert.Equal("5/5", Boot.Text(achievement + "ProgressText"));
+				Tap(achievement + "RewardButton");
+				Assert.True(Boot.Until(() => Boot.Text(achievement + "ProgressText") == "5/10", 10));
+				Assert.Equal(20, state.Currencies["gem"]);
+				Assert.Equal(20, Data.Gem);
+				Assert.Contains(1, state.CompletedAchievements);
+			}
+		}
+
+		/// <summary>A mail the server sent to the player, for the reward of the name (reward.csv).</summary>
+		static void Send(GameServer.Server server, string title, string reward)
+		{
+			var now = System.DateTime.UtcNow;
+			server.Players.All.Single().Mails.Add(new GameServer.MailState
+			{
+				Id = server.Players.NextId(), Type = "admin", Title = title, Content = title + "!", Reward = reward, Created = now, Expire = now.AddDays(7),
+			});
+		}
+
+		static int MailRows()
+		{
+			return Object.FindObjectsOfType<MailBoxListItem>().Count(r => r.gameObject.activeInHierarchy);
+		}
+
+		[Fact]
+		public void MailIsListedOpenedAndClaimedOneByOneOrAll()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Send(server, "Welcome", "reward_gem_50");
+				Send(server, "Sorry", "reward_rune_stone_10");
+				Send(server, "Thanks", "reward_gem_10");
+				Boot.Game(device);
+				var state = server.Players.All.Single();
+				Assert.True(Shown("Main/Canvas/TopNavigation/MailBoxNewImage"));
+
+				Tap("MailBoxButton");
+				const string Rows = "Main/Canvas/DialogMailBox/MailListScroll/content/";
+				Assert.True(Boot.Until(() => Boot.Text(Rows + "MailBoxListItem/TitleText") == "Welcome", 10));
+				Assert.False(Shown("Main/Canvas/TopNavigation/MailBoxNewImage"));
+				Assert.Equal(3, MailRows());
+				Tap(Rows + "MailBoxListItem/OpenButton");
+				Assert.Equal("Welcome!", Boot.Text("Main/Canvas/DialogMailDetail/Contents"));
+				Tap("Main/Canvas/DialogMailDetail/GetRewardButton");
+				Assert.True(Boot.Until(() => Data.Gem == 50, 10));
+				Assert.Equal(50, state.Currencies["gem"]);
+				Assert.Equal("50", Boot.Text(Reward + "CountText"));
+				Assert.Equal(2, MailRows());
+
+				Tap("Main/Canvas/DialogMailBox/RecieveAllButton");
+				Assert.True(Boot.Until(() => Data.RuneStone == 10, 10));
+				Assert.Equal(60, Data.Gem);
+				Assert.Equal(60, state.Currencies["gem"]);
+				Assert.Empty(state.Mails);
+				Assert.Equal(0, MailRows());
+			}
+		}
+
+		[Fact]
+		public void TheRewardPopupShowsEachRewardInTurnAndClosesItself()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Send(server, "League", "reward_league_rank_1_0");
+				Boot.Game(device);
+				Tap("MailBoxButton");
+				Assert.True(Boot.Until(() => Shown("Main/Canvas/DialogMailBox/MailListScroll/content/MailBoxListItem"), 10));
+				Tap("Main/Canvas/DialogMailBox/RecieveAllButton");
+				Assert.True(Boot.Until(() => Shown(Reward + "CountText"), 10));
+				Assert.Equal("1 / 2", Boot.Text(Reward + "RewardNumText"));
+				Assert.Equal("Gem", Boot.Text(Reward + "NameText"));
+				Assert.Equal("20", Boot.Text(Reward + "CountText"));
+				Tap(Reward + "OnClickNextBtn");
+				Assert.Equal("2 / 2", Boot.Text(Reward + "RewardNumText"));
+				Assert.Equal("Honor Coin", Boot.Text(Reward + "NameText"));
+				// it closes by itself after its showing time
+				// it closes by itself after its showing time (the game's time: a tutorial that comes up is tapped through)
+				Assert.True(Boot.Play(() => !Shown(Reward + "CountText"), ConstantValue.MailRewardShowingTime + 1));
+			}
+		}
+
 		static Ignite.DataBind.Dialog.DialogQuestDetailContext Context(string path)
 		{
 			return (Ignite.DataBind.Dialog.DialogQuestDetailContext)GameObject.Find(path).GetComponent<Slash.Unity.DataBind.Core.Presentation.ContextHolder>().Context;

@@ -114,6 +114,9 @@ namespace GameServer
 		partial void AddShopHandlers();
 		partial void AddOptionHandlers();
 
+		// each area's keys of the sign-in payload
+		partial void SignInQuestMail(PlayerState player, JsonObject reply);
+
 		/// <summary>Answers a v1 call; path is the request's path after "v1/".</summary>
 		public Server.Response Answer(Server.Request request, string path)
 		{
@@ -274,6 +277,7 @@ namespace GameServer
 				["adventure"] = new JsonArray(player.Adventures.Select(AdventureJson).ToArray()),
 				["adv_ids"] = new JsonArray(player.Adventures.Where(a => a.Visible).Select(a => (JsonNode)a.Id).ToArray()),
 			};
+			SignInQuestMail(player, reply);
 			return reply;
 		}
 
@@ -533,7 +537,8 @@ namespace GameServer
 			return new JsonObject { ["result"] = result, ["currency"] = CurrencyJson(player) };
 		}
 
-		/// <summary>Gives the reward (reward.csv) of currencies: adds them to the balances and to the accrued counters.</summary>
+		/// <summary>Gives the reward (reward.csv) of currencies: adds them to the balances and to the accrued counters (gold
+		/// only goes in the reply).</summary>
 		List<JsonNode> Give(PlayerState player, string rewardName)
 		{
 			List<Tables.RewardEntry> entries;
@@ -542,7 +547,13 @@ namespace GameServer
 			var rewards = new List<JsonNode>();
 			foreach (var entry in entries)
 			{
-				if (entry.Type == "gold" || !_tables.Currencies.Contains(entry.Type))
+				// gold is the client's own: it adds the amount times its gold a minute (MainGameManager.GetReward)
+				if (entry.Type == "gold")
+				{
+					rewards.Add(new JsonObject { ["type"] = entry.Type, ["amount"] = entry.Amount });
+					continue;
+				}
+				if (!_tables.Currencies.Contains(entry.Type))
 					throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " (" + rewardName + ")");
 
 				player.Currencies[entry.Type] = player.GetCurrency(entry.Type) + entry.Amount;

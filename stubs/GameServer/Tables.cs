@@ -54,6 +54,18 @@ namespace GameServer
 			public double Amount;
 		}
 
+		/// <summary>An achievement (Type lower-cased, Value to reach) or a mission (Cycle, Type, Level, Value its goal),
+		/// and the reward it gives.</summary>
+		public sealed class Goal
+		{
+			public int Id;
+			public string Cycle;
+			public string Type;
+			public int Level;
+			public int Value;
+			public string Reward;
+		}
+
 		public Tables(string dataFolder)
 		{
 			var folder = Path.Combine(dataFolder, "csvs");
@@ -91,6 +103,17 @@ namespace GameServer
 			{
 				var type = achievement.Get(row, "type").ToLowerInvariant();
 				if (!AchievementTypes.Contains(type)) AchievementTypes.Add(type);
+				Achievements.Add(new Goal { Id = achievement.GetInt(row, "id"), Type = type, Value = achievement.GetInt(row, "value"), Reward = achievement.Get(row, "reward_name") });
+			}
+
+			var mission = Read(folder, "mission");
+			foreach (var row in mission.Rows)
+			{
+				Missions.Add(new Goal
+				{
+					Id = mission.GetInt(row, "id"), Cycle = mission.Get(row, "cycle"), Type = mission.Get(row, "type"), Level = mission.GetInt(row, "lv"),
+					Value = mission.GetInt(row, "goal"), Reward = mission.Get(row, "reward_name"),
+				});
 			}
 
 			var shop = Read(folder, "shop_item");
@@ -169,6 +192,10 @@ namespace GameServer
 
 		/// <summary>The achievement types (lower-cased), in the table's order: the keys of the achievements reply.</summary>
 		public List<string> AchievementTypes { get; } = new List<string>();
+
+		public List<Goal> Achievements { get; } = new List<Goal>();
+
+		public List<Goal> Missions { get; } = new List<Goal>();
 
 		public List<ShopItem> ShopItems { get; } = new List<ShopItem>();
 

@@ -1071,7 +1071,7 @@ public class PlayerData
             {
                 CSVData.MissionData missionData = Singleton.Normal<CSVData>.Instance.GetMissionDataById(data.Key);
 
-                if (missionData.Cycle == CSVData.MissionData.CycleType.NONE)
+                if (missionData.Cycle == CSVData.MissionData.CycleType.DAILY)
                 {
                     dailyList.Remove(missionData.Type);
                 }else if (missionData.Cycle == CSVData.MissionData.CycleType.WEEKLY)

@@ -111,6 +111,7 @@ public class DialogControllerMailBox : DialogController
     public void SetData(GameObject go, int childindex, int dataindex)
     {
         var item = go.GetComponent<MailBoxListItem>();
+        item.Initialize(GetReward);
         if (mailDatas.Count > 0)
         {
             item.UpdateByData(mailDatas[mailIds[dataindex]]);

@@ -1,0 +1,44 @@
+// The prefabs of the achievement and mail dialogs: their lists' rows and their buttons' and tabs' wiring.
+using UnityEngine;
+using static Player.Scenes;
+using static UnityEditor.Events.UnityEventTools;
+
+namespace Player
+{
+	public static partial class Prefabs
+	{
+		static partial void RegisterQuestsMail()
+		{
+			Engine.RegisterPrefab("prefabs/dialog/DialogAchievement", Achievement);
+			Engine.RegisterPrefab("prefabs/dialog/DialogMailBox", MailBox);
+			Engine.RegisterPrefab("prefabs/dialog/DialogMailDetail", MailDetail);
+		}
+
+		/// <summary>The achievements: the three tabs' toggles wired to their callbacks, a row in each tab's list.</summary>
+		static void Achievement(GameObject prefab)
+		{
+			var dialog = prefab.AddComponent<DialogControllerAchievement>();
+			AddPersistentListener(dialog.AchievementToggle.onValueChanged, dialog.AchievementToggleCallback);
+			AddPersistentListener(dialog.DailyMissionToggle.onValueChanged, dialog.DailyMissionToggleCallback);
+			AddPersistentListener(dialog.WeeklyMissionToggle.onValueChanged, dialog.WeeklyMissionToggleCallback);
+			Add<AchievementListItem>(Child(dialog.AchievementScroll.content.gameObject, "AchievementListItem"));
+			Add<MissionListItem>(Child(dialog.DailyMissionScroll.content.gameObject, "MissionListItem"));
+			Add<MissionListItem>(Child(dialog.WeeklyMissionScroll.content.gameObject, "MissionListItem"));
+		}
+
+		/// <summary>The mailbox: a row in its list, and "receive all" wired.</summary>
+		static void MailBox(GameObject prefab)
+		{
+			var dialog = prefab.AddComponent<DialogControllerMailBox>();
+			Add<MailBoxListItem>(Child(dialog.MailListScroll.content.gameObject, "MailBoxListItem"));
+			AddPersistentListener(dialog.RecieveAllButton.onClick, dialog.RecieveAllCallback);
+		}
+
+		/// <summary>A mail's detail: its claim button wired.</summary>
+		static void MailDetail(GameObject prefab)
+		{
+			var dialog = prefab.AddComponent<DialogControllerMailDetail>();
+			AddPersistentListener(dialog.GetRewardButton.onClick, dialog.OnClickGetReward);
+		}
+	}
+}
