@@ -12,6 +12,18 @@ namespace Player
 			Engine.RegisterPrefab("prefabs/dialog/DialogAchievement", Achievement);
 			Engine.RegisterPrefab("prefabs/dialog/DialogMailBox", MailBox);
 			Engine.RegisterPrefab("prefabs/dialog/DialogMailDetail", MailDetail);
+			Engine.RegisterPrefab("prefabs/dialog/DialogDailyAttendance", DailyAttendance);
+		}
+
+		/// <summary>The daily attendance: the tab menu (on its own bar, with the monthly grid's toggle) and the monthly grid, a
+		/// day a row, each with the mark of a day taken.</summary>
+		static void DailyAttendance(GameObject prefab)
+		{
+			var dialog = prefab.AddComponent<DialogControllerDailyAttendance>();
+			dialog.TabMenu.transform.SetParent(Child(prefab, "TabBar").transform, false);
+			Label(Add<UnityEngine.UI.Toggle>(Child(dialog.TabMenu, "Monthly")));
+			for (int day = 0; day < 31; day++)
+				Child(Add<DailyRewardListItem>(Child(dialog.Monthly, "Day" + (day + 1))).RewardedItemPanel, "CheckImage");
 		}
 
 		/// <summary>The achievements: the three tabs' toggles wired to their callbacks, a row in each tab's list.</summary>

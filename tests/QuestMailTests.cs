@@ -118,6 +118,54 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void TheDailyAttendanceShowsTheMonthOnceADayAndItsRewardComesByMail()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				// past stage 5 the startup popups come at once
+				var state = server.Players.All.Single();
+				state.HighestStage = 5;
+				Boot.Game(device);
+
+				const string Attendance = "Main/Canvas/DialogDailyAttendance/";
+				Assert.True(Boot.Play(() => Shown(Attendance + "Monthly/Day1"), 10));
+				Assert.Equal(1, state.AttendDay);
+				Assert.Equal("DAY 1", Boot.Text(Attendance + "Monthly/Day1/DayCountText"));
+				Assert.Equal("10", Boot.Text(Attendance + "Monthly/Day1/DailyRewardAmountText"));
+				Assert.True(Shown(Attendance + "Monthly/Day1/TodaysRewardEdgePanel"));
+				Assert.True(Shown(Attendance + "Monthly/Day1/RewardedItemPanel/CheckImage"));
+				Assert.False(Shown(Attendance + "Monthly/Day2/RewardedItemPanel"));
+				Assert.Equal(System.DateTime.DaysInMonth(System.DateTime.Now.Year, System.DateTime.Now.Month),
+					GameObject.Find(Attendance + "Monthly").GetComponentsInChildren<DailyRewardListItem>().Length);
+				Tap(Attendance + "OnClickClose");
+				Assert.False(Shown(Attendance + "Monthly"));
+
+				// the day's reward is in the mailbox
+				Tap("MailBoxButton");
+				var row = "Main/Canvas/DialogMailBox/MailListScroll/content/MailBoxListItem/";
+				Assert.True(Boot.Until(() => Shown(row + "TitleText"), 10));
+				Assert.Equal("Attendance reward " + System.DateTime.Now.Month + "/1", Boot.Text(row + "TitleText"));
+				Tap(row + "OpenButton");
+				Assert.Equal("Gem 10", Boot.Text("Main/Canvas/DialogMailDetail/Contents"));
+				Tap("Main/Canvas/DialogMailDetail/GetRewardButton");
+				Assert.True(Boot.Until(() => Data.Gem == 10, 10));
+				Tap("Main/Canvas/DialogMailBox/OnClickCloseBtn");
+
+				// the options' Daily Reward button shows it again
+				Tap("OptionButton");
+				Tap("Main/Canvas/DialogOption/OnClickAttendanceReward");
+				Assert.True(Shown(Attendance + "Monthly/Day1"));
+
+				// a sign-in again the same day counts no day more, and the popup doesn't come again
+				Boot.Game(device);
+				Assert.False(Boot.Play(() => Shown(Attendance + "Monthly"), 5));
+				Assert.Equal(1, state.AttendDay);
+				Assert.Empty(state.Mails);
+			}
+		}
+
 		const string Achievements = "Main/Canvas/DialogAchievement/";
 		const string Reward = "Main/Canvas/DialogReward/";
 
@@ -154,10 +202,12 @@ namespace Tests
 			}
 		}
 
-		/// <summary>A mail the server sent to the player, for the reward of the name (reward.csv).</summary>
-		static void Send(GameServer.Server server, string title, string reward)
+		/// <summary>A mail the server sent to the player, for the reward of the name (reward.csv); the first one takes the
+		/// place of the day's attendance mail.</summary>
+		static void Send(GameServer.Server server, string title, string reward, bool first = false)
 		{
 			var now = System.DateTime.UtcNow;
+			if (first) server.Players.All.Single().Mails.Clear();
 			server.Players.All.Single().Mails.Add(new GameServer.MailState
 			{
 				Id = server.Players.NextId(), Type = "admin", Title = title, Content = title + "!", Reward = reward, Created = now, Expire = now.AddDays(7),
@@ -175,7 +225,7 @@ namespace Tests
 			using (var server = Boot.Server())
 			{
 				var device = Boot.Game();
-				Send(server, "Welcome", "reward_gem_50");
+				Send(server, "Welcome", "reward_gem_50", true);
 				Send(server, "Sorry", "reward_rune_stone_10");
 				Send(server, "Thanks", "reward_gem_10");
 				Boot.Game(device);
@@ -210,7 +260,7 @@ namespace Tests
 			using (var server = Boot.Server())
 			{
 				var device = Boot.Game();
-				Send(server, "League", "reward_league_rank_1_0");
+				Send(server, "League", "reward_league_rank_1_0", true);
 				Boot.Game(device);
 				Tap("MailBoxButton");
 				Assert.True(Boot.Until(() => Shown("Main/Canvas/DialogMailBox/MailListScroll/content/MailBoxListItem"), 10));

@@ -252,6 +252,14 @@ namespace GameServer
 			return int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>A constant that lists values.</summary>
+		public List<string> ConstantList(string key)
+		{
+			string value;
+			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
+			return value.Split(',').Select(v => v.Trim()).ToList();
+		}
+
 		static Csv Read(string folder, string name)
 		{
 			return new Csv(Path.Combine(folder, name + ".csv"));
