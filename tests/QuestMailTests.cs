@@ -278,6 +278,73 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void TheGoldenGooseRaisesQuestIncomeOnlineAndOfflineAndLowersLevelUpCosts()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				// the player owns the golden goose (quest gold +10%, quest level-up cost -5%) and left ten minutes ago at
+				// stage 5 with the first quest at level 10, not running
+				var away = System.DateTime.Now.AddMinutes(-10);
+				var state = server.Players.All.Single();
+				state.Artifacts.Add(new GameServer.ArtifactState { Id = server.Players.NextId(), MetadataId = 1, Level = 1, Options = new System.Collections.Generic.List<int> { 101, 102 } });
+				state.AccrueStage = state.Stage = 5;
+				state.Quest = new System.Collections.Generic.List<int> { 1 };
+				state.QuestLevel = new System.Collections.Generic.List<int> { 10 };
+				state.QuestAuto = new System.Collections.Generic.List<bool> { false };
+				state.QuestStartTime = new System.Collections.Generic.List<string> { System.DateTime.MaxValue.ToString("yyyy-MM-dd HH:mm:ss") };
+				state.LastTime = away.ToUniversalTime();
+				state.Currencies["gold"] = 100000;
+				Boot.Start(null, device);
+				PlayerPrefs.SetString("last_quittime", away.ToString("yyyy-MM-dd HH:mm:SS"));
+				PlayerPrefs.Save();
+				Boot.Game(device);
+				Time.timeScale = 0;
+
+				// offline: ten minutes of the quest's income (5 + 9 x 2 gold every 2 seconds) and 10% more
+				Assert.True(Boot.Until(() => Shown("Main/Canvas/DialogOfflineSituationPopup/BattleGoldText"), 5));
+				Assert.Equal("7.59K", Boot.Text("Main/Canvas/DialogOfflineSituationPopup/BattleGoldText"));
+				Assert.Equal(100000 + 7590, Data.Gold, 2);
+
+				// online: a run pays 10% more, and the level-ups cost 5% less (10 gold x 1.07^9 for the next level)
+				Tap("QuestTabButton");
+				var gold = Data.Gold;
+				Tap(Quests + "1/_questBtn");
+				Assert.True(Boot.Until(() => Data.Gold > gold, 5));
+				Assert.Equal(gold + 23 * 1.1, Data.Gold, 3);
+				Assert.Equal(10 * System.Math.Pow(1.07, 9) * 0.95, Quest(1).LevelUpCost[(int)PlayerData.Quest.LEVEL_UP_STEP.ONE], 3);
+				Tap(Quests + "1");
+				Assert.Equal("10% up", Context("Main/Canvas/DialogQuestDetailPopUp").EarnGoldBuffText);
+				Assert.Equal("5% down", Context("Main/Canvas/DialogQuestDetailPopUp").LevelUpCostBuffText);
+			}
+		}
+
+		[Fact]
+		public void TheServerRefusesAMissionTakenTwiceAnAchievementNotReachedAndAnAutoQuestWithoutTheGems()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var state = server.Players.All.Single();
+				state.Missions["1"] = 1;
+				Boot.Game(device);
+
+				var replies = new System.Collections.Generic.List<string>();
+				System.Action<Boomlagoon.JSON.JSONObject> ok = json => replies.Add("ok");
+				System.Action<Boomlagoon.JSON.JSONObject> refused = json => replies.Add("refused " + json.GetNumber("code"));
+				APIHelper.MissionGetReward(1, ok, refused);
+				APIHelper.MissionGetReward(1, ok, refused);
+				APIHelper.AcheivementRegister(1, ok, refused);
+				APIHelper.QuestAutoUpgrade(20, ok, refused);
+				Assert.True(Boot.Until(() => replies.Count == 4, 10));
+				Assert.Equal(new[] { "ok", "refused " + GameServer.Api.NotMeetingTheRequirements, "refused " + GameServer.Api.NotMeetingTheRequirements,
+					"refused " + GameServer.Api.NotEnoughGem }, replies);
+				Assert.Equal(10, state.Currencies["gem"]);
+				Assert.Empty(state.CompletedAchievements);
+			}
+		}
+
 		static Ignite.DataBind.Dialog.DialogQuestDetailContext Context(string path)
 		{
 			return (Ignite.DataBind.Dialog.DialogQuestDetailContext)GameObject.Find(path).GetComponent<Slash.Unity.DataBind.Core.Presentation.ContextHolder>().Context;
