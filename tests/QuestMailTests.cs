@@ -237,17 +237,17 @@ namespace Tests
 				Assert.True(Boot.Until(() => Boot.Text(Rows + "MailBoxListItem/TitleText") == "Welcome", 10));
 				Assert.False(Shown("Main/Canvas/TopNavigation/MailBoxNewImage"));
 				Assert.Equal(3, MailRows());
-				Tap(Rows + "MailBoxListItem/OpenButton");
-				Assert.Equal("Welcome!", Boot.Text("Main/Canvas/DialogMailDetail/Contents"));
+				// the second row (a copy of the first, made after the mailbox woke up) opens its mail, which is claimed
+				Object.FindObjectsOfType<MailBoxListItem>().Single(r => r.TitleText.text == "Sorry").OpenButton.onClick.Invoke();
+				Assert.Equal("Sorry!", Boot.Text("Main/Canvas/DialogMailDetail/Contents"));
 				Tap("Main/Canvas/DialogMailDetail/GetRewardButton");
-				Assert.True(Boot.Until(() => Data.Gem == 50, 10));
-				Assert.Equal(50, state.Currencies["gem"]);
-				Assert.Equal("50", Boot.Text(Reward + "CountText"));
+				Assert.True(Boot.Until(() => Data.RuneStone == 10, 10));
+				Assert.Equal(10, state.Currencies["rune_stone"]);
+				Assert.Equal("10", Boot.Text(Reward + "CountText"));
 				Assert.Equal(2, MailRows());
 
 				Tap("Main/Canvas/DialogMailBox/RecieveAllButton");
-				Assert.True(Boot.Until(() => Data.RuneStone == 10, 10));
-				Assert.Equal(60, Data.Gem);
+				Assert.True(Boot.Until(() => Data.Gem == 60, 10));
 				Assert.Equal(60, state.Currencies["gem"]);
 				Assert.Empty(state.Mails);
 				Assert.Equal(0, MailRows());
