@@ -1,5 +1,6 @@
-// The game scene's quest, mail and achievement parts, as the scene file wires them: the quest tab's auto buttons and its
-// rows' buttons (collect, level up x1/x10/x100, the row itself for the detail popup).
+// The game scene's quest tab, as the scene file wires it: its auto buttons (gold, gems) and its rows' buttons (collect,
+// level up x1/x10/x100, the row itself for the detail popup). The top navigation wires its mailbox and achievement
+// buttons itself (UIComponentTopNavigation.Initialize).
 using UnityEngine;
 using UnityEngine.UI;
 using static UnityEditor.Events.UnityEventTools;
