@@ -114,6 +114,9 @@ namespace GameServer
 		partial void AddShopHandlers();
 		partial void AddOptionHandlers();
 
+		// each area's keys of the sign-in payload
+		partial void SignInQuestMail(PlayerState player, JsonObject reply);
+
 		/// <summary>Answers a v1 call; path is the request's path after "v1/".</summary>
 		public Server.Response Answer(Server.Request request, string path)
 		{
@@ -275,6 +278,7 @@ namespace GameServer
 				["adventure"] = new JsonArray(player.Adventures.Select(AdventureJson).ToArray()),
 				["adv_ids"] = new JsonArray(player.Adventures.Where(a => a.Visible).Select(a => (JsonNode)a.Id).ToArray()),
 			};
+			SignInQuestMail(player, reply);
 			return reply;
 		}
 

@@ -112,6 +112,18 @@ namespace GameServer
 			public string RewardName;
 		}
 
+		/// <summary>An achievement (Type lower-cased, Value to reach) or a mission (Cycle, Type, Level, Value its goal),
+		/// and the reward it gives.</summary>
+		public sealed class Goal
+		{
+			public int Id;
+			public string Cycle;
+			public string Type;
+			public int Level;
+			public int Value;
+			public string Reward;
+		}
+
 		public Tables(string dataFolder)
 		{
 			var folder = Path.Combine(dataFolder, "csvs");
@@ -174,6 +186,17 @@ namespace GameServer
 			{
 				var type = achievement.Get(row, "type").ToLowerInvariant();
 				if (!AchievementTypes.Contains(type)) AchievementTypes.Add(type);
+				Achievements.Add(new Goal { Id = achievement.GetInt(row, "id"), Type = type, Value = achievement.GetInt(row, "value"), Reward = achievement.Get(row, "reward_name") });
+			}
+
+			var mission = Read(folder, "mission");
+			foreach (var row in mission.Rows)
+			{
+				Missions.Add(new Goal
+				{
+					Id = mission.GetInt(row, "id"), Cycle = mission.Get(row, "cycle"), Type = mission.Get(row, "type"), Level = mission.GetInt(row, "lv"),
+					Value = mission.GetInt(row, "goal"), Reward = mission.Get(row, "reward_name"),
+				});
 			}
 
 			var shop = Read(folder, "shop_item");
@@ -250,6 +273,7 @@ namespace GameServer
 
 			var quest = Read(folder, "quest");
 			foreach (var row in quest.Rows) _questOpenCosts[quest.GetInt(row, "id")] = quest.GetDouble(row, "facility_open_cost");
+			foreach (var row in quest.Rows) QuestAutoGemCosts[quest.GetInt(row, "id")] = quest.GetDouble(row, "automation_cost_gem");
 
 			var world1 = Read(folder, "world");
 			foreach (var row in world1.Rows)
@@ -288,6 +312,10 @@ namespace GameServer
 		/// <summary>The achievement types (lower-cased), in the table's order: the keys of the achievements reply.</summary>
 		public List<string> AchievementTypes { get; } = new List<string>();
 
+		public List<Goal> Achievements { get; } = new List<Goal>();
+
+		public List<Goal> Missions { get; } = new List<Goal>();
+
 		public List<ShopItem> ShopItems { get; } = new List<ShopItem>();
 
 		public List<int> HonorShopItems { get; } = new List<int>();
@@ -307,6 +335,9 @@ namespace GameServer
 		public Dictionary<int, Adventure> AdventureRows { get; } = new Dictionary<int, Adventure>();
 
 		public List<DungeonQuest> DungeonQuests { get; } = new List<DungeonQuest>();
+
+		/// <summary>Quest id -> the gems that automate it.</summary>
+		public Dictionary<int, double> QuestAutoGemCosts { get; } = new Dictionary<int, double>();
 
 		readonly Dictionary<int, int> _stageRows = new Dictionary<int, int>();
 		readonly Dictionary<int, double> _questOpenCosts = new Dictionary<int, double>();
@@ -334,6 +365,13 @@ namespace GameServer
 			return _questOpenCosts.TryGetValue(quests.Min(), out cost) ? cost : 0;
 		}
 
+		/// <summary>The quests of the world (world.csv AppearQuest), sorted.</summary>
+		public List<int> WorldQuests(int world)
+		{
+			List<int> quests;
+			return _worldQuests.TryGetValue(world, out quests) ? quests.OrderBy(q => q).ToList() : new List<int>();
+		}
+
 		public int ConstantInt(string key)
 		{
 			string value;
@@ -352,6 +390,14 @@ namespace GameServer
 		static float Float(string cell)
 		{
 			return cell.Length == 0 ? 0 : float.Parse(cell, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>A constant that lists values.</summary>
+		public List<string> ConstantList(string key)
+		{
+			string value;
+			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
+			return value.Split(',').Select(v => v.Trim()).ToList();
 		}
 
 		static Csv Read(string folder, string name)
