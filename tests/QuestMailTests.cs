@@ -92,6 +92,8 @@ namespace Tests
 			{
 				var device = Boot.Game();
 				// the player left ten minutes ago at stage 5, with the first quest at level 10 running
+				// the quit time is kept to the minute ("HH:mm:SS"): the test stays within one minute of the clock
+				while (System.DateTime.Now.Second > 45) System.Threading.Thread.Sleep(1000);
 				var away = System.DateTime.Now.AddMinutes(-10);
 				var state = server.Players.All.Single();
 				state.AccrueStage = state.Stage = 5;
@@ -286,6 +288,8 @@ namespace Tests
 				var device = Boot.Game();
 				// the player owns the golden goose (quest gold +10%, quest level-up cost -5%) and left ten minutes ago at
 				// stage 5 with the first quest at level 10, not running
+				// the quit time is kept to the minute ("HH:mm:SS"): the test stays within one minute of the clock
+				while (System.DateTime.Now.Second > 45) System.Threading.Thread.Sleep(1000);
 				var away = System.DateTime.Now.AddMinutes(-10);
 				var state = server.Players.All.Single();
 				state.Artifacts.Add(new GameServer.ArtifactState { Id = server.Players.NextId(), MetadataId = 1, Level = 1, Options = new System.Collections.Generic.List<int> { 101, 102 } });
