@@ -56,16 +56,19 @@ namespace Player
 			return c;
 		}
 
-		/// <summary>The cut scene: two portraits, and the skip button wired to the controller.</summary>
+		/// <summary>The cut scene: its conversation (two portraits and the line), and the skip button wired to the controller.</summary>
 		static void CutScene(GameObject prefab)
 		{
 			var controller = prefab.AddComponent<DialogControllerCutScene>();
-			controller.PortraitImages = Children<UnityEngine.UI.Image>(prefab, "Portrait", 2);
+			// the portraits, the line being typed and the mark that it is whole, shown with their conversation
+			controller.PortraitImages = Children<UnityEngine.UI.Image>(controller.ConversationSet, "Portrait", 2);
+			controller.ConversationText.transform.SetParent(controller.ConversationSet.transform, false);
+			controller.NextButton.transform.SetParent(controller.ConversationSet.transform, false);
 			UnityEditor.Events.UnityEventTools.AddPersistentListener(Add<UnityEngine.UI.Button>(Child(prefab, "SkipButton")).onClick, controller.OnClickSkipButton);
 		}
 
-		/// <summary>The overlay tutorial: a panel a tutorial, in the order of its types, each one page whose Next button
-		/// is wired to the panel.</summary>
+		/// <summary>The overlay tutorial: a panel a tutorial, in the order of its types, each of pages whose Next button
+		/// is wired to the panel (the quest's and the thunder's two, the others one).</summary>
 		static void OverlayTutorial(GameObject prefab)
 		{
 			var controller = prefab.AddComponent<DialogControllerOverlayTutorial>();
@@ -73,12 +76,19 @@ namespace Player
 			controller.OverlayPanelPrefabs = types.Select(type =>
 			{
 				var panel = Child(prefab, "Overlay_" + type);
-				var page = Child(panel, "Page0");
-				page.AddComponent<UnityEngine.UI.Image>();
-				page.AddComponent<OverLayPageController>().Texts = new[] { Add<UnityEngine.UI.Text>(Child(page, "Text")) };
 				var controllerOfPanel = panel.AddComponent<OverLayPanelController>();
-				controllerOfPanel.OverlayPages = new[] { page };
-				UnityEditor.Events.UnityEventTools.AddPersistentListener(Add<UnityEngine.UI.Button>(Child(page, "NextButton")).onClick, controllerOfPanel.OnClickeNextButton);
+				controllerOfPanel.PanelFadeinTime = controllerOfPanel.PanelFadeOutTIme = controllerOfPanel.TextFadeInTime = 0.5f;
+				// the pages, each a localized text ("overlay_tutorial_quest_1", ...) and its Next button
+				controllerOfPanel.OverlayPages = Enumerable.Range(1, type == "QUEST" || type == "LIGHTINING" ? 2 : 1).Select(n =>
+				{
+					var page = Child(panel, "Page" + (n - 1));
+					page.AddComponent<UnityEngine.UI.Image>();
+					var text = Add<UnityEngine.UI.Text>(Child(page, "Text"));
+					Add<OverlayLocalizedTextController>(text.gameObject, c => c.LocalizedStringKey = "overlay_tutorial_" + type.ToLowerInvariant() + "_" + n);
+					page.AddComponent<OverLayPageController>().Texts = new[] { text };
+					UnityEditor.Events.UnityEventTools.AddPersistentListener(Add<UnityEngine.UI.Button>(Child(page, "NextButton")).onClick, controllerOfPanel.OnClickeNextButton);
+					return page;
+				}).ToArray();
 				panel.SetActive(false);
 				return controllerOfPanel;
 			}).ToArray();

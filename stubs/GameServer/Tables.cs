@@ -52,6 +52,8 @@ namespace GameServer
 		{
 			public string Type;
 			public double Amount;
+			/// <summary>The item's metadata id (hero, equipment, consumable); 0 for a currency.</summary>
+			public int TargetId;
 		}
 
 		public Tables(string dataFolder)
@@ -117,6 +119,7 @@ namespace GameServer
 			{
 				var types = reward.GetList(row, "Type");
 				var amounts = reward.GetList(row, "Amount");
+				var targets = reward.GetList(row, "TargetMetadataId");
 				var entries = new List<RewardEntry>();
 				for (int i = 0; i < types.Count; ++i)
 				{
@@ -124,6 +127,7 @@ namespace GameServer
 					{
 						Type = types[i].ToLowerInvariant(),
 						Amount = i < amounts.Count ? double.Parse(amounts[i], System.Globalization.CultureInfo.InvariantCulture) : 0,
+						TargetId = i < targets.Count ? int.Parse(targets[i]) : 0,
 					});
 				}
 				Rewards[reward.Get(row, "Key")] = entries;

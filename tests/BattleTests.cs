@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The battle's jobs as a player reaches them: the intro played through, the player skills, the angel and
+	/// the fade alerts; then the rules they rest on.</summary>
+	public class BattleTests
+	{
+		const string CutScene = "Main/Canvas/DialogCutsceneEvent";
+		const string Stage = "Main/Canvas/StageProcessivity/ProcessivityText";
+
+		static BattleManager Battle { get { return Singleton.MonoBehaviour<BattleManager>.Instance; } }
+
+		/// <summary>The text of the overlay tutorial's page on show; null when none is.</summary>
+		static string TutorialPage()
+		{
+			var page = Object.FindObjectsOfType<OverLayPageController>().FirstOrDefault(p => p.gameObject.activeInHierarchy);
+			return page == null ? null : page.Texts[0].text;
+		}
+
+		[Fact]
+		public void TheIntroPlaysItsCutSceneAndTutorialsThroughIntoStageOne()
+		{
+			using (Boot.Server())
+			{
+				var device = Boot.NewFolder();
+				Boot.Start("loading", device);
+				Assert.True(Boot.Until(Boot.InGame, 120));
+				Assert.IsType<BattleStateIntro>(Battle.GetCurrentBattle());
+
+				// each line is typed whole, then tapped on; each tutorial page is tapped on
+				var lines = new List<string>();
+				var portraits = new List<int>();
+				var pages = new List<string>();
+				var enemies = new HashSet<int>();
+				string thunderAfter = null;
+				Assert.True(Boot.Until(() =>
+				{
+					foreach (var enemy in Battle.EnemyInstances) if (enemy != null) enemies.Add(enemy.TableId);
+					if (thunderAfter == null && Battle.GetSkillState(PlayerSkill.TYPE.INTROTHUNDER) == PlayerSkill.State.ACTIVATE_ETERNAL) thunderAfter = lines.Last();
+					if (GameObject.Find(CutScene + "/ConversationSet/NextButton") != null)
+					{
+						lines.Add(Boot.Text(CutScene + "/ConversationSet/ConversationText"));
+						portraits.Add(Enumerable.Range(0, 2).Count(i => GameObject.Find(CutScene + "/ConversationSet/Portrait" + i) != null));
+						Boot.Frames(20);
+						Player.Program.Tap(CutScene + "/WholeCutsceneButton");
+						Boot.Frames(1);
+					}
+					else if (GameObject.Find("NextButton") != null && !string.IsNullOrEmpty(TutorialPage()) && TutorialPage() != pages.LastOrDefault())
+					{
+						pages.Add(TutorialPage());
+						Player.Program.Tap("NextButton");
+					}
+					return Battle.GetCurrentBattle() is BattleStateNormal && GameObject.Find("NextButton") == null && pages.Count == 4;
+				}, 300));
+
+				Assert.Equal(new[] { "The Dark Lord's castle at last. Stay together!", "Fools. None who enter my hall leave it.", "Break through his guards. Now!",
+					"Heaven, lend us your thunder!", "The heavens answer!", "Enough. Let this world fall with you.", "..." }, lines);
+				Assert.Equal(new[] { 1, 2, 1, 1, 1, 1, 0 }, portraits);
+				Assert.Equal("Heaven, lend us your thunder!", thunderAfter);
+				// the first wave beaten, the second came
+				Assert.Subset(enemies, new HashSet<int> { 826, 827, 828, 829, 824 });
+				Assert.Equal(new[] { "This is the thunder of the heavens. From stage 10, call it from the party tab.",
+					"While the thunder falls, tap the battlefield: each strike gathers the coins on the ground.",
+					"Quests earn gold even while you fight. Open the quest tab to start one.",
+					"Spend gold to level quests up: the gold they bring grows with each level." }, pages);
+				Assert.True(PlayerPrefsX.GetBool("OverlayTutorial_LIGHTINING", false));
+				Assert.True(PlayerPrefsX.GetBool("OverlayTutorial_QUEST", false));
+				Assert.Equal("Stage 1\n1 / 5", Boot.Text(Stage));
+				Assert.NotEqual(PlayerSkill.State.ACTIVATE_ETERNAL, Battle.GetSkillState(PlayerSkill.TYPE.INTROTHUNDER));
+
+				// started again, the player goes straight to the stages
+				Boot.Start("loading", device);
+				Assert.True(Boot.Until(Boot.InGame, 120));
+				Boot.Frames(30);
+				Assert.IsType<BattleStateNormal>(Battle.GetCurrentBattle());
+				Assert.Null(GameObject.Find(CutScene));
+				Assert.Null(TutorialPage());
+			}
+		}
+	}
+}
