@@ -81,5 +81,60 @@ namespace Tests
 				Assert.Null(TutorialPage());
 			}
 		}
+
+		const string Party = "Main/Canvas/PartyTab";
+
+		[Fact]
+		public void ThePlayerSkillsOpenAtTheirStagesAndWorkFromThePartyTab()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var playerData = Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData;
+
+				// below its stage a skill's button shows the stage and does nothing
+				Boot.Frames(2);
+				Assert.Equal("Opens at stage 10", Boot.Text(Party + "/PlayerSkillInfo0"));
+				Assert.Equal("Opens at stage 50", Boot.Text(Party + "/PlayerSkillInfo2"));
+				Player.Program.Tap(Party + "/PlayerSkillFirst");
+				Assert.Equal(PlayerSkill.State.SEALED, Battle.GetSkillState(PlayerSkill.TYPE.THUNDERBOLT));
+				Assert.Equal("none", playerData.PlayerSkillLastActivatedTime[0]);
+
+				// the skills' info opens from the party tab
+				Player.Program.Tap(Party + "/PlayerSkillInfoButton");
+				Boot.Frames(2);
+				Assert.Equal("Thunderbolt", Boot.Text("Main/Canvas/DialogPlayerSkillInfo/PlayerSkillName0"));
+				Assert.Equal("Fury", Boot.Text("Main/Canvas/DialogPlayerSkillInfo/PlayerSkillName2"));
+				Player.Program.Tap("Main/Canvas/DialogPlayerSkillInfo/CloseButton");
+				Boot.Frames(2);
+				Assert.Null(GameObject.Find("Main/Canvas/DialogPlayerSkillInfo"));
+
+				// at stage 50 all three are open
+				server.Players.All.Single().AccrueStage = 50;
+				Boot.Game(device);
+				Boot.Frames(2);
+				Assert.Equal("", Boot.Text(Party + "/PlayerSkillInfo2"));
+
+				// thunderbolt: its time counts down on the button, and the battlefield's taps strike
+				Player.Program.Tap(Party + "/PlayerSkillFirst");
+				Boot.Frames(2);
+				Assert.Equal(PlayerSkill.State.ACTIVATED, Battle.GetSkillState(PlayerSkill.TYPE.THUNDERBOLT));
+				Assert.Matches("^00 : (30|2[0-9])$", Boot.Text(Party + "/PlayerSkillInfo0"));
+				Player.Program.Tap("Main/Canvas/TouchScreenGameArea");
+				Assert.NotNull(GameObject.Find("fx_player_tap_4"));
+
+				// swift and fury: the party's speed and damage
+				CharacterBase hero = Battle.PlayerInstances.First(h => h != null);
+				var speed = hero.abilityController[AbilityEnums.ABILITY.ATKSPD];
+				var atk = hero.abilityController[AbilityEnums.ABILITY.ATK];
+				Player.Program.Tap(Party + "/PlayerSkillSecond");
+				Player.Program.Tap(Party + "/PlayerSkillThird");
+				Boot.Frames(2);
+				Assert.Equal(speed * 1.5, hero.abilityController[AbilityEnums.ABILITY.ATKSPD], 6);
+				Assert.Equal(atk * 2, hero.abilityController[AbilityEnums.ABILITY.ATK], 6);
+				Assert.Matches("^(01 : 00|00 : 5[0-9])$", Boot.Text(Party + "/PlayerSkillInfo2"));
+				Assert.DoesNotContain("none", Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.PlayerSkillLastActivatedTime);
+			}
+		}
 	}
 }
