@@ -136,5 +136,43 @@ namespace Tests
 				Assert.DoesNotContain("none", Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.PlayerSkillLastActivatedTime);
 			}
 		}
+
+		[Fact]
+		public void TheAngelsRewardComesFromTheServerAfterTheNoAdMessage()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var state = server.Players.All.Single();
+				var gem = state.GetCurrency("gem");
+				var coin = state.GetCurrency("ancient_coin");
+				var equipments = state.Equipments.Count;
+
+				// the player comes back after the angel's ten minutes: it flies across the first stage
+				Boot.Start(null, device);
+				PlayerPrefs.SetString("angel_appeared_time", System.DateTime.Now.AddMinutes(-11).ToString("yyyy-MM-dd HH:mm:ss"));
+				PlayerPrefs.Save();
+				Boot.Game(device);
+				Assert.NotNull(GameObject.Find("Main/Canvas/Angel/AngelButton"));
+				Player.Program.Tap("Main/Canvas/Angel/AngelButton");
+				Boot.Frames(2);
+				Assert.Null(GameObject.Find("Main/Canvas/Angel/AngelButton"));
+				Assert.Equal("Watch an ad to receive the angel's gift.", Boot.Text("Main/Canvas/DialogAngelReward/DescriptionText"));
+
+				// no ad is ready: the message, then the gift all the same
+				Player.Program.Tap("Main/Canvas/DialogAngelReward/ConfirmButton");
+				Boot.Frames(2);
+				Assert.Equal("No ad is available right now. Please try again later.", Boot.Text("Main/Canvas/DialogAlert/MessageText"));
+				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
+				Assert.True(Boot.Until(() => GameObject.Find("Main/Canvas/DialogReward") != null, 30));
+
+				var playerData = Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData;
+				var given = new[] { state.GetCurrency("gem") - gem, state.GetCurrency("ancient_coin") - coin, state.Equipments.Count - equipments };
+				Assert.Contains(given, g => g > 0);
+				Assert.Equal(1, given.Count(g => g > 0));
+				Assert.Equal(state.GetCurrency("gem"), playerData.Gem);
+				Assert.Equal(state.GetCurrency("ancient_coin"), playerData.AncientCoin);
+			}
+		}
 	}
 }
