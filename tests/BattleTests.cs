@@ -174,5 +174,35 @@ namespace Tests
 				Assert.Equal(state.GetCurrency("ancient_coin"), playerData.AncientCoin);
 			}
 		}
+
+		[Fact]
+		public void ADisabledButtonsFadeAlertShowsFadesAndPops()
+		{
+			using (Boot.Server())
+			{
+				Boot.Game();
+				// past the quest tutorial that the first fight opens (it stops the clock)
+				Assert.True(Boot.Play(() => PlayerPrefsX.GetBool("OverlayTutorial_QUEST", false) && Time.timeScale == 1f, 60));
+				const string alert = "Main/Canvas/DialogFadeAlert/TextMessage";
+				var levelUpAll = GameObject.Find(Party + "/AllLevelUpBtn").GetComponent<UnityEngine.UI.Button>();
+				// pressed while it is on, it levels the party up and says nothing
+				while (levelUpAll.interactable)
+				{
+					Player.Program.Tap(Party + "/AllLevelUpBtn");
+					Boot.Frames(1);
+					Assert.Null(GameObject.Find(alert));
+				}
+
+				// pressed while it is off, it says why; the message stays a while, fades and goes
+				Player.Program.Tap(Party + "/AllLevelUpBtn");
+				Boot.Frames(30);
+				Assert.Equal("Not enough gold.", Boot.Text(alert));
+				Assert.Equal(1f, GameObject.Find(alert).GetComponent<UnityEngine.UI.Text>().color.a);
+				Boot.Frames(30);
+				Assert.InRange(GameObject.Find(alert).GetComponent<UnityEngine.UI.Text>().color.a, 0.01f, 0.99f);
+				Boot.Frames(30);
+				Assert.Null(GameObject.Find(alert));
+			}
+		}
 	}
 }
