@@ -204,5 +204,61 @@ namespace Tests
 				Assert.Null(GameObject.Find(alert));
 			}
 		}
+
+		/// <summary>The least damage of 20 hits of the basic attack's hit result from the hero on the enemy (the least:
+		/// no critical roll), as the hero's damage dealt counts it.</summary>
+		static double LeastHitDamage(CharacterBase hero, CharacterBase enemy)
+		{
+			var dealt = ((HeroDataBase)hero.CharaData).TotalDamageInjures;
+			var least = double.MaxValue;
+			for (int i = 0; i < 20; i++)
+			{
+				var before = dealt.Val;
+				Singleton.Normal<GameDataManager>.Instance.CloneHitResult("hr_melee").ToHitResult(hero).ExecuteResult(hero, new List<CharacterBase> { enemy }, null);
+				if (dealt.Val > before) least = System.Math.Min(least, dealt.Val - before);
+			}
+			return least;
+		}
+
+		static string SecondsAgo(int seconds)
+		{
+			return System.DateTime.Now.AddSeconds(-seconds).ToString("yyyy-MM-dd HH:mm:ss");
+		}
+
+		[Fact]
+		public void ASkillCoolsDownFromItsActivationAndFuryDoublesAHitsDamage()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var state = server.Players.All.Single();
+				state.AccrueStage = 50;
+				state.SkillCooltimes = new List<string> { SecondsAgo(100), SecondsAgo(901), "" };
+				Boot.Game(device);
+				Boot.Frames(2);
+
+				// thunderbolt, used 100 s ago, cools down for 600 s from then: the button counts, a tap does nothing
+				Assert.Equal(PlayerSkill.State.ON_COOL, Battle.GetSkillState(PlayerSkill.TYPE.THUNDERBOLT));
+				Assert.Matches("^08 : (20|1[0-9])$", Boot.Text(Party + "/PlayerSkillInfo0"));
+				Player.Program.Tap(Party + "/PlayerSkillFirst");
+				Assert.Equal(state.SkillCooltimes[0], Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.PlayerSkillLastActivatedTime[0]);
+				// swift, used 901 s ago, is ready again after its 900 s
+				Assert.Equal(PlayerSkill.State.ON_READY, Battle.GetSkillState(PlayerSkill.TYPE.SWIFT));
+				Assert.Equal("", Boot.Text(Party + "/PlayerSkillInfo1"));
+
+				// fury doubles the damage of the party's hits
+				CharacterBase hero = null, enemy = null;
+				Assert.True(Boot.Until(() => !Battle.IsBattleEnd
+					&& (hero = Battle.PlayerInstances.FirstOrDefault(c => c != null && !c.GetCharacterIsDead())) != null
+					&& (enemy = Battle.EnemyInstances.FirstOrDefault(c => c != null && !c.GetCharacterIsDead())) != null, 60));
+				// (a barrier keeps the enemy up through the hits)
+				enemy.AddBarrier(new BuffBarrier(new HitDataBarrier { HitResultId = "shield", DurationTime = 60 }, enemy, enemy, "test", 1e9));
+				var plain = LeastHitDamage(hero, enemy);
+				Player.Program.Tap(Party + "/PlayerSkillThird");
+				Boot.Frames(1);
+				Assert.Equal(PlayerSkill.State.ACTIVATED, Battle.GetSkillState(PlayerSkill.TYPE.FURY));
+				Assert.Equal(plain * 2, LeastHitDamage(hero, enemy), 6);
+			}
+		}
 	}
 }
