@@ -91,6 +91,8 @@ namespace GameServer
 			/// <summary>The currency, or the item's id (a material's string id).</summary>
 			public string Name;
 			public double Amount;
+			/// <summary>The item's metadata id (hero, equipment, consumable); 0 for a currency.</summary>
+			public int TargetId;
 		}
 
 		public sealed class Adventure
@@ -224,6 +226,7 @@ namespace GameServer
 				var types = reward.GetList(row, "Type");
 				var names = reward.GetList(row, "Name");
 				var amounts = reward.GetList(row, "Amount");
+				var targets = reward.GetList(row, "TargetMetadataId");
 				var entries = new List<RewardEntry>();
 				for (int i = 0; i < types.Count; ++i)
 				{
@@ -232,6 +235,7 @@ namespace GameServer
 						Type = types[i].ToLowerInvariant(),
 						Name = i < names.Count ? names[i] : null,
 						Amount = i < amounts.Count ? double.Parse(amounts[i], System.Globalization.CultureInfo.InvariantCulture) : 0,
+						TargetId = i < targets.Count ? int.Parse(targets[i]) : 0,
 					});
 				}
 				Rewards[reward.Get(row, "Key")] = entries;
