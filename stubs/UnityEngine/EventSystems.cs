@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the EventSystems types; pointer input comes from the Player's taps (ExecuteEvents).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
@@ -54,19 +55,18 @@ namespace UnityEngine.EventSystems
 		public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
 	}
 
-	/// <summary>Sends a tap to an object as the input module would: down, up, then click, each to the object's handler
-	/// or, where it has none, to the nearest parent's.</summary>
+	/// <summary>Sends a tap to an object as the input module would: down, up, then click, each to the object's handlers
+	/// (every script on it that takes the event) or, where it has none, to the nearest parent's.</summary>
 	public static class ExecuteEvents
 	{
-		static T Handler<T>(GameObject go) where T : class, IEventSystemHandler
+		static List<T> Handlers<T>(GameObject go) where T : class, IEventSystemHandler
 		{
 			for (var t = go.transform; t != null; t = t.parent)
-				foreach (var c in t.gameObject.GetComponents<T>())
-				{
-					var b = c as Behaviour;
-					if (b == null || b.isActiveAndEnabled) return c;
-				}
-			return null;
+			{
+				var handlers = t.gameObject.GetComponents<T>().Where(c => !(c is Behaviour) || ((Behaviour)(object)c).isActiveAndEnabled).ToList();
+				if (handlers.Count > 0) return handlers;
+			}
+			return new List<T>();
 		}
 
 		/// <summary>A tap on the object: true when something took it.</summary>
@@ -74,13 +74,13 @@ namespace UnityEngine.EventSystems
 		{
 			var data = new PointerEventData { position = go.transform.position, pressPosition = go.transform.position };
 			Input.PressPointer();
-			var down = Handler<IPointerDownHandler>(go);
-			var up = Handler<IPointerUpHandler>(go);
-			var click = Handler<IPointerClickHandler>(go);
-			if (down != null) down.OnPointerDown(data);
-			if (up != null) up.OnPointerUp(data);
-			if (click != null) click.OnPointerClick(data);
-			return down != null || up != null || click != null;
+			var down = Handlers<IPointerDownHandler>(go);
+			var up = Handlers<IPointerUpHandler>(go);
+			var click = Handlers<IPointerClickHandler>(go);
+			foreach (var handler in down) handler.OnPointerDown(data);
+			foreach (var handler in up) handler.OnPointerUp(data);
+			foreach (var handler in click) handler.OnPointerClick(data);
+			return down.Count > 0 || up.Count > 0 || click.Count > 0;
 		}
 	}
 }
