@@ -152,6 +152,9 @@ namespace GameServer
 				_worldQuests[world1.GetInt(row, "Id")] = world1.GetList(row, "AppearQuest").Select(int.Parse).ToList();
 			}
 
+			var forbidden = Read(folder, "forbidden_word");
+			foreach (var row in forbidden.Rows) ForbiddenWords.Add(forbidden.Get(row, "word"));
+
 			var constant = Read(folder, "constant");
 			foreach (var row in constant.Rows)
 			{
@@ -180,6 +183,9 @@ namespace GameServer
 		public List<int> Artifacts { get; } = new List<int>();
 
 		public List<int> Adventures { get; } = new List<int>();
+
+		/// <summary>The words a name may not hold (forbidden_word.csv), case aside.</summary>
+		public List<string> ForbiddenWords { get; } = new List<string>();
 
 		readonly Dictionary<int, int> _stageRows = new Dictionary<int, int>();
 		readonly Dictionary<int, double> _questOpenCosts = new Dictionary<int, double>();
