@@ -54,6 +54,30 @@ namespace GameServer
 			public double Amount;
 		}
 
+		public sealed class League
+		{
+			public int Id;
+			public int PartySize;
+			/// <summary>What an evolved hero's stats are multiplied by; 0 keeps evolved heroes out.</summary>
+			public double EvolutionDivision;
+			/// <summary>By grade: what a hero's stats are divided by; 0 (or no entry) keeps the grade out.</summary>
+			public List<double> GradeDivision;
+
+			/// <summary>The hero may fight in the league (as the client's CSVData.LeagueData.IsRestricted checks it).</summary>
+			public bool Allows(Hero hero)
+			{
+				if (hero == null || hero.Grade < 0 || hero.Grade >= GradeDivision.Count || GradeDivision[hero.Grade] <= 0) return false;
+				return !hero.Evolved || EvolutionDivision > 0;
+			}
+		}
+
+		public sealed class HonorShopItem
+		{
+			public int Id;
+			public double Cost;
+			public string RewardName;
+		}
+
 		public Tables(string dataFolder)
 		{
 			var folder = Path.Combine(dataFolder, "csvs");
@@ -152,6 +176,24 @@ namespace GameServer
 				_worldQuests[world1.GetInt(row, "Id")] = world1.GetList(row, "AppearQuest").Select(int.Parse).ToList();
 			}
 
+			var league = Read(folder, "league");
+			foreach (var row in league.Rows)
+			{
+				var evolution = league.GetList(row, "hero_evolution_division");
+				Leagues.Add(new League
+				{
+					Id = league.GetInt(row, "id"),
+					PartySize = league.GetInt(row, "num_of_party_member"),
+					EvolutionDivision = evolution.Count > 0 ? double.Parse(evolution[0], System.Globalization.CultureInfo.InvariantCulture) : 0,
+					GradeDivision = league.GetList(row, "hero_grade_division").Select(d => double.Parse(d, System.Globalization.CultureInfo.InvariantCulture)).ToList(),
+				});
+			}
+
+			foreach (var row in honor.Rows)
+			{
+				HonorShop.Add(new HonorShopItem { Id = honor.GetInt(row, "Id"), Cost = honor.GetDouble(row, "Cost"), RewardName = honor.Get(row, "RewardName") });
+			}
+
 			var forbidden = Read(folder, "forbidden_word");
 			foreach (var row in forbidden.Rows) ForbiddenWords.Add(forbidden.Get(row, "word"));
 
@@ -183,6 +225,11 @@ namespace GameServer
 		public List<int> Artifacts { get; } = new List<int>();
 
 		public List<int> Adventures { get; } = new List<int>();
+
+		public List<League> Leagues { get; } = new List<League>();
+
+		/// <summary>The honor shop's items with their price and reward (honor_shop_item.csv).</summary>
+		public List<HonorShopItem> HonorShop { get; } = new List<HonorShopItem>();
 
 		/// <summary>The words a name may not hold (forbidden_word.csv), case aside.</summary>
 		public List<string> ForbiddenWords { get; } = new List<string>();
