@@ -57,6 +57,40 @@ namespace Tests
 			return player;
 		}
 
+		/// <summary>A named player of a new device registered in league 1 with its two heroes, signed in again (the last
+		/// sign-in on the device is the player's); the change lets the test set more of its state first.</summary>
+		static GameServer.PlayerState Registered(GameServer.Server server, string nickname, System.Action<GameServer.PlayerState> change = null)
+		{
+			var device = Boot.Game();
+			var player = server.Players.All.Last();
+			player.Nickname = nickname;
+			Hire(server, player, 21);
+			player.Leagues.Add(new GameServer.LeagueEntryState { LeagueId = 1, Round = 1, Elo = 1000, Party = player.Heroes.Select(h => h.Id).ToList() });
+			if (change != null) change(player);
+			Boot.Game(device);
+			return player;
+		}
+
+		/// <summary>Enters league 1 from its row of the league tab: the duel lobby opens.</summary>
+		static DialogControllerSelectedLeagueInfo EnterLobby()
+		{
+			EnterTab();
+			Assert.True(Boot.Until(() => Object.FindObjectsOfType<LeagueListItem>().Any(r => r.isActiveAndEnabled), 10));
+			Row(1).LeagueConfirm.onClick.Invoke();
+			Assert.True(Boot.Until(() => Open(DialogType.SelectedLeagueInfo), 10));
+			Boot.Frames(2);
+			return Object.FindObjectOfType<DialogControllerSelectedLeagueInfo>();
+		}
+
+		/// <summary>Taps the method on the script of the dialog (as its button's wiring would) and waits for the server.</summary>
+		static void TapAndWait(string path)
+		{
+			Assert.True(Player.Program.Tap(path));
+			Boot.Frames(1);
+			Boot.Until(() => !Engine.NetworkBusy, 10);
+			Boot.Frames(2);
+		}
+
 		static LeagueListItem Row(int league)
 		{
 			return Object.FindObjectsOfType<LeagueListItem>().Single(r => r.isActiveAndEnabled && r.LeagueID == league);
@@ -118,6 +152,45 @@ namespace Tests
 				Assert.Equal(1, player.Leagues.Single().LeagueId);
 				Assert.Equal(player.Heroes.Select(h => h.Id).ToList(), player.Leagues.Single().Party);
 				Assert.Equal("Enter", row.LeagueConfirmText.text);
+			}
+		}
+	
+		[Fact]
+		public void TheDuelLobbyShowsBothSidesChangesTheOpponentAndTheParty()
+		{
+			using (var server = Boot.Server())
+			{
+				Registered(server, "Rival");
+				var other = Registered(server, "Other");
+				var player = Registered(server, "Hunter", p => { p.Currencies["gem"] = 100; Hire(server, p, 32); });
+				var lobby = EnterLobby();
+				Assert.Equal("Hunter", lobby.MyNickNameText.text);
+				var first = lobby.OpponentNickNameText.text;
+				Assert.Contains(first, new[] { "Rival", "Other" });
+				Assert.Equal(2, lobby.EnemyHeroPanel.GetComponentsInChildren<HeroSlotBetter>().Length);
+
+				// another opponent, for the gems the constant names
+				TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickChangeOpponent");
+				TapAndWait("Main/Canvas/DialogConfirmCost/OnClickOkButton");
+				Assert.Equal(90, player.GetCurrency("gem"));
+				Assert.Equal(90, Data.Gem);
+				Assert.NotEqual(first, lobby.OpponentNickNameText.text);
+
+				// the duel party, made in the party dialog
+				TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickPartyMakeBtn");
+				Assert.True(Open(DialogType.OrganizeParty));
+				var selector = Object.FindObjectOfType<UiHeroSelector>();
+				selector.AutoButton.onClick.Invoke();
+				selector.ConfirmButton.onClick.Invoke();
+				Boot.Until(() => !Engine.NetworkBusy, 10);
+				Boot.Frames(2);
+				Assert.False(Open(DialogType.OrganizeParty));
+				Assert.Equal(lobby.Data.League.PlayerInfo.heroes.Select(h => h.Id).ToList(), player.Leagues.Single().Party);
+				Assert.Contains(player.Heroes[2].Id, player.Leagues.Single().Party);
+
+				// the equipment an opponent's hero wears
+				lobby.EnemyHeroPanel.GetComponentsInChildren<HeroSlotBetter>()[0]._mainButton.onClick.Invoke();
+				Assert.True(Boot.Until(() => Open(DialogType.EquipmentsOfHero), 10));
 			}
 		}
 	}
