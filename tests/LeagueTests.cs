@@ -62,13 +62,28 @@ namespace Tests
 		static GameServer.PlayerState Registered(GameServer.Server server, string nickname, System.Action<GameServer.PlayerState> change = null)
 		{
 			var device = Boot.Game();
+			var player = Register(server, nickname, change);
+			Boot.Game(device);
+			return player;
+		}
+
+		/// <summary>The last player to sign up, named and registered in league 1 with its two heroes (it needn't sign in
+		/// again: an opponent).</summary>
+		static GameServer.PlayerState Register(GameServer.Server server, string nickname, System.Action<GameServer.PlayerState> change = null)
+		{
 			var player = server.Players.All.Last();
 			player.Nickname = nickname;
 			Hire(server, player, 21);
 			player.Leagues.Add(new GameServer.LeagueEntryState { LeagueId = 1, Round = 1, Elo = 1000, Party = player.Heroes.Select(h => h.Id).ToList() });
 			if (change != null) change(player);
-			Boot.Game(device);
 			return player;
+		}
+
+		/// <summary>A new device's player, signed up: an opponent once registered.</summary>
+		static GameServer.PlayerState Rival(GameServer.Server server, string nickname, System.Action<GameServer.PlayerState> change = null)
+		{
+			Boot.Game();
+			return Register(server, nickname, change);
 		}
 
 		/// <summary>Enters league 1 from its row of the league tab: the duel lobby opens.</summary>
@@ -160,8 +175,8 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				Registered(server, "Rival");
-				var other = Registered(server, "Other");
+				Rival(server, "Rival");
+				Rival(server, "Other");
 				var player = Registered(server, "Hunter", p => { p.Currencies["gem"] = 100; Hire(server, p, 32); });
 				var lobby = EnterLobby();
 				Assert.Equal("Hunter", lobby.MyNickNameText.text);
@@ -191,6 +206,54 @@ namespace Tests
 				// the equipment an opponent's hero wears
 				lobby.EnemyHeroPanel.GetComponentsInChildren<HeroSlotBetter>()[0]._mainButton.onClick.Invoke();
 				Assert.True(Boot.Until(() => Open(DialogType.EquipmentsOfHero), 10));
+			}
+		}
+	
+		static BattleState Battle
+		{
+			get { return Singleton.MonoBehaviour<BattleManager>.Instance.GetCurrentBattle(); }
+		}
+
+		[Fact]
+		public void TheDuelIsFoughtAndItsResultShown()
+		{
+			using (var server = Boot.Server())
+			{
+				Rival(server, "Rival");
+				// a stronger party: the duel ends before its time is up
+				var player = Registered(server, "Hunter", p => p.Heroes.ForEach(h => h.EnchantLevel = 20));
+				EnterLobby();
+
+				TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickStartLeagueBattleButton");
+				Assert.IsType<BattleStateLeague>(Battle);
+				Assert.Equal(4, player.GetCurrency("league_ticket"));
+				Assert.True(Open(DialogType.LeagueBattle));
+				Assert.False(Open(DialogType.SelectedLeagueInfo));
+				var hud = Object.FindObjectOfType<DialogControllerLeagueBattleInfo>();
+				Assert.Equal(2, hud.PlayerDamagePanel.GetComponentsInChildren<LeagueBattleDamageMeterList>().Length);
+				Assert.Equal(2, hud.EnemyDamagePanel.GetComponentsInChildren<LeagueBattleDamageMeterList>().Length);
+				Assert.True(Boot.Until(() => hud.PlayerDamagePanel.GetComponentsInChildren<LeagueBattleDamageMeterList>().Any(m => m.DamageAmountText.text != "0")
+					&& hud.EnemyDamagePanel.GetComponentsInChildren<LeagueBattleDamageMeterList>().Any(m => m.DamageAmountText.text != "0"), 60));
+
+				// the duel ends: the server gives the points, the result dialog shows them, the normal battle resumes
+				Assert.True(Boot.Until(() => Open(DialogType.ShowLeagueBattleResult), 90));
+				var entry = player.Leagues.Single();
+				Assert.Equal(1, entry.Win);
+				Assert.Equal(1016, entry.Elo);
+				Assert.Equal(10, player.GetCurrency("honor_coin"));
+				var result = Object.FindObjectOfType<DialogControllerLeagueBattleResult>();
+				Assert.Equal("Victory", result.TitleText.text);
+				Assert.Equal("1016", result.ELOAmount.text);
+				Assert.Contains("16", result.ELODiffAmount.text);
+				Assert.False(Open(DialogType.LeagueBattle));
+				Assert.IsType<BattleStateNormal>(Battle);
+
+				// a tap opens the chest: the reward; the confirm goes back to the lobby with the new points
+				Player.Program.Tap("Main/Canvas/DialogShowLeagueBattleResult");
+				Assert.True(Boot.Until(() => Open(DialogType.Reward), 5));
+				TapAndWait("Main/Canvas/DialogShowLeagueBattleResult/OnClickConfirm");
+				Assert.True(Open(DialogType.SelectedLeagueInfo));
+				Assert.StartsWith("ELO 1016", Object.FindObjectOfType<DialogControllerSelectedLeagueInfo>().MyBattleRecord.text);
 			}
 		}
 	}
