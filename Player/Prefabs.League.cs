@@ -12,6 +12,10 @@ namespace Player
 			Engine.RegisterPrefab("prefabs/dialog/DialogSelectedLeagueInfo", SelectedLeagueInfo);
 			Engine.RegisterPrefab("prefabs/dialog/DialogLeagueBattle", LeagueBattle);
 			Engine.RegisterPrefab("prefabs/dialog/DialogShowLeagueBattleResult", LeagueBattleResult);
+			Engine.RegisterPrefab("prefabs/dialog/DialogShowLeagueRanking", LeagueRanking);
+			Engine.RegisterPrefab("prefabs/dialog/DialogShowLeagueHistory", LeagueHistory);
+			Engine.RegisterPrefab("prefabs/dialog/DialogShowLeagueReward", LeagueReward);
+			Engine.RegisterPrefab("prefabs/dialog/DialogPartyInfo", PartyInfo);
 		}
 
 		/// <summary>A list's row template: a hidden part of the prefab carrying the row's script.</summary>
@@ -43,6 +47,48 @@ namespace Player
 			var controller = prefab.AddComponent<DialogControllerLeagueBattleResult>();
 			Template<LeagueBattleDamageResult>(controller.PlayerDamagePrefab.gameObject);
 			Template<LeagueBattleDamageResult>(controller.EnemyDamagePrefab.gameObject);
+			controller.diffUpColor = Color.green;
+			controller.diffDownColor = Color.red;
+			// the chest: waiting to be opened, then open
+			controller.rewardWait.transform.SetParent(controller.rewardNode.transform, false);
+			controller.rewardOpen.transform.SetParent(controller.rewardNode.transform, false);
+			controller.rewardNode.SetActive(false);
+		}
+
+		/// <summary>A scrolled list's row, the first of its content: the row's script, its button wired to the tap method.</summary>
+		static void Row<T>(UIScrollRect scroll, System.Func<T, UnityEngine.Events.UnityAction> tap) where T : Component
+		{
+			var row = Child(scroll.content.gameObject, typeof(T).Name);
+			var button = row.AddComponent<UnityEngine.UI.Button>();
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, tap(Add<T>(row)));
+		}
+
+		/// <summary>The ranking and hall of fame: its rows, each opening the player's party.</summary>
+		static void LeagueRanking(GameObject prefab)
+		{
+			var controller = prefab.AddComponent<DialogControllerLeagueRankingInfo>();
+			Row<LeagueRankingListItem>(controller.RankingScrollRect, row => row.OnClickRanker);
+		}
+
+		/// <summary>The duel history: its rows, each opening the opponent's party.</summary>
+		static void LeagueHistory(GameObject prefab)
+		{
+			var controller = prefab.AddComponent<DialogControllerShowLeagueBattleHistory>();
+			Row<LeagueBattleHistoryListItem>(controller.HistoryScroll, row => row.OnClickRanker);
+		}
+
+		/// <summary>The league's rewards: a row a rank reward.</summary>
+		static void LeagueReward(GameObject prefab)
+		{
+			var controller = prefab.AddComponent<DialogControllerShowLeagueReward>();
+			controller.RewardLists = Children<LeagueRewardListItem>(prefab, "RewardList", 5);
+		}
+
+		/// <summary>A league player's party: a slot a hero of the largest party.</summary>
+		static void PartyInfo(GameObject prefab)
+		{
+			var controller = prefab.AddComponent<DialogControllerPartyInfo>();
+			controller.HeroSlots = Children<HeroSlot>(prefab, "HeroSlot", 5);
 		}
 	}
 }

@@ -256,5 +256,69 @@ namespace Tests
 				Assert.StartsWith("ELO 1016", Object.FindObjectOfType<DialogControllerSelectedLeagueInfo>().MyBattleRecord.text);
 			}
 		}
+	
+		/// <summary>The party-info dialog opened from a row shows the player's name; it is closed again.</summary>
+		static void AssertPartyInfo(string nickname, int heroes)
+		{
+			Assert.True(Boot.Until(() => Open(DialogType.PartyInfo), 10));
+			var info = Object.FindObjectOfType<DialogControllerPartyInfo>();
+			Assert.Equal(nickname, info.UserNameText.text);
+			Assert.Equal(heroes, info.HeroSlots.Count(h => h.gameObject.activeSelf));
+			TapAndWait("Main/Canvas/DialogPartyInfo/CloseButtonCallBack");
+		}
+
+		[Fact]
+		public void TheRankingHallOfFameRewardsAndHistoryAreShown()
+		{
+			using (var server = Boot.Server())
+			{
+				var rival = Rival(server, "Rival", p => { var e = p.Leagues.Single(); e.Elo = 1050; e.Win = 3; e.Lose = 1; });
+				Registered(server, "Hunter", p => p.Leagues.Single().History.Add(new GameServer.LeagueDuelState
+				{
+					Won = true, OpponentId = rival.Id, EloDifference = 16, EndTime = GameServer.Players.Now().AddMinutes(-5),
+				}));
+				EnterLobby();
+
+				// the ranking: the rival first, the player's own row below; a row opens the player's party
+				TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickShowRanking");
+				var ranking = Object.FindObjectOfType<DialogControllerLeagueRankingInfo>();
+				var rows = ranking.RankingScrollRect.content.GetComponentsInChildren<LeagueRankingListItem>();
+				Assert.Equal(new[] { "Rival", "Hunter" }, rows.Select(r => r.NickNameText.text));
+				Assert.Equal("ELO 1050", rows[0].ELOPointText.text);
+				Assert.Equal(Color.green, rows[1].NickNameText.color);
+				Assert.Equal("Hunter", ranking.UserNickNameText.text);
+				rows[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				AssertPartyInfo("Rival", 2);
+				TapAndWait("Main/Canvas/DialogShowLeagueRanking/OnClickClose");
+
+				// the hall of fame: the round's first, whose party a tap shows
+				TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickShowHallOfFame");
+				Assert.Equal("Hall of Fame", ranking.TitleText.text);
+				rows = ranking.RankingScrollRect.content.GetComponentsInChildren<LeagueRankingListItem>();
+				Assert.Equal("Rival", rows.Single().NickNameText.text);
+				Assert.Equal("1", rows.Single().RankText.text);
+				rows[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				AssertPartyInfo("Rival", 2);
+				TapAndWait("Main/Canvas/DialogShowLeagueRanking/OnClickClose");
+
+				// the rewards of the Platinum tier, with the tier's rates from the server
+				TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickShowReward");
+				TapAndWait("Main/Canvas/DialogShowLeagueReward/OnShowUpperRankingReward");
+				var reward = Object.FindObjectOfType<DialogControllerShowLeagueReward>();
+				Assert.Equal(new[] { "60", "30", "15" }, reward.RewardLists.Where(r => r.gameObject.activeSelf).Select(r => r.RewardAmount.text));
+				Assert.Equal(new[] { "40", "20", "10" }, reward.RewardLists.Where(r => r.gameObject.activeSelf).Select(r => r.HonorCoinRewardAmount.text));
+				Assert.Contains("~20%", reward.GetComponentsInChildren<UnityEngine.UI.Text>().Single(t => t.name == "PromoRateText").text);
+				TapAndWait("Main/Canvas/DialogShowLeagueReward/OnClickClose");
+
+				// the history: the duel won against the rival
+				TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickShowHistory");
+				var history = Object.FindObjectOfType<DialogControllerShowLeagueBattleHistory>().HistoryScroll.content.GetComponentsInChildren<LeagueBattleHistoryListItem>().Single();
+				Assert.Equal("Victory", history.BattleResultText.text);
+				Assert.Equal("Rival", history.OpponentNickNameText.text);
+				Assert.Equal("16", history.EloDiffText.text);
+				history.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				AssertPartyInfo("Rival", 2);
+			}
+		}
 	}
 }

@@ -317,7 +317,7 @@ namespace GameServer
 					var opponent = _players.All.FirstOrDefault(p => p.Id == d.OpponentId);
 					return (JsonNode)new JsonObject
 					{
-						["state"] = d.Won ? 0 : 1,
+						["state"] = d.Won ? "win" : "lose",
 						["user_id"] = d.OpponentId,
 						["passed_time"] = (now - d.EndTime).TotalSeconds,
 						["opponent_nickname"] = opponent == null ? "" : opponent.Nickname,
