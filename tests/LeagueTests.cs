@@ -320,5 +320,31 @@ namespace Tests
 				AssertPartyInfo("Rival", 2);
 			}
 		}
+	
+		[Fact]
+		public void AnHonorShopItemIsBoughtWithHonorCoins()
+		{
+			using (var server = Boot.Server())
+			{
+				var player = Registered(server, "Hunter", p => p.Currencies["honor_coin"] = 25);
+				EnterTab();
+				TapAndWait("Main/Canvas/LeagueTab/OnClickHonorShopButton");
+				var items = Object.FindObjectsOfType<UIHonorShopItemList>().Where(i => i.isActiveAndEnabled).ToList();
+				Assert.Equal(4, items.Count);
+				// 10 gems for 10 honor coins; the weapon for 30 can't be bought with 25
+				var gems = items.Single(i => i.Name.text == "10 Gems");
+				Assert.True(gems.ShopItemBuyButton.interactable);
+				Assert.False(items.Single(i => i.Cost.text == "30").ShopItemBuyButton.interactable);
+
+				gems.ShopItemBuyButton.onClick.Invoke();
+				Assert.True(Open(DialogType.ConfirmCost));
+				TapAndWait("Main/Canvas/DialogConfirmCost/OnClickOkButton");
+				Assert.Equal(15, player.GetCurrency("honor_coin"));
+				Assert.Equal(10, player.GetCurrency("gem"));
+				Assert.Equal(15, Data.HonorCoin);
+				Assert.Equal(10, Data.Gem);
+				Assert.True(Open(DialogType.Reward));
+			}
+		}
 	}
 }
