@@ -346,5 +346,80 @@ namespace Tests
 				Assert.True(Open(DialogType.Reward));
 			}
 		}
+	
+		/// <summary>Starts a duel from the lobby and plays it to its result; confirms the result: the lobby again.</summary>
+		static DialogControllerLeagueBattleResult Duel()
+		{
+			TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickStartLeagueBattleButton");
+			Assert.True(Boot.Until(() => Open(DialogType.ShowLeagueBattleResult), 90));
+			return Object.FindObjectOfType<DialogControllerLeagueBattleResult>();
+		}
+
+		[Fact]
+		public void AWinAndALossMoveThePointsAndTheTier()
+		{
+			using (var server = Boot.Server())
+			{
+				var rival = Rival(server, "Rival");
+				var player = Registered(server, "Hunter", p => { p.Heroes.ForEach(h => h.EnchantLevel = 20); p.Leagues.Single().Elo = 1095; });
+				var entry = player.Leagues.Single();
+				EnterLobby();
+				Assert.Equal("", Object.FindObjectOfType<DialogControllerSelectedLeagueInfo>().LeagueTierText.text);
+
+				// a win against a weaker side's points: a few points up, past Platinum's 1100
+				var result = Duel();
+				Assert.Equal(1107, entry.Elo);
+				Assert.Equal(1, entry.Tier);
+				Assert.Equal("▲12", StripColor(result.ELODiffAmount.text));
+				TapAndWait("Main/Canvas/DialogShowLeagueBattleResult/OnClickConfirm");
+				Assert.Equal("Platinum League", Object.FindObjectOfType<DialogControllerSelectedLeagueInfo>().LeagueTierText.text);
+
+				// the rival grows much stronger: a loss against weaker points costs more, and the tier with them
+				rival.Heroes.ForEach(h => h.EnchantLevel = 80);
+				TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickClose");
+				Row(1).LeagueConfirm.onClick.Invoke();
+				Assert.True(Boot.Until(() => Open(DialogType.SelectedLeagueInfo), 10));
+				result = Duel();
+				Assert.Equal(1086, entry.Elo);
+				Assert.Equal(0, entry.Tier);
+				Assert.Equal("Defeat", result.TitleText.text);
+				Assert.Equal("▼21", StripColor(result.ELODiffAmount.text));
+				Assert.Equal(10, player.GetCurrency("honor_coin"));
+			}
+		}
+
+		static string StripColor(string text)
+		{
+			return System.Text.RegularExpressions.Regex.Replace(text, "<[^>]*>", "");
+		}
+
+		[Fact]
+		public void ADuelWithoutTicketsBuysOneWithGemsAndIsRefusedWithTooFew()
+		{
+			using (var server = Boot.Server())
+			{
+				Rival(server, "Rival");
+				var player = Registered(server, "Hunter", p => { p.Currencies["league_ticket"] = 0; p.Currencies["gem"] = 40; });
+				EnterLobby();
+
+				// 40 gems: the ticket's 50 are refused, no duel
+				TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickStartLeagueBattleButton");
+				TapAndWait("Main/Canvas/DialogConfirmCost/OnClickOkButton");
+				Assert.Equal("Not enough gems.", Boot.Text("Main/Canvas/DialogAlert/MessageText"));
+				Assert.Equal(40, player.GetCurrency("gem"));
+				Assert.Equal(0, player.GetCurrency("league_ticket"));
+				Assert.IsType<BattleStateNormal>(Battle);
+
+				// 60 gems: the ticket is bought and the duel starts with it
+				player.Currencies["gem"] = 60;
+				TapAndWait("Main/Canvas/DialogSelectedLeagueInfo/OnClickStartLeagueBattleButton");
+				TapAndWait("Main/Canvas/DialogConfirmCost/OnClickOkButton");
+				Assert.Equal(10, player.GetCurrency("gem"));
+				Assert.Equal(10, Data.Gem);
+				Assert.Equal(0, player.GetCurrency("league_ticket"));
+				Assert.True(player.Leagues.Single().DuelStarted);
+				Assert.IsType<BattleStateLeague>(Battle);
+			}
+		}
 	}
 }
