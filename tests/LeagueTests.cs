@@ -326,27 +326,30 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = Registered(server, "Hunter", p => p.Currencies["honor_coin"] = 25);
+				var player = Registered(server, "Hunter", p => p.Currencies["honor_coin"] = 35);
 				EnterTab();
 				TapAndWait("Main/Canvas/LeagueTab/OnClickHonorShopButton");
 				var items = Object.FindObjectsOfType<UIHonorShopItemList>().Where(i => i.isActiveAndEnabled).ToList();
 				Assert.Equal(4, items.Count);
-				// 10 gems for 10 honor coins; the weapon for 30 can't be bought with 25
 				var gems = items.Single(i => i.Name.text == "10 Gems");
+				var sword = items.Single(i => i.Name.text == "Wooden Sword");
 				Assert.True(gems.ShopItemBuyButton.interactable);
-				Assert.False(items.Single(i => i.Cost.text == "30").ShopItemBuyButton.interactable);
+				Assert.True(sword.ShopItemBuyButton.interactable);
 
-				gems.ShopItemBuyButton.onClick.Invoke();
+				// the sword for 30 of the 35 honor coins: the 10 gems can't be bought with what is left
+				sword.ShopItemBuyButton.onClick.Invoke();
 				Assert.True(Open(DialogType.ConfirmCost));
 				TapAndWait("Main/Canvas/DialogConfirmCost/OnClickOkButton");
-				Assert.Equal(15, player.GetCurrency("honor_coin"));
-				Assert.Equal(10, player.GetCurrency("gem"));
-				Assert.Equal(15, Data.HonorCoin);
-				Assert.Equal(10, Data.Gem);
+				Assert.Equal(5, player.GetCurrency("honor_coin"));
+				var bought = player.Equipments.Single(e => e.MetadataId == 1001);
+				Assert.Equal(0, bought.HeroId);
+				Assert.Equal(5, Data.HonorCoin);
+				Assert.Equal(1001, Data.Inventory[bought.Id].MetadataID);
 				Assert.True(Open(DialogType.Reward));
+				Assert.False(gems.ShopItemBuyButton.interactable);
 			}
 		}
-	
+
 		/// <summary>Starts a duel from the lobby and plays it to its result; confirms the result: the lobby again.</summary>
 		static DialogControllerLeagueBattleResult Duel()
 		{

@@ -52,6 +52,10 @@ namespace GameServer
 		{
 			public string Type;
 			public double Amount;
+			/// <summary>What it gives: the currency, the material id, the item's id (Name).</summary>
+			public string Name;
+			/// <summary>The hero, equipment or consumable table id; 0 for the rest (TargetMetadataId).</summary>
+			public int TargetId;
 		}
 
 		public sealed class League
@@ -141,6 +145,8 @@ namespace GameServer
 			{
 				var types = reward.GetList(row, "Type");
 				var amounts = reward.GetList(row, "Amount");
+				var names = reward.GetList(row, "Name");
+				var targets = reward.GetList(row, "TargetMetadataId");
 				var entries = new List<RewardEntry>();
 				for (int i = 0; i < types.Count; ++i)
 				{
@@ -148,6 +154,8 @@ namespace GameServer
 					{
 						Type = types[i].ToLowerInvariant(),
 						Amount = i < amounts.Count ? double.Parse(amounts[i], System.Globalization.CultureInfo.InvariantCulture) : 0,
+						Name = i < names.Count ? names[i] : "",
+						TargetId = i < targets.Count ? int.Parse(targets[i], System.Globalization.CultureInfo.InvariantCulture) : 0,
 					});
 				}
 				Rewards[reward.Get(row, "Key")] = entries;
