@@ -26,11 +26,12 @@ namespace Player
 			return row;
 		}
 
-		/// <summary>The duel lobby: the hero slot both parties' panels copy.</summary>
+		/// <summary>The duel lobby: the hero slot both parties' panels copy (with its hidden check mark).</summary>
 		static void SelectedLeagueInfo(GameObject prefab)
 		{
 			var controller = prefab.AddComponent<DialogControllerSelectedLeagueInfo>();
-			Template<HeroSlotBetter>(controller.HeroSlotPrefab);
+			var slot = Template<HeroSlotBetter>(controller.HeroSlotPrefab);
+			Template<UnityEngine.UI.Image>(slot.CheckImagePrefab);
 		}
 	
 		/// <summary>The duel's HUD: the damage meter rows of both sides.</summary>
@@ -67,6 +68,9 @@ namespace Player
 		static void LeagueRanking(GameObject prefab)
 		{
 			var controller = prefab.AddComponent<DialogControllerLeagueRankingInfo>();
+			// the player's own row, which the hall of fame hides
+			foreach (var text in new[] { controller.UserRankingText, controller.UserNickNameText, controller.UserELOText, controller.UserRecordText })
+				text.transform.SetParent(controller.UserInfo.transform, false);
 			Row<LeagueRankingListItem>(controller.RankingScrollRect, row => row.OnClickRanker);
 		}
 
