@@ -114,6 +114,10 @@ namespace GameServer
 		partial void AddShopHandlers();
 		partial void AddOptionHandlers();
 
+		// what a new player holds besides the starting hero, in each area's file
+		partial void AddStartingItems(PlayerState player);
+		partial void AddSignInItems(PlayerState player, JsonObject reply);
+
 		/// <summary>Answers a v1 call; path is the request's path after "v1/".</summary>
 		public Server.Response Answer(Server.Request request, string path)
 		{
@@ -225,6 +229,7 @@ namespace GameServer
 			foreach (var adventure in Draw(_tables.Adventures, StartingAdventureSlots))
 				player.Adventures.Add(new AdventureState { Id = _players.NextId(), MetadataId = adventure, Visible = true });
 			player.ArtifactWindow = Draw(_tables.Artifacts, ArtifactWindowSize);
+			AddStartingItems(player);
 
 			return new JsonObject { ["uuid"] = player.Uuid };
 		}
@@ -274,6 +279,7 @@ namespace GameServer
 				["adventure"] = new JsonArray(player.Adventures.Select(AdventureJson).ToArray()),
 				["adv_ids"] = new JsonArray(player.Adventures.Where(a => a.Visible).Select(a => (JsonNode)a.Id).ToArray()),
 			};
+			AddSignInItems(player, reply);
 			return reply;
 		}
 
@@ -533,17 +539,24 @@ namespace GameServer
 			return new JsonObject { ["result"] = result, ["currency"] = CurrencyJson(player) };
 		}
 
-		/// <summary>Gives the reward (reward.csv) of currencies: adds them to the balances and to the accrued counters.</summary>
+		/// <summary>Gives the reward (reward.csv) of currencies and items: adds them to the balances and to the accrued
+		/// counters, and the items to the player's (GiveItem).</summary>
 		List<JsonNode> Give(PlayerState player, string rewardName)
 		{
 			List<Tables.RewardEntry> entries;
 			if (!_tables.Rewards.TryGetValue(rewardName, out entries)) throw new InvalidOperationException("reward.csv has no " + rewardName);
+			return Give(player, entries);
+		}
 
+		List<JsonNode> Give(PlayerState player, List<Tables.RewardEntry> entries)
+		{
 			var rewards = new List<JsonNode>();
 			foreach (var entry in entries)
 			{
+				var item = GiveItem(player, entry);
+				if (item != null) { rewards.Add(item); continue; }
 				if (entry.Type == "gold" || !_tables.Currencies.Contains(entry.Type))
-					throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " (" + rewardName + ")");
+					throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " (" + entry.Name + ")");
 
 				player.Currencies[entry.Type] = player.GetCurrency(entry.Type) + entry.Amount;
 				var accrued = "accrue_" + entry.Type;

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace GameServer
 {
-	public sealed class Tables
+	public sealed partial class Tables
 	{
 		public sealed class Hero
 		{
@@ -51,6 +51,8 @@ namespace GameServer
 		public sealed class RewardEntry
 		{
 			public string Type;
+			/// <summary>What it gives: the currency, or the material's, equipment's or consumable's metadata id.</summary>
+			public string Name;
 			public double Amount;
 		}
 
@@ -116,6 +118,7 @@ namespace GameServer
 			foreach (var row in reward.Rows)
 			{
 				var types = reward.GetList(row, "Type");
+				var names = reward.GetList(row, "Name");
 				var amounts = reward.GetList(row, "Amount");
 				var entries = new List<RewardEntry>();
 				for (int i = 0; i < types.Count; ++i)
@@ -123,6 +126,7 @@ namespace GameServer
 					entries.Add(new RewardEntry
 					{
 						Type = types[i].ToLowerInvariant(),
+						Name = i < names.Count ? names[i] : "",
 						Amount = i < amounts.Count ? double.Parse(amounts[i], System.Globalization.CultureInfo.InvariantCulture) : 0,
 					});
 				}
@@ -157,7 +161,12 @@ namespace GameServer
 			{
 				_constants[constant.Get(row, "Key") + "/" + constant.Get(row, "AdditionalKey")] = constant.Get(row, "Value");
 			}
+
+			ReadItems(folder);
 		}
+
+		// each area's own tables, in its own file (Tables.Items.cs, ...)
+		partial void ReadItems(string folder);
 
 		public List<Hero> Heroes { get; } = new List<Hero>();
 

@@ -149,17 +149,18 @@ namespace Slash.Unity.DataBind.Core.Data
 			return observable != null ? observable.Value : node;
 		}
 
-		/// <summary>Sets the value at the dotted path: a Property's value, or a writable C# property or field.</summary>
+		/// <summary>Sets the value at the dotted path: through the C# property's setter (of any access) where it has one,
+		/// so that what the context does on a change runs, else a Property's value or a field.</summary>
 		public void SetValue(string path, object value)
 		{
 			var dot = path.LastIndexOf('.');
 			var owner = dot < 0 ? this : GetValue(path.Substring(0, dot));
 			var name = path.Substring(dot + 1);
 			if (owner == null) return;
-			var observable = Backing(owner, name);
-			if (observable != null) { observable.Value = Convert(value, ValueType(observable)); return; }
 			var p = owner.GetType().GetProperty(name, Members);
 			if (p != null && p.SetMethod != null) { p.SetValue(owner, Convert(value, p.PropertyType)); return; }
+			var observable = Backing(owner, name);
+			if (observable != null) { observable.Value = Convert(value, ValueType(observable)); return; }
 			var f = owner.GetType().GetField(name, Members);
 			if (f != null) f.SetValue(owner, Convert(value, f.FieldType));
 		}

@@ -89,7 +89,8 @@ namespace Slash.Unity.DataBind.Foundation.Setters
 		protected virtual void OnItemsChanged() { }
 	}
 
-	/// <summary>Makes a copy of the prefab under the target for each item, holding the item as its context.</summary>
+	/// <summary>Makes a copy of the prefab under the target for each item, holding the item as its context; the copy is
+	/// named after the prefab and the item's index (Slot0, Slot1, ...).</summary>
 	public abstract class GameObjectItemsSetter<T> : ItemsSetter<T> where T : Component
 	{
 		public GameObject Prefab;
@@ -105,6 +106,7 @@ namespace Slash.Unity.DataBind.Foundation.Setters
 		protected override void CreateItem(object itemContext, int itemIndex)
 		{
 			var go = (GameObject)Instantiate(Prefab);
+			go.name = Prefab.name + itemIndex;
 			go.transform.SetParent(Target.transform, false);
 			var holder = go.GetComponent<ContextHolder>() ?? go.AddComponent<ContextHolder>();
 			holder.Context = itemContext;

@@ -1,0 +1,83 @@
+// The inventory's prefabs, as the prefab files hold them: the rows of its lists (each binding its item's parts) and the
+// item dialogs, each holding its context with the parts its view binds.
+using System;
+using Slash.Unity.DataBind.Core.Presentation;
+using Slash.Unity.DataBind.Foundation.Setters;
+using Slash.Unity.DataBind.UI.Unity.Setters;
+using UnityEngine;
+using static Player.Scenes;
+
+namespace Player
+{
+	public static partial class Prefabs
+	{
+		// the rows: an inventory slot (InventoryItemContext), an equipment (EquipmentItemContext), a material with its
+		// amount (MaterialItemContext), an item brief (ItemBriefContext), an option (EquipmentOptionContext)
+		internal const string SlotRow = "prefabs/ui/items/Slot";
+		internal const string EquipmentRow = "prefabs/ui/items/Equipment";
+		internal const string MaterialRow = "prefabs/ui/items/Material";
+		internal const string BriefRow = "prefabs/ui/items/Brief";
+		internal const string OptionRow = "prefabs/ui/items/Option";
+
+		static partial void RegisterItems()
+		{
+			Row(SlotRow, "Brief");
+			Row(EquipmentRow, "ItemBrief");
+			Row(MaterialRow, "ItemBrief");
+			Row(BriefRow);
+			Row(OptionRow);
+
+			Dialog("EquipmentInfoPopUp", dialog => Part(Part(dialog, "Equipment"), "ItemBrief"));
+			Dialog("EquipmentEnchantPopUp", dialog =>
+			{
+				Part(Part(dialog, "Equipment"), "ItemBrief");
+				List(dialog, "EnchantMaterials", MaterialRow);
+			});
+			Dialog("DismantlePopUp", dialog => List(dialog, "Rewards", BriefRow));
+		}
+
+		/// <summary>A list's row prefab: the holder of its item's context, and the part bound to the item's brief.</summary>
+		static void Row(string path, string brief = null)
+		{
+			Engine.RegisterPrefab(path, prefab =>
+			{
+				prefab.AddComponent<ContextHolder>();
+				if (brief != null) Part(prefab, brief);
+			});
+		}
+
+		/// <summary>A dialog's prefab: the holder of its context, and its parts.</summary>
+		static void Dialog(string type, Action<GameObject> parts)
+		{
+			Engine.RegisterPrefab("prefabs/dialog/Dialog" + type, prefab =>
+			{
+				prefab.AddComponent<ContextHolder>();
+				parts(prefab);
+			});
+		}
+
+		/// <summary>A part of a view bound to the context at the path (in the context above it), named after the path's
+		/// last step unless named.</summary>
+		internal static GameObject Part(GameObject parent, string path, string name = null)
+		{
+			var part = Child(parent, name ?? path.Substring(path.LastIndexOf('.') + 1));
+			part.AddComponent<ContextHolder>();
+			Add<ContextHolderContextSetter>(part, setter => setter.Data.Path = path);
+			return part;
+		}
+
+		/// <summary>A list bound to the collection at the path: a copy of the row prefab for each item (Row0, Row1, ...).</summary>
+		internal static GameObject List(GameObject parent, string path, string rowPrefab)
+		{
+			var list = Child(parent, path);
+			list.AddComponent<UnityEngine.UI.GridLayoutGroup>();
+			Add<LayoutGridItemSetterWithTest>(list, setter =>
+			{
+				setter.Data.Path = path;
+				UnityEngine.Object.DestroyImmediate(setter.Prefab);
+				setter.Prefab = Resources.Load<GameObject>(rowPrefab);
+			});
+			return list;
+		}
+	}
+}

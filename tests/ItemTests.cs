@@ -1,0 +1,81 @@
+using System.Linq;
+using Ignite.DataBind.Data;
+using Slash.Unity.DataBind.Core.Data;
+using Slash.Unity.DataBind.Core.Presentation;
+using UnityEngine;
+using Xunit;
+using static Player.Program;
+
+namespace Tests
+{
+	/// <summary>The inventory: the hero tab's inventory sub-tab and the item dialogs, driven as the Player drives them.</summary>
+	public class ItemTests
+	{
+		const string Inventory = "Main/Canvas/HeroTab/Inventory";
+
+		/// <summary>The hero tab's inventory sub-tab on screen.</summary>
+		static void OpenInventory()
+		{
+			Assert.True(Tap("Main/Canvas/BottomNavigation/HeroTabButton"));
+			Assert.True(Type("Main/Canvas/HeroTab/HeroTab.IsInventory", "True"));
+			Boot.Frames(1);
+		}
+
+		/// <summary>The context bound at the object of the path.</summary>
+		static T ContextAt<T>(string path) where T : class
+		{
+			var go = GameObject.Find(path);
+			return go == null ? null : ContextHolder.Of(go).Context as T;
+		}
+
+		static InventoryItemContext Slot(int i)
+		{
+			return ContextAt<InventoryItemContext>(Inventory + "/Items/Slot" + i);
+		}
+
+		/// <summary>Waits for the request the last tap made to come back.</summary>
+		static bool Answered(System.Func<bool> condition)
+		{
+			return Boot.Until(condition, 10);
+		}
+
+		static PlayerData Data
+		{
+			get { return MainGameManager.Instance.PlayerData; }
+		}
+
+		[Fact]
+		public void TheInventoryShowsThePlayersItemsFiltersThemAndGrowsForGems()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var player = server.Players.All.Single();
+				player.Currencies["gem"] = 100;
+				Boot.Game(device);
+				OpenInventory();
+
+				// the worn equipment stays on its hero; the rest, and a slot a stack, fill the usable slots
+				var held = player.Equipments.Count(e => e.HeroId == 0) + player.Materials.Count + player.Consumables.Count;
+				Assert.Equal(held, Enumerable.Range(0, 100).Count(i => Slot(i).HasBrief));
+				Assert.Equal("Iron Sword", Slot(0).Brief.Name);
+				Assert.Equal(player.InventorySlot, Enumerable.Range(0, 100).Count(i => !Slot(i).IsLocked));
+
+				// the weapons first, the others greyed after them
+				Assert.True(Type(Inventory + "/IsWeapon", "True"));
+				var weapons = player.Equipments.Count(e => e.HeroId == 0 && e.MetadataId < 2000);
+				Assert.All(Enumerable.Range(0, weapons), i => Assert.Equal(ItemBriefType.Weapon, Slot(i).Brief.Type));
+				Assert.True(Slot(weapons).IsGray);
+
+				// a locked slot offers more slots for gems
+				Assert.True(Tap(Inventory + "/Items/Slot" + player.InventorySlot + "/OnClicked"));
+				Assert.True(Tap("Main/Canvas/DialogConfirmCost/OkButton"));
+				Assert.True(Answered(() => Data.UsableInventorySlotCount == 18));
+				Assert.Equal(18, player.InventorySlot);
+				Assert.Equal(50, player.GetCurrency("gem"));
+				Assert.Equal(50, Data.Gem);
+				Assert.False(Slot(17).IsLocked);
+			}
+		}
+	}
+}
