@@ -34,6 +34,16 @@ namespace Player
 				List(dialog, "EnchantMaterials", MaterialRow);
 			});
 			Dialog("DismantlePopUp", dialog => List(dialog, "Rewards", BriefRow));
+			Dialog("EquipmentReforge", dialog =>
+			{
+				Part(Part(dialog, "Equipment"), "ItemBrief");
+				List(dialog, "Options", OptionRow);
+			});
+			Dialog("EquipmentShowOption", dialog =>
+			{
+				Part(Part(dialog, "Equipment"), "ItemBrief");
+				List(dialog, "Options", OptionRow);
+			});
 		}
 
 		/// <summary>A list's row prefab: the holder of its item's context, and the part bound to the item's brief.</summary>

@@ -77,5 +77,38 @@ namespace Tests
 				Assert.False(Slot(17).IsLocked);
 			}
 		}
+
+		[Fact]
+		public void TheEquipmentInfoShowsStatsAndOptionsAndAnOptionLocks()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var player = server.Players.All.Single();
+				OpenInventory();
+				var sword = player.Equipments.Single(e => e.MetadataId == 1002);
+				Assert.Equal(sword.Id, Slot(0).Brief.Id);
+
+				Assert.True(Tap(Inventory + "/Items/Slot0/OnClicked"));
+				var info = ContextAt<Ignite.DataBind.Dialog.DialogEquipmentInfoContext>("Main/Canvas/DialogEquipmentInfoPopUp");
+				Assert.Equal("Iron Sword", info.Equipment.ItemBrief.Name);
+				Assert.Contains("%", info.Equipment.Stats);
+				Assert.True(info.CanEnchant);
+				Assert.Equal(sword.Options.Count, Data.GetEquipmentDataByID(sword.Id).AdditionalOptions.Length);
+
+				// the reforge dialog lists the options, each locks and unlocks on the server
+				Assert.True(Tap("Main/Canvas/DialogEquipmentInfoPopUp/OnReforgeButtonClicked"));
+				var option = "Main/Canvas/DialogEquipmentReforge/Options/Option0";
+				Assert.NotNull(GameObject.Find(option));
+				Assert.True(Tap(option + "/OnClickListItem"));
+				Assert.True(Answered(() => ContextAt<EquipmentOptionContext>(option) != null && ContextAt<EquipmentOptionContext>(option).IsLock));
+				Assert.True(sword.Options[0].IsLock);
+				Assert.True(Data.GetEquipmentDataByID(sword.Id).AdditionalOptions[0].IsLock);
+
+				// the options it may have: its own and the rest of its group
+				Assert.True(Tap("Main/Canvas/DialogEquipmentReforge/ShowOptionsCallback"));
+				Assert.Equal(4, GameObject.Find("Main/Canvas/DialogEquipmentShowOption/Options").transform.childCount);
+			}
+		}
 	}
 }
