@@ -110,5 +110,36 @@ namespace Tests
 				Assert.Equal(4, GameObject.Find("Main/Canvas/DialogEquipmentShowOption/Options").transform.childCount);
 			}
 		}
+
+		/// <summary>The slot that shows the item of the id.</summary>
+		static string SlotOf(int id)
+		{
+			return Inventory + "/Items/Slot" + Enumerable.Range(0, 100).First(i => Slot(i).HasBrief && Slot(i).Brief.Id == id);
+		}
+
+		[Fact]
+		public void EnchantTakesTheMaterialsAndRaisesTheLevel()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var player = server.Players.All.Single();
+				OpenInventory();
+				// a wooden sword's first enchant always succeeds, for one enchant stone
+				var sword = player.Equipments.First(e => e.MetadataId == 1001 && e.HeroId == 0);
+				Assert.True(Tap(SlotOf(sword.Id) + "/OnClicked"));
+				Assert.True(Tap("Main/Canvas/DialogEquipmentInfoPopUp/OnEnchantButtonClicked"));
+				const string dialog = "Main/Canvas/DialogEquipmentEnchantPopUp";
+				var enchant = ContextAt<Ignite.DataBind.Dialog.DialogEquipmenEnchantContext>(dialog);
+				Assert.Equal("100%", enchant.EnchantProb);
+				Assert.True(Tap(dialog + "/OnEnchantButtonClicked"));
+				Assert.True(Answered(() => Data.GetEquipmentDataByID(sword.Id).EnchantLevel == 1));
+				Assert.Equal(1, sword.EnchantLevel);
+				Assert.Equal(19, player.Materials.Single(m => m.MetadataId == "enchant_stone").Count);
+				Assert.Equal(19, Data.GetMaterialCountByMetadataId("enchant_stone"));
+				Assert.True(Boot.Play(() => enchant.IsSucceed && !enchant.IsShowMain, 5));
+				Assert.Equal("+1", enchant.Equipment.ItemBrief.EnchantText);
+			}
+		}
 	}
 }

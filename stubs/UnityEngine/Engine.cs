@@ -97,11 +97,12 @@ namespace UnityEngine
 		/// <summary>The scene's root objects, in the order they were made.</summary>
 		public static IEnumerable<GameObject> Roots() { return AllObjects().Where(g => g.transform._parent == null).ToArray(); }
 
+		/// <summary>The objects of the type on active objects, as Unity finds them: a disabled component too.</summary>
 		internal static IEnumerable<Object> FindObjects(Type type)
 		{
 			if (type == typeof(GameObject)) return AllObjects().Where(g => g.activeInHierarchy).ToArray();
 			return AllObjects().Where(g => g.activeInHierarchy)
-				.SelectMany(g => g._components.Where(c => !c._destroyed && type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)))
+				.SelectMany(g => g._components.Where(c => !c._destroyed && type.IsInstanceOfType(c)))
 				.Cast<Object>().ToArray();
 		}
 
