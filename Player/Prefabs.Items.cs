@@ -34,6 +34,21 @@ namespace Player
 				List(dialog, "EnchantMaterials", MaterialRow);
 			});
 			Dialog("DismantlePopUp", dialog => List(dialog, "Rewards", BriefRow));
+			Dialog("EquipmentComposePopUp", dialog =>
+			{
+				Part(Part(dialog, "EquipmentA"), "Brief");
+				Part(Part(dialog, "EquipmentB"), "Brief");
+				List(dialog, "ComposeMaterials", MaterialRow);
+				Part(Part(dialog, "AdvancedTicket"), "ItemBrief");
+				Part(dialog, "Result");
+			});
+			Dialog("ItemSelect", dialog => List(dialog, "Items", SlotRow));
+			Dialog("EquipmentAdvancedComposePopUp", dialog =>
+			{
+				List(dialog, "Equipments", EquipmentRow);
+				Part(Part(dialog, "SelectedEquipment"), "ItemBrief");
+				Part(Part(dialog, "AdvancedTicket"), "ItemBrief");
+			});
 			Dialog("EquipmentReforge", dialog =>
 			{
 				Part(Part(dialog, "Equipment"), "ItemBrief");

@@ -141,5 +141,68 @@ namespace Tests
 				Assert.Equal("+1", enchant.Equipment.ItemBrief.EnchantText);
 			}
 		}
+
+		[Fact]
+		public void ComposeAndAdvancedComposeMakeAnEquipmentOfTheNextGrade()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var player = server.Players.All.Single();
+				OpenInventory();
+				var swords = player.Equipments.Where(e => e.MetadataId == 1001 && e.HeroId == 0).Select(e => e.Id).ToList();
+
+				// two wooden swords compose into an iron sword, for two enchant stones
+				Compose(swords[0], swords[1]);
+				Assert.True(Tap("Main/Canvas/DialogEquipmentComposePopUp/OnComposeButtonClicked"));
+				Assert.True(Tap("Main/Canvas/DialogConfirm/OkButton"));
+				Assert.True(Answered(() => !Data.Inventory.ContainsKey(swords[0])));
+				Assert.DoesNotContain(player.Equipments, e => e.Id == swords[0] || e.Id == swords[1]);
+				Assert.Equal(2, player.Equipments.Count(e => e.MetadataId == 1002));
+				Assert.Equal(18, Data.GetMaterialCountByMetadataId("enchant_stone"));
+				var compose = ContextAt<Ignite.DataBind.Dialog.DialogEquipmentComposeContext>("Main/Canvas/DialogEquipmentComposePopUp");
+				Assert.True(Boot.Play(() => !compose.IsShowMain, 5));
+				Assert.Equal("Iron Sword", compose.Result.Name);
+				Assert.True(Tap("Main/Canvas/DialogEquipmentComposePopUp/OnSubmitButtonClicked"));
+
+				// the other two: an advanced compose for a compose scroll, its candidates drawn again for another, one picked
+				Compose(swords[2], swords[3]);
+				Assert.True(Tap("Main/Canvas/DialogEquipmentComposePopUp/OnAdvancedComposeButtonClicked"));
+				Assert.True(Tap("Main/Canvas/DialogConfirm/OkButton"));
+				const string advanced = "Main/Canvas/DialogEquipmentAdvancedComposePopUp";
+				Assert.True(Boot.Play(() => GameObject.Find(advanced + "/Equipments/Equipment2") != null, 10));
+				Assert.Equal(4, player.Materials.Single(m => m.MetadataId == "compose_scroll").Count);
+				var first = player.AdvancedCompose.Candidates.Select(c => c.Id).ToList();
+				Assert.True(Tap(advanced + "/OnRetryButtonClicked"));
+				Assert.True(Tap("Main/Canvas/DialogConfirm/OkButton"));
+				Assert.True(Answered(() => ContextAt<EquipmentItemContext>(advanced + "/Equipments/Equipment0") != null
+					&& ContextAt<EquipmentItemContext>(advanced + "/Equipments/Equipment0").ItemBrief.Id != first[0]));
+				Assert.Equal(3, player.Materials.Single(m => m.MetadataId == "compose_scroll").Count);
+				var picked = player.AdvancedCompose.Candidates[1].Id;
+				Assert.True(Tap(advanced + "/Equipments/Equipment1/OnClicked"));
+				Assert.True(Tap(advanced + "/OnApplyButtonClicked"));
+				Assert.True(Tap(advanced + "/OnSubmitButtonClicked"));
+				Assert.True(Answered(() => Data.Inventory.ContainsKey(picked)));
+				Assert.Null(player.AdvancedCompose);
+				Assert.Contains(player.Equipments, e => e.Id == picked);
+				Assert.DoesNotContain(player.Equipments, e => e.Id == swords[2] || e.Id == swords[3]);
+				Assert.False(Data.Inventory.ContainsKey(swords[2]));
+				Assert.Equal(16, player.Materials.Single(m => m.MetadataId == "enchant_stone").Count);
+				Assert.Equal(16, Data.GetMaterialCountByMetadataId("enchant_stone"));
+			}
+		}
+
+		/// <summary>The compose dialog of the first equipment, with the second picked in the item-select dialog.</summary>
+		static void Compose(int first, int second)
+		{
+			Assert.True(Tap(SlotOf(first) + "/OnClicked"));
+			Assert.True(Tap("Main/Canvas/DialogEquipmentInfoPopUp/OnComposeButtonClicked"));
+			Assert.True(Tap("Main/Canvas/DialogEquipmentComposePopUp/EquipmentB/OnClicked"));
+			const string select = "Main/Canvas/DialogItemSelect/Items/Slot";
+			var slot = Enumerable.Range(0, 20).First(i => ContextAt<InventoryItemContext>(select + i).HasBrief && ContextAt<InventoryItemContext>(select + i).Brief.Id == second);
+			Assert.True(Tap(select + slot + "/OnClicked"));
+			Assert.True(Tap("Main/Canvas/DialogItemSelect/OnSubmitButtonClicked"));
+			Assert.Equal(second, ContextAt<Ignite.DataBind.Dialog.DialogEquipmentComposeContext>("Main/Canvas/DialogEquipmentComposePopUp").EquipmentB.Brief.Id);
+		}
 	}
 }

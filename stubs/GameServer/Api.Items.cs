@@ -51,7 +51,7 @@ namespace GameServer
 		static readonly string[] AutoDismantleRouteNames = { "battle", "lottery", "mail" };
 
 		// a new player's items beside the starting hero's: equipment (metadata ids), materials and consumables
-		static readonly int[] StartingEquipments = { 1001, 1001, 1002, 2002 };
+		static readonly int[] StartingEquipments = { 1001, 1001, 1001, 1001, 1002, 2002 };
 		static readonly Dictionary<string, int> StartingMaterials = new Dictionary<string, int> { { "enchant_stone", 20 }, { ComposeScroll, 5 } };
 		static readonly Dictionary<string, int> StartingConsumables = new Dictionary<string, int> { { "3", 2 } };
 
