@@ -204,5 +204,36 @@ namespace Tests
 			Assert.True(Tap("Main/Canvas/DialogItemSelect/OnSubmitButtonClicked"));
 			Assert.Equal(second, ContextAt<Ignite.DataBind.Dialog.DialogEquipmentComposeContext>("Main/Canvas/DialogEquipmentComposePopUp").EquipmentB.Brief.Id);
 		}
+
+		[Fact]
+		public void ReforgeDrawsTheUnlockedOptionsAnewForGems()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var player = server.Players.All.Single();
+				player.Currencies["gem"] = 150;
+				Boot.Game(device);
+				OpenInventory();
+				var sword = player.Equipments.Single(e => e.MetadataId == 1002);
+				Assert.True(Tap(SlotOf(sword.Id) + "/OnClicked"));
+				Assert.True(Tap("Main/Canvas/DialogEquipmentInfoPopUp/OnReforgeButtonClicked"));
+				const string dialog = "Main/Canvas/DialogEquipmentReforge";
+				Assert.True(Tap(dialog + "/Options/Option0/OnClickListItem"));
+				Assert.True(Answered(() => sword.Options[0].IsLock));
+				var locked = sword.Options[0];
+				Assert.True(Boot.Until(() => ContextAt<EquipmentOptionContext>(dialog + "/Options/Option0") != null, 5));
+
+				Assert.True(Tap(dialog + "/ReforgeButtonCallback"));
+				Assert.True(Tap("Main/Canvas/DialogConfirmCost/OkButton"));
+				Assert.True(Answered(() => Data.Gem == 50));
+				Assert.Equal(50, player.GetCurrency("gem"));
+				Assert.Equal(locked.MetadataId, sword.Options[0].MetadataId);
+				Assert.Equal(locked.Value, sword.Options[0].Value);
+				var options = Data.GetEquipmentDataByID(sword.Id).AdditionalOptions;
+				Assert.Equal(sword.Options.Select(o => o.MetadataId), options.Select(o => o.MetadataID));
+				Assert.True(GameObject.Find("Main/Canvas/DialogAlert") != null);
+			}
+		}
 	}
 }
