@@ -43,6 +43,8 @@ namespace Player
 				Part(dialog, "Result");
 			});
 			Dialog("ItemSelect", dialog => List(dialog, "Items", SlotRow));
+			Dialog("MaterialInfoPopUp", dialog => Part(Part(dialog, "Material"), "ItemBrief"));
+			Dialog("ConsumableInfoPopUp", dialog => Part(Part(dialog, "Consumable"), "ItemBrief"));
 			Dialog("EquipmentAdvancedComposePopUp", dialog =>
 			{
 				List(dialog, "Equipments", EquipmentRow);

@@ -235,5 +235,34 @@ namespace Tests
 				Assert.True(GameObject.Find("Main/Canvas/DialogAlert") != null);
 			}
 		}
+
+		[Fact]
+		public void AMaterialShowsWhatIsHeldAndAConsumableIsUsedForItsReward()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var player = server.Players.All.Single();
+				OpenInventory();
+				var stones = player.Materials.Single(m => m.MetadataId == "enchant_stone");
+				Assert.True(Tap(SlotOf(stones.Id) + "/OnClicked"));
+				var material = ContextAt<Ignite.DataBind.Dialog.DialogMaterialInfoContext>("Main/Canvas/DialogMaterialInfoPopUp").Material;
+				Assert.Equal("Enchant Stone", material.ItemBrief.Name);
+				Assert.Equal("20 / 0", material.Amount);
+				Assert.True(Tap("Main/Canvas/DialogMaterialInfoPopUp/OnCloseButtonClicked"));
+
+				// a gem box used: one fewer, and its gems come in the reward dialog
+				var box = player.Consumables.Single(c => c.MetadataId == "3");
+				Assert.True(Tap(SlotOf(box.Id) + "/OnClicked"));
+				Assert.Equal("Gem Box", ContextAt<Ignite.DataBind.Dialog.DialogConsumableInfoContext>("Main/Canvas/DialogConsumableInfoPopUp").Consumable.ItemBrief.Name);
+				Assert.True(Tap("Main/Canvas/DialogConsumableInfoPopUp/OnConsumeButtonClicked"));
+				Assert.True(Answered(() => GameObject.Find("Main/Canvas/DialogReward") != null));
+				Assert.Equal(1, box.Count);
+				Assert.Equal(1, Data.GetConsumableDataById(box.Id).Count);
+				Assert.Equal(50, player.GetCurrency("gem"));
+				Assert.Equal(50, Data.Gem);
+				Assert.Null(GameObject.Find("Main/Canvas/DialogConsumableInfoPopUp"));
+			}
+		}
 	}
 }
