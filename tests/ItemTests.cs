@@ -264,5 +264,40 @@ namespace Tests
 				Assert.Null(GameObject.Find("Main/Canvas/DialogConsumableInfoPopUp"));
 			}
 		}
+
+		[Fact]
+		public void DismantlingSelectedItemsGivesTheirRewards()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var player = server.Players.All.Single();
+				OpenInventory();
+				var swords = player.Equipments.Where(e => e.MetadataId == 1001 && e.HeroId == 0).Take(2).Select(e => e.Id).ToList();
+				var box = player.Consumables.Single(c => c.MetadataId == "3");
+
+				// two wooden swords and the gem boxes picked in the dismantle mode
+				Assert.True(Tap(Inventory + "/OnDismantleModeButtonClicked"));
+				foreach (var id in swords.Concat(new[] { box.Id })) Assert.True(Tap(SlotOf(id) + "/OnClicked"));
+				Assert.True(Tap(Inventory + "/OnDismantleButtonClicked"));
+				const string dialog = "Main/Canvas/DialogDismantlePopUp";
+				var preview = ContextAt<Ignite.DataBind.Dialog.DialogDismantleContext>(dialog).Rewards.Select(r => r.Name).ToList();
+				Assert.Equal(2, preview.Count);
+
+				Assert.True(Tap(dialog + "/OnDismantleButtonClicked"));
+				Assert.True(Answered(() => !ContextAt<Ignite.DataBind.Dialog.DialogDismantleContext>(dialog).IsShowMain));
+				Assert.DoesNotContain(player.Equipments, e => swords.Contains(e.Id));
+				Assert.Equal(0, box.Count);
+				Assert.Equal(20, player.GetCurrency("rune_stone"));
+				Assert.Equal(20, player.GetCurrency("gem"));
+				Assert.Equal(20, Data.RuneStone);
+				Assert.Equal(20, Data.Gem);
+				Assert.False(Data.Inventory.ContainsKey(swords[0]));
+				var got = ContextAt<Ignite.DataBind.Dialog.DialogDismantleContext>(dialog).Rewards.ToList();
+				Assert.Equal(2, got.Count);
+				Assert.All(got, r => Assert.Equal(20, r.Count));
+				Assert.False(ContextAt<Ignite.DataBind.HUD.InventorySubTabContext>(Inventory).IsDismantleMode);
+			}
+		}
 	}
 }
