@@ -43,6 +43,7 @@ namespace Player
 				Part(dialog, "Result");
 			});
 			Dialog("ItemSelect", dialog => List(dialog, "Items", SlotRow));
+			Engine.RegisterPrefab("prefabs/dialog/DialogEquipmentAutoDismantleOption", AutoDismantleOption);
 			Dialog("MaterialInfoPopUp", dialog => Part(Part(dialog, "Material"), "ItemBrief"));
 			Dialog("ConsumableInfoPopUp", dialog => Part(Part(dialog, "Consumable"), "ItemBrief"));
 			Dialog("EquipmentAdvancedComposePopUp", dialog =>
@@ -61,6 +62,14 @@ namespace Player
 				Part(Part(dialog, "Equipment"), "ItemBrief");
 				List(dialog, "Options", OptionRow);
 			});
+		}
+
+		/// <summary>The auto-dismantle options: a toggle a route and a grade, each showing its check mark as its first child.</summary>
+		static void AutoDismantleOption(GameObject prefab)
+		{
+			var controller = prefab.AddComponent<DialogControllerEquipmentAutoDismantleOption>();
+			foreach (var toggle in new[] { controller.BattleReward, controller.LotteryReward, controller.MailReward, controller.OneGrade, controller.TwoGrade, controller.ThreeGrade })
+				Child(toggle.gameObject, "Checkmark").SetActive(false);
 		}
 
 		/// <summary>A list's row prefab: the holder of its item's context, and the part bound to the item's brief.</summary>

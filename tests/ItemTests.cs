@@ -299,5 +299,27 @@ namespace Tests
 				Assert.False(ContextAt<Ignite.DataBind.HUD.InventorySubTabContext>(Inventory).IsDismantleMode);
 			}
 		}
+
+		[Fact]
+		public void TheAutoDismantleOptionsLoadAndApply()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var player = server.Players.All.Single();
+				player.AutoDismantleGrades.Add(3);
+				OpenInventory();
+				Assert.True(Tap(Inventory + "/OnAutoDismantleButtonClicked"));
+				const string dialog = "Main/Canvas/DialogEquipmentAutoDismantleOption";
+				Assert.True(Answered(() => GameObject.Find(dialog + "/ThreeGrade/Checkmark") != null));
+				Assert.True(Tap(dialog + "/BattleReward"));
+				Assert.True(Tap(dialog + "/OneGrade"));
+				Assert.True(Tap(dialog + "/ThreeGrade"));
+				Assert.True(Tap(dialog + "/ApplyButtonCallback"));
+				Assert.True(Answered(() => GameObject.Find(dialog) == null));
+				Assert.Equal(new[] { "battle" }, player.AutoDismantleRoutes);
+				Assert.Equal(new[] { 1 }, player.AutoDismantleGrades);
+			}
+		}
 	}
 }

@@ -308,8 +308,9 @@ namespace GameServer
 		}
 
 		/// <summary>Gives a reward entry of an item (reward.csv types material, consumable, equipment; Name its metadata id)
-		/// as MainGameManager.GetReward reads it; null for an entry of another type.</summary>
-		JsonNode GiveItem(PlayerState player, Tables.RewardEntry entry)
+		/// as MainGameManager.GetReward reads it; null for an entry of another type. An equipment that comes by a route
+		/// and of a grade the player's auto-dismantle options name is dismantled at once: its dismantle rewards instead.</summary>
+		JsonNode GiveItem(PlayerState player, Tables.RewardEntry entry, string route)
 		{
 			switch (entry.Type)
 			{
@@ -322,9 +323,19 @@ namespace GameServer
 						["item"] = StackJson(stack, entry.Type == "consumable", (int)entry.Amount),
 					};
 				case "equipment":
-					var equipment = NewEquipment(int.Parse(entry.Name));
+					var metadataId = int.Parse(entry.Name);
+					var grade = _tables.EquipmentItems[metadataId].Grade;
+					var reward = new JsonObject { ["type"] = "equipments", ["id"] = metadataId, ["amount"] = 1 };
+					if (player.AutoDismantleRoutes.Contains(route) && player.AutoDismantleGrades.Contains(grade))
+					{
+						var dismantled = _tables.GetEnchantStep(grade, 0).DismantleIds.SelectMany(name => Give(player, name));
+						reward["auto_dismantle"] = new JsonObject { ["rewards"] = new JsonArray(dismantled.ToArray()) };
+						return reward;
+					}
+					var equipment = NewEquipment(metadataId);
 					player.Equipments.Add(equipment);
-					return new JsonObject { ["type"] = "equipments", ["id"] = equipment.MetadataId, ["amount"] = 1, ["item"] = EquipmentJson(equipment) };
+					reward["item"] = EquipmentJson(equipment);
+					return reward;
 			}
 			return null;
 		}

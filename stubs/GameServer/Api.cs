@@ -540,20 +540,21 @@ namespace GameServer
 		}
 
 		/// <summary>Gives the reward (reward.csv) of currencies and items: adds them to the balances and to the accrued
-		/// counters, and the items to the player's (GiveItem).</summary>
-		List<JsonNode> Give(PlayerState player, string rewardName)
+		/// counters, and the items to the player's (GiveItem; route, where the reward comes by battle, lottery or mail,
+		/// is what the player's auto-dismantle options look at).</summary>
+		List<JsonNode> Give(PlayerState player, string rewardName, string route = null)
 		{
 			List<Tables.RewardEntry> entries;
 			if (!_tables.Rewards.TryGetValue(rewardName, out entries)) throw new InvalidOperationException("reward.csv has no " + rewardName);
-			return Give(player, entries);
+			return Give(player, entries, route);
 		}
 
-		List<JsonNode> Give(PlayerState player, List<Tables.RewardEntry> entries)
+		List<JsonNode> Give(PlayerState player, List<Tables.RewardEntry> entries, string route = null)
 		{
 			var rewards = new List<JsonNode>();
 			foreach (var entry in entries)
 			{
-				var item = GiveItem(player, entry);
+				var item = GiveItem(player, entry, route);
 				if (item != null) { rewards.Add(item); continue; }
 				if (entry.Type == "gold" || !_tables.Currencies.Contains(entry.Type))
 					throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " (" + entry.Name + ")");
