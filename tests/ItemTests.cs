@@ -321,5 +321,44 @@ namespace Tests
 				Assert.Equal(new[] { 1 }, player.AutoDismantleGrades);
 			}
 		}
+
+		[Fact]
+		public void ShortGemsAndTheLastSlotsAreRefused()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var player = server.Players.All.Single();
+				OpenInventory();
+
+				// no gems: the slots aren't asked for, and the reforge is refused on the server
+				Assert.True(Tap(Inventory + "/Items/Slot12/OnClicked"));
+				Assert.True(Tap("Main/Canvas/DialogConfirmCost/OkButton"));
+				Assert.NotNull(GameObject.Find("Main/Canvas/DialogAlert"));
+				Assert.True(Tap("Main/Canvas/DialogAlert/OkButton"));
+				var sword = player.Equipments.Single(e => e.MetadataId == 1002);
+				var options = sword.Options.Select(o => o.MetadataId + "=" + o.Value).ToList();
+				Assert.True(Tap(SlotOf(sword.Id) + "/OnClicked"));
+				Assert.True(Tap("Main/Canvas/DialogEquipmentInfoPopUp/OnReforgeButtonClicked"));
+				Assert.True(Tap("Main/Canvas/DialogEquipmentReforge/ReforgeButtonCallback"));
+				Assert.True(Tap("Main/Canvas/DialogConfirmCost/OkButton"));
+				Boot.Until(() => false, 1);
+				Assert.Equal(options, sword.Options.Select(o => o.MetadataId + "=" + o.Value));
+				Assert.Equal(options, Data.GetEquipmentDataByID(sword.Id).AdditionalOptions.Select(o => o.MetadataID + "=" + o.Value));
+				Assert.Equal(12, player.InventorySlot);
+
+				// the inventory has no more slots to give
+				player.InventorySlot = 96;
+				player.Currencies["gem"] = 1000;
+				Boot.Game(device);
+				OpenInventory();
+				Assert.True(Tap(Inventory + "/Items/Slot96/OnClicked"));
+				Assert.True(Tap("Main/Canvas/DialogConfirmCost/OkButton"));
+				Boot.Until(() => false, 1);
+				Assert.Equal(96, player.InventorySlot);
+				Assert.Equal(1000, player.GetCurrency("gem"));
+				Assert.Equal(96, Data.UsableInventorySlotCount);
+			}
+		}
 	}
 }
