@@ -360,5 +360,33 @@ namespace Tests
 				Assert.Equal(96, Data.UsableInventorySlotCount);
 			}
 		}
+
+		[Fact]
+		public void TheLegacyInventoryEnchantsForRuneStones()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var player = server.Players.All.Single();
+				player.Currencies["rune_stone"] = 150;
+				Boot.Game(device);
+
+				// no scene holds the legacy inventory: it is added as a scene would, with its slots
+				var legacy = new GameObject("LegacyInventory");
+				legacy.transform.SetParent(GameObject.Find("Main/Canvas").transform, false);
+				for (int i = 0; i < 3; i++) new GameObject("Slot" + i).AddComponent<InventorySlot>().transform.SetParent(legacy.transform, false);
+				var controller = legacy.AddComponent<InventorySlotController>();
+				Boot.Frames(1);
+				var slot = legacy.transform.Find("Slot0").GetComponent<InventorySlot>();
+				var equipment = player.Equipments.Single(e => e.Id == slot.Equipment.ID);
+				Assert.True(Tap("Main/Canvas/LegacyInventory/Slot0/SlotToggleButton"));
+
+				controller.OnClickCurrnetSelectionEnchantBtn(1);
+				Assert.True(Answered(() => Data.RuneStone == 150 - 100));
+				Assert.Equal(1, equipment.EnchantLevel);
+				Assert.Equal(50, player.GetCurrency("rune_stone"));
+				Assert.Equal(1, Data.GetEquipmentDataByID(equipment.Id).EnchantLevel);
+			}
+		}
 	}
 }
