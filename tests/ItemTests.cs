@@ -388,5 +388,41 @@ namespace Tests
 				Assert.Equal(1, Data.GetEquipmentDataByID(equipment.Id).EnchantLevel);
 			}
 		}
+
+		[Fact]
+		public void APendingAdvancedComposeReopensAtTheStartAndIsCancelled()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var player = server.Players.All.Single();
+				OpenInventory();
+				var swords = player.Equipments.Where(e => e.MetadataId == 1001 && e.HeroId == 0).Select(e => e.Id).ToList();
+				Compose(swords[0], swords[1]);
+				Assert.True(Tap("Main/Canvas/DialogEquipmentComposePopUp/OnAdvancedComposeButtonClicked"));
+				Assert.True(Tap("Main/Canvas/DialogConfirm/OkButton"));
+				Assert.True(Answered(() => player.AdvancedCompose != null));
+
+				// the next start, past stage 5, opens it again after the daily attendance
+				player.HighestStage = 5;
+				Boot.Game(device);
+				const string advanced = "Main/Canvas/DialogEquipmentAdvancedComposePopUp";
+				Assert.True(Boot.Play(() =>
+				{
+					if (GameObject.Find("Main/Canvas/DialogDailyAttendance") != null) Tap("Main/Canvas/DialogDailyAttendance/OnClickClose");
+					return GameObject.Find(advanced) != null;
+				}, 60));
+				var candidates = ContextAt<Ignite.DataBind.Dialog.DialogEquipmentAdvancedComposeContext>(advanced).Equipments.Select(e => e.ItemBrief.Id);
+				Assert.Equal(player.AdvancedCompose.Candidates.Select(c => c.Id), candidates);
+
+				// cancelled: the two stay, the scroll is spent
+				Assert.True(Tap(advanced + "/OnCancleAdvancedCompose"));
+				Assert.True(Tap("Main/Canvas/DialogConfirm/OkButton"));
+				Assert.True(Answered(() => player.AdvancedCompose == null));
+				Assert.Equal(2, swords.Take(2).Count(id => player.Equipments.Any(e => e.Id == id)));
+				Assert.Equal(4, player.Materials.Single(m => m.MetadataId == "compose_scroll").Count);
+				Assert.True(Boot.Until(() => GameObject.Find(advanced) == null, 5));
+			}
+		}
 	}
 }
