@@ -12,7 +12,7 @@
 //   POST equipments/compose/advanced/retry      -> advanced_compose_equipments  new candidates, for scrolls
 //   GET  equipments/compose/advanced?equipment_id=                      -> equipment  the picked candidate
 //   POST equipments/compose/advanced/cancel {main_equipment_id, sub_equipment_id}
-//   POST consumables/{id}                       -> rewards[]                     one used up: its reward
+//   POST consumables/{id}                       -> buff_remain_times{}, rewards[] one used up: its reward
 //   GET  equipments/auto-dismantle              -> result {get_route, grade}
 //   POST equipments/auto-dismantle {get_route, grade}
 //   POST equipments/reforge {equipment_id}      -> equipment, gem                unlocked options drawn anew
@@ -130,6 +130,7 @@ namespace GameServer
 				["materials"] = new JsonArray(), ["consumables"] = new JsonArray(), ["equipments"] = new JsonArray(), ["currency"] = new JsonArray(),
 			};
 			var currencies = new HashSet<string>();
+			var stacks = new Dictionary<ItemStackState, int>();
 			foreach (var entry in rewards.SelectMany(name => _tables.Rewards[name]))
 			{
 				switch (entry.Type)
@@ -137,7 +138,9 @@ namespace GameServer
 					case "material":
 					case "consumable":
 						var stack = AddStack(entry.Type == "material" ? player.Materials : player.Consumables, entry.Name, (int)entry.Amount);
-						gained[entry.Type + "s"].Add(StackJson(stack, entry.Type == "consumable", (int)entry.Amount));
+						int before;
+						stacks.TryGetValue(stack, out before);
+						stacks[stack] = before + (int)entry.Amount;
 						break;
 					case "equipment":
 						var equipment = NewEquipment(int.Parse(entry.Name));
@@ -149,6 +152,11 @@ namespace GameServer
 						currencies.Add(entry.Type);
 						break;
 				}
+			}
+			foreach (var stack in stacks)
+			{
+				var consumable = player.Consumables.Contains(stack.Key);
+				gained[consumable ? "consumables" : "materials"].Add(StackJson(stack.Key, consumable, stack.Value));
 			}
 			foreach (var currency in currencies) gained["currency"].Add(new JsonObject { ["type"] = currency, ["count"] = player.GetCurrency(currency) });
 
@@ -252,7 +260,7 @@ namespace GameServer
 			var reward = "reward_consumable_" + stack.MetadataId;
 			if (!_tables.Rewards.ContainsKey(reward)) throw new ApiError(InvalidRequest, "consumable " + stack.MetadataId + " gives nothing when used");
 			stack.Count--;
-			return new JsonObject { ["rewards"] = new JsonArray(Give(player, reward).ToArray()) };
+			return new JsonObject { ["buff_remain_times"] = new JsonObject(), ["rewards"] = new JsonArray(Give(player, reward).ToArray()) };
 		}
 
 		JsonObject GetAutoDismantle(PlayerState player, Server.Request request)
