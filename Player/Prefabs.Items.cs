@@ -3,6 +3,7 @@
 using System;
 using Slash.Unity.DataBind.Core.Presentation;
 using Slash.Unity.DataBind.Foundation.Setters;
+using Slash.Unity.DataBind.UI.Unity.Commands;
 using Slash.Unity.DataBind.UI.Unity.Setters;
 using UnityEngine;
 using static Player.Scenes;
@@ -100,6 +101,17 @@ namespace Player
 			part.AddComponent<ContextHolder>();
 			Add<ContextHolderContextSetter>(part, setter => setter.Data.Path = path);
 			return part;
+		}
+
+		/// <summary>A button whose click calls the method of the context above it with the argument (a command binding).</summary>
+		internal static void Command(GameObject parent, string name, string method, string argument)
+		{
+			var button = Add<UnityEngine.UI.Button>(Child(parent, name));
+			Add<ButtonClickCommand>(button.gameObject, command =>
+			{
+				command.Path = method;
+				command.Arguments = new[] { new DataBinding { Type = DataBindingType.Constant, Constant = argument } };
+			});
 		}
 
 		/// <summary>A list bound to the collection at the path: a copy of the row prefab for each item (Row0, Row1, ...).</summary>

@@ -67,6 +67,16 @@ namespace Tests
 				Assert.All(Enumerable.Range(0, weapons), i => Assert.Equal(ItemBriefType.Weapon, Slot(i).Brief.Type));
 				Assert.True(Slot(weapons).IsGray);
 
+				// sorted by grade upwards; in the dismantle mode, all of a grade selected at once
+				Assert.True(Type(Inventory + "/IsWeapon", "False"));
+				Assert.True(Tap(Inventory + "/SortInventoryGradeAsc"));
+				var grades = Enumerable.Range(0, held).Select(i => Slot(i).Brief.Grade).ToList();
+				Assert.Equal(grades.OrderBy(g => g), grades);
+				Assert.True(Tap(Inventory + "/OnDismantleModeButtonClicked"));
+				Assert.True(Tap(Inventory + "/SelectAllGrade2"));
+				Assert.Equal(new[] { 1002, 2002 }, Enumerable.Range(0, 100).Where(i => Slot(i).IsSelected).Select(i => Data.GetEquipmentDataByID(Slot(i).Brief.Id).MetadataID).OrderBy(m => m));
+				Assert.True(Tap(Inventory + "/OnCancelDismantleButtonClicked"));
+
 				// a locked slot offers more slots for gems
 				Assert.True(Tap(Inventory + "/Items/Slot" + player.InventorySlot + "/OnClicked"));
 				Assert.True(Tap("Main/Canvas/DialogConfirmCost/OkButton"));
