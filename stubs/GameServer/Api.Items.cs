@@ -113,7 +113,7 @@ namespace GameServer
 			foreach (var equipment in equipments)
 			{
 				if (equipment.HeroId != 0) throw new ApiError(InvalidRequest, "a hero wears equipment " + equipment.Id);
-				rewards.AddRange(_tables.GetEnchantStep(_tables.EquipmentItems[equipment.MetadataId].Grade, equipment.EnchantLevel).DismantleIds);
+				rewards.AddRange(_tables.GetEnchantStep(_tables.GetEquipment(equipment.MetadataId).Grade, equipment.EnchantLevel).DismantleIds);
 			}
 			var materials = StackCounts(body, "materials", player.Materials);
 			var consumables = StackCounts(body, "consumables", player.Consumables);
@@ -169,7 +169,7 @@ namespace GameServer
 		JsonObject Enchant(PlayerState player, Server.Request request)
 		{
 			var equipment = OwnEquipment(player, ArgInt(request, 0));
-			var grade = _tables.EquipmentItems[equipment.MetadataId].Grade;
+			var grade = _tables.GetEquipment(equipment.MetadataId).Grade;
 			if (equipment.EnchantLevel >= _tables.MaxEnchantLevel(grade)) throw new ApiError(NotMeetingTheRequirements, "the equipment is at its highest enchant level");
 			var step = _tables.GetEnchantStep(grade, equipment.EnchantLevel);
 			TakeMaterials(player, step.Materials);
@@ -183,7 +183,7 @@ namespace GameServer
 		{
 			var equipment = OwnEquipment(player, ArgInt(request, 0));
 			var count = QueryInt(request, "count");
-			var table = _tables.EquipmentItems[equipment.MetadataId];
+			var table = _tables.GetEquipment(equipment.MetadataId);
 			if (count < 1 || equipment.EnchantLevel + count > _tables.MaxEnchantLevel(table.Grade)) throw new ApiError(NotMeetingTheRequirements, "past the highest enchant level");
 			Charge(player, "rune_stone", (double)table.BaseEnchantCost * count);
 			equipment.EnchantLevel += count;
@@ -221,7 +221,7 @@ namespace GameServer
 		{
 			var pending = PendingCompose(player);
 			var main = OwnEquipment(player, pending.MainId);
-			TakeMaterials(player, new Dictionary<string, int> { { ComposeScroll, _tables.ComposeRules[_tables.EquipmentItems[main.MetadataId].Grade].Scrolls } });
+			TakeMaterials(player, new Dictionary<string, int> { { ComposeScroll, _tables.ComposeRules[_tables.GetEquipment(main.MetadataId).Grade].Scrolls } });
 			pending.Candidates = DrawCandidates(main);
 			return new JsonObject { ["advanced_compose_equipments"] = CandidatesJson(pending) };
 		}
@@ -233,7 +233,7 @@ namespace GameServer
 			var picked = pending.Candidates.FirstOrDefault(c => c.Id == QueryInt(request, "equipment_id"));
 			if (picked == null) throw new ApiError(InvalidRequest, "no such candidate");
 			var main = OwnEquipment(player, pending.MainId);
-			TakeMaterials(player, _tables.ComposeRules[_tables.EquipmentItems[main.MetadataId].Grade].Materials);
+			TakeMaterials(player, _tables.ComposeRules[_tables.GetEquipment(main.MetadataId).Grade].Materials);
 			player.Equipments.Remove(main);
 			player.Equipments.Remove(OwnEquipment(player, pending.SubId));
 			player.Equipments.Add(picked);
@@ -281,7 +281,7 @@ namespace GameServer
 			var routes = GetList(body, "get_route", n => n.GetValue<string>()).Distinct().ToList();
 			var grades = GetIntList(body, "grade").Distinct().ToList();
 			if (routes.Any(r => !AutoDismantleRouteNames.Contains(r))) throw new ApiError(InvalidRequest, "an unknown route");
-			if (grades.Any(g => !_tables.EquipmentItems.Values.Any(e => e.Grade == g))) throw new ApiError(InvalidRequest, "an unknown grade");
+			if (grades.Any(g => !_tables.Equipments.Any(e => e.Grade == g))) throw new ApiError(InvalidRequest, "an unknown grade");
 			player.AutoDismantleRoutes = routes;
 			player.AutoDismantleGrades = grades;
 			return new JsonObject();
@@ -294,7 +294,7 @@ namespace GameServer
 			var equipment = OwnEquipment(player, (int)GetNumber(Body(request), "equipment_id"));
 			if (equipment.Options.Count == 0) throw new ApiError(InvalidRequest, "the equipment has no options");
 			Charge(player, "gem", _tables.ConstantInt("equipment_reforge_cost"));
-			var group = _tables.EquipmentItems[equipment.MetadataId].OptionGroup;
+			var group = _tables.GetEquipment(equipment.MetadataId).OptionGroup;
 			for (int i = 0; i < equipment.Options.Count; ++i)
 			{
 				if (equipment.Options[i].IsLock) continue;
@@ -332,7 +332,7 @@ namespace GameServer
 					};
 				case "equipment":
 					var metadataId = int.Parse(entry.Name);
-					var grade = _tables.EquipmentItems[metadataId].Grade;
+					var grade = _tables.GetEquipment(metadataId).Grade;
 					var reward = new JsonObject { ["type"] = "equipments", ["id"] = metadataId, ["amount"] = 1 };
 					if (player.AutoDismantleRoutes.Contains(route) && player.AutoDismantleGrades.Contains(grade))
 					{
@@ -360,7 +360,7 @@ namespace GameServer
 		/// <summary>A new equipment of the table's row, with its count of options drawn from its option group.</summary>
 		EquipmentState NewEquipment(int metadataId)
 		{
-			var table = _tables.EquipmentItems[metadataId];
+			var table = _tables.GetEquipment(metadataId);
 			var equipment = new EquipmentState { Id = _players.NextId(), MetadataId = metadataId };
 			var count = _random.Next(table.OptionCountMin, table.OptionCountMax + 1);
 			for (int i = 0; i < count; ++i) equipment.Options.Add(DrawOption(table.OptionGroup, equipment.Options.Select(o => o.MetadataId).ToList()));
@@ -425,8 +425,8 @@ namespace GameServer
 		{
 			main = OwnEquipment(player, (int)GetNumber(body, "main_equipment_id"));
 			sub = OwnEquipment(player, (int)GetNumber(body, "sub_equipment_id"));
-			var a = _tables.EquipmentItems[main.MetadataId];
-			var b = _tables.EquipmentItems[sub.MetadataId];
+			var a = _tables.GetEquipment(main.MetadataId);
+			var b = _tables.GetEquipment(sub.MetadataId);
 			if (main == sub || main.HeroId != 0 || sub.HeroId != 0) throw new ApiError(InvalidRequest, "two equipments no hero wears");
 			if (a.Grade != b.Grade || a.Type != b.Type || (a.IsSpecial && main.MetadataId != sub.MetadataId)) throw new ApiError(InvalidRequest, "these don't compose");
 			Tables.ComposeRule rule;
@@ -437,8 +437,8 @@ namespace GameServer
 		/// <summary>What composing the equipment may give: the equipments of the next grade and its kind, not special.</summary>
 		List<int> ComposeResults(EquipmentState main)
 		{
-			var table = _tables.EquipmentItems[main.MetadataId];
-			return _tables.EquipmentItems.Values.Where(e => e.Grade == table.Grade + 1 && e.Type == table.Type && !e.IsSpecial).Select(e => e.Id).ToList();
+			var table = _tables.GetEquipment(main.MetadataId);
+			return _tables.Equipments.Where(e => e.Grade == table.Grade + 1 && e.Type == table.Type && !e.IsSpecial).Select(e => e.Id).ToList();
 		}
 
 		List<EquipmentState> DrawCandidates(EquipmentState main)

@@ -1,5 +1,5 @@
-// Stand-in for the game's server: the item tables (equipment with its options, enchant steps, compose rules, materials
-// and consumables), read from the data folder's csvs/ as the client reads them.
+// Stand-in for the game's server: the item tables (equipment options, enchant steps, compose rules, materials and
+// consumables), read from the data folder's csvs/ as the client reads them.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -8,22 +8,6 @@ namespace GameServer
 {
 	public sealed partial class Tables
 	{
-		public sealed class EquipmentItem
-		{
-			public int Id;
-			/// <summary>WEAPON or ACCESSORY.</summary>
-			public string Type;
-			public int Grade;
-			/// <summary>Composes only with its like.</summary>
-			public bool IsSpecial;
-			public int OptionCountMin;
-			public int OptionCountMax;
-			/// <summary>The equipment_option group its options are drawn from.</summary>
-			public string OptionGroup;
-			/// <summary>The rune stones a level of the legacy inventory's enchant costs.</summary>
-			public int BaseEnchantCost;
-		}
-
 		public sealed class EquipmentOption
 		{
 			public int Id;
@@ -53,8 +37,6 @@ namespace GameServer
 			public int Scrolls;
 		}
 
-		public Dictionary<int, EquipmentItem> EquipmentItems { get; } = new Dictionary<int, EquipmentItem>();
-
 		public List<EquipmentOption> EquipmentOptions { get; } = new List<EquipmentOption>();
 
 		public List<EnchantStep> EnchantSteps { get; } = new List<EnchantStep>();
@@ -64,6 +46,11 @@ namespace GameServer
 		/// <summary>The dismantle rewards of each material (by its id) and consumable (by its numeric id, as text).</summary>
 		public Dictionary<string, List<string>> MaterialDismantleIds { get; } = new Dictionary<string, List<string>>();
 		public Dictionary<string, List<string>> ConsumableDismantleIds { get; } = new Dictionary<string, List<string>>();
+
+		public Equipment GetEquipment(int id)
+		{
+			return Equipments.First(e => e.Id == id);
+		}
 
 		public EnchantStep GetEnchantStep(int grade, int level)
 		{
@@ -78,23 +65,6 @@ namespace GameServer
 
 		partial void ReadItems(string folder)
 		{
-			var equipment = Read(folder, "equipment");
-			foreach (var row in equipment.Rows)
-			{
-				var item = new EquipmentItem
-				{
-					Id = equipment.GetInt(row, "Id"),
-					Type = equipment.Get(row, "Type"),
-					Grade = equipment.GetInt(row, "Grade"),
-					IsSpecial = equipment.GetBool(row, "IsSpecial"),
-					OptionCountMin = equipment.GetInt(row, "AdditionalOptionCountMin"),
-					OptionCountMax = equipment.GetInt(row, "AdditionalOptionCountMax"),
-					OptionGroup = equipment.Get(row, "AdditionalOptionName"),
-					BaseEnchantCost = equipment.GetInt(row, "BaseEnchantCost"),
-				};
-				EquipmentItems[item.Id] = item;
-			}
-
 			var option = Read(folder, "equipment_option");
 			foreach (var row in option.Rows)
 			{

@@ -29,6 +29,14 @@ namespace GameServer
 			public int Grade;
 			/// <summary>The hero classes that may wear it; ALL for any.</summary>
 			public List<string> ClassRestrict;
+			/// <summary>Composes only with its like.</summary>
+			public bool IsSpecial;
+			public int OptionCountMin;
+			public int OptionCountMax;
+			/// <summary>The equipment_option group its options are drawn from.</summary>
+			public string OptionGroup;
+			/// <summary>The rune stones a level of the legacy inventory's enchant costs.</summary>
+			public int BaseEnchantCost;
 
 			public bool Fits(string heroClass)
 			{
@@ -82,6 +90,11 @@ namespace GameServer
 					Type = equipment.Get(row, "Type"),
 					Grade = equipment.GetInt(row, "Grade"),
 					ClassRestrict = equipment.GetList(row, "ClassRestrict"),
+					IsSpecial = equipment.GetBool(row, "IsSpecial"),
+					OptionCountMin = equipment.GetInt(row, "AdditionalOptionCountMin"),
+					OptionCountMax = equipment.GetInt(row, "AdditionalOptionCountMax"),
+					OptionGroup = equipment.Get(row, "AdditionalOptionName"),
+					BaseEnchantCost = equipment.GetInt(row, "BaseEnchantCost"),
 				});
 			}
 
