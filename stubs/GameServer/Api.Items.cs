@@ -402,8 +402,8 @@ namespace GameServer
 			{
 				var stack = stacks.FirstOrDefault(s => s.Id == (int)GetNumber(pair, "id"));
 				var count = (int)GetNumber(pair, "count");
-				int before;
-				counts.TryGetValue(stack ?? new ItemStackState(), out before);
+				int before = 0;
+				if (stack != null) counts.TryGetValue(stack, out before);
 				if (stack == null || count < 1 || stack.Count < before + count) throw new ApiError(InvalidRequest, "the player doesn't hold these " + key);
 				counts[stack] = before + count;
 			}
