@@ -15,7 +15,7 @@ namespace GameServer
 		}
 
 		/// <summary>The reward the angel carried (UIAngelMove's CSVData.ANGEL_REWARD_TYPE, lower-cased): its reward row's
-		/// equipment goes to the inventory, its currencies to the balances.</summary>
+		/// equipment goes to the inventory, its currencies to the balances (Give).</summary>
 		JsonObject AngelReward(PlayerState player, Server.Request request)
 		{
 			string name;
@@ -23,18 +23,7 @@ namespace GameServer
 			var rewardName = "reward_" + name;
 			if (!_tables.Rewards.ContainsKey(rewardName)) throw new ApiError(InvalidRequest, "no angel reward " + name);
 
-			var rewards = new JsonArray();
-			var equipments = _tables.Rewards[rewardName].Where(e => e.Type == "equipment").ToList();
-			foreach (var entry in equipments)
-				for (int i = 0; i < entry.Amount; ++i)
-				{
-					var equipment = new EquipmentState { Id = _players.NextId(), MetadataId = entry.TargetId };
-					player.Equipments.Add(equipment);
-					rewards.Add(new JsonObject { ["type"] = "equipments", ["id"] = entry.TargetId, ["amount"] = 1, ["item"] = EquipmentJson(equipment) });
-				}
-			if (equipments.Count == 0)
-				foreach (var reward in Give(player, rewardName)) rewards.Add(reward);
-
+			var rewards = new JsonArray(Give(player, rewardName).ToArray());
 			return new JsonObject { ["result"] = new JsonObject { ["rewards"] = rewards }, ["currency"] = CurrencyJson(player) };
 		}
 	}

@@ -116,6 +116,9 @@ namespace GameServer
 
 		// each area's keys of the sign-in payload
 		partial void SignInQuestMail(PlayerState player, JsonObject reply);
+		// what a new player holds besides the starting hero, in each area's file
+		partial void AddStartingItems(PlayerState player);
+		partial void AddSignInItems(PlayerState player, JsonObject reply);
 
 		/// <summary>Answers a v1 call; path is the request's path after "v1/".</summary>
 		public Server.Response Answer(Server.Request request, string path)
@@ -229,6 +232,7 @@ namespace GameServer
 			foreach (var adventure in Draw(_tables.Adventures, MaxAdventureSlots))
 				player.Adventures.Add(new AdventureState { Id = _players.NextId(), MetadataId = adventure, Visible = player.Adventures.Count < StartingAdventureSlots });
 			player.ArtifactWindow = Draw(_tables.Artifacts, ArtifactWindowSize);
+			AddStartingItems(player);
 
 			return new JsonObject { ["uuid"] = player.Uuid };
 		}
@@ -279,6 +283,7 @@ namespace GameServer
 				["adv_ids"] = new JsonArray(player.Adventures.Where(a => a.Visible).Select(a => (JsonNode)a.Id).ToArray()),
 			};
 			SignInQuestMail(player, reply);
+			AddSignInItems(player, reply);
 			return reply;
 		}
 
@@ -538,13 +543,19 @@ namespace GameServer
 			return new JsonObject { ["result"] = result, ["currency"] = CurrencyJson(player) };
 		}
 
-		/// <summary>Gives the reward (reward.csv) of currencies: adds them to the balances and to the accrued counters;
-		/// gold is minutes of the player's quest income, which the client adds and uploads; materials go to their stack.</summary>
-		List<JsonNode> Give(PlayerState player, string rewardName)
+		/// <summary>Gives the reward (reward.csv) of currencies and items: adds them to the balances and to the accrued
+		/// counters, and the items to the player's (GiveItem; route, where the reward comes by battle, lottery or mail,
+		/// is what the player's auto-dismantle options look at); gold is minutes of the player's quest income, which the
+		/// client adds and uploads.</summary>
+		List<JsonNode> Give(PlayerState player, string rewardName, string route = null)
 		{
 			List<Tables.RewardEntry> entries;
 			if (!_tables.Rewards.TryGetValue(rewardName, out entries)) throw new InvalidOperationException("reward.csv has no " + rewardName);
+			return Give(player, entries, route);
+		}
 
+		List<JsonNode> Give(PlayerState player, List<Tables.RewardEntry> entries, string route = null)
+		{
 			var rewards = new List<JsonNode>();
 			foreach (var entry in entries)
 			{
@@ -553,11 +564,8 @@ namespace GameServer
 					rewards.Add(new JsonObject { ["type"] = entry.Type, ["amount"] = entry.Amount });
 					continue;
 				}
-				if (entry.Type == "material")
-				{
-					rewards.Add(GiveMaterial(player, entry.Name, (int)entry.Amount));
-					continue;
-				}
+				var item = GiveItem(player, entry, route);
+				if (item != null) { rewards.Add(item); continue; }
 				if (!_tables.Currencies.Contains(entry.Type))
 					throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " (" + rewardName + ")");
 
@@ -572,19 +580,6 @@ namespace GameServer
 				rewards.Add(new JsonObject { ["type"] = entry.Type, ["amount"] = entry.Amount, ["total"] = player.GetCurrency(entry.Type) });
 			}
 			return rewards;
-		}
-
-		/// <summary>Adds materials to the player's stack of them (a new stack for the first); the reward as GetReward reads it.</summary>
-		JsonObject GiveMaterial(PlayerState player, string metadataId, int count)
-		{
-			var stack = player.Materials.FirstOrDefault(m => m.MetadataId == metadataId);
-			if (stack == null) player.Materials.Add(stack = new ItemStackState { Id = _players.NextId(), MetadataId = metadataId });
-			stack.Count += count;
-			return new JsonObject
-			{
-				["type"] = "materials", ["id"] = metadataId, ["amount"] = count,
-				["item"] = new JsonObject { ["id"] = stack.Id, ["metadata_id"] = metadataId, ["count"] = count },
-			};
 		}
 
 		#region Helpers

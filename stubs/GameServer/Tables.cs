@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace GameServer
 {
-	public sealed class Tables
+	public sealed partial class Tables
 	{
 		public sealed class Hero
 		{
@@ -36,6 +36,14 @@ namespace GameServer
 			public int Grade;
 			/// <summary>The hero classes that may wear it; ALL for any.</summary>
 			public List<string> ClassRestrict;
+			/// <summary>Composes only with its like.</summary>
+			public bool IsSpecial;
+			public int OptionCountMin;
+			public int OptionCountMax;
+			/// <summary>The equipment_option group its options are drawn from.</summary>
+			public string OptionGroup;
+			/// <summary>The rune stones a level of the legacy inventory's enchant costs.</summary>
+			public int BaseEnchantCost;
 
 			public bool Fits(string heroClass)
 			{
@@ -88,7 +96,7 @@ namespace GameServer
 		public sealed class RewardEntry
 		{
 			public string Type;
-			/// <summary>The currency, or the item's id (a material's string id).</summary>
+			/// <summary>What it gives: the currency, or the material's, equipment's or consumable's metadata id.</summary>
 			public string Name;
 			public double Amount;
 			/// <summary>The item's metadata id (hero, equipment, consumable); 0 for a currency.</summary>
@@ -181,6 +189,11 @@ namespace GameServer
 					Type = equipment.Get(row, "Type"),
 					Grade = equipment.GetInt(row, "Grade"),
 					ClassRestrict = equipment.GetList(row, "ClassRestrict"),
+					IsSpecial = equipment.GetBool(row, "IsSpecial"),
+					OptionCountMin = equipment.GetInt(row, "AdditionalOptionCountMin"),
+					OptionCountMax = equipment.GetInt(row, "AdditionalOptionCountMax"),
+					OptionGroup = equipment.Get(row, "AdditionalOptionName"),
+					BaseEnchantCost = equipment.GetInt(row, "BaseEnchantCost"),
 				});
 			}
 
@@ -347,7 +360,12 @@ namespace GameServer
 			{
 				_constants[constant.Get(row, "Key") + "/" + constant.Get(row, "AdditionalKey")] = constant.Get(row, "Value");
 			}
+
+			ReadItems(folder);
 		}
+
+		// each area's own tables, in its own file (Tables.Items.cs, ...)
+		partial void ReadItems(string folder);
 
 		public List<Hero> Heroes { get; } = new List<Hero>();
 
