@@ -85,13 +85,15 @@ namespace Tests
 		}
 
 		/// <summary>Starts the device's player (a new device when null) from the loading scene into the game scene, past
-		/// the intro and its first tutorial; gives the device's data folder.</summary>
+		/// the intro and its tutorials (the quest tutorial comes at the first fight below stage 3); gives the device's
+		/// data folder.</summary>
 		public static string Game(string device = null)
 		{
 			device = device ?? NewFolder();
 			Start("loading", device);
 			Assert.True(Until(InGame, 120));
-			Assert.True(Play(() => GameObject.Find(Skip) == null && GameObject.Find("NextButton") == null && Text(Stage).StartsWith("Stage "), 120));
+			Assert.True(Play(() => GameObject.Find(Skip) == null && GameObject.Find("NextButton") == null && Text(Stage).StartsWith("Stage ")
+				&& (PlayerPrefsX.GetBool("OverlayTutorial_QUEST", false) || Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.AccrueStage >= 3), 120));
 			return device;
 		}
 
