@@ -48,6 +48,21 @@ namespace GameServer
 		}
 
 		/// <summary>One thing a reward gives: a currency (Type is its lower-cased COST_TYPE) or an item.</summary>
+		public sealed class GuildArtifact
+		{
+			public int MaxLevel;
+			/// <summary>The guild level that opens it; below 0 while it isn't released.</summary>
+			public int OpenLevel;
+			public double Cost;
+			public double CostIncreaseRate;
+
+			/// <summary>The guild points that bring it to the level (CSVData.GuildArtifactData.GetCost).</summary>
+			public double GetCost(int level)
+			{
+				return Math.Floor(Cost * Math.Pow(CostIncreaseRate, Math.Max(level - 1, 0)));
+			}
+		}
+
 		public sealed class RewardEntry
 		{
 			public string Type;
@@ -157,6 +172,24 @@ namespace GameServer
 			{
 				_constants[constant.Get(row, "Key") + "/" + constant.Get(row, "AdditionalKey")] = constant.Get(row, "Value");
 			}
+
+			var guildArtifact = Read(folder, "guild_artifact");
+			foreach (var row in guildArtifact.Rows)
+			{
+				GuildArtifacts[guildArtifact.GetInt(row, "id")] = new GuildArtifact
+				{
+					MaxLevel = guildArtifact.GetInt(row, "max_level"),
+					OpenLevel = guildArtifact.GetInt(row, "open_level"),
+					Cost = guildArtifact.GetDouble(row, "cost"),
+					CostIncreaseRate = guildArtifact.GetDouble(row, "cost_increase_rate"),
+				};
+			}
+
+			var guildExp = Read(folder, "guild_exp");
+			foreach (var row in guildExp.Rows) GuildLevelExps[guildExp.GetInt(row, "level")] = guildExp.GetDouble(row, "accrue_exp");
+
+			var forbidden = Read(folder, "forbidden_word");
+			foreach (var row in forbidden.Rows) ForbiddenWords.Add(forbidden.Get(row, "word"));
 		}
 
 		public List<Hero> Heroes { get; } = new List<Hero>();
@@ -180,6 +213,14 @@ namespace GameServer
 		public List<int> Artifacts { get; } = new List<int>();
 
 		public List<int> Adventures { get; } = new List<int>();
+
+		public Dictionary<int, GuildArtifact> GuildArtifacts { get; } = new Dictionary<int, GuildArtifact>();
+
+		/// <summary>Guild level -> the exp a guild has gathered on reaching it (guild_exp.csv).</summary>
+		public Dictionary<int, double> GuildLevelExps { get; } = new Dictionary<int, double>();
+
+		/// <summary>The words a name may not hold (forbidden_word.csv).</summary>
+		public List<string> ForbiddenWords { get; } = new List<string>();
 
 		readonly Dictionary<int, int> _stageRows = new Dictionary<int, int>();
 		readonly Dictionary<int, double> _questOpenCosts = new Dictionary<int, double>();
@@ -212,6 +253,13 @@ namespace GameServer
 			string value;
 			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
 			return int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		public string Constant(string key)
+		{
+			string value;
+			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
+			return value;
 		}
 
 		static Csv Read(string folder, string name)
