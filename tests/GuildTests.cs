@@ -16,6 +16,9 @@ namespace Tests
 		const string GuildButton = "Main/Canvas/TopNavigation/GuildButton";
 		const string List = "Main/Canvas/DialogGuildList";
 		const string Row = List + "/Guilds/GuildsRow(Clone)";
+		const string Create = "Main/Canvas/DialogGuildCreate";
+		const string Mark = "Main/Canvas/DialogGuildMarkChange";
+		const string Main = "Main/Canvas/DialogGuildMain";
 
 		static PlayerData Data
 		{
@@ -40,11 +43,17 @@ namespace Tests
 			Assert.True(Boot.Until(condition, 30), path);
 		}
 
-		/// <summary>The open dialogs' types, the most recent first.</summary>
+		/// <summary>The dialog of the type is open.</summary>
 		static bool Open(DialogType type)
 		{
-			var current = Singleton.Normal<DialogManager>.Instance.CurrentDialog;
-			return current != null && current.DialogType == type;
+			DialogController dialog;
+			return Singleton.Normal<DialogManager>.Instance.InstantiatedDialogs.TryGetValue(type, out dialog) && dialog != null && dialog.gameObject.activeSelf;
+		}
+
+		/// <summary>The text of the fade alert on top.</summary>
+		static string FadeAlert()
+		{
+			return Open(DialogType.FadeAlert) ? Boot.Text("Main/Canvas/DialogFadeAlert/TextMessage") : null;
 		}
 
 		/// <summary>The player of the device (in the order they signed up) as the server keeps it.</summary>
@@ -100,6 +109,45 @@ namespace Tests
 				Assert.Equal("Dragons", list.Guilds[0].Name);
 				Assert.True(Player.Program.Type(List + "/SearchField", "nobody"));
 				TapUntil(List + "/SearchButtonCallback", () => list.IsEmpty);
+			}
+		}
+
+		[Fact]
+		public void APlayerFoundsAGuildWithItsNameAndMarkForGemsAndItsMasterModifiesIt()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Stored(server, 0).Currencies["gem"] = 600;
+				Boot.Game(device);
+
+				TapUntil(GuildButton, () => Open(DialogType.GuildList));
+				TapUntil(List + "/CreateGuildButtonCallback", () => Open(DialogType.GuildCreate));
+				Assert.True(Player.Program.Type(Create + "/NameField", "Dragons"));
+				TapUntil(Create + "/CheckGuildName", () => FadeAlert() == "This guild name is available.");
+
+				TapUntil(Create + "/ChangeGuildMarkCallback", () => Open(DialogType.GuildMarkChange));
+				Tap(Mark + "/Icons/IconsRow(Clone)/OnGuildMarkClicked");
+				Tap(Mark + "/Backgrounds/BackgroundsRow(Clone)/OnGuildMarkClicked");
+				Tap(Mark + "/IconColor/IconColorRow(Clone)/OnGuildMarkClicked");
+				TapUntil(Mark + "/ConfirmButtonCallback", () => !Open(DialogType.GuildMarkChange));
+
+				TapUntil(Create + "/CreateGuildCallback", () => Open(DialogType.ConfirmCost));
+				TapUntil("Main/Canvas/DialogConfirmCost/OkButton", () => Open(DialogType.GuildMain));
+				var guild = Stored(server, 0).FoundedGuild;
+				Assert.Equal("Dragons", guild.Name);
+				Assert.Equal("1,101,FFFFFF,404040", guild.Mark);
+				Assert.Equal(100, Stored(server, 0).Currencies["gem"]);
+				Assert.Equal(100, Data.Gem);
+				Assert.True(Data.IsGuildMember);
+				Assert.Equal("Dragons", ContextAt<DialogGuildMainContext>(Main).Guild.Name);
+				Assert.True(ContextAt<DialogGuildMainContext>(Main).ActiveSettingButton);
+
+				TapUntil(Main + "/ChangeGuildSetting", () => Open(DialogType.GuildCreate));
+				Assert.True(Player.Program.Type(Create + "/Notice", "Welcome"));
+				TapUntil(Create + "/ModifyGuildSettingCallback", () => !Open(DialogType.GuildCreate));
+				Assert.Equal("Welcome", guild.NoticeText);
+				Assert.Equal("Welcome", Data.GuildData.NoticeText);
 			}
 		}
 	}
