@@ -150,5 +150,28 @@ namespace Tests
 				Assert.Equal("Welcome", Data.GuildData.NoticeText);
 			}
 		}
+
+		[Fact]
+		public void APlayerAppliesToAGuildFromItsDetailAndWithdrawsTheApplication()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var guild = Found(Stored(server, 0), "Dragons");
+				Boot.Game();
+				var me = Stored(server, 1);
+
+				TapUntil(GuildButton, () => Open(DialogType.GuildList));
+				TapUntil(Row + "/JoininButtonClickCallback", () => Open(DialogType.GuildDetail));
+				TapUntil("Main/Canvas/DialogGuildDetail/JoininButtonCallback", () => FadeAlert() == "Your application has been sent.");
+				Assert.False(Open(DialogType.GuildDetail));
+				Assert.Equal(me.Id, guild.Joinins.Single().UserId);
+				Assert.Equal(me.Heroes[0].Id, guild.Joinins.Single().LeadHeroId);
+				Assert.Equal("Cancel Application", ContextAt<GuildContext>(Row).ButtonText);
+
+				TapUntil(Row + "/JoininButtonClickCallback", () => ContextAt<GuildContext>(Row).ButtonText == "Apply");
+				Assert.Empty(guild.Joinins);
+			}
+		}
 	}
 }
