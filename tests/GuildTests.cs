@@ -173,5 +173,38 @@ namespace Tests
 				Assert.Empty(guild.Joinins);
 			}
 		}
+
+		[Fact]
+		public void TheMainWindowLoadsTheGuildCountsTheDaysAttendanceAndPaysItsRewardOnce()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var guild = Found(Stored(server, 0), "Dragons");
+				Boot.Game(device);
+
+				TapUntil(GuildButton, () => Open(DialogType.GuildMain));
+				var main = ContextAt<DialogGuildMainContext>(Main);
+				// the first visit of the day is the player's attendance: the guild gains points and exp
+				Assert.Equal(10, guild.GuildPoint);
+				Assert.Equal("Lv.1", main.Guild.Level);
+				Assert.Equal("10", main.Guild.GuildPoint);
+				Assert.Equal("1/1", main.Guild.DailyAttend);
+				Assert.True(Boot.Until(() => main.RankingTab.Guilds.Count == 2, 30));
+				Assert.Equal("Dragons", main.RankingTab.Guilds[0].Name);
+				Assert.True(main.CanGetReward);
+
+				TapUntil(Main + "/GetAttendRewardCallback", () => Open(DialogType.Reward));
+				Assert.False(main.CanGetReward);
+				Assert.False(guild.Members.Single().IsGetAttendReward);
+				Assert.Equal(20, Stored(server, 0).Currencies["gem"]);
+				Assert.Equal(20, Data.Gem);
+
+				TapUntil(Main + "/AttendInfoCallback", () => Open(DialogType.GuildAttendInformation));
+				var attend = ContextAt<DialogGuildAttendInformationContext>("Main/Canvas/DialogGuildAttendInformation");
+				Assert.Equal("[Master] ", attend.AttendInformation);
+				Assert.InRange(attend.RefreshTime, TimeSpan.Zero, TimeSpan.FromDays(1));
+			}
+		}
 	}
 }
