@@ -15,10 +15,14 @@ namespace Tests
 	{
 		const string GuildButton = "Main/Canvas/TopNavigation/GuildButton";
 		const string List = "Main/Canvas/DialogGuildList";
-		const string Row = List + "/Guilds/GuildsRow(Clone)";
+		const string Row = List + "/Guilds/Item0";
 		const string Create = "Main/Canvas/DialogGuildCreate";
 		const string Mark = "Main/Canvas/DialogGuildMarkChange";
 		const string Main = "Main/Canvas/DialogGuildMain";
+		const string Members = Main + "/MemberTab/View/Members/";
+		const string Manage = "Main/Canvas/DialogGuildJoininMemberManage";
+		const string Detail = "Main/Canvas/DialogGuildSignupMemberDetail";
+		const string Ok = "Main/Canvas/DialogConfirm/OkButton";
 
 		static PlayerData Data
 		{
@@ -77,6 +81,12 @@ namespace Tests
 			return master.FoundedGuild;
 		}
 
+		/// <summary>The player applied to the guild, as a guild/join/update would leave it.</summary>
+		static void Apply(GuildState guild, PlayerState player)
+		{
+			guild.Joinins.Add(new GuildMemberState { UserId = player.Id, LeadHeroId = player.Heroes[0].Id, JoininDate = DateTime.UtcNow });
+		}
+
 		[Fact]
 		public void TheGuildListShowsTheGuildsToJoinRanksThemAndFindsThemByName()
 		{
@@ -127,9 +137,9 @@ namespace Tests
 				TapUntil(Create + "/CheckGuildName", () => FadeAlert() == "This guild name is available.");
 
 				TapUntil(Create + "/ChangeGuildMarkCallback", () => Open(DialogType.GuildMarkChange));
-				Tap(Mark + "/Icons/IconsRow(Clone)/OnGuildMarkClicked");
-				Tap(Mark + "/Backgrounds/BackgroundsRow(Clone)/OnGuildMarkClicked");
-				Tap(Mark + "/IconColor/IconColorRow(Clone)/OnGuildMarkClicked");
+				Tap(Mark + "/Icons/Item0/OnGuildMarkClicked");
+				Tap(Mark + "/Backgrounds/Item0/OnGuildMarkClicked");
+				Tap(Mark + "/IconColor/Item0/OnGuildMarkClicked");
 				TapUntil(Mark + "/ConfirmButtonCallback", () => !Open(DialogType.GuildMarkChange));
 
 				TapUntil(Create + "/CreateGuildCallback", () => Open(DialogType.ConfirmCost));
@@ -204,6 +214,42 @@ namespace Tests
 				var attend = ContextAt<DialogGuildAttendInformationContext>("Main/Canvas/DialogGuildAttendInformation");
 				Assert.Equal("[Master] ", attend.AttendInformation);
 				Assert.InRange(attend.RefreshTime, TimeSpan.Zero, TimeSpan.FromDays(1));
+			}
+		}
+
+		[Fact]
+		public void TheMasterTakesInAnApplicantNamesItSubmasterAndPutsItOut()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Boot.Game();
+				var master = Stored(server, 0);
+				var applicant = Stored(server, 1);
+				var guild = Found(master, "Dragons");
+				Apply(guild, applicant);
+				Boot.Game(device);
+
+				TapUntil(GuildButton, () => Open(DialogType.GuildMain));
+				var members = ContextAt<DialogGuildMainContext>(Main).MemberTab.Members;
+				TapUntil(Main + "/MemberTab/View/OpenJoininListPopup", () => ContextAt<DialogGuildJoininMemberManageContext>(Manage) != null && ContextAt<DialogGuildJoininMemberManageContext>(Manage).JoininMembers.Count == 1);
+				TapUntil(Manage + "/JoininMembers/Item0/ApproveCallback", () => members.Count == 2);
+				Assert.Empty(guild.Joinins);
+				Assert.Equal(applicant.Id, guild.Members[1].UserId);
+				Assert.True(applicant.IsGuildMember);
+
+				// the new member's detail: the master names it submaster
+				TapUntil(Members + "Item1/PushDialogGuildMemberDetail", () => Open(DialogType.GuildSignupMemberDetail));
+				TapUntil(Detail + "/ChangePositionCallback", () => Open(DialogType.GuildChangePosition));
+				TapUntil("Main/Canvas/DialogGuildChangePosition/ChangePositionToSubMaster", () => Open(DialogType.Confirm));
+				TapUntil(Ok, () => guild.Members[1].Position == 1 && ((GuildSignupMemberContext)members[1]).Position == "Sub-master");
+
+				TapUntil(Members + "Item1/PushDialogGuildMemberDetail", () => Open(DialogType.GuildSignupMemberDetail));
+				TapUntil(Detail + "/KickoutCallback", () => Open(DialogType.Confirm));
+				TapUntil(Ok, () => members.Count == 1);
+				Assert.Single(guild.Members);
+				Assert.False(applicant.IsGuildMember);
+				Assert.False(Open(DialogType.GuildSignupMemberDetail));
 			}
 		}
 	}
