@@ -252,5 +252,35 @@ namespace Tests
 				Assert.False(Open(DialogType.GuildSignupMemberDetail));
 			}
 		}
+
+		[Fact]
+		public void AMemberShowsAnotherLeadHeroAndSignsOut()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var me = Stored(server, 0);
+				var guild = Found(me, "Dragons");
+				var strong = new HeroState { Id = 900000, MetadataId = 16, IsHired = true };
+				me.Heroes.Add(strong);
+				Boot.Game(device);
+
+				TapUntil(GuildButton, () => Open(DialogType.GuildMain));
+				TapUntil(Members + "Item0/PushDialogGuildMemberDetail", () => Open(DialogType.GuildSignupMemberDetail));
+				TapUntil(Detail + "/ChangeLeadheroCallback", () => Open(DialogType.OrganizeParty));
+				// the selector's auto pick takes the best hero
+				Tap("Main/Canvas/DialogOrganizeParty/_uiHeroSelector/AutoButton");
+				TapUntil("Main/Canvas/DialogOrganizeParty/_uiHeroSelector/ConfirmButton", () => guild.Members[0].LeadHeroId == strong.Id);
+				Assert.True(Boot.Until(() => Data.MyGuildMemberData.LeadHero.MetaDataId == 16, 10));
+
+				TapUntil(Members + "Item0/PushDialogGuildMemberDetail", () => Open(DialogType.GuildSignupMemberDetail));
+				TapUntil(Detail + "/SignoutGuildCallback", () => Open(DialogType.Confirm));
+				TapUntil(Ok, () => !Data.IsGuildMember);
+				Assert.False(me.IsGuildMember);
+				// the guild's last member left: the guild is gone
+				Assert.Null(me.FoundedGuild);
+				Assert.False(Open(DialogType.GuildMain));
+			}
+		}
 	}
 }
