@@ -282,5 +282,38 @@ namespace Tests
 				Assert.False(Open(DialogType.GuildMain));
 			}
 		}
+
+		[Fact]
+		public void TheMasterOpensAndUpgradesAGuildArtifactWithTheGuildsPoints()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var guild = Found(Stored(server, 0), "Dragons");
+				guild.GuildPoint = 500;
+				Boot.Game(device);
+
+				// the day's attendance adds 10 points
+				TapUntil(GuildButton, () => Open(DialogType.GuildMain));
+				var artifact = ContextAt<GuildArtifactContext>(Main + "/ArtifactTab/View/Artifacts/Item0");
+				Assert.Equal("Banner of Valor Lv.0", artifact.NameWithLevel);
+				Assert.True(artifact.Availiable);
+
+				TapUntil(Main + "/ArtifactTab/View/Artifacts/Item0/UpgradeArtifact", () => artifact.Level == "Lv.1");
+				Assert.Equal(1, guild.Artifacts[1]);
+				Assert.Equal(410, guild.GuildPoint);
+				Assert.Equal(410, Data.GuildData.GuildPoint);
+				Assert.Equal("410", ContextAt<DialogGuildMainContext>(Main).Guild.GuildPoint);
+
+				TapUntil(Main + "/ArtifactTab/View/Artifacts/Item0/ShowDetail", () => Open(DialogType.GuildArtifactDetail));
+				var detail = ContextAt<DialogGuildArtifactDetailContext>("Main/Canvas/DialogGuildArtifactDetail");
+				Assert.Equal("Lv. Lv.1 / 10", detail.FormatLevel);
+				TapUntil("Main/Canvas/DialogGuildArtifactDetail/UpgradeCallback", () => detail.FormatLevel == "Lv. Lv.2 / 10");
+				// the second level costs 100 x 1.5
+				Assert.Equal(2, guild.Artifacts[1]);
+				Assert.Equal(260, guild.GuildPoint);
+				Assert.Equal(2, Data.GetGuildArtifactDataById(1).Level);
+			}
+		}
 	}
 }
