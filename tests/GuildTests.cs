@@ -315,5 +315,38 @@ namespace Tests
 				Assert.Equal(2, Data.GetGuildArtifactDataById(1).Level);
 			}
 		}
+
+		[Fact]
+		public void TheGuildChatShowsTheMembersLinesAndSendsOne()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Boot.Game();
+				var me = Stored(server, 0);
+				var other = Stored(server, 1);
+				var guild = Found(me, "Dragons");
+				guild.Members.Add(new GuildMemberState { UserId = other.Id, Position = 2, LeadHeroId = other.Heroes[0].Id, JoininDate = DateTime.UtcNow });
+				other.IsGuildMember = true;
+				guild.Chats.Add(new GuildChatState { MemberId = other.Id, Date = DateTime.UtcNow.AddMinutes(-1), Content = "Hello" });
+				Boot.Game(device);
+
+				TapUntil(GuildButton, () => Open(DialogType.GuildMain));
+				const string Chat = "Main/Canvas/DialogGuildChat";
+				TapUntil(Main + "/ChatButtonCallback", () => ContextAt<DialogGuildChatContext>(Chat) != null && ContextAt<DialogGuildChatContext>(Chat).Chats.Count == 1);
+				var chat = ContextAt<DialogGuildChatContext>(Chat);
+				Assert.Equal("Hello", chat.Chats[0].Content);
+				Assert.StartsWith("<color=#a8d08c>[Member]", chat.Chats[0].Author);
+
+				Assert.True(Player.Program.Type(Chat + "/InputFieldText", "Hi there"));
+				Tap(Chat + "/SendChat");
+				Assert.Equal("", chat.InputFieldText);
+				// the line shows at once, and the reply's list holds it
+				Assert.True(Boot.Until(() => guild.Chats.Count == 2 && chat.Chats.Count == 2 && !chat.Chats[1].IsDummy, 30));
+				Assert.Equal("Hi there", guild.Chats[1].Content);
+				Assert.StartsWith("<color=yellow>[Master]", chat.Chats[1].Author);
+				Assert.Equal("Hi there", ContextAt<GuildChatContentContext>(Chat + "/Chats/Item1").Content);
+			}
+		}
 	}
 }

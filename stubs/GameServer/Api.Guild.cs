@@ -525,7 +525,9 @@ namespace GameServer
 			{
 				if (!DateTime.TryParse(lastChatDate, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out after))
 					throw new ApiError(InvalidRequest, "last_chat_date is not a time");
-				lines = lines.Where(c => c.Date > after);
+				// the times the client has are to the second
+				var since = Time(after);
+				lines = lines.Where(c => string.CompareOrdinal(Time(c.Date), since) > 0);
 			}
 			var list = lines.Skip(Math.Max(0, lines.Count() - ChatListSize)).ToList();
 			return new JsonObject

@@ -160,5 +160,11 @@ namespace Ignite.DataBind.Dialog
             var dialogData = new DialogDataGuildAttendInformation();
             Singleton.Normal<DialogManager>.Instance.PushFirst(dialogData);
         }
+
+        public void ChatButtonCallback()
+        {
+            var dialogData = new DialogDataGuildChat();
+            Singleton.Normal<DialogManager>.Instance.PushFirst(dialogData);
+        }
     }
 }
