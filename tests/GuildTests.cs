@@ -60,6 +60,15 @@ namespace Tests
 			return Open(DialogType.FadeAlert) ? Boot.Text("Main/Canvas/DialogFadeAlert/TextMessage") : null;
 		}
 
+		/// <summary>The server's error, as the alert shows it; the alert is closed.</summary>
+		static string ServerError()
+		{
+			Assert.True(Boot.Until(() => Open(DialogType.Alert), 30));
+			var message = Boot.Text("Main/Canvas/DialogAlert/MessageText");
+			Tap("Main/Canvas/DialogAlert/OkButton");
+			return message;
+		}
+
 		/// <summary>The player of the device (in the order they signed up) as the server keeps it.</summary>
 		static PlayerState Stored(Server server, int index)
 		{
@@ -346,6 +355,52 @@ namespace Tests
 				Assert.Equal("Hi there", guild.Chats[1].Content);
 				Assert.StartsWith("<color=yellow>[Master]", chat.Chats[1].Author);
 				Assert.Equal("Hi there", ContextAt<GuildChatContentContext>(Chat + "/Chats/Item1").Content);
+			}
+		}
+
+		[Fact]
+		public void AGuildNeedsAMarkAFreeAllowedNameAndTheGems()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				Found(Stored(server, 0), "Dragons");
+				Boot.Game();
+
+				TapUntil(GuildButton, () => Open(DialogType.GuildList));
+				TapUntil(List + "/CreateGuildButtonCallback", () => Open(DialogType.GuildCreate));
+				var create = ContextAt<DialogGuildCreateContext>(Create);
+				TapUntil(Create + "/CreateGuildCallback", () => FadeAlert() == "Choose a guild mark.");
+
+				TapUntil(Create + "/ChangeGuildMarkCallback", () => Open(DialogType.GuildMarkChange));
+				TapUntil(Mark + "/ConfirmButtonCallback", () => FadeAlert() == "Choose a guild mark.");
+				Tap(Mark + "/Icons/Item1/OnGuildMarkClicked");
+				Tap(Mark + "/Backgrounds/Item2/OnGuildMarkClicked");
+				TapUntil(Mark + "/ConfirmButtonCallback", () => !Open(DialogType.GuildMarkChange));
+				Assert.Equal(2, create.Icon.IconId);
+				Assert.Equal(103, create.Icon.BackgroundId);
+				TapUntil(Create + "/CreateGuildCallback", () => FadeAlert() == "Enter a guild name.");
+
+				// a forbidden word or sign is refused at once, a name another guild has by the server; the field empties
+				foreach (var name in new[] { "TheAdmins", "Bad!" })
+				{
+					Assert.True(Player.Program.Type(Create + "/NameField", name));
+					TapUntil(Create + "/CheckGuildName", () => FadeAlert() == "This name contains a word that is not allowed.");
+					Assert.Equal("", create.NameField);
+				}
+				Assert.True(Player.Program.Type(Create + "/NameField", "dragons"));
+				Tap(Create + "/CheckGuildName");
+				Assert.Equal("This name is already taken.", ServerError());
+				Assert.True(Boot.Until(() => create.NameField == "", 5));
+
+				// without the gems the server refuses the founding
+				Assert.True(Player.Program.Type(Create + "/NameField", "Phoenix"));
+				TapUntil(Create + "/CreateGuildCallback", () => Open(DialogType.ConfirmCost));
+				Tap("Main/Canvas/DialogConfirmCost/OkButton");
+				Assert.Equal("Not enough gems.", ServerError());
+				Assert.Null(Stored(server, 1).FoundedGuild);
+				Assert.False(Data.IsGuildMember);
+				Assert.True(Open(DialogType.GuildCreate));
 			}
 		}
 	}
