@@ -403,5 +403,52 @@ namespace Tests
 				Assert.True(Open(DialogType.GuildCreate));
 			}
 		}
+
+		[Fact]
+		public void AFullGuildTakesNoApplicantAndOnlyTheMasterPutsOutOrPlacesMembers()
+		{
+			using (var server = Boot.Server())
+			{
+				var masterDevice = Boot.Game();
+				var subMasterDevice = Boot.Game();
+				var master = Stored(server, 0);
+				var subMaster = Stored(server, 1);
+				var guild = Found(master, "Dragons");
+				guild.Members.Add(new GuildMemberState { UserId = subMaster.Id, Position = 1, LeadHeroId = subMaster.Heroes[0].Id, JoininDate = DateTime.UtcNow });
+				subMaster.IsGuildMember = true;
+				// players the server holds fill the guild up to guild_member_max_amount (30); one more applied
+				for (int i = 0; i < 28; i++)
+					guild.Members.Add(new GuildMemberState { UserId = server.Players.Add("member" + i).Id, Position = 2, JoininDate = DateTime.UtcNow });
+				var applicant = server.Players.Add("applicant");
+				guild.Joinins.Add(new GuildMemberState { UserId = applicant.Id, JoininDate = DateTime.UtcNow });
+				Boot.Game(masterDevice);
+
+				TapUntil(GuildButton, () => Open(DialogType.GuildMain));
+				TapUntil(Main + "/MemberTab/View/OpenJoininListPopup", () => ContextAt<DialogGuildJoininMemberManageContext>(Manage) != null && ContextAt<DialogGuildJoininMemberManageContext>(Manage).JoininMembers.Count == 1);
+				TapUntil(Manage + "/JoininMembers/Item0/ApproveCallback", () => FadeAlert() == "The guild is full.");
+				Assert.Equal(30, guild.Members.Count);
+				TapUntil(Manage + "/JoininMembers/Item0/RejectCallback", () => ContextAt<DialogGuildJoininMemberManageContext>(Manage).IsEmpty);
+				Assert.Empty(guild.Joinins);
+				Assert.False(applicant.IsGuildMember);
+
+				// the submaster sees the master second; the server refuses it the master's kick and positions
+				Boot.Game(subMasterDevice);
+				TapUntil(GuildButton, () => Open(DialogType.GuildMain));
+				TapUntil(Members + "Item1/PushDialogGuildMemberDetail", () => Open(DialogType.GuildSignupMemberDetail));
+				var detail = ContextAt<DialogGuildSignupMemberDetailContext>(Detail);
+				Assert.False(detail.ActiveKickout);
+				Assert.False(detail.ActiveChangePosition);
+				TapUntil(Detail + "/KickoutCallback", () => Open(DialogType.Confirm));
+				Tap(Ok);
+				Assert.Equal("The requirements are not met.", ServerError());
+				TapUntil(Detail + "/ChangePositionCallback", () => Open(DialogType.GuildChangePosition));
+				TapUntil("Main/Canvas/DialogGuildChangePosition/ChangePositionToMaster", () => Open(DialogType.Confirm));
+				Tap(Ok);
+				Assert.Equal("The requirements are not met.", ServerError());
+				Assert.Equal(30, guild.Members.Count);
+				Assert.Equal(0, guild.Members[0].Position);
+				Assert.Equal(1, guild.Members[1].Position);
+			}
+		}
 	}
 }
