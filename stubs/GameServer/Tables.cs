@@ -92,6 +92,21 @@ namespace GameServer
 			public double HurdleCostRate;
 		}
 
+		public sealed class GuildArtifact
+		{
+			public int MaxLevel;
+			/// <summary>The guild level that opens it; below 0 while it isn't released.</summary>
+			public int OpenLevel;
+			public double Cost;
+			public double CostIncreaseRate;
+
+			/// <summary>The guild points that bring it to the level (CSVData.GuildArtifactData.GetCost).</summary>
+			public double GetCost(int level)
+			{
+				return Math.Floor(Cost * Math.Pow(CostIncreaseRate, Math.Max(level - 1, 0)));
+			}
+		}
+
 		/// <summary>One thing a reward gives: a currency (Type is its lower-cased COST_TYPE) or an item.</summary>
 		public sealed class RewardEntry
 		{
@@ -362,6 +377,21 @@ namespace GameServer
 			}
 
 			ReadItems(folder);
+
+			var guildArtifact = Read(folder, "guild_artifact");
+			foreach (var row in guildArtifact.Rows)
+			{
+				GuildArtifacts[guildArtifact.GetInt(row, "id")] = new GuildArtifact
+				{
+					MaxLevel = guildArtifact.GetInt(row, "max_level"),
+					OpenLevel = guildArtifact.GetInt(row, "open_level"),
+					Cost = guildArtifact.GetDouble(row, "cost"),
+					CostIncreaseRate = guildArtifact.GetDouble(row, "cost_increase_rate"),
+				};
+			}
+
+			var guildExp = Read(folder, "guild_exp");
+			foreach (var row in guildExp.Rows) GuildLevelExps[guildExp.GetInt(row, "level")] = guildExp.GetDouble(row, "accrue_exp");
 		}
 
 		// each area's own tables, in its own file (Tables.Items.cs, ...)
@@ -410,6 +440,12 @@ namespace GameServer
 
 		/// <summary>The honor shop's items with their price and reward (honor_shop_item.csv).</summary>
 		public List<HonorShopItem> HonorShop { get; } = new List<HonorShopItem>();
+
+
+		public Dictionary<int, GuildArtifact> GuildArtifacts { get; } = new Dictionary<int, GuildArtifact>();
+
+		/// <summary>Guild level -> the exp a guild has gathered on reaching it (guild_exp.csv).</summary>
+		public Dictionary<int, double> GuildLevelExps { get; } = new Dictionary<int, double>();
 
 		/// <summary>The words a name may not hold (forbidden_word.csv), case aside.</summary>
 		public List<string> ForbiddenWords { get; } = new List<string>();
@@ -473,6 +509,13 @@ namespace GameServer
 			string value;
 			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
 			return value.Split(',').Select(v => v.Trim()).ToList();
+		}
+
+		public string Constant(string key)
+		{
+			string value;
+			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
+			return value;
 		}
 
 		static Csv Read(string folder, string name)
