@@ -206,12 +206,13 @@ namespace Tests
 				Assert.False(Slots(player)[0].IsStart);
 				Assert.True(Player.Program.Tap(Reward + "/ConfirmButton"));
 
+				var held = player.Materials.Where(m => m.MetadataId == "enchant_stone").Sum(m => m.Count);
 				Tap(tab.AdventureList[1].AdventureBtn);
 				Assert.True(Boot.Until(() => dialog.RewardName.text == "Enchant Stone", 10));
 				Assert.Equal("5", dialog.CountText.text);
 				var stack = player.Materials.Single(m => m.MetadataId == "enchant_stone");
-				Assert.Equal(5, stack.Count);
-				Assert.Equal(5, Data.Materials[stack.Id].Count);
+				Assert.Equal(held + 5, stack.Count);
+				Assert.Equal(held + 5, Data.Materials[stack.Id].Count);
 			}
 		}
 

@@ -120,6 +120,8 @@ namespace Tests
 					p.Currencies["gem"] = 1000;
 					p.Currencies["group_soul_stone_human"] = 10;
 					p.Heroes[0].SoulStone = 5;
+					// the iron sword is the one equipment the knight may change to
+					p.Equipments.RemoveAll(e => e.HeroId == 0);
 					sword = new EquipmentState { Id = server.Players.NextId(), MetadataId = 1002 };
 					p.Equipments.Add(sword);
 				});

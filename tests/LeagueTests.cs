@@ -337,11 +337,13 @@ namespace Tests
 				Assert.True(sword.ShopItemBuyButton.interactable);
 
 				// the sword for 30 of the 35 honor coins: the 10 gems can't be bought with what is left
+				var held = player.Equipments.Select(e => e.Id).ToList();
 				sword.ShopItemBuyButton.onClick.Invoke();
 				Assert.True(Open(DialogType.ConfirmCost));
 				TapAndWait("Main/Canvas/DialogConfirmCost/OnClickOkButton");
 				Assert.Equal(5, player.GetCurrency("honor_coin"));
-				var bought = player.Equipments.Single(e => e.MetadataId == 1001);
+				var bought = player.Equipments.Single(e => !held.Contains(e.Id));
+				Assert.Equal(1001, bought.MetadataId);
 				Assert.Equal(0, bought.HeroId);
 				Assert.Equal(5, Data.HonorCoin);
 				Assert.Equal(1001, Data.Inventory[bought.Id].MetadataID);

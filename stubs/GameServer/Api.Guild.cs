@@ -73,8 +73,6 @@ namespace GameServer
 	{
 		const int Master = 0, SubMaster = 1, General = 2;
 		public const int AlreadyAcquired = 4;
-		public const int AlreadyMaxSlot = 9;
-		public const int ArtifactMaxLevel = 15;
 		public const int AlreadyRewardTaken = 37;
 		public const int AlreadyExistsName = 38;
 		public const int IsForbiddenWord = 40;
@@ -507,7 +505,7 @@ namespace GameServer
 			if (artifact.OpenLevel < 0 || GuildLevel(guild) < artifact.OpenLevel) throw new ApiError(NotMeetingTheRequirements, "the guild's level doesn't open the artifact");
 			int level;
 			guild.Artifacts.TryGetValue(id, out level);
-			if (level >= artifact.MaxLevel) throw new ApiError(ArtifactMaxLevel, "the artifact is at its top level");
+			if (level >= artifact.MaxLevel) throw new ApiError(ArtifactAlreadyMaxLevel, "the artifact is at its top level");
 			var cost = artifact.GetCost(level + 1);
 			if (guild.GuildPoint < cost) throw new ApiError(NotMeetingTheRequirements, "not enough guild points");
 			guild.GuildPoint -= cost;

@@ -29,8 +29,6 @@ namespace GameServer
 {
 	public sealed partial class Api
 	{
-		public const int AlreadyExistsName = 38;
-		public const int IsForbiddenWord = 40;
 		public const int NotFoundOpponent = 48;
 		public const int DuelIsNotStarted = 34;
 

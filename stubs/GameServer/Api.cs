@@ -567,7 +567,7 @@ namespace GameServer
 				var item = GiveItem(player, entry, route);
 				if (item != null) { rewards.Add(item); continue; }
 				if (!_tables.Currencies.Contains(entry.Type))
-					throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " (" + rewardName + ")");
+					throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " (" + entry.Name + ")");
 
 				player.Currencies[entry.Type] = player.GetCurrency(entry.Type) + entry.Amount;
 				var accrued = "accrue_" + entry.Type;

@@ -122,15 +122,3 @@ namespace Slash.Unity.DataBind.Foundation.Setters
 		}
 	}
 }
-
-namespace Slash.Unity.DataBind.Foundation.Setters
-{
-	/// <summary>Sets the bound value as the context of the target holder: a part of a view bound to a context inside its context.</summary>
-	public class ContextHolderContextSetter : ComponentSingleSetter<ContextHolder, object>
-	{
-		protected override void OnValueChanged(object newValue)
-		{
-			Target.Context = newValue;
-		}
-	}
-}
