@@ -85,6 +85,7 @@ namespace Player
 				config.Version = new[] { "1.0.0", "1.0.0", "1.0.0" };
 				config.BundleVersionCode = new[] { 1, 1, 1 };
 				config.BundleIdentifiers = new[] { "com.ignite.talvotor", "com.ignite.talvotor", "com.ignite.talvotor" };
+				config.SpecialShop = true;
 			});
 			Add<LoadingSceneController>(Child(canvas, "SceneController"));
 		}

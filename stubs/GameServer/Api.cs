@@ -274,6 +274,7 @@ namespace GameServer
 				}).ToArray()),
 				["adventure"] = new JsonArray(player.Adventures.Select(AdventureJson).ToArray()),
 				["adv_ids"] = new JsonArray(player.Adventures.Where(a => a.Visible).Select(a => (JsonNode)a.Id).ToArray()),
+				["period_items"] = PeriodItemsJson(player),
 			};
 			return reply;
 		}
@@ -552,6 +553,11 @@ namespace GameServer
 				if (entry.Type == "material")
 				{
 					rewards.Add(GiveMaterial(player, entry.Name, (int)entry.Amount));
+					continue;
+				}
+				if (entry.Type == "equipment" || entry.Type == "lottery" || entry.Type == "period_item")
+				{
+					rewards.AddRange(GiveShopEntry(player, entry));
 					continue;
 				}
 				if (!_tables.Currencies.Contains(entry.Type))

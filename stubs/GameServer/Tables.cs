@@ -45,6 +45,19 @@ namespace GameServer
 			public int Cost;
 			/// <summary>The top step of a STEPPED group.</summary>
 			public bool IsMax;
+			/// <summary>AD, AD_CPI, CASH or GEM.</summary>
+			public string CostType;
+			/// <summary>The reward (reward.csv) it gives.</summary>
+			public string RewardName;
+			public string GoogleProductId;
+		}
+
+		/// <summary>A special shop item: its price in a currency (lower-cased COST_TYPE) and the reward it gives.</summary>
+		public sealed class SpecialShopItem
+		{
+			public string CostType;
+			public double CostValue;
+			public string RewardName;
 		}
 
 		/// <summary>One thing a reward gives: a currency (Type is its lower-cased COST_TYPE) or an item.</summary>
@@ -124,6 +137,9 @@ namespace GameServer
 					ItemType = shop.Get(row, "ItemType"),
 					Cost = shop.GetInt(row, "Cost"),
 					IsMax = shop.GetBool(row, "Ismax"),
+					CostType = shop.Get(row, "CostType"),
+					RewardName = shop.Get(row, "RewardName"),
+					GoogleProductId = shop.Get(row, "GooglePlaystoreProductId"),
 				});
 			}
 
@@ -132,6 +148,15 @@ namespace GameServer
 
 			var special = Read(folder, "special_shop_item");
 			foreach (var row in special.Rows) SpecialShopItems.Add(special.GetInt(row, "Id"));
+			foreach (var row in special.Rows)
+			{
+				SpecialShopRows[special.GetInt(row, "Id")] = new SpecialShopItem
+				{
+					CostType = special.Get(row, "CostIconType").ToLowerInvariant(),
+					CostValue = special.GetDouble(row, "CostValue"),
+					RewardName = special.Get(row, "RewardName"),
+				};
+			}
 
 			var reward = Read(folder, "reward");
 			foreach (var row in reward.Rows)
@@ -218,6 +243,9 @@ namespace GameServer
 		public List<int> HonorShopItems { get; } = new List<int>();
 
 		public List<int> SpecialShopItems { get; } = new List<int>();
+
+		/// <summary>The special shop items by id.</summary>
+		public Dictionary<int, SpecialShopItem> SpecialShopRows { get; } = new Dictionary<int, SpecialShopItem>();
 
 		public Dictionary<string, List<RewardEntry>> Rewards { get; } = new Dictionary<string, List<RewardEntry>>();
 

@@ -47,7 +47,7 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-		public void Invoke(T0 arg0) { InvokePersistent(null); foreach (var d in _listeners.Cast<UnityAction<T0>>().ToArray()) d(arg0); }
+		public void Invoke(T0 arg0) { InvokePersistent(new object[] { arg0 }); foreach (var d in _listeners.Cast<UnityAction<T0>>().ToArray()) d(arg0); }
 	}
 }
 
@@ -57,6 +57,13 @@ namespace UnityEditor.Events
 	public static class UnityEventTools
 	{
 		public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
+		{
+			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
+			unityEvent._arguments.Add(null);
+		}
+
+		/// <summary>A call that takes the event's value (a toggle's state), as the inspector's dynamic wiring gives it.</summary>
+		public static void AddPersistentListener<T0>(UnityEngine.Events.UnityEvent<T0> unityEvent, UnityEngine.Events.UnityAction<T0> call)
 		{
 			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
 			unityEvent._arguments.Add(null);

@@ -1,0 +1,160 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The shop tab: its grids, gem items and the roulette, the special shop, ad items, and cash items bought
+	/// through the store.</summary>
+	public class ShopTests
+	{
+		const string Tab = "Main/Canvas/BottomNavigation/ShopTabButton";
+		const string Shop = "Main/Canvas/ShopTab/";
+		const string ConfirmOk = "Main/Canvas/DialogConfirmCost/OkButton";
+
+		static PlayerData Data { get { return Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData; } }
+
+		static DialogType? Dialog
+		{
+			get
+			{
+				var dialog = Singleton.Normal<DialogManager>.Instance.CurrentDialog;
+				return dialog == null ? (DialogType?)null : dialog.DialogType;
+			}
+		}
+
+		/// <summary>A new player in the game; before it signs in again, its stored state is changed.</summary>
+		static GameServer.PlayerState SignIn(GameServer.Server server, Action<GameServer.PlayerState> change)
+		{
+			var device = Boot.Game();
+			var player = server.Players.All.Single();
+			change(player);
+			Boot.Game(device);
+			return player;
+		}
+
+		static UIComponentShopTab OpenTab()
+		{
+			Assert.True(Player.Program.Tap(Tab));
+			var tab = UnityEngine.Object.FindObjectOfType<UIComponentShopTab>();
+			Assert.True(Boot.Until(() => tab.CashhopGrid.childCount > 0, 10));
+			return tab;
+		}
+
+		/// <summary>The grid's rows, by the item's name shown.</summary>
+		static UIShopItemList Row(RectTransform grid, string name)
+		{
+			return grid.GetComponentsInChildren<UIShopItemList>(true).Single(r => r.ShopItemName.text == name);
+		}
+
+		static void Tap(Component button)
+		{
+			Assert.True(UnityEngine.EventSystems.ExecuteEvents.Tap(button.gameObject));
+		}
+
+		static void Confirm()
+		{
+			Assert.True(Boot.Until(() => GameObject.Find(ConfirmOk) != null, 5));
+			Assert.True(Player.Program.Tap(ConfirmOk));
+		}
+
+		static void CloseReward()
+		{
+			Assert.True(Boot.Until(() => Dialog == DialogType.Reward, 5));
+			Assert.True(Player.Program.Tap("Main/Canvas/DialogReward/OnClickCloseBtn"));
+		}
+
+		[Fact]
+		public void TheTabListsTheItemsByTypeWithTheirPricesAndSwitchesGrids()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var tab = OpenTab();
+
+				Assert.Equal("$1,200.00", Row(tab.CashhopGrid, "Handful of Gems").ShopItemCost.text);
+				Assert.Equal("Steward's Contract", tab.CashhopGrid.GetChild(0).GetComponent<UIShopItemList>().ShopItemName.text);
+				Assert.Equal("300", Row(tab.PremiumShopGrid, "Adventurer's Medal <color=#ffd700>Lv.1</color>").PremiumShopCostText.text);
+				Assert.Equal("Watch Ad", Row(tab.ItemShopGrid, "Free Gems").ShopItemCost.text);
+				Assert.Equal("50", Row(tab.ItemShopGrid, "Gold Pouch").ShopItemCost.text);
+				Assert.Equal("100", Row(tab.RouletteShopGrid, "Goddess Roulette").ShopItemCost.text);
+				Assert.Equal(3, tab.SpecialShopGrid.childCount);
+
+				Assert.True(tab.PremiumShopGrid.gameObject.activeSelf);
+				Assert.True(Player.Program.Tap(Shop + "GemShopToggle"));
+				Assert.True(tab.CashhopGrid.gameObject.activeSelf);
+				Assert.False(tab.PremiumShopGrid.gameObject.activeSelf);
+				Assert.True(Player.Program.Tap(Shop + "SpecialShopToggle"));
+				Assert.True(tab.SpecialShopGrid.gameObject.activeSelf);
+				Assert.StartsWith("Restock in ", Boot.Text(Shop + "SpecialHeadController/RemainTime"));
+			}
+		}
+
+		[Fact]
+		public void GemItemsAreChargedAndGiveGoldATicketAndARouletteEquipment()
+		{
+			using (var server = Boot.Server())
+			{
+				var player = SignIn(server, p => p.Currencies["gem"] = 500);
+				var tab = OpenTab();
+				var gold = Data.Gold;
+
+				Assert.True(Player.Program.Tap(Shop + "itemShopToggle"));
+				Tap(Row(tab.ItemShopGrid, "Gold Pouch").PurchaseButton);
+				Confirm();
+				Assert.True(Boot.Until(() => Data.Gem == 450, 5));
+				Assert.Equal(450, player.GetCurrency("gem"));
+				Assert.Equal(gold + 120 * Calculator.EarnGoldPerMinute(), Data.Gold, 3);
+				CloseReward();
+
+				var tickets = player.GetCurrency("dungeon_ticket");
+				Tap(Row(tab.ItemShopGrid, "Dungeon Ticket").PurchaseButton);
+				Confirm();
+				Assert.True(Boot.Until(() => Data.Gem == 420, 5));
+				Assert.Equal(tickets + 1, player.GetCurrency("dungeon_ticket"));
+				Assert.Equal(tickets + 1, Data.DungeonTicketInfo.Key);
+				CloseReward();
+
+				var equipments = player.Equipments.Count;
+				Assert.True(Player.Program.Tap(Shop + "RouletteShopToggle"));
+				Tap(Row(tab.RouletteShopGrid, "Goddess Roulette").PurchaseButton);
+				Confirm();
+				Assert.True(Boot.Until(() => player.Equipments.Count == equipments + 1 && Data.Gem == 320, 5));
+				Assert.Equal(320, player.GetCurrency("gem"));
+				Assert.Contains(Data.GetAllEquipment(), e => e.ID == player.Equipments.Last().Id);
+			}
+		}
+
+		[Fact]
+		public void GemItemsAreRefusedWithTooFewGemsOrAFullInventory()
+		{
+			using (var server = Boot.Server())
+			{
+				var player = SignIn(server, p =>
+				{
+					p.Currencies["gem"] = 120;
+					p.InventorySlot = p.Equipments.Count(e => e.HeroId == 0);
+				});
+				var tab = OpenTab();
+
+				// the gem check: 120 gems don't buy the 300-gem step
+				Tap(Row(tab.PremiumShopGrid, "Adventurer's Medal <color=#ffd700>Lv.1</color>").PurchaseButton);
+				Assert.Equal(DialogType.Alert, Dialog);
+				Assert.Equal("Not enough gems.", Boot.Text("Main/Canvas/DialogAlert/MessageText"));
+				Assert.True(Player.Program.Tap("Main/Canvas/DialogAlert/OkButton"));
+
+				// the inventory check: no free slot for the roulette's equipment
+				Assert.True(Player.Program.Tap(Shop + "RouletteShopToggle"));
+				var roulette = Row(tab.RouletteShopGrid, "Goddess Roulette");
+				Tap(roulette.PurchaseButton);
+				Assert.Equal(DialogType.FadeAlert, Dialog);
+				Assert.True(roulette.PurchaseButton.interactable);
+				Boot.Frames(10);
+				Assert.Equal(120, player.GetCurrency("gem"));
+				Assert.Empty(player.ShopPurchases);
+			}
+		}
+	}
+}
