@@ -156,5 +156,38 @@ namespace Tests
 				Assert.Empty(player.ShopPurchases);
 			}
 		}
+
+		[Fact]
+		public void ASpecialShopItemIsChargedGivenAndMarkedBought()
+		{
+			using (var server = Boot.Server())
+			{
+				var player = SignIn(server, p =>
+				{
+					p.Currencies["rune_stone"] = 80;
+					p.SpecialShopDay = DateTime.Now.ToString("yyyy-MM-dd");
+					p.SpecialShop = new[] { 6, 3, 4 }.Select(id => new GameServer.SpecialShopItemState { Id = id }).ToList();
+				});
+				var tab = OpenTab();
+				Assert.True(Player.Program.Tap(Shop + "SpecialShopToggle"));
+				var row = tab.SpecialShopGrid.GetComponentsInChildren<UISpecialShopItemList>(true).Single(r => r.Name.text == "10 Gems");
+				Assert.Equal("50", row.Cost.text);
+				Assert.Same(row.transform, tab.SpecialShopGrid.GetChild(0));
+
+				Tap(row.BuyButton);
+				Confirm();
+				Assert.True(Boot.Until(() => Data.Gem == 10 && player.SpecialShop.Single(s => s.Id == 4).IsBuy, 5));
+				Assert.Equal(30, player.GetCurrency("rune_stone"));
+				Assert.Equal(30, Data.RuneStone);
+				Assert.Equal(10, player.GetCurrency("gem"));
+				CloseReward();
+
+				// the list reloaded after the purchase shows the item sold out, last
+				Func<UISpecialShopItemList> last = () => tab.SpecialShopGrid.GetChild(2).GetComponent<UISpecialShopItemList>();
+				Assert.True(Boot.Until(() => last().Name.text == "10 Gems", 5));
+				Assert.True(last().SoldOutTag.activeSelf);
+				Assert.False(last().BuyButton.interactable);
+			}
+		}
 	}
 }
