@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -187,6 +188,34 @@ namespace Tests
 				Assert.True(Boot.Until(() => last().Name.text == "10 Gems", 5));
 				Assert.True(last().SoldOutTag.activeSelf);
 				Assert.False(last().BuyButton.interactable);
+			}
+		}
+
+		[Fact]
+		public void WithNoAdReadyAnAdItemGivesNothingAndTheOfferWallCountsDown()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var player = server.Players.All.Single();
+				var tab = OpenTab();
+				Assert.True(Player.Program.Tap(Shop + "itemShopToggle"));
+
+				var gems = Row(tab.ItemShopGrid, "Free Gems");
+				Tap(gems.PurchaseButton);
+				Assert.Equal("No ad is available right now. Please try again later.", Boot.Text("Main/Canvas/DialogAlert/MessageText"));
+				Assert.True(Player.Program.Tap("Main/Canvas/DialogAlert/OkButton"));
+				Assert.True(Boot.Until(() => Boot.Text("Main/Canvas/DialogAlert/MessageText") == "The requirements are not met.", 5));
+				Assert.Equal("10 : 00", gems.ShopItemCost.text);
+				Assert.Equal(0, player.GetCurrency("gem"));
+				Assert.Equal(0, Data.Gem);
+				Assert.Empty(player.ShopPurchases);
+
+				// the tapjoy offer wall has no content: the row waits, counting down
+				var offers = Row(tab.ItemShopGrid, "Free Offers");
+				Tap(offers.PurchaseButton);
+				Assert.False(offers.PurchaseButton.interactable);
+				Assert.True(SpinWait.SpinUntil(() => offers.ShopItemCost.text == "00:04", 3000));
 			}
 		}
 	}
