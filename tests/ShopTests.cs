@@ -218,5 +218,98 @@ namespace Tests
 				Assert.True(SpinWait.SpinUntil(() => offers.ShopItemCost.text == "00:04", 3000));
 			}
 		}
+
+		/// <summary>Drops the billing client's purchase listeners left by the purchasers of players started before in this
+		/// process: the next sign-in's purchaser is the one listening.</summary>
+		static void ForgetEarlierPurchasers()
+		{
+			typeof(UM_InAppClient).GetField("OnPurchaseFinished", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(UM_InAppPurchaseManager.Client, null);
+		}
+
+		/// <summary>Buys the package row's item through its info dialog and the confirm.</summary>
+		static void BuyPackage(UIShopItemList row)
+		{
+			Tap(row.PurchaseButton);
+			Assert.Equal(DialogType.PackageItemInfo, Dialog);
+			Assert.True(Player.Program.Tap("Main/Canvas/DialogPackageItemInfo/ConfirmButton"));
+		}
+
+		[Fact]
+		public void PaidStorePurchasesAreCheckedByTheServerAndBringTheItems()
+		{
+			using (var server = Boot.Server())
+			{
+				ForgetEarlierPurchasers();
+				Boot.Game();
+				var player = server.Players.All.Single();
+				var tab = OpenTab();
+				Assert.True(Player.Program.Tap(Shop + "GemShopToggle"));
+
+				// gems: straight to the store; the receipt carries the payload the server issued
+				UM_InAppPurchaseManager.AnswerNextPurchasePaid();
+				Tap(Row(tab.CashhopGrid, "Handful of Gems").PurchaseButton);
+				Assert.True(Boot.Until(() => Boot.Text("Main/Canvas/DialogAlert/MessageText") == "Your purchase has been sent to your mailbox.", 5));
+				Assert.Equal(100, player.GetCurrency("gem"));
+				Assert.Equal(1, player.ShopPurchases[100]);
+				Assert.Empty(player.Payloads);
+				Assert.Equal(1, PlayerPrefs.GetInt("purchase_item_100"));
+				Assert.True(Player.Program.Tap("Main/Canvas/DialogAlert/OkButton"));
+
+				// the package: its contents, and its row goes
+				UM_InAppPurchaseManager.AnswerNextPurchasePaid();
+				BuyPackage(Row(tab.CashhopGrid, "Hero's Bundle"));
+				Confirm();
+				Assert.True(Boot.Until(() => player.ShopPurchases.ContainsKey(1000) && Dialog == DialogType.Alert, 5));
+				Assert.Equal(600, player.GetCurrency("gem"));
+				Assert.Contains(player.Equipments, e => e.MetadataId == 1003);
+				Assert.Equal(10, player.Materials.Single(m => m.MetadataId == "enchant_stone").Count);
+				Assert.DoesNotContain(tab.CashhopGrid.GetComponentsInChildren<UIShopItemList>(true), r => r.ShopItemName.text == "Hero's Bundle");
+				Assert.True(Player.Program.Tap("Main/Canvas/DialogAlert/OkButton"));
+
+				// the monthly item: its days, and a second one is refused while they last
+				UM_InAppPurchaseManager.AnswerNextPurchasePaid();
+				var monthly = Row(tab.CashhopGrid, "Steward's Contract");
+				BuyPackage(monthly);
+				Confirm();
+				Assert.True(Boot.Until(() => Data.HasPeriodItem(120), 5));
+				Assert.True(player.PeriodItems[120] > DateTime.UtcNow.AddDays(29));
+				Assert.True(Boot.Until(() => monthly.ShopItemCost.text.EndsWith(" days left"), 2));
+				Assert.True(Player.Program.Tap("Main/Canvas/DialogAlert/OkButton"));
+				var requests = UM_InAppPurchaseManager.Client.PurchaseRequests.Count;
+				BuyPackage(monthly);
+				Assert.Equal("You cannot buy this yet.", Boot.Text("Main/Canvas/DialogAlert/MessageText"));
+				Boot.Frames(10);
+				Assert.Equal(requests, UM_InAppPurchaseManager.Client.PurchaseRequests.Count);
+				Assert.Equal(1, player.ShopPurchases[120]);
+			}
+		}
+
+		[Fact]
+		public void AStorePurchaseAnsweredUnpaidGivesNothing()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var player = server.Players.All.Single();
+				var tab = OpenTab();
+				Assert.True(Player.Program.Tap(Shop + "GemShopToggle"));
+				var requests = UM_InAppPurchaseManager.Client.PurchaseRequests.Count;
+
+				var row = Row(tab.CashhopGrid, "Handful of Gems");
+				Tap(row.PurchaseButton);
+				Assert.True(Boot.Until(() => UM_InAppPurchaseManager.Client.PurchaseRequests.Count == requests + 1 && Dialog == null, 5));
+				Assert.Equal("gem_100", UM_InAppPurchaseManager.Client.PurchaseRequests.Last());
+				Assert.Equal(0, player.GetCurrency("gem"));
+				Assert.Empty(player.ShopPurchases);
+				Assert.Single(player.Payloads);
+				Assert.True(row.PurchaseButton.interactable);
+
+				// the purchaser is free again: the next tap asks the store again, for a new payload
+				Tap(row.PurchaseButton);
+				Assert.True(Boot.Until(() => UM_InAppPurchaseManager.Client.PurchaseRequests.Count == requests + 2, 5));
+				Assert.Equal(2, player.Payloads.Count);
+				Assert.Equal(0, player.GetCurrency("gem"));
+			}
+		}
 	}
 }
