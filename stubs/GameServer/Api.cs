@@ -281,6 +281,7 @@ namespace GameServer
 				}).ToArray()),
 				["adventure"] = new JsonArray(player.Adventures.Select(AdventureJson).ToArray()),
 				["adv_ids"] = new JsonArray(player.Adventures.Where(a => a.Visible).Select(a => (JsonNode)a.Id).ToArray()),
+				["period_items"] = PeriodItemsJson(player),
 			};
 			SignInQuestMail(player, reply);
 			AddSignInItems(player, reply);
@@ -566,6 +567,11 @@ namespace GameServer
 				}
 				var item = GiveItem(player, entry, route);
 				if (item != null) { rewards.Add(item); continue; }
+				if (entry.Type == "lottery" || entry.Type == "period_item")
+				{
+					rewards.AddRange(GiveShopEntry(player, entry));
+					continue;
+				}
 				if (!_tables.Currencies.Contains(entry.Type))
 					throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " (" + entry.Name + ")");
 

@@ -63,6 +63,13 @@ namespace UnityEditor.Events
 			unityEvent._arguments.Add(null);
 		}
 
+		/// <summary>A call that takes the event's value (a toggle's state), as the inspector's dynamic wiring gives it.</summary>
+		public static void AddPersistentListener<T0>(UnityEngine.Events.UnityEvent<T0> unityEvent, UnityEngine.Events.UnityAction<T0> call)
+		{
+			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
+			unityEvent._arguments.Add(null);
+		}
+
 		/// <summary>A call with the object argument the inspector gives it (e.g. a toggle's event wired to a method taking that toggle).</summary>
 		public static void AddObjectPersistentListener<T>(UnityEngine.Events.UnityEventBase unityEvent, UnityEngine.Events.UnityAction<T> call, T argument) where T : UnityEngine.Object
 		{
@@ -77,10 +84,5 @@ namespace UnityEditor.Events
 			unityEvent._arguments.Add(argument);
 		}
 
-		public static void AddPersistentListener<T0>(UnityEngine.Events.UnityEvent<T0> unityEvent, UnityEngine.Events.UnityAction<T0> call)
-		{
-			unityEvent._persistent.Add(new System.Collections.Generic.KeyValuePair<UnityEngine.Object, System.Reflection.MethodInfo>((UnityEngine.Object)call.Target, call.Method));
-			unityEvent._arguments.Add(null);
-		}
 	}
 }
