@@ -243,7 +243,7 @@ namespace Tests
 
 				// after a free refresh its button waits 30 minutes; with that wait wiped from the prefs, the server refuses
 				Tap(Buy + "/RefrashTime");
-				Assert.True(Boot.Until(() => player.ArtifactWindowRefreshedTime != null && !Button(Buy + "/RefrashTime").interactable, 10));
+				Assert.True(Boot.Until(() => !player.ArtifactWindow.SequenceEqual(new[] { 1, 2, 3 }) && !Button(Buy + "/RefrashTime").interactable, 10));
 				var window = player.ArtifactWindow.ToList();
 				PlayerPrefs.DeleteKey("NextArtifactRefrashTime");
 				Assert.True(Boot.Until(() => Button(Buy + "/RefrashTime").interactable, 5));

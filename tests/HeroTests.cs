@@ -241,13 +241,14 @@ namespace Tests
 				Tap("Main/Canvas/DialogTalentChange/Items/Item1/SubmitMessage");
 				Tap("Main/Canvas/DialogConfirmCost/OkButton");
 				Assert.True(Boot.Until(() => stored.Talents.Count == 2 && stored.Talents[1].IsSelected && !stored.Talents[0].IsSelected, 10));
-				Assert.Single(Instance(knight).talentController.Talents.Single()._skillAdders);
+				// the client takes the change on the server's reply
+				Assert.True(Boot.Until(() => Instance(knight).talentController.Talents.Count == 1 && Instance(knight).talentController.Talents[0]._skillAdders.Count == 1, 10));
 				Tap(Row + "_frameButton");
 				Tap("Main/Canvas/DialogTalentChange/Items/Item0/SubmitMessage");
 				Tap("Main/Canvas/DialogConfirmCost/OkButton");
 				Assert.True(Boot.Until(() => stored.Talents[0].IsSelected, 10));
 				Assert.Equal(900, stored.GetCurrency("gem"));
-				Assert.Single(Instance(knight).talentController.Talents);
+				Assert.True(Boot.Until(() => Instance(knight).talentController.Talents.Count == 1 && Instance(knight).talentController.Talents[0]._hitresModifiers.Count == 1, 10));
 			}
 		}
 

@@ -256,13 +256,14 @@ namespace Tests
 				Assert.True(Player.Program.Tap("Main/Canvas/DialogAlert/OkButton"));
 
 				// the package: its contents, and its row goes
+				var stones = player.Materials.Where(m => m.MetadataId == "enchant_stone").Sum(m => m.Count);
 				UM_InAppPurchaseManager.AnswerNextPurchasePaid();
 				BuyPackage(Row(tab.CashhopGrid, "Hero's Bundle"));
 				Confirm();
 				Assert.True(Boot.Until(() => player.ShopPurchases.ContainsKey(1000) && Dialog == DialogType.Alert, 5));
 				Assert.Equal(600, player.GetCurrency("gem"));
 				Assert.Contains(player.Equipments, e => e.MetadataId == 1003);
-				Assert.Equal(10, player.Materials.Single(m => m.MetadataId == "enchant_stone").Count);
+				Assert.Equal(stones + 10, player.Materials.Single(m => m.MetadataId == "enchant_stone").Count);
 				Assert.DoesNotContain(tab.CashhopGrid.GetComponentsInChildren<UIShopItemList>(true), r => r.ShopItemName.text == "Hero's Bundle");
 				Assert.True(Player.Program.Tap("Main/Canvas/DialogAlert/OkButton"));
 
