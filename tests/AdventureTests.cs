@@ -130,6 +130,8 @@ namespace Tests
 				Assert.True(Boot.Until(() => adventure.IsStart, 10));
 				Assert.Equal(new[] { hero }, adventure.HeroIds);
 				Assert.Equal(100, adventure.SuccessRate);
+				// the daily and weekly missions of adventure tries count it
+				Assert.Equal(1, player.Missions["1"]);
 				Assert.True(Boot.Until(() => GameObject.Find(Dispatch) == null, 5));
 				Assert.Equal(AdventureListItem.AdventureState.Excuted, tab.AdventureList[0].CurrentState);
 				Assert.Equal("In Progress", tab.AdventureList[0].BtnText.text);

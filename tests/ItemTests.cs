@@ -323,12 +323,20 @@ namespace Tests
 				const string dialog = "Main/Canvas/DialogEquipmentAutoDismantleOption";
 				Assert.True(Answered(() => GameObject.Find(dialog + "/ThreeGrade/Checkmark") != null));
 				Assert.True(Tap(dialog + "/BattleReward"));
-				Assert.True(Tap(dialog + "/OneGrade"));
+				Assert.True(Tap(dialog + "/TwoGrade"));
 				Assert.True(Tap(dialog + "/ThreeGrade"));
 				Assert.True(Tap(dialog + "/ApplyButtonCallback"));
 				Assert.True(Answered(() => GameObject.Find(dialog) == null));
 				Assert.Equal(new[] { "battle" }, player.AutoDismantleRoutes);
-				Assert.Equal(new[] { 1 }, player.AutoDismantleGrades);
+				Assert.Equal(new[] { 2 }, player.AutoDismantleGrades);
+
+				// a battle drop of that grade (the angel's iron sword) is dismantled as it comes
+				var held = player.Equipments.Count;
+				string reply = null;
+				APIHelper.AngelReward("equipment_grade_2_to_5", json => reply = json.ToString(), json => reply = "refused");
+				Assert.True(Answered(() => reply != null));
+				Assert.Contains("auto_dismantle", reply);
+				Assert.Equal(held, player.Equipments.Count);
 			}
 		}
 

@@ -111,6 +111,7 @@ namespace GameServer
 			adventure.HeroIds = heroes;
 			adventure.SuccessRate = rate;
 			Count(player, "adventure_try");
+			CountMission(player, "ADVENTURE_TRY");
 			return new JsonObject();
 		}
 

@@ -23,7 +23,7 @@ namespace GameServer
 			var rewardName = "reward_" + name;
 			if (!_tables.Rewards.ContainsKey(rewardName)) throw new ApiError(InvalidRequest, "no angel reward " + name);
 
-			var rewards = new JsonArray(Give(player, rewardName).ToArray());
+			var rewards = new JsonArray(Give(player, rewardName, "battle").ToArray());
 			return new JsonObject { ["result"] = new JsonObject { ["rewards"] = rewards }, ["currency"] = CurrencyJson(player) };
 		}
 	}

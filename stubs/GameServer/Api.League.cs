@@ -194,6 +194,7 @@ namespace GameServer
 			if (player.GetCurrency("league_ticket") >= player.LeagueMaxTicket) player.LeagueTicketUpdatedTime = Players.Now();
 			Charge(player, "league_ticket", 1);
 			entry.DuelStarted = true;
+			CountMission(player, "LEAGUE_TRY");
 			return TicketJson(player);
 		}
 
@@ -376,35 +377,9 @@ namespace GameServer
 			var id = QueryInt(request, "honor_shop_item_metadata_id");
 			var item = _tables.HonorShop.FirstOrDefault(i => i.Id == id);
 			if (item == null) throw new ApiError(InvalidRequest, "no honor shop item " + id);
-			List<Tables.RewardEntry> entries;
-			if (!_tables.Rewards.TryGetValue(item.RewardName, out entries)) throw new InvalidOperationException("reward.csv has no " + item.RewardName);
 			Charge(player, "honor_coin", item.Cost);
-			var rewards = entries.All(e => _tables.Currencies.Contains(e.Type)) ? Give(player, item.RewardName) : entries.Select(e => GiveItem(player, e)).ToList();
+			var rewards = Give(player, item.RewardName);
 			return new JsonObject { ["currency"] = CurrencyJson(player), ["result"] = new JsonObject { ["rewards"] = new JsonArray(rewards.ToArray()) } };
-		}
-
-		/// <summary>Gives the reward entry of an item (an equipment or materials) and answers it as MainGameManager.GetReward reads it.</summary>
-		JsonNode GiveItem(PlayerState player, Tables.RewardEntry entry)
-		{
-			if (entry.Type == "equipment")
-			{
-				var equipment = new EquipmentState { Id = _players.NextId(), MetadataId = entry.TargetId };
-				player.Equipments.Add(equipment);
-				return new JsonObject { ["type"] = "equipments", ["id"] = entry.TargetId, ["amount"] = 1, ["item"] = EquipmentJson(equipment) };
-			}
-			if (entry.Type == "material")
-			{
-				var stack = player.Materials.FirstOrDefault(m => m.MetadataId == entry.Name);
-				if (stack == null) player.Materials.Add(stack = new ItemStackState { Id = _players.NextId(), MetadataId = entry.Name });
-				stack.Count += (int)entry.Amount;
-				// the client adds the item's count to the stack it has
-				return new JsonObject
-				{
-					["type"] = "materials", ["id"] = entry.Name, ["amount"] = entry.Amount,
-					["item"] = new JsonObject { ["id"] = stack.Id, ["metadata_id"] = entry.Name, ["count"] = entry.Amount },
-				};
-			}
-			throw new InvalidOperationException("the server stand-in gives no " + entry.Type + " from the honor shop");
 		}
 
 		#region League helpers
