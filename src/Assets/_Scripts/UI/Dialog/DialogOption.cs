@@ -107,7 +107,8 @@ public class DialogControllerOptionSetting : DialogController
 
 	public override void Build(DialogData data)
 	{
-		this.PushSetting.SetActive(PlayerPrefsX.GetBool("push_mute", false));
+		this.IsPushMuted = PlayerPrefsX.GetBool("push_mute", false);
+		this.PushSetting.SetActive(this.IsPushMuted);
 		this.BGMSoundSetting.SetActive(BGMSoundManager.Mute);
 		this.EffectSoundSetting.SetActive(EffectSoundManager.Mute);
 		this.LowPowerModeSetting.SetActive(!FrameRateManager.LowPowerMode);

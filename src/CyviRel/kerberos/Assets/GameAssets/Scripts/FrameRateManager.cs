@@ -21,6 +21,7 @@ public static class FrameRateManager
             {
                 PlayerPrefs.SetInt(ConstantValue.ApplicationLowPowerMode, 0);
             }
+            UpdateFrameRate();
         }
     }
 
@@ -34,6 +35,7 @@ public static class FrameRateManager
         {
             _lowPowerMode = false;
         }
+        UpdateFrameRate();
     }
 
     public static void UpdateFrameRate()

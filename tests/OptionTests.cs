@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The options dialog (top navigation's OptionButton) and what it reaches: the toggles, my info, the
+	/// language, the coupon, reset, sharing, the recommender, the account key, tips, the screen saver and the back key.</summary>
+	public class OptionTests
+	{
+		const string Option = "Main/Canvas/DialogOption/";
+		const string Confirm = "Main/Canvas/DialogConfirm/OkButton";
+
+		static PlayerData Data { get { return Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData; } }
+
+		static DialogType? Dialog
+		{
+			get
+			{
+				var dialog = Singleton.Normal<DialogManager>.Instance.CurrentDialog;
+				return dialog == null ? (DialogType?)null : dialog.DialogType;
+			}
+		}
+
+		static void OpenOptions()
+		{
+			Assert.True(Player.Program.Tap("OptionButton"));
+			Assert.True(Boot.Until(() => Dialog == DialogType.Option, 5));
+		}
+
+		static bool Shown(string path)
+		{
+			return GameObject.Find(path) != null;
+		}
+
+		[Fact]
+		public void TheTogglesAreKeptAcrossARestart()
+		{
+			using (Boot.Server())
+			{
+				var device = Boot.Game();
+				OpenOptions();
+				Assert.Equal(60, Application.targetFrameRate);
+				Player.Program.Tap(Option + "OnClickSetPush");
+				Player.Program.Tap(Option + "OnClickBgmSetting");
+				Player.Program.Tap(Option + "OnClickEffectSoundSetting");
+				Player.Program.Tap(Option + "OnClickLowPowerMode");
+				Player.Program.Tap(Option + "OnClickScreenSaverMode");
+				Boot.Frames(2);
+				Assert.Equal("Dim the screen when you leave the game idle?", Boot.Text("Main/Canvas/DialogConfirm/MessageText"));
+				Player.Program.Tap(Confirm);
+				Boot.Frames(2);
+				Player.Program.Tap(Option + "OnClickTipTextSetting");
+				Boot.Frames(2);
+				Player.Program.Tap(Confirm);
+				Boot.Frames(2);
+				Assert.Equal(40, Application.targetFrameRate);
+				Assert.True(PlayerPrefsX.GetBool("push_mute", false));
+				Assert.True(BGMSoundManager.Mute && EffectSoundManager.Mute);
+				Assert.True(Singleton.MonoBehaviour<ScreenSaverPopUpManager>.Instance.ActiveScreenSaveMode);
+				Assert.False(Singleton.MonoBehaviour<TipManager>.Instance.Active);
+
+				Boot.Game(device);
+				OpenOptions();
+				foreach (var on in new[] { "PushSetting", "BGMSoundSetting", "EffectSoundSetting", "TipTextModeSetting" }) Assert.True(Shown(Option + on));
+				foreach (var off in new[] { "LowPowerModeSetting", "ScreenSaverModeSetting" }) Assert.False(Shown(Option + off));
+				Assert.Equal(40, Application.targetFrameRate);
+				// the push toggle reads back what was kept: a tap now unmutes
+				Player.Program.Tap(Option + "OnClickSetPush");
+				Assert.False(PlayerPrefsX.GetBool("push_mute", true));
+			}
+		}
+	}
+}
