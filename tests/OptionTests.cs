@@ -71,5 +71,31 @@ namespace Tests
 				Assert.False(PlayerPrefsX.GetBool("push_mute", true));
 			}
 		}
+
+		/// <summary>Signs the device's player in again after the server's state was changed.</summary>
+		static void Change(GameServer.Server server, string device, Action<GameServer.PlayerState> change)
+		{
+			change(server.Players.All.Single());
+			Boot.Game(device);
+		}
+
+		[Fact]
+		public void MyInfoShowsTheAccrualsHeroesAndTheBestHeroAndEquipment()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Change(server, device, p => { p.HighestStage = 12; p.AccrueStage = 30; });
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickInfo");
+				Assert.True(Boot.Until(() => Boot.Text("Main/Canvas/DialogMyInfo/EquipName") != null && Boot.Text("Main/Canvas/DialogMyInfo/EquipName") != "", 10));
+				const string Info = "Main/Canvas/DialogMyInfo/";
+				Assert.Equal("12", Boot.Text(Info + "HighestStageValue"));
+				Assert.Equal("30", Boot.Text(Info + "AccureStageValue"));
+				Assert.Equal("1", Boot.Text(Info + "HiredHeroValue"));
+				Assert.Equal("Knight", Boot.Text(Info + "HeroName"));
+				Assert.Equal("Wooden Sword", Boot.Text(Info + "EquipName"));
+			}
+		}
 	}
 }
