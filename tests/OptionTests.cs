@@ -27,6 +27,7 @@ namespace Tests
 		{
 			Assert.True(Player.Program.Tap("OptionButton"));
 			Assert.True(Boot.Until(() => Dialog == DialogType.Option, 5));
+			Boot.Frames(1);
 		}
 
 		static bool Shown(string path)
@@ -95,6 +96,30 @@ namespace Tests
 				Assert.Equal("1", Boot.Text(Info + "HiredHeroValue"));
 				Assert.Equal("Knight", Boot.Text(Info + "HeroName"));
 				Assert.Equal("Wooden Sword", Boot.Text(Info + "EquipName"));
+			}
+		}
+
+		[Fact]
+		public void ChangingTheLanguageRestartsThroughLoadingInThatLanguage()
+		{
+			using (Boot.Server())
+			{
+				Boot.Game();
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickSetLanguage");
+				Boot.Frames(2);
+				Assert.False(GameObject.Find("Main/Canvas/DialogChangeLanguage/English").GetComponent<UnityEngine.UI.Button>().IsInteractable());
+				Player.Program.Tap("Main/Canvas/DialogChangeLanguage/OnClickKorean");
+				Boot.Frames(2);
+				Assert.Equal("언어", Boot.Text("Main/Canvas/DialogAlert/TitleText"));
+				var scenes = new System.Collections.Generic.List<string>();
+				UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => scenes.Add(scene.name);
+				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
+				Assert.True(Boot.Play(() => scenes.Count == 2 && Boot.InGame() && GameObject.Find("OptionButton") != null, 120));
+				Assert.Equal(new[] { "loading", "game" }, scenes);
+				Assert.Equal(LanguageManager.Language.KOREAN, Singleton.Normal<LanguageManager>.Instance.CurrentLanguage);
+				OpenOptions();
+				Assert.Equal("설정", Boot.Text(Option + "Title"));
 			}
 		}
 	}
