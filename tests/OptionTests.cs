@@ -122,5 +122,51 @@ namespace Tests
 				Assert.Equal("설정", Boot.Text(Option + "Title"));
 			}
 		}
+
+		static void UseCoupon(string code)
+		{
+			OpenOptions();
+			Player.Program.Tap(Option + "OnClickEnterCoupon");
+			Boot.Frames(2);
+			Assert.True(Player.Program.Type("Main/Canvas/DialogInputField/InputText", code));
+		}
+
+		[Fact]
+		public void ACouponGivesItsReward()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				UseCoupon("WELCOME100");
+				Assert.True(Boot.Until(() => Dialog == DialogType.Reward, 10));
+				Boot.Frames(1);
+				Assert.Equal("Coupon Reward", Boot.Text("Main/Canvas/DialogReward/RewardTypeDescription"));
+				Assert.Equal("100", Boot.Text("Main/Canvas/DialogReward/CountText"));
+				Assert.Equal(100, Data.Gem);
+				Assert.Equal(100, server.Players.All.Single().GetCurrency("gem"));
+				Assert.Equal(new[] { "WELCOME100" }, server.Players.All.Single().UsedCoupons);
+			}
+		}
+
+		[Fact]
+		public void AUsedOrUnknownCouponShowsTheWrongCouponAlert()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				foreach (var code in new[] { "WELCOME100", "WELCOME100", "NOSUCHCODE" })
+				{
+					UseCoupon(code);
+					Assert.True(Boot.Until(() => Dialog == DialogType.Reward || Dialog == DialogType.Alert, 10));
+					Boot.Frames(1);
+					if (Dialog == DialogType.Alert)
+						Assert.Equal("This coupon code is not valid.", Boot.Text("Main/Canvas/DialogAlert/MessageText"));
+					Singleton.Normal<DialogManager>.Instance.PopAllDialogs();
+					Boot.Frames(2);
+				}
+				Assert.Equal(100, server.Players.All.Single().GetCurrency("gem"));
+				Assert.Equal(100, Data.Gem);
+			}
+		}
 	}
 }

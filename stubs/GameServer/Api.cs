@@ -241,6 +241,7 @@ namespace GameServer
 			{
 				["access_token"] = _players.NewToken(player),
 				["first_share"] = player.FirstShare,
+				["event_args"] = EventArgs(player),
 				["user_property"] = UserProperty(player),
 				["updated_equipments"] = new JsonArray(player.Equipments.Select(EquipmentJson).ToArray()),
 				["artifact"] = new JsonArray(player.Artifacts.Select(a => (JsonNode)new JsonObject

@@ -222,6 +222,12 @@ namespace GameServer
 			return player;
 		}
 
+		/// <summary>Forgets the player.</summary>
+		public void Remove(PlayerState player)
+		{
+			_saved.Players.Remove(player);
+		}
+
 		/// <summary>A new id for a hero, an equipment, an item stack, an artifact or an adventure.</summary>
 		public int NextId()
 		{

@@ -162,6 +162,9 @@ namespace GameServer
 				Rewards[reward.Get(row, "Key")] = entries;
 			}
 
+			var coupon = Read(folder, "coupon");
+			foreach (var row in coupon.Rows) Coupons[coupon.Get(row, "Code")] = coupon.Get(row, "RewardName");
+
 			var artifact = Read(folder, "artifact");
 			foreach (var row in artifact.Rows) Artifacts.Add(artifact.GetInt(row, "Id"));
 			foreach (var row in artifact.Rows)
@@ -241,6 +244,9 @@ namespace GameServer
 		public List<int> SpecialShopItems { get; } = new List<int>();
 
 		public Dictionary<string, List<RewardEntry>> Rewards { get; } = new Dictionary<string, List<RewardEntry>>();
+
+		/// <summary>The coupons (coupon.csv): the reward (reward.csv) of each code.</summary>
+		public Dictionary<string, string> Coupons { get; } = new Dictionary<string, string>();
 
 		public List<int> Artifacts { get; } = new List<int>();
 
