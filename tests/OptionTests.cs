@@ -123,6 +123,13 @@ namespace Tests
 			}
 		}
 
+		/// <summary>Starts the program again on the device after it quit: a new process has its statics fresh.</summary>
+		static void Restart(string device)
+		{
+			Singleton.Manager.IsShuttingDown = false;
+			Boot.Game(device);
+		}
+
 		static void UseCoupon(string code)
 		{
 			OpenOptions();
@@ -166,6 +173,33 @@ namespace Tests
 				}
 				Assert.Equal(100, server.Players.All.Single().GetCurrency("gem"));
 				Assert.Equal(100, Data.Gem);
+			}
+		}
+
+		[Fact]
+		public void ResetDataForgetsThePlayerAndQuitsAndTheNextStartSignsUpAfresh()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var uuid = server.Players.All.Single().Uuid;
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickResetData");
+				Boot.Frames(2);
+				Assert.Equal("Reset Data", Boot.Text("Main/Canvas/DialogConfirm/OkButtonText"));
+				Player.Program.Tap(Confirm);
+				Boot.Frames(2);
+				Assert.Equal("Are you sure?", Boot.Text("Main/Canvas/DialogConfirm/TitleText"));
+				Player.Program.Tap(Confirm);
+				Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+				Assert.Empty(server.Players.All);
+				Assert.False(PlayerPrefs.HasKey("uuid"));
+				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
+				Assert.True(Engine.QuitRequested);
+
+				Restart(device);
+				Assert.NotEqual(uuid, server.Players.All.Single().Uuid);
+				Assert.Equal(server.Players.All.Single().Uuid, PlayerPrefs.GetString("uuid"));
 			}
 		}
 	}
