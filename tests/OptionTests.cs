@@ -202,5 +202,39 @@ namespace Tests
 				Assert.Equal(server.Players.All.Single().Uuid, PlayerPrefs.GetString("uuid"));
 			}
 		}
+
+		[Fact]
+		public void ARegisteredRecommenderCodeCountsForItsPlayer()
+		{
+			using (var server = Boot.Server())
+			{
+				var first = Boot.Game();
+				var code = server.Players.All.Single().RecommenderCode;
+				Boot.Game();
+				OpenOptions();
+				Assert.True(Shown(Option + "InputRecommander"));
+				Player.Program.Tap(Option + "OnClickRegistRecommender");
+				Boot.Frames(2);
+				Player.Program.Type("Main/Canvas/DialogRegistRecommender/RecommenderCodeInput", code);
+				Player.Program.Tap("Main/Canvas/DialogRegistRecommender/OnClickConfirm");
+				Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+				Assert.Equal("Code Registered", Boot.Text("Main/Canvas/DialogAlert/TitleText"));
+				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
+				Assert.Equal("t", Data.EventArguments[2]);
+				Assert.Equal(code, server.Players.All.Last().RecommendedBy);
+
+				Boot.Game(first);
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickShowRecommenderCode");
+				Assert.True(Boot.Until(() => Dialog == DialogType.ShowRecommenderCode, 10));
+				Boot.Frames(1);
+				const string Show = "Main/Canvas/DialogShowRecommenderCode/";
+				Assert.Equal(code, Boot.Text(Show + "RecommenderCodeText"));
+				Assert.Equal("Recommended by 1 players", Boot.Text(Show + "CurrentRecommendedCountText"));
+				Assert.True(Shown(Show + "RewardSlot0/RewardedOverlayPanel"));
+				Assert.False(Shown(Show + "RewardSlot1/RewardedOverlayPanel"));
+				Assert.Equal("50", Boot.Text(Show + "RewardSlot1/RewardAmountText"));
+			}
+		}
 	}
 }
