@@ -236,5 +236,57 @@ namespace Tests
 				Assert.Equal("50", Boot.Text(Show + "RewardSlot1/RewardAmountText"));
 			}
 		}
+
+		static void ApplyTransferCode(string code)
+		{
+			OpenOptions();
+			Player.Program.Tap(Option + "OnClickApplyAccountVerifyingCode");
+			Boot.Frames(2);
+			Player.Program.Type("Main/Canvas/DialogInputField/InputText", code);
+			Player.Program.Tap("Main/Canvas/DialogInputField/ConfirmButton");
+			Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+		}
+
+		[Fact]
+		public void ATransferCodeMovesTheAccountToAnotherDevice()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var first = server.Players.All.Single();
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickGetAccountVerifyingCode");
+				Boot.Frames(2);
+				Player.Program.Tap("Main/Canvas/DialogShowAccountVerifyingCode/GetCodeCallback");
+				var context = (Ignite.DataBind.Dialog.DialogShowAccountVerifyingCodeContext)Slash.Unity.DataBind.Core.Presentation.ContextHolder.Of(GameObject.Find("Main/Canvas/DialogShowAccountVerifyingCode")).Context;
+				Assert.True(Boot.Until(() => context.CopyButtonInteractable, 10));
+				Assert.Equal(first.TransferCode, context.AccountVerifyingCode);
+
+				var other = Boot.Game();
+				ApplyTransferCode(context.AccountVerifyingCode);
+				Assert.Equal("Linked", Boot.Text("Main/Canvas/DialogAlert/TitleText"));
+				Assert.Equal(first.Uuid, PlayerPrefs.GetString("uuid"));
+				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
+				Assert.True(Engine.QuitRequested);
+
+				Restart(other);
+				Assert.Equal(first.Id.ToString(), Data.PlayerID.ToString());
+			}
+		}
+
+		[Fact]
+		public void AnUnknownTransferCodeShowsTheWrongCodeAlertAndKeepsThePlayer()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var uuid = PlayerPrefs.GetString("uuid");
+				ApplyTransferCode("NOSUCHCODE12");
+				Boot.Frames(1);
+				Assert.Contains(GameObject.FindObjectsOfType<DialogControllerAlert>(), a => a.MessageText.text == "This key is not valid. Please check it and try again.");
+				Assert.Equal(uuid, PlayerPrefs.GetString("uuid"));
+				Assert.False(Engine.QuitRequested);
+			}
+		}
 	}
 }
