@@ -288,5 +288,27 @@ namespace Tests
 				Assert.False(Engine.QuitRequested);
 			}
 		}
+
+		[Fact]
+		public void AccountLinkageSignInIsRefusedAndThePlayerStays()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var uuid = PlayerPrefs.GetString("uuid");
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickAccountLinkageButton");
+				Boot.Frames(2);
+				var connects = UM_GameServiceManager.ConnectRequests;
+				var logins = Facebook.Unity.FB.LoginRequests.Count;
+				Player.Program.Tap("Main/Canvas/DialogAccountLinkage/OnClickAccountLinkage");
+				Assert.True(Boot.Until(() => UM_GameServiceManager.ConnectRequests == connects + 1, 10));
+				Player.Program.Tap("Main/Canvas/DialogAccountLinkage/OnClickAccountLinkageWithFaceBook");
+				Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+				Assert.Equal(logins + 1, Facebook.Unity.FB.LoginRequests.Count);
+				Assert.Equal(uuid, PlayerPrefs.GetString("uuid"));
+				Assert.Equal(uuid, server.Players.All.Single().Uuid);
+			}
+		}
 	}
 }
