@@ -1,5 +1,5 @@
 // The Player: the engine's part of the game. It builds the scenes, runs the frames in real time (30 a second) and,
-// between frames, takes input lines: tap PATH, type PATH TEXT, show [PATH], wait SECONDS, quit.
+// between frames, takes input lines: tap PATH, type PATH TEXT, key NAME, show [PATH], wait SECONDS, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -73,6 +73,9 @@ namespace Player
 				case "show":
 					Console.Out.Write(Show(arg));
 					break;
+				case "key":
+					Key(arg);
+					break;
 				case "wait":
 					float seconds;
 					if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) return now + seconds;
@@ -82,7 +85,7 @@ namespace Player
 					Application.Quit();
 					break;
 				default:
-					Console.Out.WriteLine("unknown command: " + parts[0] + " (tap PATH, type PATH TEXT, show [PATH], wait SECONDS, quit)");
+					Console.Out.WriteLine("unknown command: " + parts[0] + " (tap PATH, type PATH TEXT, key NAME, show [PATH], wait SECONDS, quit)");
 					break;
 			}
 			return now;
@@ -118,6 +121,15 @@ namespace Player
 		static object ScriptOf(GameObject go, string member)
 		{
 			return go == null ? null : go.GetComponents<MonoBehaviour>().FirstOrDefault(m => Method(m, member) != null);
+		}
+
+		/// <summary>Holds the key NAME (a KeyCode: Escape, Home, Menu) down for the next frame.</summary>
+		public static bool Key(string name)
+		{
+			KeyCode key;
+			if (!Enum.TryParse(name, true, out key)) { Console.Out.WriteLine("key: no key " + name); return false; }
+			Engine.PressKey(key);
+			return true;
 		}
 
 		/// <summary>Typed text: into the InputField at PATH (its text is set and its edit ends), or, where PATH ends in a

@@ -310,5 +310,28 @@ namespace Tests
 				Assert.Equal(uuid, server.Players.All.Single().Uuid);
 			}
 		}
+
+		[Fact]
+		public void TheBackKeyPopsTheOpenDialogAndWithNoneAsksToQuit()
+		{
+			using (Boot.Server())
+			{
+				// the intro's end turns the event system off (the first fight after it turns it on): a returning player's isn't
+				Boot.Game(Boot.Game());
+				OpenOptions();
+				Assert.True(Player.Program.Key("Escape"));
+				Boot.Frames(2);
+				Assert.Null(Dialog);
+				Assert.False(Engine.QuitRequested);
+
+				Player.Program.Key("Escape");
+				Assert.True(Boot.Until(() => Dialog == DialogType.Confirm, 5));
+				Assert.Equal("Quit the game?", Boot.Text("Main/Canvas/DialogConfirm/MessageText"));
+				Player.Program.Tap(Confirm);
+				Assert.True(Engine.QuitRequested);
+				// the quit's properties upload is answered before the server stops
+				Boot.Until(() => !Engine.NetworkBusy, 10);
+			}
+		}
 	}
 }

@@ -86,7 +86,7 @@ namespace UnityEngine
 
 	public enum KeyCode { Escape = 27, Home = 278, Menu = 319 }
 
-	/// <summary>Input as the Player gives it: a tap presses the pointer for one frame. No keys are pressed.</summary>
+	/// <summary>Input as the Player gives it: a tap presses the pointer for one frame, a key line holds its key down for one frame.</summary>
 	public static class Input
 	{
 		static bool _pointerDown;
@@ -97,14 +97,19 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonDown(int button) { return button == 0 && _pointerDown; }
 
-		public static bool GetKey(KeyCode key) { return false; }
+		static KeyCode? _keyDown;
 
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKey(KeyCode key) { return _keyDown == key; }
+
+		public static bool GetKeyDown(KeyCode key) { return _keyDown == key; }
 
 		/// <summary>Presses the pointer until the end of the next frame.</summary>
 		internal static void PressPointer() { _pointerDown = true; }
 
-		internal static void EndFrame() { _pointerDown = false; }
+		/// <summary>Holds the key down until the end of the next frame.</summary>
+		internal static void PressKey(KeyCode key) { _keyDown = key; }
+
+		internal static void EndFrame() { _pointerDown = false; _keyDown = null; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -39,6 +39,9 @@ namespace UnityEngine
 		/// the builder makes every prefab in it that has no builder of its own.</summary>
 		public static void RegisterPrefab(string path, Action<GameObject> build) { Prefabs[path] = build; }
 
+		/// <summary>Holds the key down for the next frame, as Input.GetKeyDown and GetKey read it.</summary>
+		public static void PressKey(KeyCode key) { Input.PressKey(key); }
+
 		/// <summary>Drops every object, scene and pending callback: a fresh player.</summary>
 		public static void Reset()
 		{
