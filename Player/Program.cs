@@ -92,8 +92,9 @@ namespace Player
 		}
 
 		/// <summary>A tap on the active object at PATH: its Button, Toggle or pointer handlers. Where PATH ends in a method
-		/// (a public one without parameters) of the context bound at the object before it, or of a script on that object,
-		/// that method, as the view's command binding or the button's inspector wiring would call it.</summary>
+		/// (a public one without parameters) of the context bound at the object before it (or of a context inside that one:
+		/// Tip.OnClickText), or of a script on that object, that method, as the view's command binding or the button's
+		/// inspector wiring would call it.</summary>
 		public static bool Tap(string path)
 		{
 			var go = GameObject.Find(path);
@@ -105,7 +106,14 @@ namespace Player
 			}
 			string member;
 			var owner = OwnerAt(path, out member);
-			var context = ContextOf(owner);
+			object context = ContextOf(owner);
+			// a method of a context inside it (Tip.OnClickText), as a command bound to that path would call it
+			var dot = member.LastIndexOf('.');
+			if (context != null && dot > 0)
+			{
+				context = ((Context)context).GetValue(member.Substring(0, dot));
+				member = member.Substring(dot + 1);
+			}
 			var target = context != null && Method(context, member) != null ? context : ScriptOf(owner, member);
 			if (target == null) { Console.Out.WriteLine("tap: no active object, context method or script method " + path); return false; }
 			Method(target, member).Invoke(target, null);
@@ -191,7 +199,7 @@ namespace Player
 					var property = value as Property;
 					if (property != null) value = property.Value;
 					var collection = value as Collection;
-					return name + "=" + (collection != null ? "[" + collection.Count + "]" : value is Context ? value.GetType().Name : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+					return name + "=" + (collection != null ? "[" + collection.Count + "]" : value is Context ? "{" + ShowContext(value) + "}" : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
 				});
 			return context.GetType().Name + ": " + string.Join(", ", values);
 		}

@@ -333,5 +333,48 @@ namespace Tests
 				Boot.Until(() => !Engine.NetworkBusy, 10);
 			}
 		}
+
+		[Fact]
+		public void TheTipDoesWhatItNamesAndTheScreenSaverOpensAfterAMinuteWithoutATouch()
+		{
+			using (var server = Boot.Server())
+			{
+				// past the first stage, where the intro runs (and starts the tips at its end)
+				Change(server, Boot.Game(), p => { p.Stage = 6; p.AccrueStage = 6; p.HighestStage = 5; });
+				var dialogs = Singleton.Normal<DialogManager>.Instance;
+				Assert.True(Boot.Until(() => GameObject.Find("Main/Canvas/DialogTip") != null, 60));
+				Boot.Frames(1);
+				var tip = ((Ignite.DataBind.Dialog.DialogTipContext)Slash.Unity.DataBind.Core.Presentation.ContextHolder.Of(GameObject.Find("Main/Canvas/DialogTip")).Context).Tip;
+				Assert.Equal(tip.TipData.Text, tip.Text);
+				Assert.True(Player.Program.Tap("Main/Canvas/DialogTip/Tip.OnClickText"));
+				Boot.Frames(2);
+				switch (tip.TipData.OpenPopup)
+				{
+					case CSVData.TipData.LinkType.OPTION_COUPON:
+						Assert.Equal("Coupon", Boot.Text("Main/Canvas/DialogInputField/TitleText"));
+						break;
+					case CSVData.TipData.LinkType.SHOP_GEM:
+						Assert.True(GameObject.Find("Main/Canvas/ShopTab").GetComponent<UIComponentShopTab>().GemShopToggle.isOn);
+						break;
+					default:
+						Assert.Equal(DialogType.Tip, Dialog);
+						break;
+				}
+				dialogs.PopAllDialogs();
+
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickScreenSaverMode");
+				Boot.Frames(2);
+				Player.Program.Tap(Confirm);
+				Player.Program.Tap(Option + "OnClickCloseBtn");
+				Boot.Frames(59 * 30);
+				Assert.False(dialogs.CheckDialogTypeActive(DialogType.ScreenSaverPopUp));
+				Boot.Frames(2 * 30);
+				Assert.True(dialogs.CheckDialogTypeActive(DialogType.ScreenSaverPopUp));
+				Player.Program.Tap("Main/Canvas/DialogScreenSaverPopUp");
+				Boot.Frames(2);
+				Assert.False(dialogs.CheckDialogTypeActive(DialogType.ScreenSaverPopUp));
+			}
+		}
 	}
 }
