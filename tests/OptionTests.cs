@@ -376,5 +376,27 @@ namespace Tests
 				Assert.False(dialogs.CheckDialogTypeActive(DialogType.ScreenSaverPopUp));
 			}
 		}
+
+		[Fact]
+		public void TheContactMailAndTheFacebookInviteReachTheirStandIns()
+		{
+			using (Boot.Server())
+			{
+				Boot.Game();
+				var mails = UM_ShareUtility.Mails.Count;
+				var invites = Facebook.Unity.FB.Mobile.AppInvites.Count;
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickContact");
+				Boot.Frames(2);
+				Player.Program.Tap(Confirm);
+				Assert.Equal(mails + 1, UM_ShareUtility.Mails.Count);
+				var mail = UM_ShareUtility.Mails.Last();
+				Assert.Equal("support@studio.example", mail.Recipients);
+				Assert.Contains(Data.PlayerID.ToString(), mail.Body);
+
+				Player.Program.Tap(Option + "OnClickFacebookInvite");
+				Assert.Equal(invites + 1, Facebook.Unity.FB.Mobile.AppInvites.Count);
+			}
+		}
 	}
 }
