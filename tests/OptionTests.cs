@@ -329,8 +329,9 @@ namespace Tests
 				Assert.Equal("Quit the game?", Boot.Text("Main/Canvas/DialogConfirm/MessageText"));
 				Player.Program.Tap(Confirm);
 				Assert.True(Engine.QuitRequested);
-				// the quit's properties upload is answered before the server stops
+				// the quit's properties upload is answered before the server stops; the next program starts afresh
 				Boot.Until(() => !Engine.NetworkBusy, 10);
+				Singleton.Manager.IsShuttingDown = false;
 			}
 		}
 
