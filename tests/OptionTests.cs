@@ -115,7 +115,7 @@ namespace Tests
 				var scenes = new System.Collections.Generic.List<string>();
 				UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => scenes.Add(scene.name);
 				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
-				Assert.True(Boot.Play(() => scenes.Count == 2 && Boot.InGame() && GameObject.Find("OptionButton") != null, 120));
+				Assert.True(Boot.Play(() => scenes.Count == 2 && Boot.InGame() && GameObject.Find("OptionButton") != null, 120), "scenes loaded: " + string.Join(",", scenes));
 				Assert.Equal(new[] { "loading", "game" }, scenes);
 				Assert.Equal(LanguageManager.Language.KOREAN, Singleton.Normal<LanguageManager>.Instance.CurrentLanguage);
 				OpenOptions();
