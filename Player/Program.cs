@@ -1,5 +1,5 @@
 // The Player: the engine's part of the game. It builds the scenes, runs the frames in real time (30 a second) and,
-// between frames, takes input lines: tap PATH, type PATH TEXT, show [PATH], wait SECONDS, quit.
+// between frames, takes input lines: tap PATH, type PATH TEXT, key NAME, show [PATH], wait SECONDS, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -73,6 +73,9 @@ namespace Player
 				case "show":
 					Console.Out.Write(Show(arg));
 					break;
+				case "key":
+					Key(arg);
+					break;
 				case "wait":
 					float seconds;
 					if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) return now + seconds;
@@ -82,15 +85,16 @@ namespace Player
 					Application.Quit();
 					break;
 				default:
-					Console.Out.WriteLine("unknown command: " + parts[0] + " (tap PATH, type PATH TEXT, show [PATH], wait SECONDS, quit)");
+					Console.Out.WriteLine("unknown command: " + parts[0] + " (tap PATH, type PATH TEXT, key NAME, show [PATH], wait SECONDS, quit)");
 					break;
 			}
 			return now;
 		}
 
 		/// <summary>A tap on the active object at PATH: its Button, Toggle or pointer handlers. Where PATH ends in a method
-		/// (a public one without parameters) of the context bound at the object before it, or of a script on that object,
-		/// that method, as the view's command binding or the button's inspector wiring would call it.</summary>
+		/// (a public one without parameters) of the context bound at the object before it (or of a context inside that one:
+		/// Tip.OnClickText), or of a script on that object, that method, as the view's command binding or the button's
+		/// inspector wiring would call it.</summary>
 		public static bool Tap(string path)
 		{
 			var go = GameObject.Find(path);
@@ -102,7 +106,14 @@ namespace Player
 			}
 			string member;
 			var owner = OwnerAt(path, out member);
-			var context = ContextOf(owner);
+			object context = ContextOf(owner);
+			// a method of a context inside it (Tip.OnClickText), as a command bound to that path would call it
+			var dot = member.LastIndexOf('.');
+			if (context != null && dot > 0)
+			{
+				context = ((Context)context).GetValue(member.Substring(0, dot));
+				member = member.Substring(dot + 1);
+			}
 			var target = context != null && Method(context, member) != null ? context : ScriptOf(owner, member);
 			if (target == null) { Console.Out.WriteLine("tap: no active object, context method or script method " + path); return false; }
 			Method(target, member).Invoke(target, null);
@@ -118,6 +129,15 @@ namespace Player
 		static object ScriptOf(GameObject go, string member)
 		{
 			return go == null ? null : go.GetComponents<MonoBehaviour>().FirstOrDefault(m => Method(m, member) != null);
+		}
+
+		/// <summary>Holds the key NAME (a KeyCode: Escape, Home, Menu) down for the next frame.</summary>
+		public static bool Key(string name)
+		{
+			KeyCode key;
+			if (!Enum.TryParse(name, true, out key)) { Console.Out.WriteLine("key: no key " + name); return false; }
+			Engine.PressKey(key);
+			return true;
 		}
 
 		/// <summary>Typed text: into the InputField at PATH (its text is set and its edit ends), or, where PATH ends in a
@@ -179,7 +199,7 @@ namespace Player
 					var property = value as Property;
 					if (property != null) value = property.Value;
 					var collection = value as Collection;
-					return name + "=" + (collection != null ? "[" + collection.Count + "]" : value is Context ? value.GetType().Name : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+					return name + "=" + (collection != null ? "[" + collection.Count + "]" : value is Context ? "{" + ShowContext(value) + "}" : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
 				});
 			return context.GetType().Name + ": " + string.Join(", ", values);
 		}

@@ -1,0 +1,403 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The options dialog (top navigation's OptionButton) and what it reaches: the toggles, my info, the
+	/// language, the coupon, reset, sharing, the recommender, the account key, tips, the screen saver and the back key.</summary>
+	public class OptionTests
+	{
+		const string Option = "Main/Canvas/DialogOption/";
+		const string Confirm = "Main/Canvas/DialogConfirm/OkButton";
+
+		static PlayerData Data { get { return Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData; } }
+
+		static DialogType? Dialog
+		{
+			get
+			{
+				var dialog = Singleton.Normal<DialogManager>.Instance.CurrentDialog;
+				return dialog == null ? (DialogType?)null : dialog.DialogType;
+			}
+		}
+
+		static void OpenOptions()
+		{
+			Assert.True(Player.Program.Tap("OptionButton"));
+			Assert.True(Boot.Until(() => Dialog == DialogType.Option, 5));
+			Boot.Frames(1);
+		}
+
+		static bool Shown(string path)
+		{
+			return GameObject.Find(path) != null;
+		}
+
+		[Fact]
+		public void TheTogglesAreKeptAcrossARestart()
+		{
+			using (Boot.Server())
+			{
+				var device = Boot.Game();
+				OpenOptions();
+				Assert.Equal(60, Application.targetFrameRate);
+				Player.Program.Tap(Option + "OnClickSetPush");
+				Player.Program.Tap(Option + "OnClickBgmSetting");
+				Player.Program.Tap(Option + "OnClickEffectSoundSetting");
+				Player.Program.Tap(Option + "OnClickLowPowerMode");
+				Player.Program.Tap(Option + "OnClickScreenSaverMode");
+				Boot.Frames(2);
+				Assert.Equal("Dim the screen when you leave the game idle?", Boot.Text("Main/Canvas/DialogConfirm/MessageText"));
+				Player.Program.Tap(Confirm);
+				Boot.Frames(2);
+				Player.Program.Tap(Option + "OnClickTipTextSetting");
+				Boot.Frames(2);
+				Player.Program.Tap(Confirm);
+				Boot.Frames(2);
+				Assert.Equal(40, Application.targetFrameRate);
+				Assert.True(PlayerPrefsX.GetBool("push_mute", false));
+				Assert.True(BGMSoundManager.Mute && EffectSoundManager.Mute);
+				Assert.True(Singleton.MonoBehaviour<ScreenSaverPopUpManager>.Instance.ActiveScreenSaveMode);
+				Assert.False(Singleton.MonoBehaviour<TipManager>.Instance.Active);
+
+				Boot.Game(device);
+				OpenOptions();
+				foreach (var on in new[] { "PushSetting", "BGMSoundSetting", "EffectSoundSetting", "TipTextModeSetting" }) Assert.True(Shown(Option + on));
+				foreach (var off in new[] { "LowPowerModeSetting", "ScreenSaverModeSetting" }) Assert.False(Shown(Option + off));
+				Assert.Equal(40, Application.targetFrameRate);
+				// the push toggle reads back what was kept: a tap now unmutes
+				Player.Program.Tap(Option + "OnClickSetPush");
+				Assert.False(PlayerPrefsX.GetBool("push_mute", true));
+			}
+		}
+
+		/// <summary>Signs the device's player in again after the server's state was changed.</summary>
+		static void Change(GameServer.Server server, string device, Action<GameServer.PlayerState> change)
+		{
+			change(server.Players.All.Single());
+			Boot.Game(device);
+		}
+
+		[Fact]
+		public void MyInfoShowsTheAccrualsHeroesAndTheBestHeroAndEquipment()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				Change(server, device, p => { p.HighestStage = 12; p.AccrueStage = 30; });
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickInfo");
+				Assert.True(Boot.Until(() => Boot.Text("Main/Canvas/DialogMyInfo/EquipName") != null && Boot.Text("Main/Canvas/DialogMyInfo/EquipName") != "", 10));
+				const string Info = "Main/Canvas/DialogMyInfo/";
+				Assert.Equal("12", Boot.Text(Info + "HighestStageValue"));
+				Assert.Equal("30", Boot.Text(Info + "AccureStageValue"));
+				Assert.Equal("1", Boot.Text(Info + "HiredHeroValue"));
+				Assert.Equal("Knight", Boot.Text(Info + "HeroName"));
+				Assert.Equal("Wooden Sword", Boot.Text(Info + "EquipName"));
+			}
+		}
+
+		[Fact]
+		public void ChangingTheLanguageRestartsThroughLoadingInThatLanguage()
+		{
+			using (Boot.Server())
+			{
+				Boot.Game();
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickSetLanguage");
+				Boot.Frames(2);
+				Assert.False(GameObject.Find("Main/Canvas/DialogChangeLanguage/English").GetComponent<UnityEngine.UI.Button>().IsInteractable());
+				Player.Program.Tap("Main/Canvas/DialogChangeLanguage/OnClickKorean");
+				Boot.Frames(2);
+				Assert.Equal("언어", Boot.Text("Main/Canvas/DialogAlert/TitleText"));
+				var scenes = new System.Collections.Generic.List<string>();
+				UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => scenes.Add(scene.name);
+				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
+				Assert.True(Boot.Play(() => scenes.Count == 2 && Boot.InGame() && GameObject.Find("OptionButton") != null, 120), "scenes loaded: " + string.Join(",", scenes));
+				Assert.Equal(new[] { "loading", "game" }, scenes);
+				Assert.Equal(LanguageManager.Language.KOREAN, Singleton.Normal<LanguageManager>.Instance.CurrentLanguage);
+				OpenOptions();
+				Assert.Equal("설정", Boot.Text(Option + "Title"));
+			}
+		}
+
+		/// <summary>Starts the program again on the device after it quit: a new process has its statics fresh.</summary>
+		static void Restart(string device)
+		{
+			Singleton.Manager.IsShuttingDown = false;
+			Boot.Game(device);
+		}
+
+		static void UseCoupon(string code)
+		{
+			OpenOptions();
+			Player.Program.Tap(Option + "OnClickEnterCoupon");
+			Boot.Frames(2);
+			Assert.True(Player.Program.Type("Main/Canvas/DialogInputField/InputText", code));
+		}
+
+		[Fact]
+		public void ACouponGivesItsReward()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				UseCoupon("WELCOME100");
+				Assert.True(Boot.Until(() => Dialog == DialogType.Reward, 10));
+				Boot.Frames(1);
+				Assert.Equal("Coupon Reward", Boot.Text("Main/Canvas/DialogReward/RewardTypeDescription"));
+				Assert.Equal("100", Boot.Text("Main/Canvas/DialogReward/CountText"));
+				Assert.Equal(100, Data.Gem);
+				Assert.Equal(100, server.Players.All.Single().GetCurrency("gem"));
+				Assert.Equal(new[] { "WELCOME100" }, server.Players.All.Single().UsedCoupons);
+			}
+		}
+
+		[Fact]
+		public void AUsedOrUnknownCouponShowsTheWrongCouponAlert()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				foreach (var code in new[] { "WELCOME100", "WELCOME100", "NOSUCHCODE" })
+				{
+					UseCoupon(code);
+					Assert.True(Boot.Until(() => Dialog == DialogType.Reward || Dialog == DialogType.Alert, 10));
+					Boot.Frames(1);
+					if (Dialog == DialogType.Alert)
+						Assert.Equal("This coupon code is not valid.", Boot.Text("Main/Canvas/DialogAlert/MessageText"));
+					Singleton.Normal<DialogManager>.Instance.PopAllDialogs();
+					Boot.Frames(2);
+				}
+				Assert.Equal(100, server.Players.All.Single().GetCurrency("gem"));
+				Assert.Equal(100, Data.Gem);
+			}
+		}
+
+		[Fact]
+		public void ResetDataForgetsThePlayerAndQuitsAndTheNextStartSignsUpAfresh()
+		{
+			using (var server = Boot.Server())
+			{
+				var device = Boot.Game();
+				var uuid = server.Players.All.Single().Uuid;
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickResetData");
+				Boot.Frames(2);
+				Assert.Equal("Reset Data", Boot.Text("Main/Canvas/DialogConfirm/OkButtonText"));
+				Player.Program.Tap(Confirm);
+				Boot.Frames(2);
+				Assert.Equal("Are you sure?", Boot.Text("Main/Canvas/DialogConfirm/TitleText"));
+				Player.Program.Tap(Confirm);
+				Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+				Assert.Empty(server.Players.All);
+				Assert.False(PlayerPrefs.HasKey("uuid"));
+				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
+				Assert.True(Engine.QuitRequested);
+
+				Restart(device);
+				Assert.NotEqual(uuid, server.Players.All.Single().Uuid);
+				Assert.Equal(server.Players.All.Single().Uuid, PlayerPrefs.GetString("uuid"));
+			}
+		}
+
+		[Fact]
+		public void ARegisteredRecommenderCodeCountsForItsPlayer()
+		{
+			using (var server = Boot.Server())
+			{
+				var first = Boot.Game();
+				var code = server.Players.All.Single().RecommenderCode;
+				Boot.Game();
+				OpenOptions();
+				Assert.True(Shown(Option + "InputRecommander"));
+				Player.Program.Tap(Option + "OnClickRegistRecommender");
+				Boot.Frames(2);
+				Player.Program.Type("Main/Canvas/DialogRegistRecommender/RecommenderCodeInput", code);
+				Player.Program.Tap("Main/Canvas/DialogRegistRecommender/OnClickConfirm");
+				Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+				Assert.Equal("Code Registered", Boot.Text("Main/Canvas/DialogAlert/TitleText"));
+				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
+				Assert.Equal("t", Data.EventArguments[2]);
+				Assert.Equal(code, server.Players.All.Last().RecommendedBy);
+
+				Boot.Game(first);
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickShowRecommenderCode");
+				Assert.True(Boot.Until(() => Dialog == DialogType.ShowRecommenderCode, 10));
+				Boot.Frames(1);
+				const string Show = "Main/Canvas/DialogShowRecommenderCode/";
+				Assert.Equal(code, Boot.Text(Show + "RecommenderCodeText"));
+				Assert.Equal("Recommended by 1 players", Boot.Text(Show + "CurrentRecommendedCountText"));
+				Assert.True(Shown(Show + "RewardSlot0/RewardedOverlayPanel"));
+				Assert.False(Shown(Show + "RewardSlot1/RewardedOverlayPanel"));
+				Assert.Equal("50", Boot.Text(Show + "RewardSlot1/RewardAmountText"));
+			}
+		}
+
+		static void ApplyTransferCode(string code)
+		{
+			OpenOptions();
+			Player.Program.Tap(Option + "OnClickApplyAccountVerifyingCode");
+			Boot.Frames(2);
+			Player.Program.Type("Main/Canvas/DialogInputField/InputText", code);
+			Player.Program.Tap("Main/Canvas/DialogInputField/ConfirmButton");
+			Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+		}
+
+		[Fact]
+		public void ATransferCodeMovesTheAccountToAnotherDevice()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var first = server.Players.All.Single();
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickGetAccountVerifyingCode");
+				Boot.Frames(2);
+				Player.Program.Tap("Main/Canvas/DialogShowAccountVerifyingCode/GetCodeCallback");
+				var context = (Ignite.DataBind.Dialog.DialogShowAccountVerifyingCodeContext)Slash.Unity.DataBind.Core.Presentation.ContextHolder.Of(GameObject.Find("Main/Canvas/DialogShowAccountVerifyingCode")).Context;
+				Assert.True(Boot.Until(() => context.CopyButtonInteractable, 10));
+				Assert.Equal(first.TransferCode, context.AccountVerifyingCode);
+
+				var other = Boot.Game();
+				ApplyTransferCode(context.AccountVerifyingCode);
+				Assert.Equal("Linked", Boot.Text("Main/Canvas/DialogAlert/TitleText"));
+				Assert.Equal(first.Uuid, PlayerPrefs.GetString("uuid"));
+				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
+				Assert.True(Engine.QuitRequested);
+
+				Restart(other);
+				Assert.Equal(first.Id.ToString(), Data.PlayerID.ToString());
+			}
+		}
+
+		[Fact]
+		public void AnUnknownTransferCodeShowsTheWrongCodeAlertAndKeepsThePlayer()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var uuid = PlayerPrefs.GetString("uuid");
+				ApplyTransferCode("NOSUCHCODE12");
+				Boot.Frames(1);
+				Assert.Contains(GameObject.FindObjectsOfType<DialogControllerAlert>(), a => a.MessageText.text == "This key is not valid. Please check it and try again.");
+				Assert.Equal(uuid, PlayerPrefs.GetString("uuid"));
+				Assert.False(Engine.QuitRequested);
+			}
+		}
+
+		[Fact]
+		public void AccountLinkageSignInIsRefusedAndThePlayerStays()
+		{
+			using (var server = Boot.Server())
+			{
+				Boot.Game();
+				var uuid = PlayerPrefs.GetString("uuid");
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickAccountLinkageButton");
+				Boot.Frames(2);
+				var connects = UM_GameServiceManager.ConnectRequests;
+				var logins = Facebook.Unity.FB.LoginRequests.Count;
+				Player.Program.Tap("Main/Canvas/DialogAccountLinkage/OnClickAccountLinkage");
+				Assert.True(Boot.Until(() => UM_GameServiceManager.ConnectRequests == connects + 1, 10));
+				Player.Program.Tap("Main/Canvas/DialogAccountLinkage/OnClickAccountLinkageWithFaceBook");
+				Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+				Assert.Equal(logins + 1, Facebook.Unity.FB.LoginRequests.Count);
+				Assert.Equal(uuid, PlayerPrefs.GetString("uuid"));
+				Assert.Equal(uuid, server.Players.All.Single().Uuid);
+			}
+		}
+
+		[Fact]
+		public void TheBackKeyPopsTheOpenDialogAndWithNoneAsksToQuit()
+		{
+			using (Boot.Server())
+			{
+				// the intro's end turns the event system off (the first fight after it turns it on): a returning player's isn't
+				Boot.Game(Boot.Game());
+				OpenOptions();
+				Assert.True(Player.Program.Key("Escape"));
+				Boot.Frames(2);
+				Assert.Null(Dialog);
+				Assert.False(Engine.QuitRequested);
+
+				Player.Program.Key("Escape");
+				Assert.True(Boot.Until(() => Dialog == DialogType.Confirm, 5));
+				Assert.Equal("Quit the game?", Boot.Text("Main/Canvas/DialogConfirm/MessageText"));
+				Player.Program.Tap(Confirm);
+				Assert.True(Engine.QuitRequested);
+				// the quit's properties upload is answered before the server stops; the next program starts afresh
+				Boot.Until(() => !Engine.NetworkBusy, 10);
+				Singleton.Manager.IsShuttingDown = false;
+			}
+		}
+
+		[Fact]
+		public void TheTipDoesWhatItNamesAndTheScreenSaverOpensAfterAMinuteWithoutATouch()
+		{
+			using (var server = Boot.Server())
+			{
+				// past the first stage, where the intro runs (and starts the tips at its end)
+				Change(server, Boot.Game(), p => { p.Stage = 6; p.AccrueStage = 6; p.HighestStage = 5; });
+				var dialogs = Singleton.Normal<DialogManager>.Instance;
+				Assert.True(Boot.Until(() => GameObject.Find("Main/Canvas/DialogTip") != null, 60));
+				Boot.Frames(1);
+				var tip = ((Ignite.DataBind.Dialog.DialogTipContext)Slash.Unity.DataBind.Core.Presentation.ContextHolder.Of(GameObject.Find("Main/Canvas/DialogTip")).Context).Tip;
+				Assert.Equal(tip.TipData.Text, tip.Text);
+				Assert.True(Player.Program.Tap("Main/Canvas/DialogTip/Tip.OnClickText"));
+				Boot.Frames(2);
+				switch (tip.TipData.OpenPopup)
+				{
+					case CSVData.TipData.LinkType.OPTION_COUPON:
+						Assert.Equal("Coupon", Boot.Text("Main/Canvas/DialogInputField/TitleText"));
+						break;
+					case CSVData.TipData.LinkType.SHOP_GEM:
+						Assert.True(GameObject.Find("Main/Canvas/ShopTab").GetComponent<UIComponentShopTab>().GemShopToggle.isOn);
+						break;
+					default:
+						Assert.Equal(DialogType.Tip, Dialog);
+						break;
+				}
+				dialogs.PopAllDialogs();
+
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickScreenSaverMode");
+				Boot.Frames(2);
+				Player.Program.Tap(Confirm);
+				Player.Program.Tap(Option + "OnClickCloseBtn");
+				Boot.Frames(59 * 30);
+				Assert.False(dialogs.CheckDialogTypeActive(DialogType.ScreenSaverPopUp));
+				Boot.Frames(2 * 30);
+				Assert.True(dialogs.CheckDialogTypeActive(DialogType.ScreenSaverPopUp));
+				Player.Program.Tap("Main/Canvas/DialogScreenSaverPopUp");
+				Boot.Frames(2);
+				Assert.False(dialogs.CheckDialogTypeActive(DialogType.ScreenSaverPopUp));
+			}
+		}
+
+		[Fact]
+		public void TheContactMailAndTheFacebookInviteReachTheirStandIns()
+		{
+			using (Boot.Server())
+			{
+				Boot.Game();
+				var mails = UM_ShareUtility.Mails.Count;
+				var invites = Facebook.Unity.FB.Mobile.AppInvites.Count;
+				OpenOptions();
+				Player.Program.Tap(Option + "OnClickContact");
+				Boot.Frames(2);
+				Player.Program.Tap(Confirm);
+				Assert.Equal(mails + 1, UM_ShareUtility.Mails.Count);
+				var mail = UM_ShareUtility.Mails.Last();
+				Assert.Equal("support@studio.example", mail.Recipients);
+				Assert.Contains(Data.PlayerID.ToString(), mail.Body);
+
+				Player.Program.Tap(Option + "OnClickFacebookInvite");
+				Assert.Equal(invites + 1, Facebook.Unity.FB.Mobile.AppInvites.Count);
+			}
+		}
+	}
+}
