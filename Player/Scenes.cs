@@ -82,8 +82,6 @@ namespace Player
 			{
 				config.Server = Config.ServerType.Local;
 				config.Store = Config.StoreType.Google;
-				config.Coupon = true;
-				config.Recommander = true;
 				config.Version = new[] { "1.0.0", "1.0.0", "1.0.0" };
 				config.BundleVersionCode = new[] { 1, 1, 1 };
 				config.BundleIdentifiers = new[] { "com.ignite.talvotor", "com.ignite.talvotor", "com.ignite.talvotor" };

@@ -95,7 +95,8 @@ namespace Tests
 				Assert.Equal("30", Boot.Text(Info + "AccureStageValue"));
 				Assert.Equal("1", Boot.Text(Info + "HiredHeroValue"));
 				Assert.Equal("Knight", Boot.Text(Info + "HeroName"));
-				Assert.Equal("Wooden Sword", Boot.Text(Info + "EquipName"));
+				// of what a new player holds, the iron sword has the highest grade
+				Assert.Equal("Iron Sword", Boot.Text(Info + "EquipName"));
 			}
 		}
 
