@@ -94,11 +94,14 @@ namespace Tests
 		}
 
 		[Fact]
-		public void GemItemsAreChargedAndGiveGoldATicketAndARouletteEquipment()
+		public void GemItemsAreChargedAndGiveGoldATicketARouletteEquipmentAndAPremiumStep()
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignIn(server, p => p.Currencies["gem"] = 500);
+				var device = Boot.Game();
+				var player = server.Players.All.Single();
+				player.Currencies["gem"] = 500;
+				Boot.Game(device);
 				var tab = OpenTab();
 				var gold = Data.Gold;
 
@@ -125,6 +128,22 @@ namespace Tests
 				Assert.True(Boot.Until(() => player.Equipments.Count == equipments + 1 && Data.Gem == 320, 5));
 				Assert.Equal(320, player.GetCurrency("gem"));
 				Assert.Contains(Data.GetAllEquipment(), e => e.ID == player.Equipments.Last().Id);
+				CloseReward();
+
+				// a premium step: the player is at the medal's next step, whose value shortens the adventures (the premium
+				// grid's toggle is still on: off, then on again)
+				Assert.True(Player.Program.Tap(Shop + "PremiumShopToggle"));
+				if (!tab.PremiumShopToggle.isOn) Assert.True(Player.Program.Tap(Shop + "PremiumShopToggle"));
+				Tap(Row(tab.PremiumShopGrid, "Adventurer's Medal <color=#ffd700>Lv.1</color>").PurchaseButton);
+				Confirm();
+				Assert.True(Boot.Until(() => Data.Gem == 20, 5));
+				Assert.Equal(20, player.GetCurrency("gem"));
+				Assert.Equal(1, player.ShopPurchases[300]);
+				Assert.NotEqual(DialogType.Reward, Dialog);
+				Assert.True(Boot.Until(() => tab.PremiumShopGrid.GetComponentsInChildren<UIShopItemList>().Any(r => r.ShopItemName.text == "Adventurer's Medal <color=#ffd700>MAX</color>" && r.ShopItemCost.text == "MAX"), 5));
+				// the shop list that the sign-in reads gives the step's value
+				Boot.Game(device);
+				Assert.Equal(10, Data.GetPremiumItemValue(PlayerData.PremiumItemType.AdventureMedal));
 			}
 		}
 

@@ -437,10 +437,7 @@ namespace GameServer
 				if (item.ItemType == "STEPPED")
 				{
 					if (!steppedGroups.Add(item.Group)) continue;
-					var steps = _tables.ShopItems.Where(i => i.ItemType == "STEPPED" && i.Group == item.Group)
-						.OrderBy(i => i.IsMax ? 1 : 0).ThenBy(i => i.Cost).ToList();
-					var bought = steps.Sum(i => Purchases(player, i.Id));
-					listed = steps[Math.Min(bought, steps.Count - 1)];
+					listed = CurrentStep(player, item.Group);
 				}
 				else if (item.ItemType == "ONE" && Purchases(player, item.Id) > 0) continue;
 				cash.Add(new JsonObject { ["id"] = listed.Id, ["cost"] = listed.Cost });
@@ -462,6 +459,14 @@ namespace GameServer
 					["refresh_time"] = SpecialShopRefreshHour,
 				},
 			};
+		}
+
+		/// <summary>The step of the STEPPED group that the player is at: the next one to buy, the top one once all are bought.</summary>
+		Tables.ShopItem CurrentStep(PlayerState player, string group)
+		{
+			var steps = _tables.ShopItems.Where(i => i.ItemType == "STEPPED" && i.Group == group).OrderBy(i => i.IsMax ? 1 : 0).ThenBy(i => i.Cost).ToList();
+			var bought = steps.Sum(i => Purchases(player, i.Id));
+			return steps[Math.Min(bought, steps.Count - 1)];
 		}
 
 		/// <summary>GET shop/items/honor: the honor shop's item ids (honor_shop_item.csv).</summary>

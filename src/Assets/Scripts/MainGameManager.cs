@@ -142,7 +142,8 @@ public class MainGameManager : Singleton.MonoBehaviour<MainGameManager>
 	///   materials        I the material's metadata id (text); N gained; item {"id", "metadata_id", "count": N}.
 	///   consumables      I the consumable's metadata id; N gained; item {"id", "metadata_id", "count": N}.
 	///   lottery          I the lottery group; N chances. Kept by the server: shown only.
-	/// Keys that the type doesn't use are ignored, and so is a reward of no known type (with a warning).
+	/// Keys that the type doesn't use are ignored, and so is a reward of no known type (with a warning). A reply that holds
+	/// no reward (neither a type nor a list) gives null, as the shops' callers check it: there is nothing to show.
 	/// </summary>
 	public List<RewardStruct> GetReward(JSONObject json)
 	{
@@ -163,11 +164,9 @@ public class MainGameManager : Singleton.MonoBehaviour<MainGameManager>
 			return rewards;
 		}
 
+		// a reply with no reward at all (a premium step bought): nothing to show
 		if (!json.ContainsKey(RewardTypeKey))
-		{
-			Debug.LogWarning("GetReward: a reward without a type: " + json.ToString());
-			return rewards;
-		}
+			return null;
 
 		RewardStruct.RewardType type = EnumUtility.Parse(json.GetString(RewardTypeKey), RewardStruct.RewardType.NONE);
 		double amount = json.ContainsKey(RewardAmountKey) ? json.GetNumber(RewardAmountKey) : 0d;
