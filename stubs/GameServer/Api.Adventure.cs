@@ -171,13 +171,5 @@ namespace GameServer
 		{
 			return adventure.StartDate.Value.AddMinutes(_tables.AdventureRows[adventure.MetadataId].RunDuration);
 		}
-
-		/// <summary>One more on the player's achievement counter of the type.</summary>
-		static void Count(PlayerState player, string type)
-		{
-			double value;
-			player.AchievementCounters.TryGetValue(type, out value);
-			player.AchievementCounters[type] = value + 1;
-		}
 	}
 }

@@ -24,8 +24,6 @@ namespace GameServer
 		public const int AlreadyMaxSlot = 9;
 		public const int ArtifactAlreadyMaxLevel = 15;
 		public const int NotEnoughArtifactRefreshTimeInterval = 42;
-		/// <summary>not_enough_inventory: the client's table says "not enough artifact slots".</summary>
-		public const int NotEnoughArtifactSlot = 52;
 
 		// the server's rules, as the client's ConstantValue has them: the free refresh's interval, the gem refresh's price
 		// (ArtifactRefreshCost) and the most artifact slots (ArtifactSlotMaxLimit)
@@ -79,7 +77,7 @@ namespace GameServer
 			var metadataId = QueryInt(request, "artifact_metadata_id");
 			if (!player.ArtifactWindow.Contains(metadataId) || player.Artifacts.Any(a => a.MetadataId == metadataId))
 				throw new ApiError(InvalidRequest, "artifact " + metadataId + " is not on show");
-			if (player.Artifacts.Count >= player.ArtifactSlot) throw new ApiError(NotEnoughArtifactSlot, "no free artifact slot");
+			if (player.Artifacts.Count >= player.ArtifactSlot) throw new ApiError(NotEnoughInventory, "no free artifact slot");
 			var row = _tables.ArtifactRows[metadataId];
 			Charge(player, "ancient_coin", row.Cost);
 			var artifact = new ArtifactState { Id = _players.NextId(), MetadataId = metadataId, Level = 1, Options = row.Options.ToList() };

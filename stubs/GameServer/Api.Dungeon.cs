@@ -43,7 +43,7 @@ namespace GameServer
 		JsonObject DungeonEnter(PlayerState player, Server.Request request)
 		{
 			var now = Players.Now();
-			RefillDungeonTickets(player, now);
+			player.DungeonTicketUpdatedTime = RefillTickets(player, "dungeon_ticket", player.MaxTicketDungeon, player.DungeonTicketUpdatedTime, DungeonTicketRecoverInterval);
 			if (player.GetCurrency("dungeon_ticket") >= player.MaxTicketDungeon) player.DungeonTicketUpdatedTime = now;
 			Charge(player, "dungeon_ticket", 1);
 			return EnterDungeon(player);
@@ -96,7 +96,7 @@ namespace GameServer
 				foreach (var reward in Give(player, quest.RewardName)) rewards.Add(reward);
 			}
 
-			RefillDungeonTickets(player, Players.Now());
+			player.DungeonTicketUpdatedTime = RefillTickets(player, "dungeon_ticket", player.MaxTicketDungeon, player.DungeonTicketUpdatedTime, DungeonTicketRecoverInterval);
 			return new JsonObject
 			{
 				["dungeon_ticket_count"] = player.GetCurrency("dungeon_ticket"),
@@ -104,17 +104,6 @@ namespace GameServer
 				["currency"] = CurrencyJson(player),
 				["reward"] = rewards,
 			};
-		}
-
-		/// <summary>Adds the tickets that came back since dungeon_ticket_updated_time, which moves on by their interval.</summary>
-		static void RefillDungeonTickets(PlayerState player, DateTime now)
-		{
-			var tickets = player.GetCurrency("dungeon_ticket");
-			if (tickets >= player.MaxTicketDungeon) return;
-			var back = (int)Math.Floor((now - player.DungeonTicketUpdatedTime).TotalSeconds / DungeonTicketRecoverInterval);
-			if (back <= 0) return;
-			player.Currencies["dungeon_ticket"] = Math.Min(player.MaxTicketDungeon, tickets + back);
-			player.DungeonTicketUpdatedTime = player.DungeonTicketUpdatedTime.AddSeconds(back * DungeonTicketRecoverInterval);
 		}
 
 		/// <summary>A new local day: the climb starts again from the first floor, with no entry, no monster left and no quest paid.</summary>

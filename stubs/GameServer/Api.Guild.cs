@@ -163,13 +163,11 @@ namespace GameServer
 		{
 			var player = _players.All.First(p => p.Id == member.UserId);
 			var hero = player.Heroes.FirstOrDefault(h => h.Id == member.LeadHeroId);
-			double runeStone;
-			player.AchievementCounters.TryGetValue("accrue_rune_stone", out runeStone);
 			var json = new JsonObject
 			{
 				["user_id"] = member.UserId,
 				["nickname"] = Nickname(member.UserId),
-				["accrue_rune_stone"] = runeStone,
+				["accrue_rune_stone"] = AccruedRuneStone(player),
 				["lead_hero"] = new JsonObject
 				{
 					["hero_metadata_id"] = hero == null ? 0 : hero.MetadataId,

@@ -190,7 +190,7 @@ namespace GameServer
 			var entry = RegisteredEntry(player, league.Id);
 			var opponent = _players.All.FirstOrDefault(p => p.Id == entry.OpponentId);
 			if (opponent == null || !Fights(opponent, league)) throw new ApiError(NotFoundOpponent, "no opponent drawn");
-			RecoverLeagueTickets(player);
+			player.LeagueTicketUpdatedTime = RefillTickets(player, "league_ticket", player.LeagueMaxTicket, player.LeagueTicketUpdatedTime, LeagueTicketRecoverSeconds);
 			if (player.GetCurrency("league_ticket") >= player.LeagueMaxTicket) player.LeagueTicketUpdatedTime = Players.Now();
 			Charge(player, "league_ticket", 1);
 			entry.DuelStarted = true;
@@ -202,7 +202,7 @@ namespace GameServer
 		JsonObject LeagueBuyTicket(PlayerState player, Server.Request request)
 		{
 			RegisteredEntry(player, QueryInt(request, "league_id"));
-			RecoverLeagueTickets(player);
+			player.LeagueTicketUpdatedTime = RefillTickets(player, "league_ticket", player.LeagueMaxTicket, player.LeagueTicketUpdatedTime, LeagueTicketRecoverSeconds);
 			Charge(player, "gem", LeagueTicketCost);
 			player.Currencies["league_ticket"] = player.GetCurrency("league_ticket") + 1;
 			var reply = TicketJson(player);
@@ -236,24 +236,6 @@ namespace GameServer
 			var reply = new JsonObject { ["rank"] = Rank(player, league.Id), ["elo"] = entry.Elo };
 			if (won) reply["result"] = new JsonObject { ["rewards"] = new JsonArray(Give(player, LeagueWinReward).ToArray()) };
 			return reply;
-		}
-
-		void RecoverLeagueTickets(PlayerState player)
-		{
-			var now = Players.Now();
-			var tickets = player.GetCurrency("league_ticket");
-			if (tickets >= player.LeagueMaxTicket) return;
-			var recovered = (int)((now - player.LeagueTicketUpdatedTime).TotalSeconds / LeagueTicketRecoverSeconds);
-			if (tickets + recovered >= player.LeagueMaxTicket)
-			{
-				player.Currencies["league_ticket"] = player.LeagueMaxTicket;
-				player.LeagueTicketUpdatedTime = now;
-			}
-			else
-			{
-				player.Currencies["league_ticket"] = tickets + recovered;
-				player.LeagueTicketUpdatedTime = player.LeagueTicketUpdatedTime.AddSeconds(recovered * LeagueTicketRecoverSeconds);
-			}
 		}
 
 		static JsonObject TicketJson(PlayerState player)

@@ -583,12 +583,7 @@ namespace GameServer
 
 				player.Currencies[entry.Type] = player.GetCurrency(entry.Type) + entry.Amount;
 				var accrued = "accrue_" + entry.Type;
-				if (_tables.AchievementTypes.Contains(accrued))
-				{
-					double value;
-					player.AchievementCounters.TryGetValue(accrued, out value);
-					player.AchievementCounters[accrued] = value + entry.Amount;
-				}
+				if (_tables.AchievementTypes.Contains(accrued)) Count(player, accrued, entry.Amount);
 				rewards.Add(new JsonObject { ["type"] = entry.Type, ["amount"] = entry.Amount, ["total"] = player.GetCurrency(entry.Type) });
 			}
 			return rewards;
@@ -603,6 +598,27 @@ namespace GameServer
 			if (amount < 0) throw new ApiError(InvalidRequest, "a negative cost");
 			if (player.GetCurrency(currency) < amount) throw new ApiError(NotEnoughCode(currency), "not enough " + currency);
 			player.Currencies[currency] = player.GetCurrency(currency) - amount;
+		}
+
+		/// <summary>Adds the tickets of the currency that came back since the clock's time, one each interval (seconds) up
+		/// to max, as the client's EventManager.CalculateTicket counts them; gives the clock's time, moved on by the whole
+		/// intervals counted.</summary>
+		static DateTime RefillTickets(PlayerState player, string currency, int max, DateTime updated, double interval)
+		{
+			var tickets = player.GetCurrency(currency);
+			if (tickets >= max) return updated;
+			var back = (int)Math.Floor((Players.Now() - updated).TotalSeconds / interval);
+			if (back <= 0) return updated;
+			player.Currencies[currency] = Math.Min(max, tickets + back);
+			return updated.AddSeconds(back * interval);
+		}
+
+		/// <summary>Adds to the player's achievement counter of the type.</summary>
+		static void Count(PlayerState player, string type, double amount = 1)
+		{
+			double value;
+			player.AchievementCounters.TryGetValue(type, out value);
+			player.AchievementCounters[type] = value + amount;
 		}
 
 		static int NotEnoughCode(string currency)

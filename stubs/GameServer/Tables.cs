@@ -519,16 +519,12 @@ namespace GameServer
 
 		public int ConstantInt(string key)
 		{
-			string value;
-			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
-			return int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+			return int.Parse(Constant(key), System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public double ConstantDouble(string key)
 		{
-			string value;
-			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
-			return double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+			return double.Parse(Constant(key), System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>A number as the client's parsers read it: a float, 0 where the cell is empty.</summary>
@@ -540,9 +536,7 @@ namespace GameServer
 		/// <summary>A constant that lists values.</summary>
 		public List<string> ConstantList(string key)
 		{
-			string value;
-			if (!_constants.TryGetValue(key + "/", out value)) throw new KeyNotFoundException("constant.csv has no " + key);
-			return value.Split(',').Select(v => v.Trim()).ToList();
+			return Constant(key).Split(',').Select(v => v.Trim()).ToList();
 		}
 
 		public string Constant(string key)
