@@ -18,16 +18,6 @@ namespace Tests
 
 		static PlayerData Data { get { return Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData; } }
 
-		/// <summary>A new player in the game; before it signs in again, its stored state is changed.</summary>
-		static GameServer.PlayerState SignIn(GameServer.Server server, Action<GameServer.PlayerState> change)
-		{
-			var device = Boot.Game();
-			var player = server.Players.All.Single();
-			change(player);
-			Boot.Game(device);
-			return player;
-		}
-
 		/// <summary>The player's adventures in the tab's slots.</summary>
 		static List<GameServer.AdventureState> Slots(GameServer.PlayerState player)
 		{
@@ -76,7 +66,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignIn(server, p => p.Currencies["gem"] = 500);
+				var player = Boot.SignIn(server, p => p.Currencies["gem"] = 500);
 				var tab = OpenTab();
 				Func<IEnumerable<int>> shown = () => tab.AdventureList.Where(r => r.gameObject.activeSelf).Select(r => r.Data.AdventureMetadataID).ToList();
 				Assert.Equal(Slots(player).Select(a => a.MetadataId), shown());
@@ -117,7 +107,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignIn(server, p => Slots(p).ForEach(a => a.MetadataId = 1));
+				var player = Boot.SignIn(server, p => Slots(p).ForEach(a => a.MetadataId = 1));
 				var hero = player.Heroes[0].Id;
 				var tab = OpenTab();
 				Tap(tab.AdventureList[0].AdventureBtn);
@@ -144,7 +134,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignIn(server, p => { UnderWay(p, 1); p.Currencies["gem"] = 100; });
+				var player = Boot.SignIn(server, p => { UnderWay(p, 1); p.Currencies["gem"] = 100; });
 				var tab = OpenTab();
 				Tap(tab.AdventureList[0].AdventureBtn);
 				var dialog = Dialog<DialogControllerAdventureInfo>(Info);
@@ -164,7 +154,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignIn(server, p => UnderWay(p, 11));
+				var player = Boot.SignIn(server, p => UnderWay(p, 11));
 				var hero = player.Heroes[0].Id;
 				var tab = OpenTab();
 				var row = tab.AdventureList[0];
@@ -191,7 +181,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignIn(server, p =>
+				var player = Boot.SignIn(server, p =>
 				{
 					UnderWay(p, 11);
 					Slots(p)[0].SuccessRate = 0;
@@ -224,7 +214,7 @@ namespace Tests
 			using (var server = Boot.Server())
 			{
 				// the knight (enchant 0) on adventure 1 (suitable +0, class and area bonus) and 3 (suitable +10, three heroes)
-				var player = SignIn(server, p => { Slots(p)[0].MetadataId = 1; Slots(p)[1].MetadataId = 3; });
+				var player = Boot.SignIn(server, p => { Slots(p)[0].MetadataId = 1; Slots(p)[1].MetadataId = 3; });
 				var tab = OpenTab();
 				Tap(tab.AdventureList[0].AdventureBtn);
 				var dialog = Dialog<DialogControllerAdventureDispatch>(Dispatch);
@@ -250,7 +240,7 @@ namespace Tests
 			using (var server = Boot.Server())
 			{
 				// the player refreshed for free a moment ago, on another device
-				var player = SignIn(server, p => { UnderWay(p, 1); p.Currencies["gem"] = 20; p.AdventureRefreshTime = GameServer.Players.Now(); });
+				var player = Boot.SignIn(server, p => { UnderWay(p, 1); p.Currencies["gem"] = 20; p.AdventureRefreshTime = GameServer.Players.Now(); });
 				var tab = OpenTab();
 				var drawn = Slots(player).Select(a => a.MetadataId).ToList();
 				Boot.Frames(1);

@@ -19,16 +19,6 @@ namespace Tests
 			get { return Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData; }
 		}
 
-		/// <summary>A new player signed in again after the server's state was changed so.</summary>
-		static GameServer.PlayerState SignedIn(GameServer.Server server, Action<GameServer.PlayerState> change)
-		{
-			var device = Boot.Game();
-			var player = server.Players.All.Single();
-			change(player);
-			Boot.Game(device);
-			return player;
-		}
-
 		/// <summary>Gives the player the artifact at the level, with its options.</summary>
 		static void Own(GameServer.Server server, GameServer.PlayerState player, int metadataId, int level, params int[] options)
 		{
@@ -61,7 +51,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignedIn(server, p =>
+				var player = Boot.SignIn(server, p =>
 				{
 					p.Currencies["ancient_coin"] = 100;
 					p.Currencies["gem"] = 300;
@@ -98,7 +88,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignedIn(server, p =>
+				var player = Boot.SignIn(server, p =>
 				{
 					p.Currencies["ancient_coin"] = 30;
 					p.Currencies["gem"] = 60;
@@ -142,7 +132,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignedIn(server, p => Own(server, p, 2, 3, 201, 202));
+				var player = Boot.SignIn(server, p => Own(server, p, 2, 3, 201, 202));
 				Tap("Main/Canvas/BottomNavigation/ArtifactTabButton");
 				Tap(Row);
 				Assert.Equal("War Banner Lv.3", Boot.Text("Main/Canvas/DialogArtifactDetailPopUp/ArtifactNameText"));
@@ -219,7 +209,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignedIn(server, p =>
+				var player = Boot.SignIn(server, p =>
 				{
 					p.Currencies["ancient_coin"] = 12;
 					p.Currencies["gem"] = 40;

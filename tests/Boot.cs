@@ -2,6 +2,7 @@
 // and the game server stand-in in-process on 127.0.0.1:5000 (the address Config gives the local server).
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -95,6 +96,31 @@ namespace Tests
 			Assert.True(Play(() => GameObject.Find(Skip) == null && GameObject.Find("NextButton") == null && Text(Stage).StartsWith("Stage ")
 				&& (PlayerPrefsX.GetBool("OverlayTutorial_QUEST", false) || Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.AccrueStage >= 3), 120));
 			return device;
+		}
+
+		/// <summary>Changes the stored player (the only one) and signs the device's player in again.</summary>
+		public static void Change(GameServer.Server server, string device, Action<GameServer.PlayerState> change)
+		{
+			change(server.Players.All.Single());
+			Game(device);
+		}
+
+		/// <summary>A new player in the game; before it signs in again, its stored state is changed. Gives that state.</summary>
+		public static GameServer.PlayerState SignIn(GameServer.Server server, Action<GameServer.PlayerState> change)
+		{
+			var device = Game();
+			Change(server, device, change);
+			return server.Players.All.Single();
+		}
+
+		/// <summary>The dialog on top, if any.</summary>
+		public static DialogType? Dialog
+		{
+			get
+			{
+				var dialog = Singleton.Normal<DialogManager>.Instance.CurrentDialog;
+				return dialog == null ? (DialogType?)null : dialog.DialogType;
+			}
 		}
 
 		public static string Text(string path)

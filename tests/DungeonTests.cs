@@ -21,15 +21,6 @@ namespace Tests
 
 		static System.Collections.Generic.List<CharacterBase> Enemies { get { return Singleton.MonoBehaviour<BattleManager>.Instance.EnemyInstances; } }
 
-		static DialogType? Dialog
-		{
-			get
-			{
-				var dialog = Singleton.Normal<DialogManager>.Instance.CurrentDialog;
-				return dialog == null ? (DialogType?)null : dialog.DialogType;
-			}
-		}
-
 		/// <summary>Opens the dungeon tab and closes the caution popup when it opens.</summary>
 		static void OpenTab()
 		{
@@ -53,14 +44,7 @@ namespace Tests
 		static void Enter()
 		{
 			Player.Program.Tap(Tab + "DungeonEnterButton");
-			Assert.True(Boot.Until(() => Battle is BattleStateDungeon && Dialog == DialogType.Dungeon, 30));
-		}
-
-		/// <summary>Signs the device's player in again after the server's state was changed.</summary>
-		static void Change(GameServer.Server server, string device, Action<GameServer.PlayerState> change)
-		{
-			change(server.Players.All.Single());
-			Boot.Game(device);
+			Assert.True(Boot.Until(() => Battle is BattleStateDungeon && Boot.Dialog == DialogType.Dungeon, 30));
 		}
 
 		[Fact]
@@ -98,23 +82,23 @@ namespace Tests
 				Player.Program.Tap("Main/Canvas/BottomNavigation/DungeonTabButton");
 				Boot.Frames(2);
 				var today = CSVData.Instance.GetDungeonData(DateTime.Now.DayOfWeek);
-				Assert.Equal(DialogType.DungeonCaution, Dialog);
+				Assert.Equal(DialogType.DungeonCaution, Boot.Dialog);
 				Assert.Equal(today.PassiveName[0].ToLocalized(), Boot.Text(Caution + "/Skill0/Name"));
 				Assert.Equal(today.PassiveDesc[0].ToLocalized(), Boot.Text(Caution + "/Skill0/Description"));
 				Assert.Equal(today.PassiveName.Length > 1, GameObject.Find(Caution + "/Skill1") != null);
 				Player.Program.Tap(Caution + "/ConfirmButton");
 				Boot.Frames(2);
-				Assert.Null(Dialog);
+				Assert.Null(Boot.Dialog);
 				Assert.Equal(DateTime.Now.Date, DateTime.Parse(PlayerPrefs.GetString("last_caution_close_time")).Date);
 
 				// back on the tab the same day: no caution, until its button is tapped
 				Player.Program.Tap("Main/Canvas/BottomNavigation/QuestTabButton");
 				Player.Program.Tap("Main/Canvas/BottomNavigation/DungeonTabButton");
 				Boot.Frames(2);
-				Assert.Null(Dialog);
+				Assert.Null(Boot.Dialog);
 				Player.Program.Tap(Tab + "CautionButton");
 				Boot.Frames(1);
-				Assert.Equal(DialogType.DungeonCaution, Dialog);
+				Assert.Equal(DialogType.DungeonCaution, Boot.Dialog);
 			}
 		}
 
@@ -159,7 +143,7 @@ namespace Tests
 				Enter();
 
 				// the 30 s run ends (time over or the party falls): the exit's reward dialog, the stage battle again
-				Assert.True(Boot.Until(() => Dialog == DialogType.Reward, 40));
+				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Reward, 40));
 				Assert.IsType<BattleStateNormal>(Battle);
 				Assert.Equal(stage, Battle.GetStage());
 				Assert.True(Boot.Until(() => Boot.Text(Stage).StartsWith("Stage " + stage), 5));
@@ -180,7 +164,7 @@ namespace Tests
 			using (var server = Boot.Server())
 			{
 				var device = Boot.Game();
-				Change(server, device, p => p.Currencies["dungeon_ticket"] = 0);
+				Boot.Change(server, device, p => p.Currencies["dungeon_ticket"] = 0);
 				OpenTab();
 				MakeParty();
 				Assert.Equal("0 / 5", Boot.Text(Tab + "DungeonTicketCount"));
@@ -190,7 +174,7 @@ namespace Tests
 
 				// one ticket left two and a half intervals ago: two came back, the next one is half an interval away
 				var since = GameServer.Players.Now().AddSeconds(-2.5 * 1800);
-				Change(server, device, p =>
+				Boot.Change(server, device, p =>
 				{
 					p.Currencies["dungeon_ticket"] = 1;
 					p.DungeonTicketUpdatedTime = since;
@@ -213,7 +197,7 @@ namespace Tests
 			{
 				var device = Boot.Game();
 				// today's climb is at floor 10
-				Change(server, device, p =>
+				Boot.Change(server, device, p =>
 				{
 					p.DungeonDay = DateTime.Now.ToString("yyyy-MM-dd");
 					p.DungeonStep = 10;
@@ -227,7 +211,7 @@ namespace Tests
 				Assert.Equal(Singleton.Normal<GameDataManager>.Instance.GetMonstersData(boss)[0].TableId, Enemies[0].TableId);
 
 				// floors 5 (gold) and the first entry (gems) are done
-				Assert.True(Boot.Until(() => Dialog == DialogType.Reward, 40));
+				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Reward, 40));
 				var state = server.Players.All.Single();
 				Assert.Contains(1, state.DungeonQuestsPaid);
 				Assert.Contains(3, state.DungeonQuestsPaid);
@@ -252,7 +236,7 @@ namespace Tests
 			using (var server = Boot.Server())
 			{
 				var device = Boot.Game();
-				Change(server, device, p =>
+				Boot.Change(server, device, p =>
 				{
 					p.Currencies["dungeon_ticket"] = 0;
 					p.DungeonTicketUpdatedTime = GameServer.Players.Now();
@@ -262,11 +246,11 @@ namespace Tests
 				MakeParty();
 				Player.Program.Tap(Tab + "DungeonEnterButton");
 				Boot.Frames(2);
-				Assert.Equal(DialogType.Alert, Dialog);
+				Assert.Equal(DialogType.Alert, Boot.Dialog);
 				Assert.NotNull(GameObject.Find("Main/Canvas/DialogAlert"));
 
 				// the client counts a ticket the server no longer has: the server refuses the entry
-				Change(server, device, p => p.Currencies["dungeon_ticket"] = 1);
+				Boot.Change(server, device, p => p.Currencies["dungeon_ticket"] = 1);
 				OpenTab();
 				server.Players.All.Single().Currencies["dungeon_ticket"] = 0;
 				Player.Program.Tap(Tab + "DungeonEnterButton");
@@ -275,11 +259,11 @@ namespace Tests
 				Assert.Equal(0, server.Players.All.Single().DungeonEnter);
 
 				// with the gems, a confirm and the entry is bought
-				Change(server, device, p => p.Currencies["gem"] = 100);
+				Boot.Change(server, device, p => p.Currencies["gem"] = 100);
 				OpenTab();
 				Player.Program.Tap(Tab + "DungeonEnterButton");
 				Boot.Frames(2);
-				Assert.Equal(DialogType.ConfirmCost, Dialog);
+				Assert.Equal(DialogType.ConfirmCost, Boot.Dialog);
 				Player.Program.Tap("Main/Canvas/DialogConfirmCost/OkButton");
 				Assert.True(Boot.Until(() => Battle is BattleStateDungeon, 30));
 				var state = server.Players.All.Single();

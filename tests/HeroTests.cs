@@ -27,14 +27,6 @@ namespace Tests
 			Boot.Frames(1);
 		}
 
-		/// <summary>Changes the stored player (the only one) and signs the device's player in again.</summary>
-		static void SignInWith(Server server, string device, System.Action<PlayerState> change)
-		{
-			change(server.Players.All.Single());
-			server.Players.Save();
-			Boot.Game(device);
-		}
-
 		static HeroState Hero(Server server, int metadataId, bool hired)
 		{
 			var player = server.Players.All.Single();
@@ -61,7 +53,7 @@ namespace Tests
 			{
 				var device = Boot.Game();
 				HeroState archer = null, mage = null;
-				SignInWith(server, device, p =>
+				Boot.Change(server, device, p =>
 				{
 					archer = Hero(server, 32, false);
 					archer.SoulStone = 25;
@@ -114,7 +106,7 @@ namespace Tests
 			{
 				var device = Boot.Game();
 				EquipmentState sword = null;
-				SignInWith(server, device, p =>
+				Boot.Change(server, device, p =>
 				{
 					p.Currencies["rune_stone"] = 1e7;
 					p.Currencies["gem"] = 1000;
@@ -202,7 +194,7 @@ namespace Tests
 				Tap(Party + "PartyMember0/ButtonHeroIcon");
 				Assert.False(GameObject.Find(Detail + "HeroTalentToggle").GetComponent<UnityEngine.UI.Toggle>().interactable);
 
-				SignInWith(server, device, p =>
+				Boot.Change(server, device, p =>
 				{
 					p.AccrueRebirth = 1;
 					p.Heroes[0].EnchantLevel = 10;
@@ -266,7 +258,7 @@ namespace Tests
 				Assert.Equal(0, server.Players.All.Single().AccrueRebirth);
 
 				int swordman = 0;
-				SignInWith(server, device, p =>
+				Boot.Change(server, device, p =>
 				{
 					p.Stage = 35;
 					p.HighestStage = 34;
@@ -312,7 +304,7 @@ namespace Tests
 			{
 				var device = Boot.Game();
 				HeroState lancer = null;
-				SignInWith(server, device, p =>
+				Boot.Change(server, device, p =>
 				{
 					p.Currencies["rune_stone"] = 9;
 					lancer = Hero(server, 75, true);
@@ -353,7 +345,7 @@ namespace Tests
 				Tap(Party + "PartyMember0/ButtonLevelUpTen");
 				Assert.Equal(1, Data.GetHirableCharacterDataByID(knight).CurrentLevel);
 
-				SignInWith(server, device, p => p.Currencies["gold"] = 1e12);
+				Boot.Change(server, device, p => p.Currencies["gold"] = 1e12);
 				Tap("Main/Canvas/PartyTab/OnClickDownAllLevelUpButton");
 				Boot.Frames(30);
 				Tap("Main/Canvas/PartyTab/OnClickUpAllLevelUpButton");
@@ -375,7 +367,7 @@ namespace Tests
 				Assert.Equal("There is no hero to add.", Boot.Text("Main/Canvas/DialogFadeAlert/TextMessage"));
 
 				int swordman = 0;
-				SignInWith(server, device, p =>
+				Boot.Change(server, device, p =>
 				{
 					p.Currencies["gold"] = 1e12;
 					swordman = Hero(server, 21, true).Id;

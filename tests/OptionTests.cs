@@ -14,19 +14,10 @@ namespace Tests
 
 		static PlayerData Data { get { return Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData; } }
 
-		static DialogType? Dialog
-		{
-			get
-			{
-				var dialog = Singleton.Normal<DialogManager>.Instance.CurrentDialog;
-				return dialog == null ? (DialogType?)null : dialog.DialogType;
-			}
-		}
-
 		static void OpenOptions()
 		{
 			Assert.True(Player.Program.Tap("OptionButton"));
-			Assert.True(Boot.Until(() => Dialog == DialogType.Option, 5));
+			Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Option, 5));
 			Boot.Frames(1);
 		}
 
@@ -73,20 +64,13 @@ namespace Tests
 			}
 		}
 
-		/// <summary>Signs the device's player in again after the server's state was changed.</summary>
-		static void Change(GameServer.Server server, string device, Action<GameServer.PlayerState> change)
-		{
-			change(server.Players.All.Single());
-			Boot.Game(device);
-		}
-
 		[Fact]
 		public void MyInfoShowsTheAccrualsHeroesAndTheBestHeroAndEquipment()
 		{
 			using (var server = Boot.Server())
 			{
 				var device = Boot.Game();
-				Change(server, device, p => { p.HighestStage = 12; p.AccrueStage = 30; });
+				Boot.Change(server, device, p => { p.HighestStage = 12; p.AccrueStage = 30; });
 				OpenOptions();
 				Player.Program.Tap(Option + "OnClickInfo");
 				Assert.True(Boot.Until(() => Boot.Text("Main/Canvas/DialogMyInfo/EquipName") != null && Boot.Text("Main/Canvas/DialogMyInfo/EquipName") != "", 10));
@@ -146,7 +130,7 @@ namespace Tests
 			{
 				Boot.Game();
 				UseCoupon("WELCOME100");
-				Assert.True(Boot.Until(() => Dialog == DialogType.Reward, 10));
+				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Reward, 10));
 				Boot.Frames(1);
 				Assert.Equal("Coupon Reward", Boot.Text("Main/Canvas/DialogReward/RewardTypeDescription"));
 				Assert.Equal("100", Boot.Text("Main/Canvas/DialogReward/CountText"));
@@ -165,9 +149,9 @@ namespace Tests
 				foreach (var code in new[] { "WELCOME100", "WELCOME100", "NOSUCHCODE" })
 				{
 					UseCoupon(code);
-					Assert.True(Boot.Until(() => Dialog == DialogType.Reward || Dialog == DialogType.Alert, 10));
+					Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Reward || Boot.Dialog == DialogType.Alert, 10));
 					Boot.Frames(1);
-					if (Dialog == DialogType.Alert)
+					if (Boot.Dialog == DialogType.Alert)
 						Assert.Equal("This coupon code is not valid.", Boot.Text("Main/Canvas/DialogAlert/MessageText"));
 					Singleton.Normal<DialogManager>.Instance.PopAllDialogs();
 					Boot.Frames(2);
@@ -192,7 +176,7 @@ namespace Tests
 				Boot.Frames(2);
 				Assert.Equal("Are you sure?", Boot.Text("Main/Canvas/DialogConfirm/TitleText"));
 				Player.Program.Tap(Confirm);
-				Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Alert, 10));
 				Assert.Empty(server.Players.All);
 				Assert.False(PlayerPrefs.HasKey("uuid"));
 				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
@@ -218,7 +202,7 @@ namespace Tests
 				Boot.Frames(2);
 				Player.Program.Type("Main/Canvas/DialogRegistRecommender/RecommenderCodeInput", code);
 				Player.Program.Tap("Main/Canvas/DialogRegistRecommender/OnClickConfirm");
-				Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Alert, 10));
 				Assert.Equal("Code Registered", Boot.Text("Main/Canvas/DialogAlert/TitleText"));
 				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
 				Assert.Equal("t", Data.EventArguments[2]);
@@ -227,7 +211,7 @@ namespace Tests
 				Boot.Game(first);
 				OpenOptions();
 				Player.Program.Tap(Option + "OnClickShowRecommenderCode");
-				Assert.True(Boot.Until(() => Dialog == DialogType.ShowRecommenderCode, 10));
+				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.ShowRecommenderCode, 10));
 				Boot.Frames(1);
 				const string Show = "Main/Canvas/DialogShowRecommenderCode/";
 				Assert.Equal(code, Boot.Text(Show + "RecommenderCodeText"));
@@ -245,7 +229,7 @@ namespace Tests
 			Boot.Frames(2);
 			Player.Program.Type("Main/Canvas/DialogInputField/InputText", code);
 			Player.Program.Tap("Main/Canvas/DialogInputField/ConfirmButton");
-			Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+			Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Alert, 10));
 		}
 
 		[Fact]
@@ -305,7 +289,7 @@ namespace Tests
 				Player.Program.Tap("Main/Canvas/DialogAccountLinkage/OnClickAccountLinkage");
 				Assert.True(Boot.Until(() => UM_GameServiceManager.ConnectRequests == connects + 1, 10));
 				Player.Program.Tap("Main/Canvas/DialogAccountLinkage/OnClickAccountLinkageWithFaceBook");
-				Assert.True(Boot.Until(() => Dialog == DialogType.Alert, 10));
+				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Alert, 10));
 				Assert.Equal(logins + 1, Facebook.Unity.FB.LoginRequests.Count);
 				Assert.Equal(uuid, PlayerPrefs.GetString("uuid"));
 				Assert.Equal(uuid, server.Players.All.Single().Uuid);
@@ -322,11 +306,11 @@ namespace Tests
 				OpenOptions();
 				Assert.True(Player.Program.Key("Escape"));
 				Boot.Frames(2);
-				Assert.Null(Dialog);
+				Assert.Null(Boot.Dialog);
 				Assert.False(Engine.QuitRequested);
 
 				Player.Program.Key("Escape");
-				Assert.True(Boot.Until(() => Dialog == DialogType.Confirm, 5));
+				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Confirm, 5));
 				Assert.Equal("Quit the game?", Boot.Text("Main/Canvas/DialogConfirm/MessageText"));
 				Player.Program.Tap(Confirm);
 				Assert.True(Engine.QuitRequested);
@@ -342,7 +326,7 @@ namespace Tests
 			using (var server = Boot.Server())
 			{
 				// past the first stage, where the intro runs (and starts the tips at its end)
-				Change(server, Boot.Game(), p => { p.Stage = 6; p.AccrueStage = 6; p.HighestStage = 5; });
+				Boot.Change(server, Boot.Game(), p => { p.Stage = 6; p.AccrueStage = 6; p.HighestStage = 5; });
 				var dialogs = Singleton.Normal<DialogManager>.Instance;
 				Assert.True(Boot.Until(() => GameObject.Find("Main/Canvas/DialogTip") != null, 60));
 				Boot.Frames(1);
@@ -359,7 +343,7 @@ namespace Tests
 						Assert.True(GameObject.Find("Main/Canvas/ShopTab").GetComponent<UIComponentShopTab>().GemShopToggle.isOn);
 						break;
 					default:
-						Assert.Equal(DialogType.Tip, Dialog);
+						Assert.Equal(DialogType.Tip, Boot.Dialog);
 						break;
 				}
 				dialogs.PopAllDialogs();

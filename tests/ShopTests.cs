@@ -17,25 +17,6 @@ namespace Tests
 
 		static PlayerData Data { get { return Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData; } }
 
-		static DialogType? Dialog
-		{
-			get
-			{
-				var dialog = Singleton.Normal<DialogManager>.Instance.CurrentDialog;
-				return dialog == null ? (DialogType?)null : dialog.DialogType;
-			}
-		}
-
-		/// <summary>A new player in the game; before it signs in again, its stored state is changed.</summary>
-		static GameServer.PlayerState SignIn(GameServer.Server server, Action<GameServer.PlayerState> change)
-		{
-			var device = Boot.Game();
-			var player = server.Players.All.Single();
-			change(player);
-			Boot.Game(device);
-			return player;
-		}
-
 		static UIComponentShopTab OpenTab()
 		{
 			Assert.True(Player.Program.Tap(Tab));
@@ -63,7 +44,7 @@ namespace Tests
 
 		static void CloseReward()
 		{
-			Assert.True(Boot.Until(() => Dialog == DialogType.Reward, 5));
+			Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Reward, 5));
 			Assert.True(Player.Program.Tap("Main/Canvas/DialogReward/OnClickCloseBtn"));
 		}
 
@@ -139,7 +120,7 @@ namespace Tests
 				Assert.True(Boot.Until(() => Data.Gem == 20, 5));
 				Assert.Equal(20, player.GetCurrency("gem"));
 				Assert.Equal(1, player.ShopPurchases[300]);
-				Assert.NotEqual(DialogType.Reward, Dialog);
+				Assert.NotEqual(DialogType.Reward, Boot.Dialog);
 				Assert.True(Boot.Until(() => tab.PremiumShopGrid.GetComponentsInChildren<UIShopItemList>().Any(r => r.ShopItemName.text == "Adventurer's Medal <color=#ffd700>MAX</color>" && r.ShopItemCost.text == "MAX"), 5));
 				// the shop list that the sign-in reads gives the step's value
 				Boot.Game(device);
@@ -152,7 +133,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignIn(server, p =>
+				var player = Boot.SignIn(server, p =>
 				{
 					p.Currencies["gem"] = 120;
 					p.InventorySlot = p.Equipments.Count(e => e.HeroId == 0);
@@ -161,7 +142,7 @@ namespace Tests
 
 				// the gem check: 120 gems don't buy the 300-gem step
 				Tap(Row(tab.PremiumShopGrid, "Adventurer's Medal <color=#ffd700>Lv.1</color>").PurchaseButton);
-				Assert.Equal(DialogType.Alert, Dialog);
+				Assert.Equal(DialogType.Alert, Boot.Dialog);
 				Assert.Equal("Not enough gems.", Boot.Text("Main/Canvas/DialogAlert/MessageText"));
 				Assert.True(Player.Program.Tap("Main/Canvas/DialogAlert/OkButton"));
 
@@ -169,7 +150,7 @@ namespace Tests
 				Assert.True(Player.Program.Tap(Shop + "RouletteShopToggle"));
 				var roulette = Row(tab.RouletteShopGrid, "Goddess Roulette");
 				Tap(roulette.PurchaseButton);
-				Assert.Equal(DialogType.FadeAlert, Dialog);
+				Assert.Equal(DialogType.FadeAlert, Boot.Dialog);
 				Assert.True(roulette.PurchaseButton.interactable);
 				Boot.Frames(10);
 				Assert.Equal(120, player.GetCurrency("gem"));
@@ -182,7 +163,7 @@ namespace Tests
 		{
 			using (var server = Boot.Server())
 			{
-				var player = SignIn(server, p =>
+				var player = Boot.SignIn(server, p =>
 				{
 					p.Currencies["rune_stone"] = 80;
 					p.SpecialShopDay = DateTime.Now.ToString("yyyy-MM-dd");
@@ -249,7 +230,7 @@ namespace Tests
 		static void BuyPackage(UIShopItemList row)
 		{
 			Tap(row.PurchaseButton);
-			Assert.Equal(DialogType.PackageItemInfo, Dialog);
+			Assert.Equal(DialogType.PackageItemInfo, Boot.Dialog);
 			Assert.True(Player.Program.Tap("Main/Canvas/DialogPackageItemInfo/ConfirmButton"));
 		}
 
@@ -279,7 +260,7 @@ namespace Tests
 				UM_InAppPurchaseManager.AnswerNextPurchasePaid();
 				BuyPackage(Row(tab.CashhopGrid, "Hero's Bundle"));
 				Confirm();
-				Assert.True(Boot.Until(() => player.ShopPurchases.ContainsKey(1000) && Dialog == DialogType.Alert, 5));
+				Assert.True(Boot.Until(() => player.ShopPurchases.ContainsKey(1000) && Boot.Dialog == DialogType.Alert, 5));
 				Assert.Equal(600, player.GetCurrency("gem"));
 				Assert.Contains(player.Equipments, e => e.MetadataId == 1003);
 				Assert.Equal(stones + 10, player.Materials.Single(m => m.MetadataId == "enchant_stone").Count);
@@ -317,7 +298,7 @@ namespace Tests
 
 				var row = Row(tab.CashhopGrid, "Handful of Gems");
 				Tap(row.PurchaseButton);
-				Assert.True(Boot.Until(() => UM_InAppPurchaseManager.Client.PurchaseRequests.Count == requests + 1 && Dialog == null, 5));
+				Assert.True(Boot.Until(() => UM_InAppPurchaseManager.Client.PurchaseRequests.Count == requests + 1 && Boot.Dialog == null, 5));
 				Assert.Equal("gem_100", UM_InAppPurchaseManager.Client.PurchaseRequests.Last());
 				Assert.Equal(0, player.GetCurrency("gem"));
 				Assert.Empty(player.ShopPurchases);
