@@ -100,7 +100,7 @@ namespace Player
 		}
 
 		/// <summary>The hero detail: the header, the four tabs in the order of DISPLAY_STATE (statistics, skills,
-		/// equipment, talents), each with its toggle wired to the controller, and the close button.</summary>
+		/// equipment, talents), each with its toggle wired to the controller (the toggles one tab bar), and the close button.</summary>
 		static void HeroDetail(GameObject prefab)
 		{
 			var controller = prefab.AddComponent<DialogControllerHeroDetail>();
@@ -118,18 +118,19 @@ namespace Player
 			var talent = Authored<HeroDetailTalent>(talentTab);
 			controller._detailTabList = new HeroDetailTabBase[] { info, skill, equip, talent };
 
-			WireTab(controller, "HeroStatisticsToggle", controller.OnClickStatisticsTab);
-			WireTab(controller, "HeroSkillToggle", controller.OnClickSkillTab);
-			WireTab(controller, "HeroEquipToggle", controller.OnClickEquipmentTab);
-			WireTab(controller, "HeroTalentToggle", controller.OnClickTalentTab);
+			TabBar(WireTab(controller, "HeroStatisticsToggle", controller.OnClickStatisticsTab),
+				WireTab(controller, "HeroSkillToggle", controller.OnClickSkillTab),
+				WireTab(controller, "HeroEquipToggle", controller.OnClickEquipmentTab),
+				WireTab(controller, "HeroTalentToggle", controller.OnClickTalentTab));
 			AddPersistentListener(Add<Button>(Child(prefab, "CloseButton")).onClick, controller.OnClickCloseDialog);
 		}
 
-		/// <summary>A tab's toggle calls the controller with itself.</summary>
-		static void WireTab(DialogControllerHeroDetail controller, string field, UnityEngine.Events.UnityAction<Toggle> call)
+		/// <summary>A tab's toggle calls the controller with itself; gives the toggle.</summary>
+		static Toggle WireTab(DialogControllerHeroDetail controller, string field, UnityEngine.Events.UnityAction<Toggle> call)
 		{
 			var toggle = (Toggle)typeof(DialogControllerHeroDetail).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(controller);
 			AddObjectPersistentListener(toggle.onValueChanged, call, toggle);
+			return toggle;
 		}
 
 		/// <summary>The field points at another prefab: the part the loader made for it goes.</summary>

@@ -26,13 +26,14 @@ namespace Player
 				Child(Add<DailyRewardListItem>(Child(dialog.Monthly, "Day" + (day + 1))).RewardedItemPanel, "CheckImage");
 		}
 
-		/// <summary>The achievements: the three tabs' toggles wired to their callbacks, a row in each tab's list.</summary>
+		/// <summary>The achievements: the three tabs' toggles wired to their callbacks (one tab bar), a row in each tab's list.</summary>
 		static void Achievement(GameObject prefab)
 		{
 			var dialog = prefab.AddComponent<DialogControllerAchievement>();
 			AddPersistentListener(dialog.AchievementToggle.onValueChanged, dialog.AchievementToggleCallback);
 			AddPersistentListener(dialog.DailyMissionToggle.onValueChanged, dialog.DailyMissionToggleCallback);
 			AddPersistentListener(dialog.WeeklyMissionToggle.onValueChanged, dialog.WeeklyMissionToggleCallback);
+			TabBar(dialog.AchievementToggle, dialog.DailyMissionToggle, dialog.WeeklyMissionToggle);
 			Add<AchievementListItem>(Child(dialog.AchievementScroll.content.gameObject, "AchievementListItem"));
 			Add<MissionListItem>(Child(dialog.DailyMissionScroll.content.gameObject, "MissionListItem"));
 			Add<MissionListItem>(Child(dialog.WeeklyMissionScroll.content.gameObject, "MissionListItem"));

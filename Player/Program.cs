@@ -1,5 +1,5 @@
 // The Player: the engine's part of the game. It builds the scenes, runs the frames in real time (30 a second) and,
-// between frames, takes input lines: tap PATH, type PATH TEXT, key NAME, show [PATH], wait SECONDS, quit.
+// between frames, takes input lines: tap PATH, type PATH TEXT, key NAME, show [PATH], wait SECONDS, away SECONDS, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -21,6 +21,9 @@ namespace Player
 	{
 		const float FrameSeconds = 1f / 30f;
 
+		/// <summary>The frames' clock: real time, less the time the app was away.</summary>
+		static readonly Stopwatch Clock = new Stopwatch();
+
 		public static int Main(string[] args)
 		{
 			var root = Scenes.FindRoot();
@@ -36,18 +39,18 @@ namespace Player
 				lines.CompleteAdding();
 			}) { IsBackground = true }.Start();
 
-			var clock = Stopwatch.StartNew();
+			Clock.Start();
 			double last = 0, waitUntil = 0;
 			while (!Engine.QuitRequested)
 			{
-				var now = clock.Elapsed.TotalSeconds;
+				var now = Clock.Elapsed.TotalSeconds;
 				Engine.Step((float)(now - last));
 				last = now;
 				string line;
-				while (!Engine.QuitRequested && clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out line))
-					waitUntil = Run(line.Trim(), clock.Elapsed.TotalSeconds);
-				if (lines.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil) Application.Quit();
-				var sleep = FrameSeconds - (clock.Elapsed.TotalSeconds - last);
+				while (!Engine.QuitRequested && Clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out line))
+					waitUntil = Run(line.Trim(), Clock.Elapsed.TotalSeconds);
+				if (lines.IsCompleted && Clock.Elapsed.TotalSeconds >= waitUntil) Application.Quit();
+				var sleep = FrameSeconds - (Clock.Elapsed.TotalSeconds - last);
 				if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));
 			}
 			Console.Out.Flush();
@@ -77,15 +80,24 @@ namespace Player
 					Key(arg);
 					break;
 				case "wait":
+				case "away":
 					float seconds;
-					if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) return now + seconds;
-					Console.Out.WriteLine("wait takes seconds");
+					if (!float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+						Console.Out.WriteLine(parts[0] + " takes seconds");
+					else if (parts[0] == "wait") return now + seconds;
+					else
+					{
+						// the player switches to another app and comes back: the wall clock runs, no frame does
+						Clock.Stop();
+						Engine.Away(seconds, () => Thread.Sleep(TimeSpan.FromSeconds(seconds)));
+						Clock.Start();
+					}
 					break;
 				case "quit":
 					Application.Quit();
 					break;
 				default:
-					Console.Out.WriteLine("unknown command: " + parts[0] + " (tap PATH, type PATH TEXT, key NAME, show [PATH], wait SECONDS, quit)");
+					Console.Out.WriteLine("unknown command: " + parts[0] + " (tap PATH, type PATH TEXT, key NAME, show [PATH], wait SECONDS, away SECONDS, quit)");
 					break;
 			}
 			return now;
@@ -97,7 +109,7 @@ namespace Player
 		/// inspector wiring would call it.</summary>
 		public static bool Tap(string path)
 		{
-			var go = GameObject.Find(path);
+			var go = Find(path);
 			if (go != null)
 			{
 				if (ExecuteEvents.Tap(go)) return true;
@@ -144,7 +156,7 @@ namespace Player
 		/// value of the context bound above the object before it, into that value.</summary>
 		public static bool Type(string path, string text)
 		{
-			var go = GameObject.Find(path);
+			var go = Find(path);
 			var field = go == null ? null : go.GetComponent<InputField>();
 			if (field != null) { field.Type(text); return true; }
 			string member;
@@ -159,7 +171,29 @@ namespace Player
 		{
 			var slash = path.LastIndexOf('/');
 			member = path.Substring(slash + 1);
-			return slash < 0 ? null : GameObject.Find(path.Substring(0, slash));
+			return slash < 0 ? null : Find(path.Substring(0, slash));
+		}
+
+		/// <summary>The active object at PATH, as GameObject.Find finds it; a part NAME#N names the N-th (from 0) of the active
+		/// siblings named NAME, as the rows a list makes from one prefab are: ShopItemList(Clone)#1 is the second.</summary>
+		public static GameObject Find(string path, Transform under = null)
+		{
+			var hash = path.IndexOf('#');
+			if (hash < 0)
+			{
+				if (under == null) return GameObject.Find(path);
+				var t = under.Find(path);
+				return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+			}
+			var end = path.IndexOf('/', hash);
+			if (end < 0) end = path.Length;
+			int n;
+			var first = Find(path.Substring(0, hash), under);
+			if (first == null || !int.TryParse(path.Substring(hash + 1, end - hash - 1), out n)) return null;
+			var nth = first.transform.parent == null ? (n == 0 ? first.transform : null)
+				: first.transform.parent.Cast<Transform>().Where(c => c.gameObject.activeSelf && c.name == first.name).ElementAtOrDefault(n);
+			if (nth == null || end == path.Length) return nth == null ? null : nth.gameObject;
+			return Find(path.Substring(end + 1), nth);
 		}
 
 		/// <summary>The context bound at the object.</summary>
@@ -175,7 +209,7 @@ namespace Player
 			var sb = new StringBuilder();
 			if (path.Length > 0)
 			{
-				var go = GameObject.Find(path);
+				var go = Find(path);
 				if (go == null) return "show: no active object " + path + "\n";
 				Show(go.transform, 0, sb);
 			}

@@ -1,5 +1,5 @@
 // The shop tab's part of the game scene: its grids are the contents its scroll view switches between (the premium grid
-// shown first, its toggle on), each tab toggle is wired to the tab, the special shop's head is a UI element (the tab
+// shown first, its toggle on), each tab toggle is wired to the tab and the toggles are one tab bar, the special shop's head is a UI element (the tab
 // takes its height), and its rows are the shop row prefabs.
 using UnityEditor.Events;
 using UnityEngine;
@@ -14,6 +14,7 @@ namespace Player
 			var scroll = tab.transform.Find("itemshopscroll").GetComponent<UnityEngine.UI.ScrollRect>();
 			scroll.content = tab.PremiumShopGrid;
 			foreach (var grid in new[] { tab.CashhopGrid, tab.ItemShopGrid, tab.RouletteShopGrid, tab.SpecialShopGrid }) grid.gameObject.SetActive(false);
+			TabBar(tab.PremiumShopToggle, tab.GemShopToggle, tab.itemShopToggle, tab.RouletteShopToggle, tab.SpecialShopToggle);
 			tab.PremiumShopToggle.isOn = true;
 			tab.SpecialHeadController.SpecialShopHead.AddComponent<RectTransform>();
 			UnityEventTools.AddPersistentListener(tab.PremiumShopToggle.onValueChanged, tab.OnPremiumshopActivated);

@@ -63,6 +63,13 @@ namespace Player
 			Child(button.gameObject, "Text").AddComponent<UnityEngine.UI.Text>();
 		}
 
+		/// <summary>A tab bar: its toggles in one ToggleGroup, on their parent, as the scene's tab bars are.</summary>
+		internal static void TabBar(params UnityEngine.UI.Toggle[] toggles)
+		{
+			var group = toggles[0].transform.parent.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+			foreach (var toggle in toggles) toggle.group = group;
+		}
+
 		/// <summary>The camera tagged MainCamera and the event system, which every scene has; gives the camera.</summary>
 		static GameObject BuildCommon()
 		{

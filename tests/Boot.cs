@@ -1,6 +1,7 @@
 // Boots the engine as the Player does, with a fresh data folder: the same scene builders, frames stepped by the test,
 // and the game server stand-in in-process on 127.0.0.1:5000 (the address Config gives the local server).
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -54,6 +55,27 @@ namespace Tests
 				Engine.Step(1f / 30f);
 			}
 			return condition();
+		}
+
+		/// <summary>Runs the Player program on the device's data folder with the input lines, as run.sh does (the server
+		/// answering in this process): for the jobs that end the process, as quitting does. Gives what it printed.</summary>
+		public static string RunPlayer(string device, params string[] lines)
+		{
+			var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --data \"" + device + "\"")
+			{
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				UseShellExecute = false,
+				WorkingDirectory = Root,
+			};
+			using (var process = Process.Start(start))
+			{
+				foreach (var line in lines) process.StandardInput.WriteLine(line);
+				process.StandardInput.Close();
+				var output = process.StandardOutput.ReadToEnd();
+				Assert.True(process.WaitForExit(60000));
+				return output;
+			}
 		}
 
 		/// <summary>The game server stand-in, answering in this process.</summary>
@@ -125,7 +147,7 @@ namespace Tests
 
 		public static string Text(string path)
 		{
-			var go = GameObject.Find(path);
+			var go = Player.Program.Find(path);
 			return go == null ? null : go.GetComponent<UnityEngine.UI.Text>().text;
 		}
 	}

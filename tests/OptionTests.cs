@@ -108,13 +108,6 @@ namespace Tests
 			}
 		}
 
-		/// <summary>Starts the program again on the device after it quit: a new process has its statics fresh.</summary>
-		static void Restart(string device)
-		{
-			Singleton.Manager.IsShuttingDown = false;
-			Boot.Game(device);
-		}
-
 		static void UseCoupon(string code)
 		{
 			OpenOptions();
@@ -168,21 +161,16 @@ namespace Tests
 			{
 				var device = Boot.Game();
 				var uuid = server.Players.All.Single().Uuid;
-				OpenOptions();
-				Player.Program.Tap(Option + "OnClickResetData");
-				Boot.Frames(2);
-				Assert.Equal("Reset Data", Boot.Text("Main/Canvas/DialogConfirm/OkButtonText"));
-				Player.Program.Tap(Confirm);
-				Boot.Frames(2);
-				Assert.Equal("Are you sure?", Boot.Text("Main/Canvas/DialogConfirm/TitleText"));
-				Player.Program.Tap(Confirm);
-				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Alert, 10));
+				// the game ends its process as it quits: the reset is made in the Player, whose last line doesn't run
+				var output = Boot.RunPlayer(device, "wait 4", "tap OptionButton", "wait 1", "tap " + Option + "OnClickResetData", "wait 1",
+					"show Main/Canvas/DialogConfirm/OkButtonText", "tap " + Confirm, "wait 1", "show Main/Canvas/DialogConfirm/TitleText", "tap " + Confirm,
+					"wait 3", "tap Main/Canvas/DialogAlert/OkButton", "wait 2", "show Main/Canvas/DialogAlert");
+				Assert.Contains("OkButtonText \"Reset Data\"", output);
+				Assert.Contains("TitleText \"Are you sure?\"", output);
+				Assert.DoesNotContain("DialogAlert", output);
 				Assert.Empty(server.Players.All);
-				Assert.False(PlayerPrefs.HasKey("uuid"));
-				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
-				Assert.True(Engine.QuitRequested);
 
-				Restart(device);
+				Boot.Game(device);
 				Assert.NotEqual(uuid, server.Players.All.Single().Uuid);
 				Assert.Equal(server.Players.All.Single().Uuid, PlayerPrefs.GetString("uuid"));
 			}
@@ -247,14 +235,15 @@ namespace Tests
 				Assert.True(Boot.Until(() => context.CopyButtonInteractable, 10));
 				Assert.Equal(first.TransferCode, context.AccountVerifyingCode);
 
+				// applied on another device, the code links it and the game quits (in the Player, as quitting ends the process)
 				var other = Boot.Game();
-				ApplyTransferCode(context.AccountVerifyingCode);
-				Assert.Equal("Linked", Boot.Text("Main/Canvas/DialogAlert/TitleText"));
-				Assert.Equal(first.Uuid, PlayerPrefs.GetString("uuid"));
-				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
-				Assert.True(Engine.QuitRequested);
+				var output = Boot.RunPlayer(other, "wait 4", "tap OptionButton", "wait 1", "tap " + Option + "OnClickApplyAccountVerifyingCode", "wait 1",
+					"type Main/Canvas/DialogInputField/InputText " + context.AccountVerifyingCode, "tap Main/Canvas/DialogInputField/ConfirmButton", "wait 3",
+					"show Main/Canvas/DialogAlert/TitleText", "tap Main/Canvas/DialogAlert/OkButton", "wait 2", "show Main/Canvas/DialogAlert");
+				Assert.Contains("TitleText \"Linked\"", output);
+				Assert.DoesNotContain("no active object", output);
 
-				Restart(other);
+				Boot.Game(other);
 				Assert.Equal(first.Id.ToString(), Data.PlayerID.ToString());
 			}
 		}
@@ -301,22 +290,16 @@ namespace Tests
 		{
 			using (Boot.Server())
 			{
-				// the intro's end turns the event system off (the first fight after it turns it on): a returning player's isn't
-				Boot.Game(Boot.Game());
-				OpenOptions();
-				Assert.True(Player.Program.Key("Escape"));
-				Boot.Frames(2);
-				Assert.Null(Boot.Dialog);
-				Assert.False(Engine.QuitRequested);
-
-				Player.Program.Key("Escape");
-				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Confirm, 5));
-				Assert.Equal("Quit the game?", Boot.Text("Main/Canvas/DialogConfirm/MessageText"));
-				Player.Program.Tap(Confirm);
-				Assert.True(Engine.QuitRequested);
-				// the quit's properties upload is answered before the server stops; the next program starts afresh
-				Boot.Until(() => !Engine.NetworkBusy, 10);
-				Singleton.Manager.IsShuttingDown = false;
+				// a returning player (the intro's end turns the event system off; the first fight after it turns it on), in the
+				// Player, as quitting ends the process: its last line doesn't run
+				var output = Boot.RunPlayer(Boot.Game(), "wait 4", "tap OptionButton", "wait 1", "show " + Option + "Title", "key Escape", "wait 1",
+					"show " + Option + "Title", "key Escape", "wait 1", "show Main/Canvas/DialogConfirm/MessageText", "tap " + Confirm, "wait 2",
+					"show Main/Canvas/DialogConfirm/MessageText");
+				var lines = output.Split('\n').Where(l => l.Contains("Title") || l.Contains("MessageText")).ToArray();
+				Assert.Equal(3, lines.Length);
+				Assert.StartsWith("Title \"", lines[0]);
+				Assert.Equal("show: no active object " + Option + "Title", lines[1]);
+				Assert.Equal("MessageText \"Quit the game?\"", lines[2]);
 			}
 		}
 

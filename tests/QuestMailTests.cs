@@ -86,6 +86,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BackInTheAppTheQuestsPayTheirRunsThatEndedWhileAway()
+		{
+			using (var server = Boot.Server())
+			{
+				SignIn(server, 1000, 0);
+				Tap("QuestTabButton");
+				Tap(Quests + "1/_questUpgradeBtn");
+				var gold = Data.Gold;
+				// the run (2 seconds) stops as the player leaves and is paid on return, once
+				Engine.Away(60);
+				Assert.Equal(gold + Quest(1).Output, Data.Gold);
+				Boot.Frames(90);
+				Assert.Equal(gold + Quest(1).Output, Data.Gold);
+			}
+		}
+
+		[Fact]
 		public void AfterTenMinutesAwayAtStageFiveTheQuestsOfflineGoldIsShownAndPaid()
 		{
 			using (var server = Boot.Server())

@@ -64,13 +64,18 @@ namespace Tests
 				Assert.Equal("100", Row(tab.RouletteShopGrid, "Goddess Roulette").ShopItemCost.text);
 				Assert.Equal(3, tab.SpecialShopGrid.childCount);
 
+				// the toggles are one tab bar: a tap shows its grid and turns the other toggle off; the one on stays on
 				Assert.True(tab.PremiumShopGrid.gameObject.activeSelf);
 				Assert.True(Player.Program.Tap(Shop + "GemShopToggle"));
 				Assert.True(tab.CashhopGrid.gameObject.activeSelf);
-				Assert.False(tab.PremiumShopGrid.gameObject.activeSelf);
+				Assert.False(tab.PremiumShopGrid.gameObject.activeSelf || tab.PremiumShopToggle.isOn);
 				Assert.True(Player.Program.Tap(Shop + "SpecialShopToggle"));
 				Assert.True(tab.SpecialShopGrid.gameObject.activeSelf);
 				Assert.StartsWith("Restock in ", Boot.Text(Shop + "SpecialHeadController/RemainTime"));
+				Assert.True(Player.Program.Tap(Shop + "PremiumShopToggle"));
+				Assert.True(Player.Program.Tap(Shop + "PremiumShopToggle"));
+				Assert.True(tab.PremiumShopGrid.gameObject.activeSelf && tab.PremiumShopToggle.isOn);
+				Assert.False(tab.SpecialShopGrid.gameObject.activeSelf || tab.SpecialShopToggle.isOn || tab.GemShopToggle.isOn);
 			}
 		}
 
@@ -94,8 +99,10 @@ namespace Tests
 				Assert.Equal(gold + 120 * Calculator.EarnGoldPerMinute(), Data.Gold, 3);
 				CloseReward();
 
+				// the rows of one prefab, reached by their place
 				var tickets = player.GetCurrency("dungeon_ticket");
-				Tap(Row(tab.ItemShopGrid, "Dungeon Ticket").PurchaseButton);
+				Assert.Equal("Dungeon Ticket", Boot.Text(Shop + "ItemShopGrid/ShopItemList(Clone)#5/ShopItemName"));
+				Assert.True(Player.Program.Tap(Shop + "ItemShopGrid/ShopItemList(Clone)#5/PurchaseButton"));
 				Confirm();
 				Assert.True(Boot.Until(() => Data.Gem == 420, 5));
 				Assert.Equal(tickets + 1, player.GetCurrency("dungeon_ticket"));
@@ -111,10 +118,8 @@ namespace Tests
 				Assert.Contains(Data.GetAllEquipment(), e => e.ID == player.Equipments.Last().Id);
 				CloseReward();
 
-				// a premium step: the player is at the medal's next step, whose value shortens the adventures (the premium
-				// grid's toggle is still on: off, then on again)
+				// a premium step: the player is at the medal's next step, whose value shortens the adventures
 				Assert.True(Player.Program.Tap(Shop + "PremiumShopToggle"));
-				if (!tab.PremiumShopToggle.isOn) Assert.True(Player.Program.Tap(Shop + "PremiumShopToggle"));
 				Tap(Row(tab.PremiumShopGrid, "Adventurer's Medal <color=#ffd700>Lv.1</color>").PurchaseButton);
 				Confirm();
 				Assert.True(Boot.Until(() => Data.Gem == 20, 5));

@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -101,33 +99,41 @@ namespace Tests
 		}
 
 		[Fact]
+		public void QuittingUploadsThePartyLevelsAndTheStageAndTheNextStartIsThere()
+		{
+			using (var server = Boot.Server())
+			{
+				// a party at level 100, at the first stage's boss
+				var device = Boot.Game();
+				Boot.Change(server, device, p => { p.HeroLevelStage[0] = 100; p.Currencies["gold"] = 1e9; });
+				Assert.True(Boot.Until(() => Shown()[1] == 5, 300));
+				// levelled up by 100 and a stage on, the player quits before the minute's upload: the quit's upload keeps it
+				const string Member = "Main/Canvas/PartyTab/Layout/PartyMember0/";
+				var level = Enumerable.Repeat("tap " + Member + "ButtonLevelUp", 4).Concat(new[] { "wait 1", "tap " + Member + "ButtonLevelUpHundred" });
+				var output = Boot.RunPlayer(device, new[] { "wait 4" }.Concat(level).Concat(new[] { "wait 12", "show " + Stage, "show " + Member + "LevelText", "quit" }).ToArray());
+				var state = server.Players.All.Single();
+				Assert.Equal(204, state.HeroLevelStage.Single());
+				Assert.Contains("LevelText \"Lv.204\"", output);
+				Assert.True(state.Stage > 1);
+				Assert.Contains("ProcessivityText \"Stage " + state.Stage + "\\n", output);
+
+				Boot.Game(device);
+				Assert.Equal(state.Stage, Shown()[0]);
+				Assert.Equal("Lv.204", Boot.Text(Member + "LevelText"));
+			}
+		}
+
+		[Fact]
 		public void AnUnknownVersionShowsTheServersMessageAndQuitsThroughTheMarket()
 		{
 			using (var server = Boot.Server())
 			{
 				server.Bundles.ClientVersion = "2.0.0";
-				var player = Path.Combine(AppContext.BaseDirectory, "Player.dll");
-				var start = new ProcessStartInfo("dotnet", "\"" + player + "\" --data \"" + Boot.NewFolder() + "\"")
-				{
-					RedirectStandardInput = true,
-					RedirectStandardOutput = true,
-					UseShellExecute = false,
-					WorkingDirectory = Boot.Root,
-				};
-				using (var process = Process.Start(start))
-				{
-					process.StandardInput.WriteLine("wait 5");
-					process.StandardInput.WriteLine("show Canvas/DialogAlert");
-					process.StandardInput.WriteLine("tap Canvas/DialogAlert/OkButton");
-					process.StandardInput.WriteLine("wait 5");
-					process.StandardInput.WriteLine("show");
-					var output = process.StandardOutput.ReadToEnd();
-					Assert.True(process.WaitForExit(30000));
-					Assert.Contains("A new version (2.0.0) is out. Please update the game.", output);
-					Assert.Contains("OpenURL: market://details?id=com.ignite.talvotor", output);
-					Assert.DoesNotContain("scene game", output);
-					Assert.Empty(server.Players.All);
-				}
+				var output = Boot.RunPlayer(Boot.NewFolder(), "wait 5", "show Canvas/DialogAlert", "tap Canvas/DialogAlert/OkButton", "wait 5", "show");
+				Assert.Contains("A new version (2.0.0) is out. Please update the game.", output);
+				Assert.Contains("OpenURL: market://details?id=com.ignite.talvotor", output);
+				Assert.DoesNotContain("scene game", output);
+				Assert.Empty(server.Players.All);
 			}
 		}
 	}

@@ -21,6 +21,9 @@ namespace UnityEngine
 			time += deltaTime;
 		}
 
+		/// <summary>The real-time clock runs on with no frame: the app was away.</summary>
+		internal static void Elapse(float seconds) { _unscaledTime += seconds; }
+
 		internal static void Reset()
 		{
 			time = deltaTime = _unscaledTime = 0;

@@ -78,13 +78,34 @@ namespace UnityEngine
 			PlayerPrefs.Flush();
 		}
 
-		/// <summary>Application.Quit: OnApplicationQuit to every behaviour, then the player stops.</summary>
+		/// <summary>Application.Quit: OnApplicationQuit to every behaviour, the scene's before those kept by DontDestroyOnLoad
+		/// (the singletons' manager among them), as the game relies on; then the player stops.</summary>
 		internal static void Quit()
 		{
 			if (QuitRequested) return;
 			QuitRequested = true;
-			foreach (var mb in _behaviours.ToArray()) if (!mb._destroyed) Messages.Call(mb, "OnApplicationQuit");
+			foreach (var mb in _behaviours.Where(mb => !mb._destroyed).OrderBy(mb => mb.transform.root.gameObject._keepOnLoad).ToArray())
+				if (!mb._destroyed) Messages.Call(mb, "OnApplicationQuit");
 			PlayerPrefs.Flush();
+		}
+
+		/// <summary>The player leaves the app and comes back SECONDS later, as Android tells it: OnApplicationPause(true) and
+		/// OnApplicationFocus(false); the real-time clock runs on with no frames (meanwhile the wait given, if any); then
+		/// OnApplicationFocus(true) and OnApplicationPause(false).</summary>
+		public static void Away(float seconds, Action meanwhile = null)
+		{
+			Send("OnApplicationPause", true);
+			Send("OnApplicationFocus", false);
+			if (meanwhile != null) meanwhile();
+			Time.Elapse(seconds);
+			Send("OnApplicationFocus", true);
+			Send("OnApplicationPause", false);
+		}
+
+		static void Send(string message, bool value)
+		{
+			foreach (var mb in _behaviours.ToArray())
+				if (mb._enabledState && !mb._destroyed) Messages.Call(mb, message, value);
 		}
 
 		internal static string Hash(string s)

@@ -37,6 +37,8 @@ namespace UnityEngine
 		{
 			_url = url;
 			_task = Send(url, postData, headers);
+			// a request made as the player quits (the quit's upload) reaches the server before the process may end
+			if (Engine.QuitRequested) _task.Wait(TimeSpan.FromSeconds(10));
 		}
 
 		/// <summary>The cached file's bytes, or a download that is kept in that file.</summary>

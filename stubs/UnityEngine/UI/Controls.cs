@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.UI): the controls keep their state and raise their events when the
 // Player's input reaches them (a tap clicks a Button or flips a Toggle, typed text ends an InputField's edit).
 using System;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -38,6 +39,10 @@ namespace UnityEngine.UI
 
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
+		public ToggleGroup group { get; set; }
+
+		/// <summary>In an active group, the toggle turned on turns the others off, and the one that is on stays on (its
+		/// event is raised again), as Unity's ToggleGroup keeps a tab bar.</summary>
 		public bool isOn
 		{
 			get { return _isOn; }
@@ -45,7 +50,12 @@ namespace UnityEngine.UI
 			{
 				if (_isOn == value) return;
 				_isOn = value;
-				onValueChanged.Invoke(value);
+				if (group != null && group.isActiveAndEnabled && IsActive() && (value || !group.allowSwitchOff && !group.Toggles().Any(t => t._isOn)))
+				{
+					_isOn = true;
+					foreach (var t in group.Toggles()) if (t != this) t.isOn = false;
+				}
+				onValueChanged.Invoke(_isOn);
 			}
 		}
 
@@ -53,6 +63,14 @@ namespace UnityEngine.UI
 		{
 			if (IsActive() && IsInteractable()) isOn = !isOn;
 		}
+	}
+
+	/// <summary>The group of a tab bar's toggles: the active ones whose group it is.</summary>
+	public class ToggleGroup : UIBehaviour
+	{
+		public bool allowSwitchOff { get; set; }
+
+		internal Toggle[] Toggles() { return FindObjectsOfType<Toggle>().Where(t => t.group == this && t.IsActive()).ToArray(); }
 	}
 
 	public class Slider : Selectable
