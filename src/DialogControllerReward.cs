@@ -78,7 +78,7 @@ public class DialogControllerReward : DialogController
         this.UpdateByIndex(0);
         RewardNumText.text = string.Format("{0} / {1}", rewardData.CurrentIndex + 1, rewardData.Rewards.Length);
 
-        StartCoroutine(DelayedClose());
+        StartCoroutine("DelayedClose");
         DoShowEffect(rewardData.ShowingEffect);
     }
 

@@ -271,12 +271,14 @@ namespace Tests
 				Assert.Equal("1 / 2", Boot.Text(Reward + "RewardNumText"));
 				Assert.Equal("Gem", Boot.Text(Reward + "NameText"));
 				Assert.Equal("20", Boot.Text(Reward + "CountText"));
+				// Next, two seconds on, starts the showing time again: the second entry stays its whole time
+				Boot.Play(() => false, 2);
 				Tap(Reward + "OnClickNextBtn");
 				Assert.Equal("2 / 2", Boot.Text(Reward + "RewardNumText"));
 				Assert.Equal("Honor Coin", Boot.Text(Reward + "NameText"));
-				// it closes by itself after its showing time
+				Assert.False(Boot.Play(() => !Shown(Reward + "CountText"), ConstantValue.MailRewardShowingTime - 0.5f));
 				// it closes by itself after its showing time (the game's time: a tutorial that comes up is tapped through)
-				Assert.True(Boot.Play(() => !Shown(Reward + "CountText"), ConstantValue.MailRewardShowingTime + 1));
+				Assert.True(Boot.Play(() => !Shown(Reward + "CountText"), 1));
 			}
 		}
 
