@@ -207,6 +207,9 @@ namespace Tests
 				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
 				Assert.Equal("t", Data.EventArguments[2]);
 				Assert.Equal(code, server.Players.All.Last().RecommendedBy);
+				// the player is mailed its reward, the code's owner the reward of the slot its first recommendation reaches
+				Assert.Equal("reward_gem_100", server.Players.All.Last().Mails.Single(m => m.Type == "recommend").Reward);
+				Assert.Equal("reward_gem_10", server.Players.All.First().Mails.Single(m => m.Type == "recommend").Reward);
 
 				Boot.Game(first);
 				OpenOptions();

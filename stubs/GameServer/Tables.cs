@@ -420,6 +420,9 @@ namespace GameServer
 
 			var guildExp = Read(folder, "guild_exp");
 			foreach (var row in guildExp.Rows) GuildLevelExps[guildExp.GetInt(row, "level")] = guildExp.GetDouble(row, "accrue_exp");
+
+			var recommender = Read(folder, "recommender_reward");
+			foreach (var row in recommender.Rows) RecommenderRewards[recommender.GetInt(row, "recommended_count")] = recommender.Get(row, "reward_name");
 		}
 
 		// each area's own tables, in its own file (Tables.Items.cs, ...)
@@ -480,6 +483,9 @@ namespace GameServer
 
 		/// <summary>Guild level -> the exp a guild has gathered on reaching it (guild_exp.csv).</summary>
 		public Dictionary<int, double> GuildLevelExps { get; } = new Dictionary<int, double>();
+
+		/// <summary>Players recommended -> the reward (reward.csv) the code's owner gets on reaching them (recommender_reward.csv).</summary>
+		public Dictionary<int, string> RecommenderRewards { get; } = new Dictionary<int, string>();
 
 		/// <summary>The words a name may not hold (forbidden_word.csv), case aside.</summary>
 		public List<string> ForbiddenWords { get; } = new List<string>();
