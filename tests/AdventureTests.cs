@@ -146,6 +146,13 @@ namespace Tests
 				Assert.True(Boot.Until(() => Data.Gem == 70, 10));
 				Assert.Equal(70, player.GetCurrency("gem"));
 				Assert.True(Slots(player)[0].StartDate <= GameServer.Players.Now().AddMinutes(-10));
+				// it ends in this session: the dialog and the row show it over, and the row claims its reward
+				Boot.Frames(1);
+				Assert.Equal("Done", dialog.CurrentTimeText.text);
+				Assert.Equal("Claim", tab.AdventureList[0].BtnText.text);
+				Assert.True(Player.Program.Tap(Info + "/OnClickCloseButton"));
+				Tap(tab.AdventureList[0].AdventureBtn);
+				Assert.Equal("The adventure succeeded!", Dialog<DialogControllerAdventureReward>(Reward).SuccessText.text);
 			}
 		}
 

@@ -195,6 +195,7 @@ public class DialogControllerAdventureInfo : DialogController
                 Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.SetCurrencyLegacyWay(json["currency"].Obj);
             }
            Singleton.MonoBehaviour<MainGameManager>.Instance.GetReward(json);
+            _data.Data.SetEndNow();
             
         },
             (json) =>

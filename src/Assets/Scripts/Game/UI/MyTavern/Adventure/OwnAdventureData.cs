@@ -42,6 +42,12 @@ public class OwnAdventureData
 		DispatchedHeroIDList = heroes;
 	}
 
+	/// <summary>It was finished at once (adventures/immediate-finish): its run is over now, its reward waits.</summary>
+	public void SetEndNow()
+	{
+		AdventureStartTime = ServerTime.Now.AddMinutes(-TableData.RunDuration);
+	}
+
 	/// <summary>Its reward was taken: the heroes are back and it leaves its slot.</summary>
 	public void SetFinish()
 	{
