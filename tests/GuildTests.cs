@@ -161,6 +161,9 @@ namespace Tests
 				Assert.True(Data.IsGuildMember);
 				Assert.Equal("Dragons", ContextAt<DialogGuildMainContext>(Main).Guild.Name);
 				Assert.True(ContextAt<DialogGuildMainContext>(Main).ActiveSettingButton);
+				// the founding day is the founder's first attendance: the guild has its points and the reward waits
+				Assert.Equal("10", ContextAt<DialogGuildMainContext>(Main).Guild.GuildPoint);
+				Assert.True(ContextAt<DialogGuildMainContext>(Main).CanGetReward);
 
 				TapUntil(Main + "/ChangeGuildSetting", () => Open(DialogType.GuildCreate));
 				Assert.True(Player.Program.Type(Create + "/Notice", "Welcome"));

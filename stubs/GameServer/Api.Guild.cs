@@ -5,7 +5,8 @@
 //   GET  guild/init                                              -> result{guild, guild_members[], guild_artifact[]}   the day's attendance
 //   GET  guild/list[?joinin=true|?ranking_page=N|?search=TEXT]   -> result{guilds[]}
 //   GET  guild/name-check?guild_name=<base64>                    -> (nothing)      refused when taken or forbidden
-//   POST guild/create  {name, mark, join_condition, join_approve, lead_hero_id} -> result{...}, currency{}   costs guild_create_cost gems
+//   POST guild/create  {name, mark, join_condition, join_approve, lead_hero_id} -> result{...}, currency{}   costs guild_create_cost gems;
+//                                                                                                 the founder's attendance of the day
 //   POST guild/modify  {notice_text, intro_text, mark, join_condition, join_approve}   the master
 //   POST guild/join/update {guild_id, join: in|out, lead_hero_id}                    apply, withdraw
 //   POST guild/join/approve {join: approve|reject, joinin_user_id}                   the master or submaster
@@ -203,26 +204,26 @@ namespace GameServer
 			return (now < renewal ? renewal.AddDays(-1) : renewal).ToUniversalTime();
 		}
 
-		/// <summary>GET guild/init: the player's guild. The first call of a day is the player's attendance: the guild gains
-		/// guild_attend_point points and guild_attend_exp exp, and the player's attendance reward waits.</summary>
+		/// <summary>GET guild/init: the player's guild. The first call of a day is the player's attendance (GuildAttend).</summary>
 		JsonObject GuildInit(PlayerState player, Server.Request request)
 		{
 			var guild = GuildOf(player);
-			if (guild != null)
-			{
-				var me = guild.Members.First(m => m.UserId == player.Id);
-				if (!me.LastAttendDate.HasValue || me.LastAttendDate.Value < AttendRenewedTime())
-				{
-					me.LastAttendDate = Players.Now();
-					me.IsGetAttendReward = true;
-					var point = _tables.ConstantInt("guild_attend_point");
-					me.AccrueGuildPoint += point;
-					guild.GuildPoint += point;
-					guild.AccrueGuildPoint += point;
-					guild.Exp += _tables.ConstantInt("guild_attend_exp");
-				}
-			}
+			if (guild != null) GuildAttend(guild, guild.Members.First(m => m.UserId == player.Id));
 			return new JsonObject { ["result"] = GuildResult(guild) };
+		}
+
+		/// <summary>The member's attendance, the first of the day: the guild gains guild_attend_point points and
+		/// guild_attend_exp exp, and the member's attendance reward waits.</summary>
+		void GuildAttend(GuildState guild, GuildMemberState me)
+		{
+			if (me.LastAttendDate.HasValue && me.LastAttendDate.Value >= AttendRenewedTime()) return;
+			me.LastAttendDate = Players.Now();
+			me.IsGetAttendReward = true;
+			var point = _tables.ConstantInt("guild_attend_point");
+			me.AccrueGuildPoint += point;
+			guild.GuildPoint += point;
+			guild.AccrueGuildPoint += point;
+			guild.Exp += _tables.ConstantInt("guild_attend_exp");
 		}
 
 		/// <summary>GET guild/list: the guilds open to the player (not full, not the player's), the ranking's page, the
@@ -329,6 +330,8 @@ namespace GameServer
 				Members = { new GuildMemberState { UserId = player.Id, Position = Master, LeadHeroId = leadHero, JoininDate = Players.Now() } },
 			};
 			player.IsGuildMember = true;
+			// the founding day is the founder's first attendance
+			GuildAttend(player.FoundedGuild, player.FoundedGuild.Members[0]);
 			return new JsonObject { ["result"] = GuildResult(player.FoundedGuild), ["currency"] = CurrencyJson(player) };
 		}
 
