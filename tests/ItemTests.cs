@@ -67,8 +67,17 @@ namespace Tests
 				Assert.All(Enumerable.Range(0, weapons), i => Assert.Equal(ItemBriefType.Weapon, Slot(i).Brief.Type));
 				Assert.True(Slot(weapons).IsGray);
 
-				// sorted by grade upwards; in the dismantle mode, all of a grade selected at once
+				// the accessories first: the ring, whose tap opens its info
 				Assert.True(Type(Inventory + "/IsWeapon", "False"));
+				Assert.True(Type(Inventory + "/IsAccessory", "True"));
+				Assert.Equal("Silver Ring", Slot(0).Brief.Name);
+				Assert.False(Slot(0).IsGray);
+				Assert.True(Tap(Inventory + "/Items/Slot0/OnClicked"));
+				Assert.Equal("Silver Ring", ContextAt<Ignite.DataBind.Dialog.DialogEquipmentInfoContext>("Main/Canvas/DialogEquipmentInfoPopUp").Equipment.ItemBrief.Name);
+				Assert.True(Tap("Main/Canvas/DialogEquipmentInfoPopUp/OnCloseButtonClicked"));
+
+				// sorted by grade upwards; in the dismantle mode, all of a grade selected at once
+				Assert.True(Type(Inventory + "/IsAccessory", "False"));
 				Assert.True(Tap(Inventory + "/SortInventoryGradeAsc"));
 				var grades = Enumerable.Range(0, held).Select(i => Slot(i).Brief.Grade).ToList();
 				Assert.Equal(grades.OrderBy(g => g), grades);

@@ -76,7 +76,6 @@ public static class InventoryService
 			switch (item.Type)
 			{
 				case ItemBriefType.Weapon:
-				case ItemBriefType.Armor:
 				case ItemBriefType.Accessory:
 					playerData.RemoveEquipment(item.Id);
 					break;
@@ -100,7 +99,6 @@ public static class InventoryService
 		switch (item.Type)
 		{
 			case ItemBriefType.Weapon:
-			case ItemBriefType.Armor:
 			case ItemBriefType.Accessory:
 			{
 				EquipmentData equipment;

@@ -71,7 +71,6 @@ public static class ItemService
 			switch (item.Type)
 			{
 				case ItemBriefType.Weapon:
-				case ItemBriefType.Armor:
 				case ItemBriefType.Accessory:
 					if (!equipmentIds.Contains(item.Id))
 						equipmentIds.Add(item.Id);
