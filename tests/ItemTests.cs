@@ -243,9 +243,12 @@ namespace Tests
 				var locked = sword.Options[0];
 				Assert.True(Boot.Until(() => ContextAt<EquipmentOptionContext>(dialog + "/Options/Option0") != null, 5));
 
+				// the confirm shows the dialog's cost, which the server charges
+				var cost = ContextAt<Ignite.DataBind.Dialog.DialogEquipmentReforgeContext>(dialog).Cost;
 				Assert.True(Tap(dialog + "/ReforgeButtonCallback"));
+				Assert.Equal(cost.ToString(), Boot.Text("Main/Canvas/DialogConfirmCost/CostText"));
 				Assert.True(Tap("Main/Canvas/DialogConfirmCost/OkButton"));
-				Assert.True(Answered(() => Data.Gem == 50));
+				Assert.True(Answered(() => Data.Gem == 150 - cost));
 				Assert.Equal(50, player.GetCurrency("gem"));
 				Assert.Equal(locked.MetadataId, sword.Options[0].MetadataId);
 				Assert.Equal(locked.Value, sword.Options[0].Value);
