@@ -181,6 +181,10 @@ namespace Tests
 				Assert.Equal(30, player.GetCurrency("rune_stone"));
 				Assert.Equal(30, Data.RuneStone);
 				Assert.Equal(10, player.GetCurrency("gem"));
+				// the bought row greys its event tag's image, hidden with no event, and turns its button off
+				Assert.False(row.EventTag.BandImage.enabled);
+				Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 1f), row.EventTag.GetComponentInChildren<Image>().color);
+				Assert.False(row.BuyButton.interactable);
 				CloseReward();
 
 				// the list reloaded after the purchase shows the item sold out, last

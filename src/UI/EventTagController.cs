@@ -33,10 +33,11 @@ public class EventTagController : MonoBehaviour
 		}
 	}
 
+	// the band's text and ribbon are turned off, not the tag's object: callers still find and grey its image
 	private bool Show(string band)
 	{
 		bool shown = !string.IsNullOrEmpty(band);
-		gameObject.SetActive(shown);
+		BandImage.enabled = BandText.enabled = shown;
 		if (shown)
 		{
 			BandText.text = band.ToLocalized(band);
