@@ -208,6 +208,16 @@ namespace Tests
 				Assert.False(Data.Inventory.ContainsKey(swords[2]));
 				Assert.Equal(16, player.Materials.Single(m => m.MetadataId == "enchant_stone").Count);
 				Assert.Equal(16, Data.GetMaterialCountByMetadataId("enchant_stone"));
+
+				// two iron swords compose into the grade-3 weapon, for five enchant stones
+				Assert.True(Boot.Until(() => GameObject.Find(advanced) == null, 5));
+				var irons = player.Equipments.Where(e => e.MetadataId == 1002 && e.HeroId == 0).Select(e => e.Id).Take(2).ToList();
+				Compose(irons[0], irons[1]);
+				Assert.True(Tap("Main/Canvas/DialogEquipmentComposePopUp/OnComposeButtonClicked"));
+				Assert.True(Tap("Main/Canvas/DialogConfirm/OkButton"));
+				Assert.True(Answered(() => !Data.Inventory.ContainsKey(irons[0])));
+				Assert.Contains(player.Equipments, e => e.MetadataId == 1004);
+				Assert.Equal(11, Data.GetMaterialCountByMetadataId("enchant_stone"));
 			}
 		}
 
