@@ -100,7 +100,7 @@ namespace Player
 		}
 
 		/// <summary>The hero detail: the header, the four tabs in the order of DISPLAY_STATE (statistics, skills,
-		/// equipment, talents), each with its toggle wired to the controller, and the close button.</summary>
+		/// equipment, talents), each with its toggle wired to the controller, and the close button; saved inactive.</summary>
 		static void HeroDetail(GameObject prefab)
 		{
 			var controller = prefab.AddComponent<DialogControllerHeroDetail>();
@@ -123,6 +123,8 @@ namespace Player
 			WireTab(controller, "HeroEquipToggle", controller.OnClickEquipmentTab);
 			WireTab(controller, "HeroTalentToggle", controller.OnClickTalentTab);
 			AddPersistentListener(Add<Button>(Child(prefab, "CloseButton")).onClick, controller.OnClickCloseDialog);
+			// the file keeps the dialog off: its parts wake when the dialog manager shows the copy, before the child's Init
+			prefab.SetActive(false);
 		}
 
 		/// <summary>A tab's toggle calls the controller with itself.</summary>

@@ -85,9 +85,15 @@ namespace Tests
 				Assert.Equal(30, server.Players.All.Single().Heroes.Single(h => h.MetadataId == 53).SoulStone);
 				Assert.False(Data.GetHirableCharacterDataByTableID(53).IsHired);
 
+				// the detail opens with no exception logged: its parts first turn off after its Init
 				Singleton.Normal<DialogManager>.Instance.PopAllDialogs();
-				Tap(HeroRows + "1/OnHeroIconClicked");
+				var log = new System.IO.StringWriter();
+				var console = System.Console.Out;
+				System.Console.SetOut(log);
+				try { Tap(HeroRows + "1/OnHeroIconClicked"); }
+				finally { System.Console.SetOut(console); }
 				Assert.True(IsOpen(DialogType.HeroDetail));
+				Assert.DoesNotContain("Exception", log.ToString());
 			}
 		}
 
