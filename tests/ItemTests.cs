@@ -67,8 +67,17 @@ namespace Tests
 				Assert.All(Enumerable.Range(0, weapons), i => Assert.Equal(ItemBriefType.Weapon, Slot(i).Brief.Type));
 				Assert.True(Slot(weapons).IsGray);
 
-				// sorted by grade upwards; in the dismantle mode, all of a grade selected at once
+				// the accessories first: the ring, whose tap opens its info
 				Assert.True(Type(Inventory + "/IsWeapon", "False"));
+				Assert.True(Type(Inventory + "/IsAccessory", "True"));
+				Assert.Equal("Silver Ring", Slot(0).Brief.Name);
+				Assert.False(Slot(0).IsGray);
+				Assert.True(Tap(Inventory + "/Items/Slot0/OnClicked"));
+				Assert.Equal("Silver Ring", ContextAt<Ignite.DataBind.Dialog.DialogEquipmentInfoContext>("Main/Canvas/DialogEquipmentInfoPopUp").Equipment.ItemBrief.Name);
+				Assert.True(Tap("Main/Canvas/DialogEquipmentInfoPopUp/OnCloseButtonClicked"));
+
+				// sorted by grade upwards; in the dismantle mode, all of a grade selected at once
+				Assert.True(Type(Inventory + "/IsAccessory", "False"));
 				Assert.True(Tap(Inventory + "/SortInventoryGradeAsc"));
 				var grades = Enumerable.Range(0, held).Select(i => Slot(i).Brief.Grade).ToList();
 				Assert.Equal(grades.OrderBy(g => g), grades);
@@ -199,6 +208,16 @@ namespace Tests
 				Assert.False(Data.Inventory.ContainsKey(swords[2]));
 				Assert.Equal(16, player.Materials.Single(m => m.MetadataId == "enchant_stone").Count);
 				Assert.Equal(16, Data.GetMaterialCountByMetadataId("enchant_stone"));
+
+				// two iron swords compose into the grade-3 weapon, for five enchant stones
+				Assert.True(Boot.Until(() => GameObject.Find(advanced) == null, 5));
+				var irons = player.Equipments.Where(e => e.MetadataId == 1002 && e.HeroId == 0).Select(e => e.Id).Take(2).ToList();
+				Compose(irons[0], irons[1]);
+				Assert.True(Tap("Main/Canvas/DialogEquipmentComposePopUp/OnComposeButtonClicked"));
+				Assert.True(Tap("Main/Canvas/DialogConfirm/OkButton"));
+				Assert.True(Answered(() => !Data.Inventory.ContainsKey(irons[0])));
+				Assert.Contains(player.Equipments, e => e.MetadataId == 1004);
+				Assert.Equal(11, Data.GetMaterialCountByMetadataId("enchant_stone"));
 			}
 		}
 
@@ -234,9 +253,12 @@ namespace Tests
 				var locked = sword.Options[0];
 				Assert.True(Boot.Until(() => ContextAt<EquipmentOptionContext>(dialog + "/Options/Option0") != null, 5));
 
+				// the confirm shows the dialog's cost, which the server charges
+				var cost = ContextAt<Ignite.DataBind.Dialog.DialogEquipmentReforgeContext>(dialog).Cost;
 				Assert.True(Tap(dialog + "/ReforgeButtonCallback"));
+				Assert.Equal(cost.ToString(), Boot.Text("Main/Canvas/DialogConfirmCost/CostText"));
 				Assert.True(Tap("Main/Canvas/DialogConfirmCost/OkButton"));
-				Assert.True(Answered(() => Data.Gem == 50));
+				Assert.True(Answered(() => Data.Gem == 150 - cost));
 				Assert.Equal(50, player.GetCurrency("gem"));
 				Assert.Equal(locked.MetadataId, sword.Options[0].MetadataId);
 				Assert.Equal(locked.Value, sword.Options[0].Value);
