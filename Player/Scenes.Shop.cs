@@ -1,6 +1,6 @@
 // The shop tab's part of the game scene: its grids are the contents its scroll view switches between (the premium grid
-// shown first, its toggle on), each tab toggle is wired to the tab and the toggles are one tab bar, the special shop's head is a UI element (the tab
-// takes its height), and its rows are the shop row prefabs.
+// shown first, its toggle on), each tab toggle is wired to the tab and the toggles are one tab bar, the special shop's
+// head is a UI element (the tab takes its height), and its rows are the shop row prefabs.
 using UnityEditor.Events;
 using UnityEngine;
 
