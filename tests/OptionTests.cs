@@ -183,21 +183,25 @@ namespace Tests
 			{
 				var first = Boot.Game();
 				var code = server.Players.All.Single().RecommenderCode;
-				Boot.Game();
-				OpenOptions();
-				Assert.True(Shown(Option + "InputRecommander"));
-				Player.Program.Tap(Option + "OnClickRegistRecommender");
-				Boot.Frames(2);
-				Player.Program.Type("Main/Canvas/DialogRegistRecommender/RecommenderCodeInput", code);
-				Player.Program.Tap("Main/Canvas/DialogRegistRecommender/OnClickConfirm");
-				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Alert, 10));
-				Assert.Equal("Code Registered", Boot.Text("Main/Canvas/DialogAlert/TitleText"));
-				Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
-				Assert.Equal("t", Data.EventArguments[2]);
-				Assert.Equal(code, server.Players.All.Last().RecommendedBy);
-				// the player is mailed its reward, the code's owner the reward of the slot its first recommendation reaches
-				Assert.Equal("reward_gem_100", server.Players.All.Last().Mails.Single(m => m.Type == "recommend").Reward);
-				Assert.Equal("reward_gem_10", server.Players.All.First().Mails.Single(m => m.Type == "recommend").Reward);
+				for (int i = 0; i < 2; i++)
+				{
+					Boot.Game();
+					OpenOptions();
+					Assert.True(Shown(Option + "InputRecommander"));
+					Player.Program.Tap(Option + "OnClickRegistRecommender");
+					Boot.Frames(2);
+					Player.Program.Type("Main/Canvas/DialogRegistRecommender/RecommenderCodeInput", code);
+					Player.Program.Tap("Main/Canvas/DialogRegistRecommender/OnClickConfirm");
+					Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Alert, 10));
+					Assert.Equal("Code Registered", Boot.Text("Main/Canvas/DialogAlert/TitleText"));
+					Player.Program.Tap("Main/Canvas/DialogAlert/OkButton");
+					Assert.Equal("t", Data.EventArguments[2]);
+					Assert.Equal(code, server.Players.All.Last().RecommendedBy);
+					// the player is mailed its reward
+					Assert.Equal("reward_gem_100", server.Players.All.Last().Mails.Single(m => m.Type == "recommend").Reward);
+				}
+				// the code's owner, the reward of each slot that its recommendations reach
+				Assert.Equal(new[] { "reward_gem_10", "reward_gem_50" }, server.Players.All.First().Mails.Where(m => m.Type == "recommend").Select(m => m.Reward));
 
 				Boot.Game(first);
 				OpenOptions();
@@ -206,10 +210,12 @@ namespace Tests
 				Boot.Frames(1);
 				const string Show = "Main/Canvas/DialogShowRecommenderCode/";
 				Assert.Equal(code, Boot.Text(Show + "RecommenderCodeText"));
-				Assert.Equal("Recommended by 1 players", Boot.Text(Show + "CurrentRecommendedCountText"));
+				Assert.Equal("Recommended by 2 players", Boot.Text(Show + "CurrentRecommendedCountText"));
 				Assert.True(Shown(Show + "RewardSlot0/RewardedOverlayPanel"));
-				Assert.False(Shown(Show + "RewardSlot1/RewardedOverlayPanel"));
+				Assert.True(Shown(Show + "RewardSlot1/RewardedOverlayPanel"));
+				Assert.False(Shown(Show + "RewardSlot2/RewardedOverlayPanel"));
 				Assert.Equal("50", Boot.Text(Show + "RewardSlot1/RewardAmountText"));
+				Assert.Equal("2 players", Boot.Text(Show + "RewardSlot1/RecommendedCountText"));
 			}
 		}
 
