@@ -21,7 +21,9 @@ namespace Player
 		/// <summary>A list's row template: a hidden part of the prefab carrying the row's script.</summary>
 		static T Template<T>(GameObject template) where T : Component
 		{
-			var row = template.GetComponent<T>() ?? template.AddComponent<T>();
+			var row = template.GetComponent<T>();
+			if (row == null)
+				row = template.AddComponent<T>();
 			template.SetActive(false);
 			return row;
 		}
