@@ -305,8 +305,11 @@ namespace Tests
 				guild.GuildPoint = 500;
 				Boot.Game(device);
 
-				// the day's attendance adds 10 points
+				// the day's attendance adds 10 points; the guild button again, while the window is open, builds its data anew
 				TapUntil(GuildButton, () => Open(DialogType.GuildMain));
+				var first = ContextAt<DialogGuildMainContext>(Main).Guild;
+				TapUntil(GuildButton, () => ContextAt<DialogGuildMainContext>(Main).Guild != first);
+				Boot.Frames(2);
 				var artifact = ContextAt<GuildArtifactContext>(Main + "/ArtifactTab/View/Artifacts/Item0");
 				Assert.Equal("Banner of Valor Lv.0", artifact.NameWithLevel);
 				Assert.True(artifact.Availiable);

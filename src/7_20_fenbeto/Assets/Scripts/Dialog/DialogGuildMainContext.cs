@@ -123,7 +123,7 @@ namespace Ignite.DataBind.Dialog
             }
 
             this.IsInfo = true;
-            Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.UpdateGuildPoint, Guild.RefreshGuildPoint);
+            Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.UpdateGuildPoint, () => this.Guild.RefreshGuildPoint());
         }
 
         public void CloseButtonCallback()
