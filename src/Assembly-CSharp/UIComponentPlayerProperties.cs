@@ -49,6 +49,7 @@ public class UIComponentPlayerProperties : UIComponent {
 		});
 
 		Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.CutsceneEnded, () => {
+			_goldPropertyLaunched = false;
 			gameObject.SetActive(true);
 		});
 
@@ -156,9 +157,9 @@ public class UIComponentPlayerProperties : UIComponent {
 				_stackedGoldAmount += amount;
 				GoodsAddedEffect effect = FreePoolManager.instance.ReuseByPrefab<GoodsAddedEffect>(propertyAddEffectPrefab.gameObject);
 				effect.SpawnEffect(GoldPropertyEffectTarget, Color.yellow, _stackedGoldAmount);
-				_goldPropertyLaunched = true;
 				_stackedGoldAmount = 0d;
 				if (gameObject.activeInHierarchy) {
+					_goldPropertyLaunched = true;
 					StartCoroutine(WaitforInterval());
 				}
 			} else {
