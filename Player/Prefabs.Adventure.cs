@@ -43,13 +43,12 @@ namespace Player
 			UnityEventTools.AddPersistentListener(Add<Button>(Child(prefab, "CloseButton")).onClick, dialog.OnClickCloseButton);
 		}
 
-		/// <summary>The reward dialog: one reward slot with its icon; the confirm button.</summary>
+		/// <summary>The reward dialog: the main and the final reward's slots, each with its icon; the confirm button.</summary>
 		static void AdventureReward(GameObject prefab)
 		{
 			var dialog = prefab.AddComponent<DialogControllerAdventureReward>();
-			var reward = Child(prefab, "Reward0");
-			dialog.Rewards = new[] { reward };
-			dialog.IconImage = new[] { Add<Image>(Child(reward, "Icon")) };
+			dialog.Rewards = new[] { Child(prefab, "Reward0"), Child(prefab, "Reward1") };
+			dialog.IconImage = System.Array.ConvertAll(dialog.Rewards, reward => Add<Image>(Child(reward, "Icon")));
 			UnityEventTools.AddPersistentListener(Add<Button>(Child(prefab, "ConfirmButton")).onClick, dialog.OnClickCloseButton);
 		}
 	}

@@ -74,8 +74,12 @@ public class DialogControllerAdventureReward : DialogController
                 }
                 if (finalReward.Length > 0)
                 {
-                    ResetImageForEachTypes(finalReward[0], IconImage[0]);
-                    Rewards[0].SetActive(true);
+                    ResetImageForEachTypes(finalReward[0], IconImage[1]);
+                    Rewards[1].SetActive(true);
+                }
+                else
+                {
+                    Rewards[1].SetActive(false);
                 }
                 RewardText.text = Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("main_reward", string.Empty);
                 AdditionalRewardText.text = Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("additional_reward", string.Empty);
