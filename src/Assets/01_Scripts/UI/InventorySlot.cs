@@ -118,6 +118,10 @@ public class InventorySlot : MonoBehaviour
 
     public void SetListenerAsLockSlot(bool bo)
     {
+        if (bo == false)
+        {
+            return;
+        }
         SlotToggleButton.isOn = false;
         if (isInteractableWhenLockedOnController == false)
         {
