@@ -168,19 +168,19 @@ public class DialogControllerAdventureDispatch : DialogController
         {
             var profile = heroes[i].TableData.Profile;
 
-            if (profile.Area == metadata.TraitArea)
+            if (profile.Area == metadata.TraitArea && _data.Bonuses.ContainsKey(CSVData.AdventureData.BONUS.AREA))
             {
                 _data.Bonuses[CSVData.AdventureData.BONUS.AREA].isChecked = true;
             }
-            if (profile.Race == metadata.TraitGroup)
+            if (profile.Race == metadata.TraitGroup && _data.Bonuses.ContainsKey(CSVData.AdventureData.BONUS.RACE))
             {
                 _data.Bonuses[CSVData.AdventureData.BONUS.RACE].isChecked = true;
             }
-            if (profile.Class == metadata.TraitClass)
+            if (profile.Class == metadata.TraitClass && _data.Bonuses.ContainsKey(CSVData.AdventureData.BONUS.CLASS))
             {
                 _data.Bonuses[CSVData.AdventureData.BONUS.CLASS].isChecked = true;
             }
-            if (profile.Gender == metadata.TraitSex)
+            if (profile.Gender == metadata.TraitSex && _data.Bonuses.ContainsKey(CSVData.AdventureData.BONUS.GENDER))
             {
                 _data.Bonuses[CSVData.AdventureData.BONUS.GENDER].isChecked = true;
             }
