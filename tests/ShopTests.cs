@@ -72,6 +72,13 @@ namespace Tests
 				Assert.True(Player.Program.Tap(Shop + "SpecialShopToggle"));
 				Assert.True(tab.SpecialShopGrid.gameObject.activeSelf);
 				Assert.StartsWith("Restock in ", Boot.Text(Shop + "SpecialHeadController/RemainTime"));
+				// back on the shop after 65 s on another tab, the head shows at once the time left now, not where it stopped
+				Func<TimeSpan> remain = () => TimeSpan.Parse(Boot.Text(Shop + "SpecialHeadController/RemainTime").Substring("Restock in ".Length));
+				var before = remain();
+				Assert.True(Player.Program.Tap("Main/Canvas/BottomNavigation/PartyTabButton"));
+				Boot.Frames(65 * 30);
+				Assert.True(Player.Program.Tap(Tab));
+				Assert.InRange((before - remain()).TotalSeconds, 63, 67);
 				Assert.True(Player.Program.Tap(Shop + "PremiumShopToggle"));
 				Assert.True(Player.Program.Tap(Shop + "PremiumShopToggle"));
 				Assert.True(tab.PremiumShopGrid.gameObject.activeSelf && tab.PremiumShopToggle.isOn);

@@ -40,6 +40,7 @@ public class SpecialShopHeadController : MonoBehaviour {
         SpecialShopHead.SetActive(true);
         if (_isInitialize)
         {
+            _renewTimeOffset = _nextRefreshTime - ServerTime.RealtimeNow;
             RenewTime();
             _currentCoroutine = StartCoroutine(UpdateRenewTime());
         }
