@@ -174,6 +174,8 @@ public class DialogControllerMyInfo : DialogController
 
         }
         //가장 높은 평가의 데이터를 텍스트에 나타냅니다.
+        if (bestEquipmentData == null)
+            return;
         EquipName.text = bestEquipmentData.tableData.Name.ToLocalized();
         invenSlot.Equipment = bestEquipmentData;
         invenSlot.initialize();
