@@ -101,7 +101,8 @@ public class DialogControllerDailyAttendance : DialogController
 					{
 						if (!eventObjects.ContainsKey(eventIDs[i]))
 						{
-							var attends = Instantiate(Singleton.MonoBehaviour<BundleManager>.Instance.GetResource<GameObject>(global::BundleManager.BundleType.prefabs, "ui/attend", eventData.Resource, false));
+							var attendsPrefab = Singleton.MonoBehaviour<BundleManager>.Instance.GetResource<GameObject>(global::BundleManager.BundleType.prefabs, "ui/attend", eventData.Resource, false);
+							var attends = attendsPrefab != null ? Instantiate(attendsPrefab) : null;
 							if (attends != null)
 							{
 								var toggle = Instantiate(attendToggle);
