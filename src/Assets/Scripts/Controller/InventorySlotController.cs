@@ -170,7 +170,7 @@ public class InventorySlotController : MonoBehaviour
     {
         _equipmentEnchantButtonParent.SetActive(false);
 
-        if (_pastSelectionID != data.ID) OnCloseAdvancedUpgradeButtons();
+        if (data == null || _pastSelectionID != data.ID) OnCloseAdvancedUpgradeButtons();
 
         _currentSelection.SlotItemGradeImage.gameObject.SetActive(false);
         _currentSelection.SlotItemIconImage.sprite = null;
