@@ -82,6 +82,13 @@ namespace Tests
 				Tap(Quests + "2");
 				Assert.True(Boot.Until(() => Shown("Main/Canvas/DialogQuestDetailPopUp"), 2));
 				Assert.Equal("Lv.13", Context("Main/Canvas/DialogQuestDetailPopUp").Quest.LevelText);
+
+				// a tap, and once its count has run out (on the game's clock), three quick taps still show its x10 button
+				Time.timeScale = 1;
+				Tap(Quests + "1/_questUpgradeBtn");
+				Boot.Frames(90);
+				for (int i = 0; i < 3; i++) Tap(Quests + "1/_questUpgradeBtn");
+				Assert.True(Shown(Quests + "1/_questUpgradeBtnTen"));
 			}
 		}
 

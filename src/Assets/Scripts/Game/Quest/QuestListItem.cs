@@ -412,6 +412,7 @@ public class QuestListItem : MonoBehaviour
         if (_clickCount == 0)
         {
             _clickCount++;
+            _clickResetTimer = 2f;
             StartCoroutine(ClickCountResetByTimer());
         }
         else
