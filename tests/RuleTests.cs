@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,29 @@ namespace Tests
 			Assert.Equal(new[] { 1, 2, 3 }, data.GetConstantValue<int[]>("slots"));
 			Assert.Equal(3f, data.GetConstantValue<float>("speed", "run"));
 			Assert.Equal(0, data.GetConstantValue<int>("missing"));
+		}
+
+		[Fact]
+		public void TablesReadTheirDecimalsOnADeviceThatWritesThemWithAComma()
+		{
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				using (Boot.Server())
+				{
+					Boot.Game();
+					var knight = Singleton.Normal<CharacterManager>.Instance.GetTableData("knight_g1");
+					Assert.Equal(0.5f, knight.AiRange);
+					Assert.Equal(1.1f, knight.HeroEnchantIncreaseRate);
+					Assert.Equal(new Vector2(4, 2.5f), Singleton.Normal<GameDataManager>.Instance.GetMonstersData(1001)[0].SpawnPosition);
+					Assert.Equal(1.5f, Singleton.Normal<GameDataManager>.Instance.GetHitResult("hr_stun").DurationTime);
+				}
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 }

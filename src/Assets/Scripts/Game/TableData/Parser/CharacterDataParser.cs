@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using ER;
 
 public class CharacterDataParser : CSVParser
@@ -49,25 +50,25 @@ public class CharacterDataParser : CSVParser
         chaacterTableData.CharacterModelskin = inputData[idx++];
         chaacterTableData.AttackType = EnumUtility.ParserNonableUpper<CharacterTableData.ATTACK_TYPE>(inputData[idx++], CharacterTableData.ATTACK_TYPE.NONE);
 
-        chaacterTableData.CharacterSize = Convert.ToSingle(inputData[idx++]);
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.ATKRNG, Convert.ToSingle(inputData[idx++]));
-        chaacterTableData.AiRange = Convert.ToSingle(inputData[idx++]);
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.ATKSPD, Convert.ToSingle(inputData[idx++]));
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.MOVSPD, Convert.ToSingle(inputData[idx++]));
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.HP, Convert.ToSingle(inputData[idx++]));
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.NONE, Convert.ToSingle(inputData[idx++]));
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.ATK, Convert.ToSingle(inputData[idx++]));
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.P_DEF, Convert.ToSingle(inputData[idx++]));
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.M_DEF, Convert.ToSingle(inputData[idx++]));
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.CRITCHANCE, Convert.ToSingle(inputData[idx++]));
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.CRITDMG, Convert.ToSingle(inputData[idx++]));
-        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.EVADE, Convert.ToSingle(inputData[idx++]));
+        chaacterTableData.CharacterSize = Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture);
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.ATKRNG, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
+        chaacterTableData.AiRange = Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture);
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.ATKSPD, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.MOVSPD, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.HP, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.NONE, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.ATK, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.P_DEF, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.M_DEF, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.CRITCHANCE, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.CRITDMG, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
+        chaacterTableData.TableAbilityValue.SetStat(AbilityEnums.ABILITY.EVADE, Convert.ToSingle(inputData[idx++], CultureInfo.InvariantCulture));
 
         chaacterTableData.skillKeys = inputData[idx++].Split(',');
         chaacterTableData.evolveSkillKey = inputData[idx++];
 
-        chaacterTableData.HeroEnchantBasicCost = inputData[idx++] != string.Empty ? Convert.ToSingle(inputData[idx - 1]) : 0;
-        chaacterTableData.HeroEnchantIncreaseRate = inputData[idx++] != string.Empty ? Convert.ToSingle(inputData[idx - 1]) : 0;
+        chaacterTableData.HeroEnchantBasicCost = inputData[idx++] != string.Empty ? Convert.ToSingle(inputData[idx - 1], CultureInfo.InvariantCulture) : 0;
+        chaacterTableData.HeroEnchantIncreaseRate = inputData[idx++] != string.Empty ? Convert.ToSingle(inputData[idx - 1], CultureInfo.InvariantCulture) : 0;
 
         _characterDataList.Add(chaacterTableData);
     }
