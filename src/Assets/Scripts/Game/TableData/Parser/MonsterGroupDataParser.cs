@@ -52,12 +52,12 @@ public class MonsterGroupDataParser : CSVParser
     {
         LocalCharaData localCharaData = null;
 
-        if (!string.IsNullOrEmpty(inputData[idx]))
+        if (idx < inputData.Length && !string.IsNullOrEmpty(inputData[idx]))
         {
             localCharaData = new LocalCharaData(Singleton.Normal<CharacterManager>.Instance.ConverStringKeyToInt(inputData[idx++]));
 
-            float spawnX = string.IsNullOrEmpty(inputData[idx++]) ? 0 : float.Parse(inputData[idx - 1]);
-            float spawnY = string.IsNullOrEmpty(inputData[idx++]) ? 0 : float.Parse(inputData[idx - 1]);
+            float spawnX = string.IsNullOrEmpty(inputData[idx++]) ? 0 : float.Parse(inputData[idx - 1], System.Globalization.CultureInfo.InvariantCulture);
+            float spawnY = string.IsNullOrEmpty(inputData[idx++]) ? 0 : float.Parse(inputData[idx - 1], System.Globalization.CultureInfo.InvariantCulture);
 
             localCharaData.SpawnPosition = new UnityEngine.Vector2(spawnX, spawnY);
         }
