@@ -334,7 +334,7 @@ public class UIComponentPartyTab : UIComponent
                     Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.GetLevelOfNormalBattlePartyMemberFromID(
                     Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.NormalBattlePartyMemberIDList[i])
                 );
-                if (Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.Gold > levelUpCost)
+                if (Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.Gold - sumLevelUpCost > levelUpCost)
                 {
                     HeroList[i].PlayLevelUpAnimation();
                     Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.GetLevelUpPriceInHeroList(HeroList[i].HeroID, 1);
