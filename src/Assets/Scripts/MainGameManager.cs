@@ -314,7 +314,7 @@ public class MainGameManager : Singleton.MonoBehaviour<MainGameManager>
 			PlayerData.SetCurrencyLegacyWay(json.GetObject(ReplyCurrencyKey));
 
 		List<RewardStruct> rewards = GetReward(json.GetObject(ReplyResultKey));
-		if (rewards.Count > 0)
+		if (rewards != null && rewards.Count > 0)
 		{
 			Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataReward(rewardReasonKey, rewards.ToArray(), ConstantValue.MailRewardShowingTime));
 		}
