@@ -322,7 +322,6 @@ namespace Zalvorio.ProjStrategy
 					_characterHits.Add(result[i]);
 					var finalResult = BattleManager.Instance.GetSatisfacations(proj, _data.CastCon);
 					_hitresult.ExecuteResult(_caster, finalResult, _unit);
-					proj.Remove();
 				}
 			}
 		}
