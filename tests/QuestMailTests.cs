@@ -106,6 +106,12 @@ namespace Tests
 				Assert.Equal(gold + Quest(1).Output, Data.Gold);
 				Boot.Frames(90);
 				Assert.Equal(gold + Quest(1).Output, Data.Gold);
+
+				// automated, it pays every run that ended while away (61 seconds: 30 runs)
+				Tap("Main/Canvas/QuestTab/_autoGoldBtn");
+				gold = Data.Gold;
+				Engine.Away(61);
+				Assert.Equal(gold + 30 * Quest(1).Output, Data.Gold);
 			}
 		}
 

@@ -887,14 +887,20 @@ public class PlayerData
         APIHelper.AcheivementList((json) =>
         {
             OnSuccessGetAcheivementList(json); wait = false;
-        }, OnFailedGetAcheivementList);
+        }, json =>
+        {
+            OnFailedGetAcheivementList(json); wait = false;
+        });
         while (wait)
             yield return new WaitForEndOfFrame();
 
         wait = true;
         APIHelper.AcheivementCompleteList((json) => { 
             Singleton.Normal<GameDataManager>.Instance.OnSuccessGetCompletAchievementList(json); wait = false;
-        }, Singleton.Normal<GameDataManager>.Instance.OnFailed);
+        }, json =>
+        {
+            Singleton.Normal<GameDataManager>.Instance.OnFailed(json); wait = false;
+        });
         while (wait)
             yield return new WaitForEndOfFrame();
 
@@ -903,7 +909,11 @@ public class PlayerData
         {
             OnSuccessGetBuyableArtifactMetadataIDList(json);
             wait = false;
-        }, OnFailedGetBuyableArtifactMetadataIDList);
+        }, json =>
+        {
+            OnFailedGetBuyableArtifactMetadataIDList(json);
+            wait = false;
+        });
         while (wait)
             yield return new WaitForEndOfFrame();
 
@@ -997,8 +1007,8 @@ public class PlayerData
                 case CSVData.AchievementData.TYPE.STAGE_WORLD_2:
                     continue;
             }
-            var typeName = i.ToString().ToLower();
-            double value = ach.GetNumber(typeName);
+            var typeName = i.ToString();
+            double value = ach.GetNumber(typeName.ToLower());
             AchievementData[i] = (int)value;
 
             switch (i)
@@ -2941,8 +2951,8 @@ public class PlayerData
         {
             Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.CurrencyMap[type] = new CurrencyRegular();
         }
-        RaiseCurrency(type);
         Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.CurrencyMap[type].value = value;
+        RaiseCurrency(type);
         Singleton.Normal<NotificationCenter>.Instance.Notify(NotificationCenter.Subject.PlayerProperty);
     }
 
@@ -3031,11 +3041,6 @@ public class PlayerData
     {
         if (value < 0)
             return;
-        double add = value - Gold;
-        if (add > 0)
-        {
-            SetPropertyCurrency(COST_TYPE.GOLD, add);
-        }
         Gold = value;
         PlayerPrefs.SetString(ConstantValue.PlayerDataGold, Gold.ToString());
         ((GameSceneController)SceneController.CurrentSceneController()).StateController.UpdateByPlayerData();
@@ -3403,7 +3408,7 @@ public class PlayerData
             else if (aRank == bRank)
                 return 0;
             else
-                return 0;
+                return 1;
         }
         );
     }
@@ -4162,7 +4167,7 @@ public class PlayerData
                 }
             }
 
-            return PureOutput * artifactBuff;
+            return PureOutput * artifactBuff * cycleCount;
         }
 
         public override double IncomeWithStart(DateTime targetTime, float artifactBuff = 1f, params KeyValuePair<DateTime, float>[] timeLimitBuffs)
