@@ -243,7 +243,7 @@ public class QuestManager : Singleton.MonoBehaviour<QuestManager>
 
                 if (endRemainMinute < elapsedMinutes)
                 {
-                    howManyOutputMinute += (goldBuffs[i].Value) * (elapsedMinutes - endRemainMinute);
+                    howManyOutputMinute += (goldBuffs[i].Value) * ((float)(elapsedMinutes - endRemainMinute) / elapsedMinutes);
                 }
             }
         }
