@@ -424,6 +424,12 @@ namespace Tests
 				Assert.Equal(0, player.GetCurrency("league_ticket"));
 				Assert.True(player.Leagues.Single().DuelStarted);
 				Assert.IsType<BattleStateLeague>(Battle);
+
+				// the server forgets the duel: its end is refused, and the normal battle comes back without a result
+				player.Leagues.Single().DuelStarted = false;
+				Assert.True(Boot.Until(() => Battle is BattleStateNormal, 90));
+				Assert.False(Open(DialogType.LeagueBattle));
+				Assert.False(Open(DialogType.ShowLeagueBattleResult));
 			}
 		}
 	}

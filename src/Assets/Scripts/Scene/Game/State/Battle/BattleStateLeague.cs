@@ -133,6 +133,9 @@ public class BattleStateLeague : BattleState {
     }
 
     public void OnFailedSendingResult(Boomlagoon.JSON.JSONObject json) {
+        Singleton.Normal<DialogManager>.Instance.PopTargetedDialog(DialogType.LeagueBattle);
+        Singleton.MonoBehaviour<BattleManager>.Instance.ChangeBattle(new BattleStateNormal());
+        Singleton.Normal<NotificationCenter>.Instance.Notify(NotificationCenter.Subject.LeagueBattleEnd);
     }
 
     public IEnumerator PassedTime() {
