@@ -65,7 +65,7 @@ public class UISpecialShopItemList : MonoBehaviour
                     break;
             }
 
-            return cost >= _data.CostValue;
+            return cost >= CostAmount;
         }
     }
 
@@ -276,7 +276,7 @@ public class UISpecialShopItemList : MonoBehaviour
                 Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage(
                 "shop_really_buy_item", string.Empty
                 ),
-                costType, _data.CostValue, ConfirmCallback, CancleCallback
+                costType, CostAmount, ConfirmCallback, CancleCallback
             );
         return result;
     }
@@ -372,7 +372,7 @@ public class UISpecialShopItemList : MonoBehaviour
         switch (_data.CostIconType)
         {
             case COST_TYPE.GOLD:
-                PlayerData.SetGold(PlayerData.Gold - _data.CostValue);
+                PlayerData.SetGold(PlayerData.Gold - CostAmount);
                 break;
         }
 
