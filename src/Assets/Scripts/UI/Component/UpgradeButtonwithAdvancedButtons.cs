@@ -40,6 +40,9 @@ public class UpgradeButtonwithAdvancedButtons : Button
     {
         base.OnPointerClick(eventData);
 
+        if (!IsActive() || !IsInteractable())
+            return;
+
         if (_clickedCount == 0)
         {
             _clickedCountResetTimer = ClickCountResetTime;
