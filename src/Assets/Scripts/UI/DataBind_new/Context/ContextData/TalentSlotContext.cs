@@ -115,7 +115,8 @@ namespace Ignite.DataBind.Data
             }
 
             res.HasCost = true;
-            res.UpdateButtonActivity(ConstantValue.ChangeTalentCostType, ConstantValue.ChangeTalentCostValue);
+            res.UpdateButtonActivity(data.Level <= 0 ? data.TableData.OpenCostType : ConstantValue.ChangeTalentCostType,
+                data.Level <= 0 ? data.GetTalentOpenCost() : ConstantValue.ChangeTalentCostValue);
 
             if (data.IsSelected)
             {
