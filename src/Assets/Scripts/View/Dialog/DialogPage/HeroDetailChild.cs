@@ -32,6 +32,8 @@ public class HeroDetailChild : MonoBehaviour
 	}
 	public void Init(HirableHeroData data, DialogDataHeroDetail.DISPLAY_FROM displayCalledSource)
 	{
+		if (_hirableData != null)
+			_hirableData.NotifyDataChanged -= DrawHeorDetail;
 		_hirableData = data;
 		_hirableData.NotifyDataChanged -= DrawHeorDetail;
 		_hirableData.NotifyDataChanged += DrawHeorDetail;
