@@ -169,8 +169,8 @@ public class HeroDetailInfo : HeroDetailTabBase
 						hirableData.SetEnchantLevel(resultEnchantLevel);
 						if (_enchantBtnTen.gameObject.activeInHierarchy && _enchantBtnHundred.gameObject.activeInHierarchy)
 						{
-							StopAllCoroutines();
-							StartCoroutine(OnDisabledAdvancedEnchantButtons());
+							StopCoroutine("OnDisabledAdvancedEnchantButtons");
+							StartCoroutine("OnDisabledAdvancedEnchantButtons");
 						}
 					}, (result) =>
 					{
@@ -187,8 +187,8 @@ public class HeroDetailInfo : HeroDetailTabBase
 	{
 		_enchantBtnTen.gameObject.SetActive(true);
 		_enchantBtnHundred.gameObject.SetActive(true);
-		StopAllCoroutines();
-		StartCoroutine(OnDisabledAdvancedEnchantButtons());
+		StopCoroutine("OnDisabledAdvancedEnchantButtons");
+		StartCoroutine("OnDisabledAdvancedEnchantButtons");
 	}
 
 	IEnumerator OnDisabledAdvancedEnchantButtons()
