@@ -295,6 +295,8 @@ namespace Ignite.DataBind.Data
 				IsNew = heroDataByTableID.IsNew;
 				TotalSoulStoneRate = Mathf.Min( 1f, (float)( stoneAmount + heroDataByTableID.GroupStone.value ) / (float)cost );
 				TotalSoulStoneColor = heroDataByTableID.GroupStone.GetStoneColor();
+				EquipmentA = null;
+				EquipmentB = null;
 				if( heroDataByTableID.EquippedWeaponID.HasValue )
 				{
 					EquipmentData data = mainManager.PlayerData.GetEquipmentDataByID( heroDataByTableID.EquippedWeaponID.Value );
