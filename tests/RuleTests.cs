@@ -25,6 +25,10 @@ namespace Tests
 				Assert.Equal(hp - 10, hero.abilityController.CurrentHp, 6);
 				hero.ApplyTrueDamageImpliedly(-5);
 				Assert.Equal(hp - 5, hero.abilityController.CurrentHp, 6);
+				hero.AddBarrier(new BuffBarrier(new HitDataBarrier { HitResultId = "wall", DurationTime = 10 }, hero, hero, "test", 50));
+				hero.AddBarrier(new BuffBarrier(new HitDataBarrier { HitResultId = "wall", DurationTime = 10 }, hero, hero, "test", 100));
+				hero.ApplyTrueDamageImpliedly(80);
+				Assert.Equal(hp - 5, hero.abilityController.CurrentHp, 6);
 			}
 		}
 

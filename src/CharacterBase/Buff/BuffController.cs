@@ -162,7 +162,7 @@ public class BuffController : MonoBehaviour
 
 		if (_appliedBarrierList.ContainsKey(duplicationKey))
 		{
-			if (!_appliedBarrierList[duplicationKey].HasBetterContentAlready(newBarrier))
+			if (_appliedBarrierList[duplicationKey].HasBetterContentAlready(newBarrier))
 			{
 				_appliedBarrierList[duplicationKey].ExtendLife(newBarrier.Data.DurationTime);
 			}
