@@ -136,11 +136,13 @@ public class DialogControllerShowLeagueReward : DialogController
             APIHelper.GetDailyLeagueReward(Data.LeagueData.Id, tier, (JSONObject json) =>
             {
                 var promo_demo = new Vector2((float)json["promotion_rate"].Number, (float)json["demotion_rate"].Number);
-                _promoRateDictionary.Add(tier, promo_demo);
-                _tierBoard.SetBoardWithRate(tier, promo_demo);
+                _promoRateDictionary[tier] = promo_demo;
+                if (tier == _currentShowingIterPage)
+                    _tierBoard.SetBoardWithRate(tier, promo_demo);
             }, (JSONObject jsonFail) =>
             {
-                _tierBoard.SetBoard(tier);
+                if (tier == _currentShowingIterPage)
+                    _tierBoard.SetBoard(tier);
             });
         }
         else
