@@ -36,6 +36,12 @@ public class EventManager : Singleton.Normal<EventManager>
         };
 
         NoAdTarget = NO_AD_TARGET.NONE;
+        ShortenTimes.Clear();
+
+        for (int i = 0; i < BenefitEvents.Length; ++i)
+        {
+            BenefitEvents[i].Clear();
+        }
 
         for (int e = 0; e < json.Length; ++e)
         {
