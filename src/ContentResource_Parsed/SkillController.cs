@@ -186,7 +186,7 @@ public class SkillController : MonoBehaviour
         else
         {
             Debug.LogError("The skill " + skill.SkillData.NameString
-                + "cannot be removed because it's different with" + _skillPlayed.SkillData.NameString);
+                + "cannot be removed because it's different with" + (_skillPlayed == null ? "null" : _skillPlayed.SkillData.NameString));
         }
     }
 
@@ -202,12 +202,13 @@ public class SkillController : MonoBehaviour
 
     public bool TryExecuteSkill(CharacterBase caster, double attackSpeed)
     {
-        _skillPlayed = TryExecuteAnySkill(caster, this, (float)attackSpeed);
+        CharacterSkill executed = TryExecuteAnySkill(caster, this, (float)attackSpeed);
 
-        if (_skillPlayed == null)
+        if (executed == null)
         {
             return false;
         }
+        _skillPlayed = executed;
         return true;
     }
 
