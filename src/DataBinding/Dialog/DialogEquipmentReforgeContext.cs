@@ -151,7 +151,7 @@ namespace Ignite.DataBind.Dialog
             Options.Clear();
 
 			var id = this.data.Equipment.ID;
-			foreach (var opt in this.data.Equipment.AdditionalOptions)
+			foreach (var opt in this.data.Equipment.AdditionalOptions ?? new AdditionalOptionData[0])
             {
                 var context = new EquipmentOptionContext(id, opt.MetadataID, this.RefreshDialog, EquipmentOptionContext.ShowType.None, EquipmentOptionContext.InteractType.Lock );
                 Options.Add(context);
@@ -193,7 +193,7 @@ namespace Ignite.DataBind.Dialog
             EquipmentData data = MainGameManager.Instance.PlayerData.GetEquipmentDataByID(this.equipmentData.ID);
             Options.Clear();
             int id = this.equipmentData.ID;
-            foreach (var opt in data.AdditionalOptions)
+            foreach (var opt in data.AdditionalOptions ?? new AdditionalOptionData[0])
             {
                 EquipmentOptionContext context = null;
                 AdditionalOptionData pre = null;
@@ -285,7 +285,7 @@ namespace Ignite.DataBind.Dialog
         }
         public void ReforgeButtonCallback()
         {
-            var gemCost = Singleton.Normal<CSVData>.Instance.GetConstantValue<int>("equipment_option_lock_cost");
+            var gemCost = Singleton.Normal<CSVData>.Instance.GetConstantValue<int>("equipment_reforge_cost");
             var confirmAction = new Action(() 
             => {
                 EquipmentService.Reforge(
