@@ -181,14 +181,14 @@ public class DialogControllerDungeonQuest : DialogController
         {
             if (string.Compare(datas[i].Value.Type, "step") == 0)
             {
-                if (datas[i].Value.Value >= MainGameManager.Instance.PlayerData.TodaysDungeonStep - 1)
+                if (datas[i].Value.Value <= MainGameManager.Instance.PlayerData.TodaysDungeonStep - 1)
                 {
                     checkClearedAchivIDList.Add(datas[i].Key);
                 }
             }
             else
             {
-                if (datas[i].Value.Value >= MainGameManager.Instance.PlayerData.TodaysDungeonEnterCount)
+                if (datas[i].Value.Value <= MainGameManager.Instance.PlayerData.TodaysDungeonEnterCount)
                 {
                     checkClearedAchivIDList.Add(datas[i].Key);
                 }
