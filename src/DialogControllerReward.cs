@@ -78,7 +78,8 @@ public class DialogControllerReward : DialogController
         this.UpdateByIndex(0);
         RewardNumText.text = string.Format("{0} / {1}", rewardData.CurrentIndex + 1, rewardData.Rewards.Length);
 
-        StartCoroutine("DelayedClose");
+        if (this.rewards.Count == 1)
+            StartCoroutine("DelayedClose");
         DoShowEffect(rewardData.ShowingEffect);
     }
 
@@ -170,6 +171,7 @@ public class DialogControllerReward : DialogController
 
             MoveObjects();
             UpdateByIndex(rewards.Peek().CurrentIndex);
+            StartCoroutine("DelayedClose");
         }
         else
         {

@@ -283,6 +283,10 @@ namespace Tests
 				Assert.Equal(60, state.Currencies["gem"]);
 				Assert.Empty(state.Mails);
 				Assert.Equal(0, MailRows());
+				// the second reward popup waits behind the first, then stays its whole showing time
+				Assert.Equal("Rune Stone", Boot.Text(Reward + "NameText"));
+				Assert.True(Boot.Until(() => Boot.Text(Reward + "NameText") == "Gem", ConstantValue.MailRewardShowingTime + 1));
+				Assert.False(Boot.Until(() => !Shown(Reward + "CountText"), ConstantValue.MailRewardShowingTime - 0.5f));
 			}
 		}
 
