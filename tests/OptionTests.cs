@@ -287,7 +287,7 @@ namespace Tests
 				Player.Program.Tap("Main/Canvas/DialogAccountLinkage/OnClickAccountLinkage");
 				Assert.True(Boot.Until(() => UM_GameServiceManager.ConnectRequests == connects + 1, 10));
 				Player.Program.Tap("Main/Canvas/DialogAccountLinkage/OnClickAccountLinkageWithFaceBook");
-				Assert.True(Boot.Until(() => Boot.Dialog == DialogType.Alert, 10));
+				Assert.False(Boot.Until(() => Boot.Dialog == DialogType.Alert, 3));
 				Assert.Equal(logins + 1, Facebook.Unity.FB.LoginRequests.Count);
 				Assert.Equal(uuid, PlayerPrefs.GetString("uuid"));
 				Assert.Equal(uuid, server.Players.All.Single().Uuid);

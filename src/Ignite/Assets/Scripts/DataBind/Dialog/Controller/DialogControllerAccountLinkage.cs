@@ -204,14 +204,13 @@ public class DialogControllerAccountLinkage : DialogController
     {
         JSONObject socialIDData = new JSONObject();
 
-        if (result.Error == null)
+        if (result.Error == null && result.AccessToken != null)
         {
             _currentSelectedPlatform = "facebook_id";
             PlayerPrefs.SetString(ConstantValue.GameServiceIDKey, _currentGameServiceID = result.AccessToken.UserId);
             socialIDData.Add(_currentSelectedPlatform, _currentGameServiceID);
+            APIHelper.UserCheck(socialIDData, OnSuccessUserCheck, OnFailedUserCheck);
         }
-
-        APIHelper.UserCheck(socialIDData, OnSuccessUserCheck, OnFailedUserCheck);
     }
 
     private void OnSuccessUserCheck(JSONObject json)
