@@ -133,12 +133,17 @@ public class AbilityStageHero : AbilityDataBase
 			AccessorySum = (AbilityStyleOneBased)AccessorySum.Clone(),
 			BuffSum = (AbilityStyleOneBased)BuffSum.Clone(),
 			DebuffSum = (AbilityStyleOneBased)DebuffSum.Clone(),
+			TalentBuffSum = (AbilityStyleOneBased)TalentBuffSum.Clone(),
+			TalentDebuffSum = (AbilityStyleOneBased)TalentDebuffSum.Clone(),
+			ArtifactSum = (AbilityStyleOneBased)ArtifactSum.Clone(),
 
 			WeaponryProduct = (AbilityStyleZeroBased)WeaponryProduct.Clone(),
 			AccessoryProduct = (AbilityStyleZeroBased)AccessoryProduct.Clone(),
 			ArtifactProduct = (AbilityStyleZeroBased)ArtifactProduct.Clone(),
 			BuffProduct = (AbilityStyleZeroBased)BuffProduct.Clone(),
 			DebuffProduct = (AbilityStyleZeroBased)DebuffProduct.Clone(),
+			TalentBuffProduct = (AbilityStyleZeroBased)TalentBuffProduct.Clone(),
+			TalentDebuffProduct = (AbilityStyleZeroBased)TalentDebuffProduct.Clone(),
 
 			EnemyArtifactNerfProduct = (AbilityStyleZeroBased)EnemyArtifactNerfProduct.Clone(),
 			EnemyScaler = (AbilityStyleOneBased)EnemyScaler.Clone()
