@@ -308,6 +308,7 @@ namespace Tests
 				Assert.Equal(new[] { "60", "30", "15" }, reward.RewardLists.Where(r => r.gameObject.activeSelf).Select(r => r.RewardAmount.text));
 				Assert.Equal(new[] { "40", "20", "10" }, reward.RewardLists.Where(r => r.gameObject.activeSelf).Select(r => r.HonorCoinRewardAmount.text));
 				Assert.Contains("~20%", reward.GetComponentsInChildren<UnityEngine.UI.Text>().Single(t => t.name == "PromoRateText").text);
+				Assert.Contains(": 20~80%", reward.GetComponentsInChildren<UnityEngine.UI.Text>().Single(t => t.name == "RemainsRateText").text);
 				TapAndWait("Main/Canvas/DialogShowLeagueReward/OnClickClose");
 
 				// the history: the duel won against the rival

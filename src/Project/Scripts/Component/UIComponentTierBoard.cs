@@ -52,7 +52,7 @@ public class UIComponentTierBoard : MonoBehaviour
       }
       else
         this.PromoRateText.gameObject.SetActive(false);
-      if ((double) ratePromoDemo.x != (double) ratePromoDemo.y)
+      if ((double) ratePromoDemo.x != 1.0 - (double) ratePromoDemo.y)
       {
         this.RemainsRateText.text = string.Format("{0} : {1}~{2}%", (object) Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("str_league_state_remain", string.Empty), (object) (float)((double) ratePromoDemo.x * 100.0), (object) (float)((1.0 - (double) ratePromoDemo.y) * 100.0));
         this.RemainsRateText.gameObject.SetActive(true);
