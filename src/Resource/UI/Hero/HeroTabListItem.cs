@@ -299,7 +299,7 @@ public class HeroTabListItem : MonoBehaviour
 			_soulStoneSlider.value = (float)_soulstone;
 			_soulStoneCountText.text = _soulstone.ToString() + "/" + _cost.ToString();
 		}
-        double soulstoneOnDeal = hired.HeroStone.value;
+        double soulstoneOnDeal = hired.GroupStone.value;
         TotalSoulStoneProgress.color = hired.HeroStone.GetStoneColor();
 
         //미채용
@@ -462,5 +462,8 @@ public class HeroTabListItem : MonoBehaviour
 		UpdateByData();
 	}
 
-	public void FailedHire(JSONObject json){}
+	public void FailedHire(JSONObject json)
+	{
+		UpdateByData();
+	}
 }
