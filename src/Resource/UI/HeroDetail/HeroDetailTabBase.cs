@@ -14,7 +14,7 @@ public abstract class HeroDetailTabBase : MonoBehaviour
 			OnActive(_heroData);
 			DrawUI(_heroData);
 		}
-		else
+		else if (isActive == false)
 		{
 			this.gameObject.SetActive(false);
 			OnDeactive(_heroData);
