@@ -177,7 +177,7 @@ namespace Ignite.DataBind.Data
             double cost = 0;
 
             if (Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.GuildArtifactDatas.ContainsKey(MetaDataId))
-                cost = Singleton.Normal<CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId).GetCost(level);
+                cost = Singleton.Normal<CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId).GetCost(level + 1);
             else
                 cost = Singleton.Normal<CSVData>.Instance.GetGuildArtifactMetaDataById(MetaDataId).Cost;
 
