@@ -309,17 +309,17 @@ public class BattleStateNormal : BattleState
 
         double baseGold = Calculator.EarnGoldPerMinute() / 60 * ConstantValue.NormalBattleMinionGoldRatio / 100.0 * increaseGoldRatio;
         int rewardCount = 0;
-        if (_currentStep % ConstantValue.NormalBattleWorldBossAppearUnitStage == 0)
+        if (_currentStep == ConstantValue.StageChangingRequireStep && _currentStage % ConstantValue.NormalBattleWorldBossAppearUnitStage == 0)
         {
             baseGold *= 1 + Singleton.Normal<ArtifactManager>.Instance.PossesionArtifactOptionMap[eArtifactOptionType.boss_gold] * 0.01;
             rewardCount = 12;
         }
-        else if (_currentStep % ConstantValue.NormalBattleAreaBossAppearUnitStage == 0)
+        else if (_currentStep == ConstantValue.StageChangingRequireStep && _currentStage % ConstantValue.NormalBattleAreaBossAppearUnitStage == 0)
         {
             baseGold *= 1 + Singleton.Normal<ArtifactManager>.Instance.PossesionArtifactOptionMap[eArtifactOptionType.boss_gold] * 0.01;
             rewardCount = 8;
         }
-        else if (_currentStep % ConstantValue.NormalBattleChampionAppearUnitStage == 0)
+        else if (_currentStep == ConstantValue.StageChangingRequireStep && _currentStage % ConstantValue.NormalBattleChampionAppearUnitStage == 0)
         {
             baseGold *= 1 + Singleton.Normal<ArtifactManager>.Instance.PossesionArtifactOptionMap[eArtifactOptionType.boss_gold] * 0.01;
             rewardCount = 6;
