@@ -83,7 +83,7 @@ public class BackGroundControl : MonoBehaviour
                         rightTarget = _midLayerTransform[j].position.x;
                     }
                 }
-                _midLayerTransform[i].position = _midLayerTransform[i].position + (Vector3.right * Random.Range(rightTarget + 4, rightTarget + 8));
+                _midLayerTransform[i].position = new Vector3(Random.Range(rightTarget + 4, rightTarget + 8), _midLayerTransform[i].position.y, _midLayerTransform[i].position.z);
             }
         }
 
