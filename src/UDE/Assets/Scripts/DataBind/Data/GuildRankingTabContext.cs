@@ -77,8 +77,10 @@ namespace Ignite.DataBind {
 				foreach (GuildContext context in deserializedGuilds) {
 					context.SetButtonVisible(false);
 				}
-				rankings.Add(page, deserializedGuilds);
-				RefreshGuildRankingList();
+				rankings[page] = deserializedGuilds;
+				if (page == Page) {
+					RefreshGuildRankingList();
+				}
 			}, (JSONObject json) => {
 			}, page);
 		}
