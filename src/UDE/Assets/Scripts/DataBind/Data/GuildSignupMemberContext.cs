@@ -78,8 +78,8 @@ namespace Ignite.DataBind.Data {
 			if (this.Data.UserId != myId) {
 				if(masterData.UserId == myId){
 					this.CanKick = this.CanChangePosition = true;
-				} else if (submasterData != null && submasterData.UserId == myId && this.Data.Position == CSVData.GuildPositionData.PositionType.MASTER) {
-					this.CanKick = false;
+				} else if (submasterData != null && submasterData.UserId == myId && this.Data.Position != CSVData.GuildPositionData.PositionType.MASTER) {
+					this.CanKick = true;
 				}
 			} else {
 				this.CanKick = this.CanChangePosition = false;
