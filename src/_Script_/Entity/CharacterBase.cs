@@ -468,8 +468,10 @@ public class CharacterBase : ListComponent<CharacterBase>, iConditionCheckable
     /// <summary>캐릭터 각 스텝 시작시 처리</summary>
     public void OnStepChaged(Vector3 targetPosition)
     {
-        if (_currentState != null) _currentState.OnExit(this);
+        CharacterState.STATE_TYPE stateBeforeStep = this.previousState;
         if (skillController.TryCancleCurrentSkill(this, SKILL.ACTION_TYPE.EVERY, false)) SetState(CharacterState.STATE_TYPE.IDLE, float.MaxValue);
+        this.previousState = stateBeforeStep;
+        if (_currentState != null) _currentState.OnExit(this);
         spineAnimator.Skeleton.A = 1.0f;
                       
         CharacterStateStepChange stepChangeState = new CharacterStateStepChange(float.MaxValue);
