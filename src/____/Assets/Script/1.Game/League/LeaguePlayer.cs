@@ -49,6 +49,8 @@ public class LeaguePlayer
 			var hiredHero = Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.GetHirableCharacterDataByID(heroId);
 			if (null != hiredHero) // player's hero
 				heroData = LeagueHeroData.Create(league, hiredHero);
+			else if (heroJson == null) // plain id without hero details
+				continue;
 			else // enemy's hero
 			{
 				var heroMetaId = heroJson.GetNumber("hero_metadata_id").ToIntSafe();
