@@ -111,7 +111,7 @@ namespace Singleton
 
 		public void Destroy<T>()
 		{
-			if (null == GetComponent<T>())
+			if (false == typeof(Component).IsAssignableFrom(typeof(T)) || null == GetComponent<T>())
 				_instances.Remove(typeof(T).Name);
 		}
 	}
