@@ -241,12 +241,14 @@ public class CharacterStateWait : CharacterState
                 if (_time < 0.0f)
                 {
                         owner.SetState(CharacterState.STATE_TYPE.IDLE);
+                        return;
                 }
 
                 _time -= dt;
 
                 Debug.DrawRay(owner.transform.position, owner.transform.up, Color.green);
-                owner.SetState(CharacterState.STATE_TYPE.IDLE);
+                if (_time < 0.0f)
+                        owner.SetState(CharacterState.STATE_TYPE.IDLE);
                 return;
         }
 
