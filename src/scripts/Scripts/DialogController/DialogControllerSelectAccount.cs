@@ -170,6 +170,9 @@ public class DialogControllerSelectAccount : DialogController
             }
         }
 
+        if (EquipmentArrays.Length == 0)
+            return;
+
         var equipTableData = EquipmentArrays[targetIndex];
 
         string equipPath =  equipTableData.tableData.IconResource;
