@@ -51,7 +51,7 @@ public class DialogArtifactListItem : MonoBehaviour
 			OptionText.text += string.Format("{0} {1:0}% \n", Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage(string.Format("artifact_{0}",optionData.Type)), optionData.GetOptionStringOfCurrentLevel(1));
 		}
 		ArtifactIconImg.sprite = Resources.Load<Sprite>(string.Format("artifact_icon/{0}", metaData.Icon));
-		ArtifactBuyButton.interactable = (metaData.Cost <= Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.AncientCoin)?true:false;
+		ArtifactBuyButton.interactable = (Singleton.Normal<EventManager>.Instance.GetCost(EventManager.KIND_OF_EVENT.ARTIFACT, MetaDataId, metaData.Cost) <= Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.AncientCoin)?true:false;
     }
 
 	public void OnClickArtifactBuy()
