@@ -123,7 +123,7 @@ public class AbilityController : MonoBehaviour
 
                 var coolTimeChange = _statBuffer[ABILITY.COOLDOWN] / _oldStatBuffer[ABILITY.COOLDOWN];
 
-                if (MathExt.AbsDiff(coolTimeChange, 1) < 0.001)
+                if (MathExt.AbsDiff(coolTimeChange, 1) >= 0.001)
                 {
                     NotifyCooltimeUpdated(_statBuffer[ABILITY.COOLDOWN]);
                 }
