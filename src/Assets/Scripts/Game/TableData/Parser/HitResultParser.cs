@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using System.Collections.Generic;
+using System.Globalization;
 using ER;
 
 public class HitResultParser : CSVParser
@@ -64,28 +65,28 @@ public class HitResultParser : CSVParser
             newHitResult,
              inputData[index++],
              EnumUtility.Parse<HitDataBase.TYPE>(inputData[index++].ToUpper()),
-             string.IsNullOrEmpty(inputData[index++]) ? 100 : System.Convert.ToSingle(inputData[index - 1]),
-             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToSingle(inputData[index - 1]),
+             string.IsNullOrEmpty(inputData[index++]) ? 100 : System.Convert.ToSingle(inputData[index - 1], CultureInfo.InvariantCulture),
+             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToSingle(inputData[index - 1], CultureInfo.InvariantCulture),
              GetCastConditionWithUpperString("enemies_all", inputData[index++], inputData[index++]),
              inputData[index++],
              inputData[index++],
-             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToSingle(inputData[index - 1]),
+             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToSingle(inputData[index - 1], CultureInfo.InvariantCulture),
              inputData[index++],
              inputData[index++],
              inputData[index++],
              inputData[index++],
-             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToDouble(inputData[index - 1]),
+             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToDouble(inputData[index - 1], CultureInfo.InvariantCulture),
              inputData[index++],
              string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToInt32(inputData[index - 1]),
-             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToSingle(inputData[index - 1]),
-             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToDouble(inputData[index - 1]),
-             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToSingle(inputData[index - 1]),
-             new Vector2(inputData[index++] == string.Empty ? 0 : System.Convert.ToSingle(inputData[index - 1]), inputData[index++] == string.Empty ? 0 : System.Convert.ToSingle(inputData[index - 1])),
+             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToSingle(inputData[index - 1], CultureInfo.InvariantCulture),
+             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToDouble(inputData[index - 1], CultureInfo.InvariantCulture),
+             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToSingle(inputData[index - 1], CultureInfo.InvariantCulture),
+             new Vector2(inputData[index++] == string.Empty ? 0 : System.Convert.ToSingle(inputData[index - 1], CultureInfo.InvariantCulture), inputData[index++] == string.Empty ? 0 : System.Convert.ToSingle(inputData[index - 1], CultureInfo.InvariantCulture)),
              !string.IsNullOrEmpty(inputData[index++]) ? ER.ScriptWizard.ArrayUtility.ToList(inputData[index - 1].Split(',')) : new List<string>(),
              inputData[index++],
              EnumUtility.Parse<SKILL.CONDITION_TARGET>(inputData[index++], SKILL.CONDITION_TARGET.NONE),
              GetCastConditionWithUpperString(inputData[index - 1], inputData[index++], inputData[index++]),
-             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToDouble(inputData[index - 1])
+             string.IsNullOrEmpty(inputData[index++]) ? 0 : System.Convert.ToDouble(inputData[index - 1], CultureInfo.InvariantCulture)
 
              );
 
