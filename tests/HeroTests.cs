@@ -396,6 +396,15 @@ namespace Tests
 				Assert.Equal(116, Data.GetHirableCharacterDataByID(knight).CurrentLevel);
 				Assert.Equal(gold - Calculator.HeroLevelUpPrice(115), Data.Gold, 3);
 
+				// taps 3 s apart, once the x10 and x100 have closed, never open them
+				Boot.Frames(180);
+				for (int i = 0; i < 5; i++)
+				{
+					Tap(Party + "PartyMember0/ButtonLevelUp");
+					Boot.Frames(90);
+				}
+				Assert.Null(GameObject.Find(Party + "PartyMember0/ButtonLevelUpTen"));
+
 				Tap(Party + "PartyMember1/_lockPanel");
 				Assert.True(IsOpen(DialogType.AddPartyMember));
 				Tap("Main/Canvas/DialogAddPartyMember/_partyScroll/NewPartyMemberListItem(Clone)/SpawnButton");

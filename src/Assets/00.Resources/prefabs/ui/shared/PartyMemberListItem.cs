@@ -231,6 +231,7 @@ public class PartyMemberListItem : MonoBehaviour
         var heroCategory = Singleton.Normal<CharacterManager>.Instance.GetTableData(Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.GetHirableCharacterDataByID(HeroID).TableId).CharacterCategory;
         if (_clickCount == 0)
         {
+            _clickResetTimer = 2.0f;
             StartCoroutine(ClickCountResetByTimer());
             _clickCount++;
         }
