@@ -156,7 +156,7 @@ public class DialogControllerMailBox : DialogController
         List<RewardStruct> rewardList = new List<RewardStruct>();
         foreach (var result in json.GetArray("result"))
         {
-            rewardList.AddRange(Singleton.MonoBehaviour<MainGameManager>.Instance.GetReward(result.Obj));
+            rewardList.AddRange(Singleton.MonoBehaviour<MainGameManager>.Instance.GetReward(result.Obj) ?? new List<RewardStruct>());
         }
 
         var recieveAll = new DialogDataReward("reward_mail", rewardList.ToArray(), ConstantValue.MailRewardShowingTime);

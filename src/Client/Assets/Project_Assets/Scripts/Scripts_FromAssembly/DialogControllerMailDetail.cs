@@ -296,7 +296,7 @@ public class DialogControllerMailDetail : DialogController
         List<RewardStruct> rewardList = new List<RewardStruct>();
         foreach (var result in json.GetArray("result"))
         {
-            rewardList.AddRange(Singleton.MonoBehaviour<MainGameManager>.Instance.GetReward(result.Obj));
+            rewardList.AddRange(Singleton.MonoBehaviour<MainGameManager>.Instance.GetReward(result.Obj) ?? new List<RewardStruct>());
         }
 
         var get = new DialogDataReward("reward_mail", rewardList.ToArray(), ConstantValue.MailRewardShowingTime);
