@@ -115,20 +115,20 @@ public class DialogControllerAdventureInfo : DialogController
         {
             var profile = heroes[i].TableData.Profile;
 
-            if (profile.Area == tableData.TraitArea)
+            if (profile.Area == tableData.TraitArea && _data.Bonuses.ContainsKey(CSVData.AdventureData.BONUS.AREA))
             {
                 _data.Bonuses[CSVData.AdventureData.BONUS.AREA].isChecked = true;
             }
-            if (profile.Race == tableData.TraitGroup)
+            if (profile.Race == tableData.TraitGroup && _data.Bonuses.ContainsKey(CSVData.AdventureData.BONUS.RACE))
             {
                 _data.Bonuses[CSVData.AdventureData.BONUS.RACE].isChecked = true;
                 
             }
-            if (profile.Class == tableData.TraitClass)
+            if (profile.Class == tableData.TraitClass && _data.Bonuses.ContainsKey(CSVData.AdventureData.BONUS.CLASS))
             {
                 _data.Bonuses[CSVData.AdventureData.BONUS.CLASS].isChecked = true;
             }
-            if (profile.Gender == tableData.TraitSex)
+            if (profile.Gender == tableData.TraitSex && _data.Bonuses.ContainsKey(CSVData.AdventureData.BONUS.GENDER))
             {
                 _data.Bonuses[CSVData.AdventureData.BONUS.GENDER].isChecked = true;
             }
