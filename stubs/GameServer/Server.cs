@@ -116,6 +116,9 @@ namespace GameServer
 			catch (HttpListenerException)
 			{
 			}
+			catch (ObjectDisposedException)
+			{
+			}
 		}
 
 		/// <summary>Answers one request; requests are answered one at a time.</summary>
