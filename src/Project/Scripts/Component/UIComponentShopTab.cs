@@ -49,8 +49,7 @@ public class UIComponentShopTab : UIComponent
   {
     base.OnEnter();
     Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.LoadCashShopAdStartTime();
-    LanguageManager instance = Singleton.Normal<LanguageManager>.Instance;
-    Font uiStringFont = instance.GetUIStringFont();
+    Font uiStringFont = Singleton.Normal<LanguageManager>.Instance.GetUIStringFont();
     this.SpecialShopButtonText.font = uiStringFont;
     this.PremiumTabButtonText.font = uiStringFont;
     this.GemTabButtonText.font = uiStringFont;
@@ -63,8 +62,8 @@ public class UIComponentShopTab : UIComponent
     this.SpecialShopButtonText.text = ConstantValue.CashShopTabSpecial.ToLocalized(string.Empty);
     this.SpecialShopToggle.gameObject.SetActive(Singleton.MonoBehaviour<Config>.Instance.SpecialShop);
     this.StartCoroutine(this.LoadShopList(false));
-    Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.BuyShopItem, new NotificationCenter.UpdateDelegator(this.RefreshShop));
-    Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.RefreshShop, new NotificationCenter.UpdateDelegator(this.RefreshShop));
+    Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.BuyShopItem, this.RefreshShop);
+    Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.RefreshShop, this.RefreshShop);
   }
 
   private void RefreshShop()
@@ -74,14 +73,14 @@ public class UIComponentShopTab : UIComponent
 
   private void ForceUpdateShop()
   {
-    APIHelper.ShopItemList(ShopType.Cash, new System.Action<JSONObject>(this.OnSucessGetShopListItem), null);
+    APIHelper.ShopItemList(ShopType.Cash, this.OnSucessGetShopListItem, null);
   }
 
   public override void OnExit()
   {
     base.OnExit();
-    Singleton.Normal<NotificationCenter>.Instance.Delete(NotificationCenter.Subject.BuyShopItem, new NotificationCenter.UpdateDelegator(this.RefreshShop));
-    Singleton.Normal<NotificationCenter>.Instance.Delete(NotificationCenter.Subject.RefreshShop, new NotificationCenter.UpdateDelegator(this.RefreshShop));
+    Singleton.Normal<NotificationCenter>.Instance.Delete(NotificationCenter.Subject.BuyShopItem, this.RefreshShop);
+    Singleton.Normal<NotificationCenter>.Instance.Delete(NotificationCenter.Subject.RefreshShop, this.RefreshShop);
   }
 
   public override void Initialize()
@@ -100,19 +99,19 @@ public class UIComponentShopTab : UIComponent
 
   private void ResetJson()
   {
-    this.shopCachedJson = (JSONObject) null;
+    this.shopCachedJson = null;
   }
 
   private IEnumerator LoadShopList(bool reNew = false)
   {
-    yield return (object) new WaitForEndOfFrame();
+    yield return new WaitForEndOfFrame();
     if (this.shopCachedJson != null && !reNew)
     {
       this.UpdateCashShop(this.shopCachedJson);
       this.UpdateSpecialShop(this.shopCachedJson);
     }
     else
-      APIHelper.ShopItemList(ShopType.Cash, new System.Action<JSONObject>(this.OnSucessGetShopListItem), null);
+      APIHelper.ShopItemList(ShopType.Cash, this.OnSucessGetShopListItem, null);
   }
 
   private void OnSucessGetShopListItem(JSONObject json)
@@ -134,14 +133,14 @@ public class UIComponentShopTab : UIComponent
   private void UpdateCashShop(JSONObject json)
   {
     List<ShopItem> shopItemList = new List<ShopItem>();
-    JSONArray jsonArray = (JSONArray) null;
+    JSONArray jsonArray = null;
     if (json.ContainsKey("cash"))
       jsonArray = json.GetArray("cash");
     for (int index = 0; index < jsonArray.Length; ++index)
     {
       JSONObject shopInfo = jsonArray[index].Obj;
       Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.SetShopInfo(shopInfo);
-      string featureString = shopInfo.ContainsKey("featured") ? shopInfo.GetString("featured") : (string) null;
+      string featureString = shopInfo.ContainsKey("featured") ? shopInfo.GetString("featured") : null;
       ShopItem.FEATURE_TYPE enumValue = EnumUtility.ParserNonableUpper<ShopItem.FEATURE_TYPE>(featureString, ShopItem.FEATURE_TYPE.NONE);
       int shopItemIndex = (int) shopInfo["id"].Number;
       CSVData.ShopItemData shopItemData = Singleton.Normal<CSVData>.Instance.GetShopItemWithKey(shopItemIndex).Value;
@@ -152,14 +151,14 @@ public class UIComponentShopTab : UIComponent
       }
     }
     shopItemList.Sort();
-    int num1 = 0;
-    int num2 = 0;
-    int num3 = 0;
-    int num4 = 0;
+    int premiumCount = 0;
+    int cashCount = 0;
+    int itemCount = 0;
+    int rouletteCount = 0;
     for (int index = 0; index < shopItemList.Count; ++index)
     {
       ShopItem shopItem = shopItemList[index];
-      GameObject gameObject = (GameObject) null;
+      GameObject gameObject = null;
       switch (shopItemList[index].TableData.CostType)
       {
         case CSVData.ShopItemData.AD_TYPE.CASH:
@@ -167,70 +166,70 @@ public class UIComponentShopTab : UIComponent
           {
             if (!string.IsNullOrEmpty(shopItem.TableData.AppleAppstoreProductId) || Application.platform != RuntimePlatform.IPhonePlayer)
             {
-              ++num2;
-              if (num2 > this.CashhopGrid.childCount)
+              ++cashCount;
+              if (cashCount > this.CashhopGrid.childCount)
               {
                 gameObject = Instantiate<GameObject>(this.ShopItemPreFab.gameObject);
-                gameObject.transform.SetParent((Transform) this.CashhopGrid);
+                gameObject.transform.SetParent(this.CashhopGrid);
                 break;
               }
-              this.CashhopGrid.GetChild(num2 - 1).GetComponent<UIShopItemList>().Initialize(shopItem);
+              this.CashhopGrid.GetChild(cashCount - 1).GetComponent<UIShopItemList>().Initialize(shopItem);
               break;
             }
             continue;
           }
           continue;
         case CSVData.ShopItemData.AD_TYPE.AD_CPI:
-          ++num3;
-          if (num3 > this.ItemShopGrid.childCount)
+          ++itemCount;
+          if (itemCount > this.ItemShopGrid.childCount)
           {
             gameObject = Instantiate<GameObject>(this.ShopItemPreFab.gameObject);
-            gameObject.transform.SetParent((Transform) this.ItemShopGrid);
+            gameObject.transform.SetParent(this.ItemShopGrid);
             gameObject.transform.SetAsFirstSibling();
             break;
           }
-          this.ItemShopGrid.GetChild(num3 - 1).GetComponent<UIShopItemList>().Initialize(shopItem);
-          this.ItemShopGrid.GetChild(num3 - 1).GetComponent<UIShopItemList>().transform.SetAsFirstSibling();
+          this.ItemShopGrid.GetChild(itemCount - 1).GetComponent<UIShopItemList>().Initialize(shopItem);
+          this.ItemShopGrid.GetChild(itemCount - 1).GetComponent<UIShopItemList>().transform.SetAsFirstSibling();
           break;
         default:
           switch (shopItemList[index].TableData.ItemType)
           {
             case CSVData.ShopItemData.Type.STEPPED:
-              ++num1;
-              if (num1 > this.PremiumShopGrid.childCount)
+              ++premiumCount;
+              if (premiumCount > this.PremiumShopGrid.childCount)
               {
                 gameObject = Instantiate<GameObject>(this.PremiumShopItemPrefab.gameObject);
-                gameObject.transform.SetParent((Transform) this.PremiumShopGrid);
+                gameObject.transform.SetParent(this.PremiumShopGrid);
                 break;
               }
-              this.PremiumShopGrid.GetChild(num1 - 1).GetComponent<UIShopItemList>().Initialize(shopItem);
+              this.PremiumShopGrid.GetChild(premiumCount - 1).GetComponent<UIShopItemList>().Initialize(shopItem);
               break;
             default:
               if (shopItemList[index].TableData.ItemGroup.Contains("roulette"))
               {
-                ++num4;
-                if (num4 > this.RouletteShopGrid.childCount)
+                ++rouletteCount;
+                if (rouletteCount > this.RouletteShopGrid.childCount)
                 {
                   gameObject = Instantiate<GameObject>(this.ShopItemPreFab.gameObject);
-                  gameObject.transform.SetParent((Transform) this.RouletteShopGrid);
+                  gameObject.transform.SetParent(this.RouletteShopGrid);
                   break;
                 }
-                this.RouletteShopGrid.GetChild(num4 - 1).GetComponent<UIShopItemList>().Initialize(shopItem);
+                this.RouletteShopGrid.GetChild(rouletteCount - 1).GetComponent<UIShopItemList>().Initialize(shopItem);
                 break;
               }
-              ++num3;
-              if (num3 > this.ItemShopGrid.childCount)
+              ++itemCount;
+              if (itemCount > this.ItemShopGrid.childCount)
               {
                 gameObject = Instantiate<GameObject>(this.ShopItemPreFab.gameObject);
-                gameObject.transform.SetParent((Transform) this.ItemShopGrid);
+                gameObject.transform.SetParent(this.ItemShopGrid);
                 break;
               }
-              this.ItemShopGrid.GetChild(num3 - 1).GetComponent<UIShopItemList>().Initialize(shopItem);
+              this.ItemShopGrid.GetChild(itemCount - 1).GetComponent<UIShopItemList>().Initialize(shopItem);
               break;
           }
           break;
       }
-      if ((UnityEngine.Object) gameObject != (UnityEngine.Object) null)
+      if (gameObject != null)
       {
         gameObject.transform.localScale = Vector3.one;
         Vector3 localPosition = gameObject.transform.localPosition;
@@ -239,10 +238,10 @@ public class UIComponentShopTab : UIComponent
         gameObject.GetComponent<UIShopItemList>().Initialize(shopItem);
       }
     }
-    this.PremiumShopGrid.sizeDelta = new Vector2(750f, (float) (136 * num1 - 4));
-    this.CashhopGrid.sizeDelta = new Vector2(750f, (float) (136 * num2 - 4));
-    this.ItemShopGrid.sizeDelta = new Vector2(750f, (float) (136 * num3 - 4));
-    this.RouletteShopGrid.sizeDelta = new Vector2(750f, (float) (136 * num4 - 4));
+    this.PremiumShopGrid.sizeDelta = new Vector2(750f, 136 * premiumCount - 4);
+    this.CashhopGrid.sizeDelta = new Vector2(750f, 136 * cashCount - 4);
+    this.ItemShopGrid.sizeDelta = new Vector2(750f, 136 * itemCount - 4);
+    this.RouletteShopGrid.sizeDelta = new Vector2(750f, 136 * rouletteCount - 4);
     this.SetChildrensMargin(this.PremiumShopGrid);
     this.SetChildrensMargin(this.CashhopGrid);
     this.SetChildrensMargin(this.ItemShopGrid);
@@ -254,34 +253,34 @@ public class UIComponentShopTab : UIComponent
   {
     JSONObject objectWithKey = json.GetObject("special");
     JSONArray array = objectWithKey.GetValue("items").Array;
-    int num1 = (int) objectWithKey.GetValue("refresh_time").Number;
+    int refreshHour = (int) objectWithKey.GetValue("refresh_time").Number;
     List<UISpecialShopItemList> specialShopItem = new List<UISpecialShopItemList>(this.GetComponentsInChildren<UISpecialShopItemList>(true));
     while (specialShopItem.Count > array.Length)
     {
-      Destroy((UnityEngine.Object) specialShopItem[0].gameObject);
+      Destroy(specialShopItem[0].gameObject);
       specialShopItem.RemoveAt(0);
     }
-    int num2 = 0;
+    int index = 0;
     foreach (JSONValue jsonValue in array)
     {
       JSONObject jsonObject = jsonValue.Obj;
-      int number = (int) jsonObject.GetNumber("id");
-      bool boolean = jsonObject.GetBoolean("is_buy");
+      int id = (int) jsonObject.GetNumber("id");
+      bool isBought = jsonObject.GetBoolean("is_buy");
       UISpecialShopItemList specialShopItemList;
-      if (num2 + 1 > this.SpecialShopGrid.childCount)
+      if (index + 1 > this.SpecialShopGrid.childCount)
       {
         specialShopItemList = Instantiate<UISpecialShopItemList>(this.SpecialShopItemPrefab);
-        specialShopItemList.transform.SetParent((Transform) this.SpecialShopGrid);
+        specialShopItemList.transform.SetParent(this.SpecialShopGrid);
       }
       else
-        specialShopItemList = specialShopItem[num2];
+        specialShopItemList = specialShopItem[index];
       specialShopItemList.transform.localPosition = Vector3.zero;
       specialShopItemList.transform.localScale = Vector3.one;
-      specialShopItemList.Initialize(number, boolean);
-      ++num2;
+      specialShopItemList.Initialize(id, isBought);
+      ++index;
     }
     DateTime dateTime = DateTime.Today;
-    dateTime = dateTime.AddHours((double) num1);
+    dateTime = dateTime.AddHours(refreshHour);
     if (dateTime <= ServerTime.RealtimeNow)
       dateTime = dateTime.AddDays(1.0);
     this.SpecialHeadController.Initiailize(dateTime);
@@ -291,9 +290,9 @@ public class UIComponentShopTab : UIComponent
 
   private void UpdateSpecialShopContentsSize()
   {
-    float num = 273f;
-    float d = (float) ((double) this.SpecialShopGrid.childCount / 3.0);
-    Vector2 sizeDelta = new Vector2(this.SpecialShopGrid.sizeDelta.x, (float) ((double) num * Math.Ceiling((double) d)));
+    float rowHeight = 273f;
+    float rows = (float) (this.SpecialShopGrid.childCount / 3.0);
+    Vector2 sizeDelta = new Vector2(this.SpecialShopGrid.sizeDelta.x, (float) (rowHeight * Math.Ceiling(rows)));
     this.SpecialShopGrid.anchoredPosition = new Vector2(0.0f, 0.0f);
     this.SpecialShopGrid.sizeDelta = sizeDelta;
   }
@@ -314,9 +313,9 @@ public class UIComponentShopTab : UIComponent
 
   private void ChangeScrollContent(RectTransform content)
   {
-    if ((UnityEngine.Object) this.itemshopscroll.content != (UnityEngine.Object) null)
+    if (this.itemshopscroll.content != null)
       this.itemshopscroll.content.gameObject.SetActive(false);
-    if ((UnityEngine.Object) this.itemshopscroll.content == (UnityEngine.Object) this.SpecialShopGrid)
+    if (this.itemshopscroll.content == this.SpecialShopGrid)
     {
       this.ScrollRectViewPort.anchoredPosition = this._scrollRectDefaultPosition;
       this.ScrollRectViewPort.sizeDelta = this._scrollRectDefaultSize;
