@@ -42,7 +42,7 @@ public class UIComponentAdventureTab : UIComponent
             this.ListRefreshText.text = ConstantValue.ListRefreshText.ToLocalized(string.Empty);
             this.ListRefreshBtnText.text = ConstantValue.ListRefreshBtnText.ToLocalized(string.Empty);
             this.AddSlotBtnText.text = ConstantValue.AddSlotBtnText.ToLocalized(string.Empty);
-            Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.AdventureEnd, new NotificationCenter.UpdateDelegator(this.AdventureListChanged));
+            Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.AdventureEnd, this.AdventureListChanged);
         }
 
         public override void OnEnter()
@@ -71,7 +71,7 @@ public class UIComponentAdventureTab : UIComponent
             if (this.last != string1)
             {
                 this.last = string1;
-                this.lastTime = DateTime.ParseExact(this.last, "yyyy-MM-dd HH:mm:ss", (IFormatProvider)null).AddMinutes(30.0);
+                this.lastTime = DateTime.ParseExact(this.last, "yyyy-MM-dd HH:mm:ss", null).AddMinutes(30.0);
             }
             DateTime lastTime = this.lastTime;
             if (lastTime < ServerTime.Now)
@@ -80,7 +80,7 @@ public class UIComponentAdventureTab : UIComponent
                 this.ListRefreshBtn.interactable = true;
                 this.ListRefreshBtnText.text = Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage(ConstantValue.AdventureRefreshBtnFreeText, string.Empty);
                 this.GemCostImage.SetActive(false);
-                this._swapingRefreshFunc = new Action(this.OnClickListRefreshFree);
+                this._swapingRefreshFunc = this.OnClickListRefreshFree;
                 this.FreeText.gameObject.SetActive(true);
                 this.CostHolderPanel.gameObject.SetActive(false);
                 this.ChangeSlotEventTag.SetEventTag("adventrue_list_refresh_cost");
@@ -88,7 +88,7 @@ public class UIComponentAdventureTab : UIComponent
             }
             else
             {
-                this._swapingRefreshFunc = new Action(this.OnClickListRefreshToGem);
+                this._swapingRefreshFunc = this.OnClickListRefreshToGem;
                 this.GemCostImage.SetActive(true);
                 if (Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.Gem < this.adventureListRefreshCost)
                     this.ListRefreshBtn.interactable = false;
@@ -101,17 +101,17 @@ public class UIComponentAdventureTab : UIComponent
                 this.ListRefreshCostText.text = this.adventureListRefreshCost.ToString();
                 this.ChangeSlotEventTag.SetEventTag("adventrue_list_refresh_cost");
                 this.ListRefreshCostText.alignment = TextAnchor.MiddleLeft;
-                string str1;
+                string minutesText;
                 if ((lastTime - ServerTime.Now).Minutes < 10)
-                    str1 = string.Format("0{0}", (object)(lastTime - ServerTime.Now).Minutes.ToString());
+                    minutesText = string.Format("0{0}", (lastTime - ServerTime.Now).Minutes.ToString());
                 else
-                    str1 = (lastTime - ServerTime.Now).Minutes.ToString();
-                string str2;
+                    minutesText = (lastTime - ServerTime.Now).Minutes.ToString();
+                string secondsText;
                 if ((lastTime - ServerTime.Now).Seconds < 10)
-                    str2 = string.Format("0{0}", (object)(lastTime - ServerTime.Now).Seconds.ToString());
+                    secondsText = string.Format("0{0}", (lastTime - ServerTime.Now).Seconds.ToString());
                 else
-                    str2 = (lastTime - ServerTime.Now).Seconds.ToString();
-                this.RefreshTimeText.text = string.Format("{0} : {1}", (object)str1, (object)str2);
+                    secondsText = (lastTime - ServerTime.Now).Seconds.ToString();
+                this.RefreshTimeText.text = string.Format("{0} : {1}", minutesText, secondsText);
             }
             if (Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.Gem < this.adventureAddSlotCost)
             {
@@ -138,7 +138,7 @@ public class UIComponentAdventureTab : UIComponent
                 else
                 {
                     GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.PrefabAdventureListItem, Vector3.zero, Quaternion.identity);
-                    gameObject.transform.SetParent((Transform)this.AdventureListGrid);
+                    gameObject.transform.SetParent(this.AdventureListGrid);
                     gameObject.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
                     gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
                     AdventureListItem component = gameObject.GetComponent<AdventureListItem>();
@@ -152,7 +152,7 @@ public class UIComponentAdventureTab : UIComponent
                         component.SetMargin(LIST_ITEM_POSITION.BOTTOM);
                 }
             }
-            this.AdventureListGrid.sizeDelta = (Vector2)new Vector3(750f, (float)(136 * Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.ExcutableAdventureList.Count - 4), 0.0f);
+            this.AdventureListGrid.sizeDelta = (Vector2)new Vector3(750f, 136 * Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.ExcutableAdventureList.Count - 4, 0.0f);
             if (Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.ExcutableAdventureList.Count < ConstantValue.AdventureMaxSlotCount)
                 return;
             this.AddMaxSlotBtn.interactable = false;
@@ -176,58 +176,58 @@ public class UIComponentAdventureTab : UIComponent
         public void OnClickAddSlotBtn()
         {
             UISoundController.Play(UISoundType.Button);
-            Singleton.Normal<DialogManager>.Instance.PushFirst((DialogData)new DialogDataConfirmCost(string.Empty, Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage(ConstantValue.AdventureAddMaxSlotConfirmGem, string.Empty), COST_TYPE.GEM, (object)this.adventureAddSlotCost, new Action(this.AdventureIncreaseMaxSlot), (Action)null));
+            Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataConfirmCost(string.Empty, Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage(ConstantValue.AdventureAddMaxSlotConfirmGem, string.Empty), COST_TYPE.GEM, this.adventureAddSlotCost, this.AdventureIncreaseMaxSlot, null));
         }
 
         public void AdventureIncreaseMaxSlot()
         {
             this.AddMaxSlotBtn.interactable = false;
-            APIHelper.AdventureIncreaseMaxSlot(this.adventureAddSlotCost, new Action<JSONObject>(this.OnSuccessAddSlot), new Action<JSONObject>(this.OnFailed));
+            APIHelper.AdventureIncreaseMaxSlot(this.adventureAddSlotCost, this.OnSuccessAddSlot, this.OnFailed);
         }
 
         public void OnClickListRefreshToGem()
         {
             UISoundController.Play(UISoundType.Button);
-            Singleton.Normal<DialogManager>.Instance.PushFirst((DialogData)new DialogDataConfirmCost(string.Empty, Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage(ConstantValue.AdventureListRefreshConfirmGem, string.Empty), COST_TYPE.GEM, (object)this.adventureListRefreshCost, new Action(this.AdventureListImmediateRefresh), (Action)null));
+            Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataConfirmCost(string.Empty, Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage(ConstantValue.AdventureListRefreshConfirmGem, string.Empty), COST_TYPE.GEM, this.adventureListRefreshCost, this.AdventureListImmediateRefresh, null));
         }
 
         public void AdventureListImmediateRefresh()
         {
-            APIHelper.AdventureListImmediateRefresh(this.adventureListRefreshCost, new Action<JSONObject>(this.OnSuccessAdventureListRefresh), new Action<JSONObject>(this.OnFailed));
+            APIHelper.AdventureListImmediateRefresh(this.adventureListRefreshCost, this.OnSuccessAdventureListRefresh, this.OnFailed);
         }
 
         public void OnClickListRefresh()
         {
             UISoundController.Play(UISoundType.Button);
-            bool flag = true;
+            bool allDispatched = true;
             for (int index = 0; index < this.AdventureList.Count; ++index)
             {
                 if (this.AdventureList[index].CurrentState == AdventureListItem.AdventureState.Excutable)
                 {
-                    flag = false;
+                    allDispatched = false;
                 }
                 else if (this.AdventureList[index].CurrentState == AdventureListItem.AdventureState.AdventureEnd)
                 {
-                    Singleton.Normal<DialogManager>.Instance.PushFirst((DialogData)new DialogDataFadeAlert(Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("adventure_refesh_not_get_reward", string.Empty), (Action)null, 1.5f));
+                    Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataFadeAlert(Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("adventure_refesh_not_get_reward", string.Empty), null, 1.5f));
                     return;
                 }
             }
-            if (!flag)
+            if (!allDispatched)
                 this._swapingRefreshFunc();
             else
-                Singleton.Normal<DialogManager>.Instance.PushFirst((DialogData)new DialogDataFadeAlert(Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage(ConstantValue.AdventureAllDispatchedWarning, string.Empty), (Action)null, 1.5f));
+                Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataFadeAlert(Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage(ConstantValue.AdventureAllDispatchedWarning, string.Empty), null, 1.5f));
         }
 
         public void OnClickListRefreshFree()
         {
             UISoundController.Play(UISoundType.Button);
-            APIHelper.AdventureListRefresh(new Action<JSONObject>(this.OnSuccessAdventureListRefresh), new Action<JSONObject>(this.OnFailed));
+            APIHelper.AdventureListRefresh(this.OnSuccessAdventureListRefresh, this.OnFailed);
             PlayerPrefs.SetString(ConstantValue.LastAdventureListRefreshTime, ServerTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
         }
 
         public void AdventureListRefresh()
         {
-            APIHelper.AdventureListRefresh(new Action<JSONObject>(this.OnSuccessAdventureListRefresh), new Action<JSONObject>(this.OnFailed));
+            APIHelper.AdventureListRefresh(this.OnSuccessAdventureListRefresh, this.OnFailed);
         }
 
         public void OnSuccessAdventureListRefresh(JSONObject json)
@@ -235,8 +235,8 @@ public class UIComponentAdventureTab : UIComponent
             JSONArray array = json.GetArray("result");
             if (json.ContainsKey("gem"))
             {
-                int number = (int)json["gem"].Number;
-                Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.SetGem(number);
+                int gem = (int)json["gem"].Number;
+                Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.SetGem(gem);
             }
             Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.OnSuccessRefreshAdventureList(array);
             this.SetAdventureList();
@@ -246,9 +246,9 @@ public class UIComponentAdventureTab : UIComponent
         {
             Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.SetGem((int)json.GetNumber("gem"));
             OwnAdventureData ownAdventureData = Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.GetOwnAdventureData((int)json["result"].Obj["id"].Number);
-            int num = (int)json["result"].Obj["adventure_metadata_id"].Number;
-            CSVData.AdventureData adventureData = Singleton.Normal<CSVData>.Instance.GetAdventureData(num);
-            ownAdventureData.SetMetadata(num, adventureData);
+            int metadataId = (int)json["result"].Obj["adventure_metadata_id"].Number;
+            CSVData.AdventureData adventureData = Singleton.Normal<CSVData>.Instance.GetAdventureData(metadataId);
+            ownAdventureData.SetMetadata(metadataId, adventureData);
             Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.AddAdventureSlot(Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.ExcutableAdventureList.Count, ownAdventureData);
             this.SetAdventureList();
             if (Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.ExcutableAdventureList.Count >= ConstantValue.AdventureMaxSlotCount)
@@ -259,7 +259,7 @@ public class UIComponentAdventureTab : UIComponent
                 this.AddSlotCostText.alignment = TextAnchor.MiddleCenter;
                 this.AddSlotCostImage.gameObject.SetActive(false);
                 this.AddSlotEventTag.gameObject.SetActive(false);
-                Singleton.Normal<DialogManager>.Instance.PushFirst((DialogData)new DialogDataFadeAlert(Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("adventure_slot_max_desc", string.Empty), (Action)null, 1.5f));
+                Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataFadeAlert(Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("adventure_slot_max_desc", string.Empty), null, 1.5f));
             }
             else
             {
@@ -281,6 +281,6 @@ public class UIComponentAdventureTab : UIComponent
 
         public void OnClickAdventureHelp()
         {
-            Singleton.Normal<DialogManager>.Instance.PushFirst((DialogData)new DialogDataAlert("toggle_tab_adventure".ToLocalized(string.Empty), string.Format("{0}\n\n{1}", (object)"adventure_help_desc".ToLocalized(string.Empty), (object)"adventure_help_reward_desc".ToLocalized(string.Empty)), (Action)null));
+            Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataAlert("toggle_tab_adventure".ToLocalized(string.Empty), string.Format("{0}\n\n{1}", "adventure_help_desc".ToLocalized(string.Empty), "adventure_help_reward_desc".ToLocalized(string.Empty)), null));
         }
     }
