@@ -30,11 +30,11 @@ public class LeagueRewardListItem : MonoBehaviour
 		{
 			this.LimitationText.text = string.Format(Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("reward_limit_rank_rate_to", string.Empty), data.RankPercentage);
 		}
-		int num = (int)tierCount;
-		int num2 = (int)Math.Floor(Singleton.Normal<CSVData>.Instance.GetRewardData(string.Format("{0}_{1}", data.RewardName, num.ToString())).Amount[0]);
-		this.RewardAmount.text = num2.ToString();
-		num2 = (int)Math.Floor(Singleton.Normal<CSVData>.Instance.GetRewardData(string.Format("{0}_{1}", data.RewardName, num.ToString())).Amount[1]);
-		this.HonorCoinRewardAmount.text = num2.ToString();
+		int tier = (int)tierCount;
+		int amount = (int)Math.Floor(Singleton.Normal<CSVData>.Instance.GetRewardData(string.Format("{0}_{1}", data.RewardName, tier.ToString())).Amount[0]);
+		this.RewardAmount.text = amount.ToString();
+		amount = (int)Math.Floor(Singleton.Normal<CSVData>.Instance.GetRewardData(string.Format("{0}_{1}", data.RewardName, tier.ToString())).Amount[1]);
+		this.HonorCoinRewardAmount.text = amount.ToString();
 	}
 	public void Reset()
 	{
