@@ -17,13 +17,11 @@ public class UIComponentTierBoard : MonoBehaviour
 
   public void Start()
   {
-    LanguageManager instance = Singleton.Normal<LanguageManager>.Instance;
-    Text text = this.TierText;
-    Font font = instance.GetUIStringFont();
+    Font font = Singleton.Normal<LanguageManager>.Instance.GetUIStringFont();
     this.DemoRateText.font = font;
     this.RemainsRateText.font = font;
     this.PromoRateText.font = font;
-    text.font = font;
+    this.TierText.font = font;
   }
 
   public void SetBoard(TIER tier)
@@ -32,7 +30,7 @@ public class UIComponentTierBoard : MonoBehaviour
     {
       this.gameObject.SetActive(true);
       this.TierText.text = Singleton.Normal<LanguageManager>.Instance.MakeComplexString_str_what_league(tier.ToString());
-      this.TierImage.sprite = Singleton.Normal<ResourceManager>.Instance.LoadSprite(string.Format("icon_league/icon_tier_{0}", (object) tier.ToString()));
+      this.TierImage.sprite = Singleton.Normal<ResourceManager>.Instance.LoadSprite(string.Format(leagueIconDirectoryTag, tier.ToString()));
       this.PromoRatioPanel.SetActive(false);
     }
     else
@@ -44,24 +42,24 @@ public class UIComponentTierBoard : MonoBehaviour
     if (tier != TIER.NONE)
     {
       this.TierText.text = Singleton.Normal<LanguageManager>.Instance.MakeComplexString_str_what_league(tier.ToString());
-      this.TierImage.sprite = Singleton.Normal<ResourceManager>.Instance.LoadSprite(string.Format("icon_league/icon_tier_{0}", (object) tier.ToString()));
-      if ((double) ratePromoDemo.x > 0.0)
+      this.TierImage.sprite = Singleton.Normal<ResourceManager>.Instance.LoadSprite(string.Format(leagueIconDirectoryTag, tier.ToString()));
+      if (ratePromoDemo.x > 0.0)
       {
-        this.PromoRateText.text = string.Format("{0} : <color=#00ff00>~{1}%</color> / ", (object) Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("promote_btn", string.Empty), (object) (float)((double) ratePromoDemo.x * 100.0));
+        this.PromoRateText.text = string.Format("{0} : <color=#00ff00>~{1}%</color> / ", Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("promote_btn", string.Empty), (float)(ratePromoDemo.x * 100.0));
         this.PromoRateText.gameObject.SetActive(true);
       }
       else
         this.PromoRateText.gameObject.SetActive(false);
-      if ((double) ratePromoDemo.x != 1.0 - (double) ratePromoDemo.y)
+      if (ratePromoDemo.x != 1.0 - ratePromoDemo.y)
       {
-        this.RemainsRateText.text = string.Format("{0} : {1}~{2}%", (object) Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("str_league_state_remain", string.Empty), (object) (float)((double) ratePromoDemo.x * 100.0), (object) (float)((1.0 - (double) ratePromoDemo.y) * 100.0));
+        this.RemainsRateText.text = string.Format("{0} : {1}~{2}%", Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("str_league_state_remain", string.Empty), (float)(ratePromoDemo.x * 100.0), (float)((1.0 - ratePromoDemo.y) * 100.0));
         this.RemainsRateText.gameObject.SetActive(true);
       }
       else
         this.RemainsRateText.gameObject.SetActive(false);
-      if ((double) (1f - ratePromoDemo.y) < 1.0)
+      if ((1f - ratePromoDemo.y) < 1.0)
       {
-        this.DemoRateText.text = string.Format(" / {0} : <color=#ff0000>{1}~100%</color>", (object) Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("str_league_state_demotion", string.Empty), (object) (float)((1.0 - (double) ratePromoDemo.y) * 100.0));
+        this.DemoRateText.text = string.Format(" / {0} : <color=#ff0000>{1}~100%</color>", Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("str_league_state_demotion", string.Empty), (float)((1.0 - ratePromoDemo.y) * 100.0));
         this.DemoRateText.gameObject.SetActive(true);
       }
       else
