@@ -36,7 +36,7 @@ public class LeagueBattleHistoryListItem : MonoBehaviour
         _league = league;
         dataBuffer = data;
 
-        if ((int) data.State == 0)
+        if (data.State == LEAGUE_BATTLE_RESULT_STATE.WIN)
 		{
 			BattleResultText.text = LanguageManager.Instance.ConvertStringInLanguage("str_win");
 			BattleResultDirecitonalImage.sprite = ResultWinSprites;
