@@ -121,7 +121,7 @@ public class AdventureListItem : MonoBehaviour
             return;
         this.ProgressBar.value = (float)(ServerTime.Now - this.Data.AdventureStartTime).TotalSeconds;
         TimeSpan timeSpan = new TimeSpan(0, 0, (int)((double)this.ProgressBar.maxValue - (double)this.ProgressBar.value));
-        this.ProgressDurationText.text = string.Format("{0:00} : {1:00} : {2:00}", (object)(int)timeSpan.TotalHours, (object)timeSpan.Minutes, (object)timeSpan.Seconds);
+        this.ProgressDurationText.text = string.Format("{0:00} : {1:00} : {2:00}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
         if ((double)this.ProgressBar.value < (double)this.ProgressBar.maxValue)
             return;
         this.CurrentState = AdventureListItem.AdventureState.AdventureEnd;
@@ -163,7 +163,7 @@ public class AdventureListItem : MonoBehaviour
         switch (this.CurrentState)
         {
             case AdventureListItem.AdventureState.Excutable:
-                DialogDataAdventureDispatch dataAdventureDispatch = new DialogDataAdventureDispatch(this.Data, new Action(this.ChangeState));
+                DialogDataAdventureDispatch dataAdventureDispatch = new DialogDataAdventureDispatch(this.Data, this.ChangeState);
                 Singleton.Normal<DialogManager>.Instance.PushFirst(dataAdventureDispatch);
                 break;
             case AdventureListItem.AdventureState.Excuted:
@@ -171,7 +171,7 @@ public class AdventureListItem : MonoBehaviour
                 Singleton.Normal<DialogManager>.Instance.PushFirst(dataAdventureInfo);
                 break;
             case AdventureListItem.AdventureState.AdventureEnd:
-                APIHelper.AdventureGetReward(this.Data.AdventureID, new Action<JSONObject>(this.OnSuccessGetReward), new Action<JSONObject>(this.OnFailed));
+                APIHelper.AdventureGetReward(this.Data.AdventureID, this.OnSuccessGetReward, this.OnFailed);
                 break;
         }
     }
