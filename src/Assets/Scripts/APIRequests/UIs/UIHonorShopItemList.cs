@@ -25,7 +25,7 @@ public class UIHonorShopItemList : MonoBehaviour
 		this.Name.font = uistringFont;
 		this.Cost.font = uistringFont;
 		this.RewardAmountText.font = uistringFont;
-		Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.PlayerProperty, new NotificationCenter.UpdateDelegator(this.CheckHonorCoin));
+		Singleton.Normal<NotificationCenter>.Instance.Observe(NotificationCenter.Subject.PlayerProperty, this.CheckHonorCoin);
 	}
 	public void Initialize(int id)
 	{
@@ -123,12 +123,12 @@ public class UIHonorShopItemList : MonoBehaviour
 		}
 		string @string = Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("str_honor_shop_buy", string.Empty);
 		string msg = string.Format("[{0}{1}]", this._data.Cost.ToString(), Singleton.Normal<LanguageManager>.Instance.ConvertStringInLanguage("str_honor_shop_buy_item", string.Empty));
-		DialogData dialogData = new DialogDataConfirmCost(@string, msg, COST_TYPE.HONOR_COIN, this._data.Cost, new Action(this.ConfirmButtonCallback), null);
+		DialogData dialogData = new DialogDataConfirmCost(@string, msg, COST_TYPE.HONOR_COIN, this._data.Cost, this.ConfirmButtonCallback, null);
 		Singleton.Normal<DialogManager>.Instance.PushFirst(dialogData);
 	}
 	private void ConfirmButtonCallback()
 	{
-		APIHelper.HonorShopBuy(this._id, new Action<JSONObject>(this.OnSuccessBuyhonorShopItem), new Action<JSONObject>(this.OnFailedBuyHonorShopItem));
+		APIHelper.HonorShopBuy(this._id, this.OnSuccessBuyhonorShopItem, this.OnFailedBuyHonorShopItem);
 	}
 	public void OnSuccessBuyhonorShopItem(JSONObject json)
 	{
