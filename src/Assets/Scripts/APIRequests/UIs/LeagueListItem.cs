@@ -77,7 +77,7 @@ public class LeagueListItem : MonoBehaviour
 			Singleton.Normal<DialogManager>.Instance.PushFirst(dialogData2);
 			return;
 		}
-		APIHelper.LeagueDuelRegister(this.LeagueID, new Action<JSONObject>(this.OnSuccessRegister), new Action<JSONObject>(this.OnFailedRegister));
+		APIHelper.LeagueDuelRegister(this.LeagueID, this.OnSuccessRegister, this.OnFailedRegister);
 	}
 	public void OnSuccessRegister(JSONObject json)
 	{
