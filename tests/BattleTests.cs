@@ -205,6 +205,21 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void TheScreenFadeTakesItsFadeOutTimeThenItsFadeInTime()
+		{
+			using (Boot.Server())
+			{
+				Boot.Game();
+				float start = Time.realtimeSinceStartup, faded = 0, cleared = 0;
+				Singleton.Normal<DialogManager>.Instance.PushFirst(new DialogDataEffectFadeIO(Color.clear, Color.white, 0.5f, 0f, 2f, false,
+					() => faded = Time.realtimeSinceStartup - start, () => cleared = Time.realtimeSinceStartup - start));
+				Assert.True(Boot.Until(() => cleared > 0, 5));
+				Assert.InRange(faded, 0.5f, 0.7f);
+				Assert.InRange(cleared - faded, 2f, 2.2f);
+			}
+		}
+
 		/// <summary>The least damage of 20 hits of the basic attack's hit result from the hero on the enemy (the least:
 		/// no critical roll), as the hero's damage dealt counts it.</summary>
 		static double LeastHitDamage(CharacterBase hero, CharacterBase enemy)

@@ -50,9 +50,9 @@ public class DialogControllerEffectFadeIO : DialogController
         var elapsedTime = 0.0f;
         var coroutineStartTime = Time.realtimeSinceStartup;
 
-        while (elapsedTime < _data.FadeInTime)
+        while (elapsedTime < _data.FadeOutTime)
         {
-            FadeImage.color = Color.Lerp(startColor, endColor, elapsedTime / _data.FadeInTime);
+            FadeImage.color = Color.Lerp(startColor, endColor, elapsedTime / _data.FadeOutTime);
             elapsedTime = Time.realtimeSinceStartup - coroutineStartTime;
             yield return new WaitForEndOfFrame();
         }
@@ -64,9 +64,9 @@ public class DialogControllerEffectFadeIO : DialogController
 
         coroutineStartTime = Time.realtimeSinceStartup;
         elapsedTime = 0.0f;
-        while (elapsedTime < _data.FadeOutTime)
+        while (elapsedTime < _data.FadeInTime)
         {
-            FadeImage.color = Color.Lerp(endColor, startColor, elapsedTime / _data.FadeOutTime);
+            FadeImage.color = Color.Lerp(endColor, startColor, elapsedTime / _data.FadeInTime);
             elapsedTime = Time.realtimeSinceStartup - coroutineStartTime;
             yield return new WaitForEndOfFrame();
         }
