@@ -255,6 +255,7 @@ namespace Tests
 
 				// the confirm shows the dialog's cost, which the server charges
 				var cost = ContextAt<Ignite.DataBind.Dialog.DialogEquipmentReforgeContext>(dialog).Cost;
+				Assert.True(ContextAt<Ignite.DataBind.Dialog.DialogEquipmentReforgeContext>(dialog).CanReforge);
 				Assert.True(Tap(dialog + "/ReforgeButtonCallback"));
 				Assert.Equal(cost.ToString(), Boot.Text("Main/Canvas/DialogConfirmCost/CostText"));
 				Assert.True(Tap("Main/Canvas/DialogConfirmCost/OkButton"));
@@ -380,6 +381,7 @@ namespace Tests
 				var options = sword.Options.Select(o => o.MetadataId + "=" + o.Value).ToList();
 				Assert.True(Tap(SlotOf(sword.Id) + "/OnClicked"));
 				Assert.True(Tap("Main/Canvas/DialogEquipmentInfoPopUp/OnReforgeButtonClicked"));
+				Assert.False(ContextAt<Ignite.DataBind.Dialog.DialogEquipmentReforgeContext>("Main/Canvas/DialogEquipmentReforge").CanReforge);
 				Assert.True(Tap("Main/Canvas/DialogEquipmentReforge/ReforgeButtonCallback"));
 				Assert.True(Tap("Main/Canvas/DialogConfirmCost/OkButton"));
 				Boot.Until(() => false, 1);

@@ -141,7 +141,7 @@ namespace Ignite.DataBind.Dialog
 
             Cost = Singleton.Normal<CSVData>.Instance.GetConstantValue<int>("equipment_reforge_cost");
             CanReforge = Cost <= Singleton.MonoBehaviour<MainGameManager>.Instance.PlayerData.Gem;
-            CanReforge = this.data.Equipment.tableData.AdditionalOptionCountMax > 0;
+            CanReforge = CanReforge && this.data.Equipment.tableData.AdditionalOptionCountMax > 0;
             CanShowOption = this.data.Equipment.tableData.AdditionalOptionCountMax > 0
                          && this.data.Equipment.tableData.Grade != 1;
 
