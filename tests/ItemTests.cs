@@ -183,6 +183,8 @@ namespace Tests
 				Assert.True(Boot.Play(() => !compose.IsShowMain, 5));
 				Assert.Equal("Iron Sword", compose.Result.Name);
 				Assert.True(Tap("Main/Canvas/DialogEquipmentComposePopUp/OnSubmitButtonClicked"));
+				// the new sword raises the weapon filter's badge
+				Assert.True(ContextAt<Ignite.DataBind.HUD.InventorySubTabContext>(Inventory).IsNewWeapon);
 
 				// the other two: an advanced compose for a compose scroll, its candidates drawn again for another, one picked
 				Compose(swords[2], swords[3]);

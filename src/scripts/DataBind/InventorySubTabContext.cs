@@ -444,8 +444,8 @@ namespace Ignite.DataBind.HUD
         private void OnInventoryChanged()
         {
             this.IsNew = true;
-            this.UpdateNew();
             this.UpdateCollection();
+            this.UpdateNew();
         }
 
         private void OnAllSelected()
